@@ -1,0 +1,44 @@
+using UnityEngine;
+using ObleFen.GameManager;
+using ObleFen.GameManager.GLoader;
+using FunInterface;
+using ObleFen.GameManager.Town;
+using ObleFen.InterfaceManager;
+using ObleFen.GameManager.Client;
+using ObleFen.Utilities.Common;
+using ObleFen.GameData;
+using ObleFen.GameManager.GameRecord;
+
+public class Military_Atk : TechnologyUI<Military_Atk>
+{
+    /// <summary>
+    /// Marks this window as the attack list. It is the same as Military_Def apart from this type.
+    /// </summary>
+    private const ObleFen.GameData.SQLTechnology_Unit.TECHNOLOGYUNITTYPE g_WndType = ObleFen.GameData.SQLTechnology_Unit.TECHNOLOGYUNITTYPE.ATK;
+
+    public UIDraggablePanel m_Drag;
+
+    // Use this for initialization
+    void Start()
+    {
+        getDate();
+    }
+
+    public void getDate()
+    {
+        loadTechnology();
+    }
+
+    private void loadTechnology()
+    {
+        // The old entries are cleared before the reload, so calling getDate again does not add
+        // duplicate entries.
+        CleanUpTechnologyList();
+
+        DownLoadManage.LoadUI(m_Drag
+            , TargetLayer.MAIN
+            , "Build"
+            , typeof(Technology).Name
+            , onTechnologyLoadFinish);
+    }
+}

@@ -1,0 +1,18 @@
+using ObleFen;
+using ObleFen.Tools.JSON;
+using ObleFen.Tools;
+using UnityEngine;
+using ObleFen.GameManager.GLoader;
+
+namespace ObleFen.GameManager.Mail
+{
+	/// <summary>
+	/// None is zero, so a default value means no state.
+	/// </summary>
+	public enum MAILSTATE
+	{
+		None,
+		UnReader,
+		Reader
+	}
+}

@@ -1,0 +1,12 @@
+namespace ObleFen.GameManager.MercenarySkills
+{
+	/// <summary>
+	/// None is -1 so that Reinforce takes 0.
+	/// </summary>
+	public enum SkillStateType
+	{
+		None = -1,
+		Reinforce,		//強化
+		Fusion,			//融合
+	}
+}

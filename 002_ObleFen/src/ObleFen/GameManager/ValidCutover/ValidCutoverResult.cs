@@ -1,0 +1,16 @@
+namespace ObleFen.GameManager.ValidCutover
+{
+	/// <summary>
+	/// Both success results are negative and the failures count from zero; EmptyPassword takes 4.
+	/// </summary>
+	public enum ValidCutoverResult
+	{
+		RequestSuccess = -2,
+		Success = -1,
+		AllreadyHadAccount = 0,
+		EmptyWords = 1,
+		ErrorPassWordOrAccount = 2,
+		HadNoAccount = 3,
+		EmptyPassword,
+	}
+}

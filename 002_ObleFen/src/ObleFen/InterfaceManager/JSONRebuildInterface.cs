@@ -1,0 +1,13 @@
+using UnityEngine;
+using ObleFen.Tools.JSON;
+
+namespace ObleFen.InterfaceManager
+{
+	/// <summary>
+	/// Rebuilds an object's data from JSON.
+	/// </summary>
+	public interface JSONRebuildInterface
+	{
+		void Rebuild();
+	}
+}

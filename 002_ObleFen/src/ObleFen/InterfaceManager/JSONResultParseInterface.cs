@@ -1,0 +1,13 @@
+using UnityEngine;
+using ObleFen.Tools.JSON;
+
+namespace ObleFen.InterfaceManager
+{
+	/// <summary>
+	/// Parses a JSON result into the implementing object.
+	/// </summary>
+	public interface JSONResultParseInterface
+	{
+		void ResultParse();
+	}
+}
