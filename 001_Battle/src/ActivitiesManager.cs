@@ -993,7 +993,7 @@ public class ActivitiesManager : MonoBehaviour
 
 			// The manager is recreated with the button and auto messages off inside the battle
 			// scene, once the level has loaded.
-			GLoader.startAfterLoadLevel( LevelFlows.BATTLELEVELS, delegate()
+			GLoader.startAfterLoadLevel( LevelFlows.MainBattle, delegate()
 			{
                 ActivitiesManager.instantiateSelf( false, false );
                 RequestFlowManager requestBehavior = RequestFlowManager.currentPatchManage;
@@ -1143,7 +1143,7 @@ public class ActivitiesManager : MonoBehaviour
 				}
 				else
 				{
-					GLoader.startAfterLoadLevel( LevelFlows.BATTLELEVELS, delegate()
+					GLoader.startAfterLoadLevel( LevelFlows.MainBattle, delegate()
 					{
                         ActivitiesManager.instantiateSelf( false, false );
                         RequestFlowManager requestBehavior = RequestFlowManager.currentPatchManage;
@@ -1432,7 +1432,7 @@ public class ActivitiesManager : MonoBehaviour
 			{
 			case MERCENARYSTATE.CAMPAIGN_BATTLE:
 			case MERCENARYSTATE.ATK_CAMPAIGN_BATTLE:
-				GLoader.startAfterLoadLevel( LevelFlows.MAPLEVELS );
+				GLoader.startAfterLoadLevel( LevelFlows.MainMap );
 				break;
 
 			case MERCENARYSTATE.OCCUPY_BATTLE:
@@ -1441,12 +1441,12 @@ public class ActivitiesManager : MonoBehaviour
 				// map.
 				if( !RequestFlowManager.bAllowedOpenWorldMap )
 				{
-					GLoader.startAfterLoadLevel( LevelFlows.TOWNLEVELS );
+					GLoader.startAfterLoadLevel( LevelFlows.MainTown );
 				}
 
 				else
 				{
-					GLoader.startAfterLoadLevel( LevelFlows.WORLDLEVELS );
+					GLoader.startAfterLoadLevel( LevelFlows.MainWorldBattle );
 				}
 				break;
 
@@ -1470,7 +1470,7 @@ public class ActivitiesManager : MonoBehaviour
 		private void LoadTown()
 		{
 			// Avoids reloading town when it is already the current scene.
-			if( GLoader.g_CurrentSceneLevel != LevelFlows.TOWNLEVELS )
+			if( GLoader.g_CurrentSceneLevel != LevelFlows.MainTown )
 			{
 				GLoader.startBeforeLoadLevel( "MainTown" );
 				MainControll_Frame.setStatus( MainControll_Frame.STATUS.DISAPPEAR );
@@ -1982,7 +1982,7 @@ public class ActivitiesManager : MonoBehaviour
 
 										// for close BattleReadiness
 										if( WorldMapManager.self != null && BattleReadiness.self != null )
-											BattleReadiness.self.DestroySelfWithGameObject();
+											BattleReadiness.self.DestroySelfWithGameObject(BattleReadiness.self.exitButton.gameObject);
 
 										Message.ChooseMessage( activeWith,
 											activityLeaderTitle + " " + activityStatusContents( true ) + "\n" + stringBUpfix,
@@ -2093,7 +2093,7 @@ public class ActivitiesManager : MonoBehaviour
 
 								// for close BattleReadiness
 								if( WorldMapManager.self != null && BattleReadiness.self != null )
-									BattleReadiness.self.DestroySelfWithGameObject();
+									BattleReadiness.self.DestroySelfWithGameObject(BattleReadiness.self.exitButton.gameObject);
 
 								Message.ChooseMessage( activeWith,
 									activityLeaderTitle + " " + activityStatusContents( true ) + "\n" + stringBUpfix,
@@ -3107,7 +3107,7 @@ public class ActivitiesManager : MonoBehaviour
 
 	void LoadTown()
 	{
-		if( GLoader.g_CurrentSceneLevel != LevelFlows.TOWNLEVELS )
+		if( GLoader.g_CurrentSceneLevel != LevelFlows.MainTown )
 		{
 			GLoader.startBeforeLoadLevel( "MainTown" );
 			MainControll_Frame.setStatus( MainControll_Frame.STATUS.DISAPPEAR );

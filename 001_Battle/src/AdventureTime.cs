@@ -6,7 +6,6 @@ using ObleFen.GameManager.User;
 using ObleFen.GameData;
 using ObleFen.GameManager.Mercenary;
 using ObleFen.Utilities.Common;
-using ObleFen.Utilities.Extension;
 
 /// <summary>
 /// Counts down to the end of a unit's adventure on the attached UILabel, then refreshes the details

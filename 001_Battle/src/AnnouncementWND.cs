@@ -3,12 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using ObleFen.Resource;
 using ObleFen.GameData;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Client;
 using ObleFen.GameManager.GameRecord;
-using ObleFen.GameManager.LoginAnnounce;
 using ObleFen.Utilities.Common;
 
 [AddComponentMenu(null)]
@@ -482,29 +480,29 @@ public class AnnouncementWND : UIBase<AnnouncementWND>
         {
             case "page01":
                 MainControll_Frame.setStatus(MainControll_Frame.STATUS.DISAPPEAR);
-                MainControll_MenuUnit.onButtonClickCheckForNew(MenuButton.Bar);
+                MainControll_MenuUnit.onButtonClickCheckForNew(MenuButton.MainBar);
                 INBAR_STORE = true;
-                GameBar.g_RecordCurrencyType = CurrencyType.Diamond;
-                GLoader.startBeforeLoadLevel(MenuButton.Bar.ToString());
+                GameBar.g_RecordCurrencyType = CurrencyType.Crystal;
+                GLoader.startBeforeLoadLevel(MenuButton.MainBar.ToString());
                 break;
             case "page02":
                 MainControll_Frame.setStatus(MainControll_Frame.STATUS.DISAPPEAR);
-                MainControll_MenuUnit.onButtonClickCheckForNew(MenuButton.Bar);
+                MainControll_MenuUnit.onButtonClickCheckForNew(MenuButton.MainBar);
                 INBAR_STORE = true;
-                GameBar.g_RecordCurrencyType = CurrencyType.P;
-                GLoader.startBeforeLoadLevel(MenuButton.Bar.ToString());
+                GameBar.g_RecordCurrencyType = CurrencyType.VipPoint;
+                GLoader.startBeforeLoadLevel(MenuButton.MainBar.ToString());
                 break;
             case "page03":
                 MainControll_Frame.setStatus(MainControll_Frame.STATUS.DISAPPEAR);
-                MainControll_MenuUnit.onButtonClickCheckForNew(MenuButton.Store);
+                MainControll_MenuUnit.onButtonClickCheckForNew(MenuButton.MainStore);
                 GameStore.g_RecordStoreFrame = Store_Frame.MAINTYPE.Convenient;
-                GLoader.startBeforeLoadLevel(MenuButton.Store.ToString());
+                GLoader.startBeforeLoadLevel(MenuButton.MainStore.ToString());
                 break;
             case "page04":
                 MainControll_Frame.setStatus(MainControll_Frame.STATUS.DISAPPEAR);
-                MainControll_MenuUnit.onButtonClickCheckForNew(MenuButton.Store);
+                MainControll_MenuUnit.onButtonClickCheckForNew(MenuButton.MainStore);
                 GameStore.g_RecordStoreFrame = Store_Frame.MAINTYPE.Gold;
-                GLoader.startBeforeLoadLevel(MenuButton.Store.ToString());
+                GLoader.startBeforeLoadLevel(MenuButton.MainStore.ToString());
                 break;
             default:
                 // Any other non-empty value other than "0" is opened as a URL; "0" and empty mean

@@ -1,8 +1,7 @@
 using UnityEngine;
 using ObleFen.GameManager.Client;
 using ObleFen.GameManager.UserBattle;
-using ObleFen.GameManager.GLoader;
-using ObleFen.UI.Lobby;
+using static ObleFen.GameManager.GLoader;
 
 [AddComponentMenu("")]
 public class ArmyActivityContents : MonoBehaviour

@@ -1,6 +1,6 @@
 using UnityEngine;
 using ObleFen.GameManager.UserBattle;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 
 [AddComponentMenu("")]
 //出かける画面のマップ

@@ -5,9 +5,8 @@ using ObleFen.Utilities.Common;
 
 using ObleFen.GameManager;
 using ObleFen.GameManager.GameRecord;
-using ObleFen.GameManager.GameSystem.GameSound;
 using ObleFen.GameManager.Client;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameData;
 using ObleFen.GameData.SQLString;
 using ObleFen.GameData.SQLMap;

@@ -1,27 +1,13 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using FrameCreateUser;
-using ObleFen.Utilities.Game;
-using ObleFen.Utilities.FunMath;
+using static FrameCreateUser;
 using ObleFen.Utilities.Common;
-using ObleFen.Utilities.GameObjectState;
-using ObleFen.Utilities.UILayerSys;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Client;
-using ObleFen.GameManager.T4MConstants;
-using ObleFen.GameManager.Army;
-using ObleFen.GameManager.MapMark;
-using ObleFen.GameManager.Common;
 using ObleFen.GameManager.User;
-using ObleFen.GameManager.UI;
-using ObleFen.GameManager.Event;
 using ObleFen.GameManager.UserBattle;
-using ObleFen.GameManager.GLoader;
-using ObleFen.GameData.SQLDataBase;
-using ObleFen.GameData.SQLDataBaseType;
-using CondensedSQlite;
-using UIDatasDownLoad;
+using static ObleFen.GameManager.GLoader;
 
 [AddComponentMenu("") ]
 public class ArmyWND : MonoBehaviour {

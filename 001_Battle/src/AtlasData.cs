@@ -1,6 +1,5 @@
-using ObleFen.GameManager.GLoader;
-using ObleFen.GameManager.Stage;
-using ObleFen.GameManager.Village;
+using static ObleFen.GameManager.GLoader;
+using GameLoader = ObleFen.GameManager.GLoader;
 using UnityEngine;
 public class AtlasData {
 	

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
-using ObleFen.GameManager.GLoader;
-using ObleFen.Utilities.Sound;
+using static ObleFen.GameManager.GLoader;
 using UnityEngine;
 public class AtlasPreLoader
 {

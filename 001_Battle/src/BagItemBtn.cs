@@ -1,14 +1,10 @@
 using UnityEngine;
 using ObleFen.GameManager;
-using ObleFen.GameManager.Common;
-using ObleFen.GameManager.Event;
 using ObleFen.GameManager.User;
-using ObleFen.GameManager.Mission;
 using ObleFen.GameManager.Item;
-using ObleFen.GameManager.GLoader;
-using ObleFen.GameData.SQLDataBase;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameData.SQLItem;
-using UIDatasDownLoad;
+using ObleFen.Utilities.Common;
 
 [AddComponentMenu("")]
 public class BagItemBtn : MonoBehaviour {

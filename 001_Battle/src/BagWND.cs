@@ -230,8 +230,8 @@ public class BagWND : MonoBehaviour
                 {
                     Message.StatusMessage(this, string.Format(SQLString._STRINGDATA_.GetString(17011), SQLString._STRINGDATA_.GetString(17009), 0), () =>
                     {
-                        MainControll_MenuUnit.onButtonClickCheckForNew(MenuButton.Post);
-                        GLoader.startBeforeLoadLevel(MenuButton.Post.ToString());
+                        MainControll_MenuUnit.onButtonClickCheckForNew(MenuButton.MainPost);
+                        GLoader.startBeforeLoadLevel(MenuButton.MainPost.ToString());
                         MainControll_Frame.setStatus(MainControll_Frame.STATUS.DISAPPEAR);
                     });
                     break;
@@ -256,8 +256,8 @@ public class BagWND : MonoBehaviour
                 {
                     Message.StatusMessage(this, string.Format(SQLString._STRINGDATA_.GetString(17011), SQLString._STRINGDATA_.GetString(17009), 0), () =>
                     {
-                        MainControll_MenuUnit.onButtonClickCheckForNew(MenuButton.Post);
-                        GLoader.startBeforeLoadLevel(MenuButton.Post.ToString());
+                        MainControll_MenuUnit.onButtonClickCheckForNew(MenuButton.MainPost);
+                        GLoader.startBeforeLoadLevel(MenuButton.MainPost.ToString());
                         MainControll_Frame.setStatus(MainControll_Frame.STATUS.DISAPPEAR);
                     });
                     break;
@@ -281,8 +281,8 @@ public class BagWND : MonoBehaviour
                 {
                     Message.StatusMessage(this, string.Format(SQLString._STRINGDATA_.GetString(17011), SQLString._STRINGDATA_.GetString(17009), 0), () =>
                     {
-                        MainControll_MenuUnit.onButtonClickCheckForNew(MenuButton.Post);
-                        GLoader.startBeforeLoadLevel(MenuButton.Post.ToString());
+                        MainControll_MenuUnit.onButtonClickCheckForNew(MenuButton.MainPost);
+                        GLoader.startBeforeLoadLevel(MenuButton.MainPost.ToString());
                         MainControll_Frame.setStatus(MainControll_Frame.STATUS.DISAPPEAR);
                     });
                     break;

@@ -583,9 +583,9 @@ public class BaseFlow : MonoBehaviour ,BaseFlowsInterface
     public static void BackToStartScenes()
     {
         Message.destroyCurrent();
-        if (GLoader.g_CurrentSceneLevel != LevelFlows.START)
+        if (GLoader.g_CurrentSceneLevel != LevelFlows.MainStart)
         {
-            GLoader.startBeforeLoadLevel(LevelFlows.START, delegate()
+            GLoader.startBeforeLoadLevel(LevelFlows.MainStart, delegate()
             {
                 Unity3DTools.DestroyMonoBehaviour(EventManager.self);
             });

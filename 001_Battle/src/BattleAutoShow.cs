@@ -589,7 +589,7 @@ public class BattleAutoShow : MonoBehaviour
                     m_AssaultMercManagerUI.Invert = true;
                     m_AssaultMercManagerUI.transform.parent = transform;
                     m_AssaultMercManagerUI.arrangement = UIGrid.Arrangement.Horizontal;
-                    m_AssaultMercManagerUI.mercenariesType = BattleType.ATTACK;
+                    m_AssaultMercManagerUI.mercenariesType = BattleType.Assault;
                     // The name becomes the BattleType name followed by MercenariesManagerUI, for
                     // example "ATTACKMercenariesManagerUI".
                     m_AssaultMercManagerUI.name = System.Enum.GetName(typeof(BattleType), m_AssaultMercManagerUI.mercenariesType) + typeof(MercenariesManagerUI).Name;
@@ -612,7 +612,7 @@ public class BattleAutoShow : MonoBehaviour
                     m_EnemyMercManagerUI.Invert = false;
                     m_EnemyMercManagerUI.transform.parent = transform;
                     m_EnemyMercManagerUI.arrangement = UIGrid.Arrangement.Horizontal;
-                    m_EnemyMercManagerUI.mercenariesType = BattleType.DEFENSE;
+                    m_EnemyMercManagerUI.mercenariesType = BattleType.Enemy;
                     m_EnemyMercManagerUI.name = System.Enum.GetName(typeof(BattleType), m_EnemyMercManagerUI.mercenariesType) + typeof(MercenariesManagerUI).Name;
 
                     enemyManagerStartPosition = m_EnemyManagerStartPosition;
@@ -949,7 +949,7 @@ public class BattleAutoShow : MonoBehaviour
 
             // The troop panel's finishCall reschedules this method, and so does the Wait
             // coroutine.
-            loadBattleAutoShowMerc(BattleType.ATTACK);
+            loadBattleAutoShowMerc(BattleType.Assault);
 
             m_ControllAutoShowFlows |= AutoShowFlows.Enemy;
 
@@ -959,7 +959,7 @@ public class BattleAutoShow : MonoBehaviour
         {
             StartAutoShowFlows();
 
-            loadBattleAutoShowMerc(BattleType.DEFENSE);
+            loadBattleAutoShowMerc(BattleType.Enemy);
 
             m_ControllAutoShowFlows |= AutoShowFlows.END;
 
@@ -976,9 +976,9 @@ public class BattleAutoShow : MonoBehaviour
             // Every other type attacks in place.
             if (assailant == Assailant.Assault)
             {
-                if (firstMercUnit.ForceData.containType == SQLUnit.ARMYTYPE.A_INFANTRY
-                || firstMercUnit.ForceData.containType == SQLUnit.ARMYTYPE.B_GUARD
-                || firstMercUnit.ForceData.containType == SQLUnit.ARMYTYPE.D_ESPE)
+                if (firstMercUnit.ForceData.containType == SQLUnit.ARMYTYPE.SABER
+                || firstMercUnit.ForceData.containType == SQLUnit.ARMYTYPE.LANCER
+                || firstMercUnit.ForceData.containType == SQLUnit.ARMYTYPE.RIDER)
                 {
 
                     m_ControllAutoShowFlows |= AutoShowFlows.JUMP;
@@ -997,11 +997,11 @@ public class BattleAutoShow : MonoBehaviour
             {
                 // A ranged enemy (missile or sniper) jumps in only when the assault first unit is
                 // not ranged as well. Otherwise it attacks in place.
-                if (firstEnemyMercUnit.EnemyUnit.containType == SQLUnit.ARMYTYPE.F_MISSILE
-                || firstEnemyMercUnit.EnemyUnit.containType == SQLUnit.ARMYTYPE.E_SNIPER)
+                if (firstEnemyMercUnit.EnemyUnit.containType == SQLUnit.ARMYTYPE.CASTER
+                || firstEnemyMercUnit.EnemyUnit.containType == SQLUnit.ARMYTYPE.ARCHER)
                 {
-                    if (firstMercUnit.ForceData.containType != SQLUnit.ARMYTYPE.E_SNIPER
-                    && firstMercUnit.ForceData.containType != SQLUnit.ARMYTYPE.F_MISSILE)
+                    if (firstMercUnit.ForceData.containType != SQLUnit.ARMYTYPE.ARCHER
+                    && firstMercUnit.ForceData.containType != SQLUnit.ARMYTYPE.CASTER)
                     {
                         m_ControllAutoShowFlows |= AutoShowFlows.JUMP;
                         WaitTime = 0.1f;
@@ -1032,13 +1032,13 @@ public class BattleAutoShow : MonoBehaviour
 
             if (assailant == Assailant.Assault)
             {
-                LoadAnim(m_AssaultMercBattleObjectList, firstMercUnit.ForceData.pPicPath, SQLMercenary.AnimationType.Attack);
+                LoadAnim(m_AssaultMercBattleObjectList, firstMercUnit.ForceData.pPicPath, SQLMercenary.AnimationType.ATK);
                 StartCoroutine(JumpPos(m_AssaultMercBattleObjectList, moveAssaultPos));
 
             }
             else if (assailant == Assailant.Enemy)
             {
-                LoadAnim(m_EnemyMercBattleObjectList, firstEnemyMercUnit.EnemyUnit.pPicPath, SQLMercenary.AnimationType.Attack);
+                LoadAnim(m_EnemyMercBattleObjectList, firstEnemyMercUnit.EnemyUnit.pPicPath, SQLMercenary.AnimationType.ATK);
                 StartCoroutine(JumpPos(m_EnemyMercBattleObjectList, moveEnemyPos));
 
             }
@@ -1058,7 +1058,7 @@ public class BattleAutoShow : MonoBehaviour
             StartAutoShowFlows();
             if (assailant == Assailant.Assault)
             {
-                LoadAnim(m_AssaultMercBattleObjectList, firstMercUnit.ForceData.pPicPath, SQLMercenary.AnimationType.Hit);
+                LoadAnim(m_AssaultMercBattleObjectList, firstMercUnit.ForceData.pPicPath, SQLMercenary.AnimationType.HURT);
 
                 // The hurt coroutine uses the defender's sprites, but picks the hit effect from
                 // the attacker's army type.
@@ -1071,7 +1071,7 @@ public class BattleAutoShow : MonoBehaviour
             }
             else if (assailant == Assailant.Enemy)
             {
-                LoadAnim(m_EnemyMercBattleObjectList, firstEnemyMercUnit.EnemyUnit.pPicPath, SQLMercenary.AnimationType.Hit);
+                LoadAnim(m_EnemyMercBattleObjectList, firstEnemyMercUnit.EnemyUnit.pPicPath, SQLMercenary.AnimationType.HURT);
                 StartCoroutine(LoadHurt(m_AssaultMercBattleObjectList, firstMercUnit.ForceData.pPicPath, firstEnemyMercUnit.EnemyUnit.containType));
                 StartCoroutine(LoadAtk(m_EnemyMercBattleObjectList, firstEnemyMercUnit.EnemyUnit.pPicPath));
 
@@ -1091,12 +1091,12 @@ public class BattleAutoShow : MonoBehaviour
             if (assailant == Assailant.Assault)
             {
                 StartCoroutine(StatusSlider(m_EnemyMercStatus, enemyDeCount, enemyMaxCount));
-                LoadAnim(m_AssaultMercBattleObjectList, firstMercUnit.ForceData.pPicPath, SQLMercenary.AnimationType.Stand);
+                LoadAnim(m_AssaultMercBattleObjectList, firstMercUnit.ForceData.pPicPath, SQLMercenary.AnimationType.STAY);
             }
             else if (assailant == Assailant.Enemy)
             {
                 StartCoroutine(StatusSlider(m_AssaultMercStatus, assaultDeCount, assaultMaxCount));
-                LoadAnim(m_EnemyMercBattleObjectList, firstEnemyMercUnit.EnemyUnit.pPicPath, SQLMercenary.AnimationType.Stand);
+                LoadAnim(m_EnemyMercBattleObjectList, firstEnemyMercUnit.EnemyUnit.pPicPath, SQLMercenary.AnimationType.STAY);
             }
             StartAutoShowFlows();
             FinishAutoShowFlows(AutoShowFlows.CHANGE);
@@ -1255,7 +1255,7 @@ public class BattleAutoShow : MonoBehaviour
             typeof(MercenaryBattleObject).Name,
             delegate(GameObject battleObj)
             {
-                string tempAnimationType = System.Enum.GetName(typeof(SQLMercenary.AnimationType), SQLMercenary.AnimationType.Stand);
+                string tempAnimationType = System.Enum.GetName(typeof(SQLMercenary.AnimationType), SQLMercenary.AnimationType.STAY);
 
                 DownLoadManage.LoadUnit(
                     this,
@@ -1282,8 +1282,8 @@ public class BattleAutoShow : MonoBehaviour
                                 tempBattleObject.setLight(false);
                                 tempBattleObject.setfreezing(false);
                                 tempBattleObject.setSpriteAtlas(tempAtlas);
-                                tempBattleObject.currentMercenaryActive = SQLMercenary.AnimationType.Stand;
-                                tempBattleObject.mercenaryBattleType = BattleType.DEFENSE;
+                                tempBattleObject.currentMercenaryActive = SQLMercenary.AnimationType.STAY;
+                                tempBattleObject.mercenaryBattleType = BattleType.Enemy;
                                 tempBattleObject.shadowType = MercenaryBattleObject.ShadowType.Normal;
                                 tempBattleObject.animationFramesPerSecond = 4;
                                 tempBattleObject.animationType = UIControllSpriteAnimation.AnimationType.Pinpon;
@@ -1332,7 +1332,7 @@ public class BattleAutoShow : MonoBehaviour
             typeof(MercenaryBattleObject).Name,
             delegate(GameObject battleObj)
             {
-                string tempAnimationType = System.Enum.GetName(typeof(SQLMercenary.AnimationType), SQLMercenary.AnimationType.Stand);
+                string tempAnimationType = System.Enum.GetName(typeof(SQLMercenary.AnimationType), SQLMercenary.AnimationType.STAY);
 
                 DownLoadManage.LoadUnit(
                     this,
@@ -1360,8 +1360,8 @@ public class BattleAutoShow : MonoBehaviour
                             tempBattleObject.setLight(false);
                             tempBattleObject.setfreezing(false);
                             tempBattleObject.setSpriteAtlas(tempAtlas);
-                            tempBattleObject.currentMercenaryActive = SQLMercenary.AnimationType.Stand;
-                            tempBattleObject.mercenaryBattleType = BattleType.DEFENSE;
+                            tempBattleObject.currentMercenaryActive = SQLMercenary.AnimationType.STAY;
+                            tempBattleObject.mercenaryBattleType = BattleType.Enemy;
                             tempBattleObject.shadowType = MercenaryBattleObject.ShadowType.Normal;
                             tempBattleObject.animationFramesPerSecond = 4;
                             tempBattleObject.animationType = UIControllSpriteAnimation.AnimationType.Pinpon;
@@ -1406,7 +1406,7 @@ public class BattleAutoShow : MonoBehaviour
             {
                 BattleAutoShowMercs form = wnd.GetComponent<BattleAutoShowMercs>();
 
-                if (battleType == BattleType.ATTACK)
+                if (battleType == BattleType.Assault)
                 {
                     form.assaultMercUnit = assaultMercUnitList;
                     form.battleType = battleType;
@@ -1415,7 +1415,7 @@ public class BattleAutoShow : MonoBehaviour
                         m_bSetNeedLateUpdate = true;
                     };
                 }
-                else if (battleType == BattleType.DEFENSE)
+                else if (battleType == BattleType.Enemy)
                 {
                     form.enemyMercUnit = enemyMercUnitList;
                     form.battleType = battleType;
@@ -1439,20 +1439,20 @@ public class BattleAutoShow : MonoBehaviour
     {
 
         yield return new WaitForSeconds(0.03f);
-        LoadAnim(DefList, animFolder, SQLMercenary.AnimationType.Damage);
+        LoadAnim(DefList, animFolder, SQLMercenary.AnimationType.HURT);
 
-        if (atkArmyType == SQLUnit.ARMYTYPE.A_INFANTRY || atkArmyType == SQLUnit.ARMYTYPE.B_GUARD || atkArmyType == SQLUnit.ARMYTYPE.D_ESPE)
+        if (atkArmyType == SQLUnit.ARMYTYPE.SABER || atkArmyType == SQLUnit.ARMYTYPE.LANCER || atkArmyType == SQLUnit.ARMYTYPE.RIDER)
         {
             //刀砍
             LoadDefAnim(DefList, "HIT_SLASH");
         }
-        else if (atkArmyType == SQLUnit.ARMYTYPE.E_SNIPER)
+        else if (atkArmyType == SQLUnit.ARMYTYPE.ARCHER)
         {
             //槍
             LoadDefAnim(DefList, "HIT_SHOT");
 
         }
-        else if (atkArmyType == SQLUnit.ARMYTYPE.F_MISSILE)
+        else if (atkArmyType == SQLUnit.ARMYTYPE.CASTER)
         {
             //爆炸
             LoadDefAnim(DefList, "HIT_BURST");
@@ -1604,16 +1604,16 @@ public class BattleAutoShow : MonoBehaviour
                     tempBattleObject.currentMercenaryActive = type;
                     // Hit plays once at 7 fps. Attack plays once at the current fps. Stand loops
                     // back and forth at 5 fps. Other types keep their previous mode.
-                    if (type == SQLMercenary.AnimationType.Hit)
+                    if (type == SQLMercenary.AnimationType.HURT)
                     {
                         tempBattleObject.animationType = UIControllSpriteAnimation.AnimationType.Once;
                         tempBattleObject.animationFramesPerSecond = 7;
                     }
-                    else if (type == SQLMercenary.AnimationType.Attack)
+                    else if (type == SQLMercenary.AnimationType.ATK)
                     {
                         tempBattleObject.animationType = UIControllSpriteAnimation.AnimationType.Once;
                     }
-                    else if (type == SQLMercenary.AnimationType.Stand)
+                    else if (type == SQLMercenary.AnimationType.STAY)
                     {
                         tempBattleObject.animationType = UIControllSpriteAnimation.AnimationType.Pinpon;
                         tempBattleObject.animationFramesPerSecond = 5;

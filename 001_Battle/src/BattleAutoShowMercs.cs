@@ -49,7 +49,7 @@ public class BattleAutoShowMercs : MonoBehaviour
 			m_BattleType = value;
 			if(value == BattleType.Assault)
 			 loadAssaultAutoShowMercInfo();
-			else if(value == BattleType.Defence)
+			else if(value == BattleType.Enemy)
 			 loadEnemyAutoShowMercInfo();
 		}
 	}

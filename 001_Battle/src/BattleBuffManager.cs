@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using ObleFen.GameManager;
-using ObleFen.Utilities.DataManager;
 using ObleFen.GameData.SQLStore;
 using ObleFen.GameData.SQLString;
 using ObleFen.GameManager.GameRecord;

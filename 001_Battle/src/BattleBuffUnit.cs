@@ -3,7 +3,6 @@ using ObleFen.GameData.SQLString;
 using ObleFen.GameData.SQLStore;
 using ObleFen.GameManager;
 using ObleFen.GameManager.GameRecord;
-using ObleFen.Utilities.DataManager;
 
 public class BattleBuffUnit : MonoBehaviour 
 {

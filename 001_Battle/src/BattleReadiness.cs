@@ -214,11 +214,11 @@ public class BattleReadiness : MonoBehaviour
         // start it after.
         if (WarType == WARTYPE.ArmyGarrison || WarType == WARTYPE.OccupyMapWar || WarType == WARTYPE.WorldMapWar)
         {
-            GLoader.startBeforeLoadLevel(LevelFlows.GAME_SCENE, DestroySelf);
+            GLoader.startBeforeLoadLevel(LevelFlows.MainTown, DestroySelf);
         }
         else
         {
-            GLoader.startAfterLoadLevel(LevelFlows.GAME_SCENE, DestroySelf);
+            GLoader.startAfterLoadLevel(LevelFlows.MainTown, DestroySelf);
         }
 
     }

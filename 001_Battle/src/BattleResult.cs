@@ -6,7 +6,6 @@ using ObleFen.GameManager;
 using ObleFen.GameManager.Client;
 using ObleFen.GameManager.Mercenary;
 using ObleFen.GameManager.MercenariesActivities;
-using ObleFen.GameManager.Saber.Battle;
 
 public class BattleResult : UnityEngine.MonoBehaviour
 {

@@ -5,7 +5,7 @@ using ObleFen.GameManager;
 using ObleFen.GameData;
 using ObleFen.Utilities;
 using ObleFen.Utilities.Common;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 
 using ObleFen.ScriptTools.Battle;
 using ObleFen.Common;
@@ -600,8 +600,8 @@ public class BattleStage : MonoBehaviour
 		// chosen in the speed-up button's load callbacks, success or failure.
 		if(m_ControllBattleFlows == BattleFlows.Init)
 		{
-			m_TheCombatResult = m_isAssaultFirstAtk ? new MercenaryCombatResult(BATTLE_DEFINE.BattleType.ASSAULT, m_AssaultBox, BATTLE_DEFINE.BattleType.ENEMY, m_EnemyBox)
-													: new MercenaryCombatResult(BATTLE_DEFINE.BattleType.ENEMY, m_EnemyBox, BATTLE_DEFINE.BattleType.ASSAULT, m_AssaultBox);
+			m_TheCombatResult = m_isAssaultFirstAtk ? new MercenaryCombatResult(BATTLE_DEFINE.BattleType.Assault, m_AssaultBox, BATTLE_DEFINE.BattleType.Enemy, m_EnemyBox)
+													: new MercenaryCombatResult(BATTLE_DEFINE.BattleType.Enemy, m_EnemyBox, BATTLE_DEFINE.BattleType.Assault, m_AssaultBox);
 
 			DownLoadManage.LoadUI( this, 
 			                      TargetLayer.EMERGENCY, 
@@ -687,9 +687,9 @@ public class BattleStage : MonoBehaviour
 			// where it stands.
 			switch((int)m_TheCombatResult.currentAttacker.activeMercenaryUnitData.UnitType)
 			{
-				case (int)SQLUnit.ARMYTYPE.WARRIOR: 
-				case (int)SQLUnit.ARMYTYPE.HEAVY: 
-				case (int)SQLUnit.ARMYTYPE.LIGHT: 
+				case (int)SQLUnit.ARMYTYPE.SABER: 
+				case (int)SQLUnit.ARMYTYPE.LANCER: 
+				case (int)SQLUnit.ARMYTYPE.RIDER: 
 					m_ControllBattleFlows  |= BattleFlows.JUMP;
 					break;
 				default: m_ControllBattleFlows  |= BattleFlows.ATK;break;
@@ -726,7 +726,7 @@ public class BattleStage : MonoBehaviour
 			if(bSpeedUp == false)
 			{
 				LoadAnim(   theATKList,
-							m_TheCombatResult.currentAttacker.battleObject.AnimFolder,	SQLMercenary.AnimationType.ATTACK);
+							m_TheCombatResult.currentAttacker.battleObject.AnimFolder,	SQLMercenary.AnimationType.ATK);
 
 				LoadAtkAnim(  theATKList,
 							   m_TheCombatResult.currentAttacker.battleObject.AnimFolder);
@@ -779,9 +779,9 @@ public class BattleStage : MonoBehaviour
 		{
 			switch((int)m_TheCombatResult.currentAttacker.activeMercenaryUnitData.UnitType)
 			{
-				case (int)SQLUnit.ARMYTYPE.WARRIOR: 
-				case (int)SQLUnit.ARMYTYPE.HEAVY:
-				case (int)SQLUnit.ARMYTYPE.LIGHT: 
+				case (int)SQLUnit.ARMYTYPE.SABER: 
+				case (int)SQLUnit.ARMYTYPE.LANCER:
+				case (int)SQLUnit.ARMYTYPE.RIDER: 
 					// Melee attackers must finish the return jump first. If the defender was wiped
 					// out, ATKBACK never ran, so there is no jump to wait for.
 					if( bFinishJump == false && m_TheCombatResult.currentDefender.activeBox.leaderCount > 0)
@@ -811,9 +811,9 @@ public class BattleStage : MonoBehaviour
 				// A melee defender jumps across before striking back, just as the attacker did.
 				switch((int)m_TheCombatResult.currentDefender.activeMercenaryUnitData.UnitType)
 				{
-					case (int)SQLUnit.ARMYTYPE.WARRIOR: 
-					case (int)SQLUnit.ARMYTYPE.HEAVY: 
-					case (int)SQLUnit.ARMYTYPE.LIGHT: 
+					case (int)SQLUnit.ARMYTYPE.SABER: 
+					case (int)SQLUnit.ARMYTYPE.LANCER: 
+					case (int)SQLUnit.ARMYTYPE.RIDER: 
 						m_ControllBattleFlows |= BattleFlows.SQUELCHJUMP;
 						break;
 					default: m_ControllBattleFlows |= BattleFlows.SQUELCH;
@@ -841,9 +841,9 @@ public class BattleStage : MonoBehaviour
 		{
 			switch((int)m_TheCombatResult.currentDefender.activeMercenaryUnitData.UnitType)
 			{
-				case (int)SQLUnit.ARMYTYPE.WARRIOR: 
-				case (int)SQLUnit.ARMYTYPE.HEAVY: 
-				case (int)SQLUnit.ARMYTYPE.LIGHT: 
+				case (int)SQLUnit.ARMYTYPE.SABER: 
+				case (int)SQLUnit.ARMYTYPE.LANCER: 
+				case (int)SQLUnit.ARMYTYPE.RIDER: 
 					// Holds the counterattack until the defender's jump has landed.
 					if( bFinishJump == false && m_TheCombatResult.canDefenderSquelch == true)
 					{return;}
@@ -862,7 +862,7 @@ public class BattleStage : MonoBehaviour
 			if(bSpeedUp == false)
 			{
 				LoadAnim(   theSQUELCHList,
-						    m_TheCombatResult.currentDefender.battleObject.AnimFolder,	SQLMercenary.AnimationType.ATTACK);
+						    m_TheCombatResult.currentDefender.battleObject.AnimFolder,	SQLMercenary.AnimationType.ATK);
 
 				LoadAtkAnim( theSQUELCHList,
 						   	 m_TheCombatResult.currentDefender.battleObject.AnimFolder);
@@ -910,9 +910,9 @@ public class BattleStage : MonoBehaviour
 		{
 			switch((int)m_TheCombatResult.currentDefender.activeMercenaryUnitData.UnitType)
 			{
-				case (int)SQLUnit.ARMYTYPE.WARRIOR: 
-				case (int)SQLUnit.ARMYTYPE.HEAVY:
-				case (int)SQLUnit.ARMYTYPE.LIGHT: 
+				case (int)SQLUnit.ARMYTYPE.SABER: 
+				case (int)SQLUnit.ARMYTYPE.LANCER:
+				case (int)SQLUnit.ARMYTYPE.RIDER: 
 					// Waits for the defender's return jump. This is skipped when the attacker was
 					// wiped out, because SQUELCHBACK was not entered then.
 					if( bFinishJump == false && m_TheCombatResult.canDefenderSquelch == true 
@@ -1018,9 +1018,9 @@ public class BattleStage : MonoBehaviour
 
 		switch((int)m_TheCombatResult.currentAttacker.activeMercenaryUnitData.UnitType)
 		{
-			case (int)SQLUnit.ARMYTYPE.WARRIOR: 
-			case (int)SQLUnit.ARMYTYPE.HEAVY:
-			case (int)SQLUnit.ARMYTYPE.LIGHT: 
+			case (int)SQLUnit.ARMYTYPE.SABER: 
+			case (int)SQLUnit.ARMYTYPE.LANCER:
+			case (int)SQLUnit.ARMYTYPE.RIDER: 
 				// A melee attacker jumps back only if the defender survived. Otherwise it goes
 				// straight to the check.
 				if( m_TheCombatResult.currentDefender.activeBox.leaderCount > 0)
@@ -1049,9 +1049,9 @@ public class BattleStage : MonoBehaviour
 		{
 			switch((int)m_TheCombatResult.currentDefender.activeMercenaryUnitData.UnitType)
 			{
-				case (int)SQLUnit.ARMYTYPE.WARRIOR: 
-				case (int)SQLUnit.ARMYTYPE.HEAVY: 
-				case (int)SQLUnit.ARMYTYPE.LIGHT: 
+				case (int)SQLUnit.ARMYTYPE.SABER: 
+				case (int)SQLUnit.ARMYTYPE.LANCER: 
+				case (int)SQLUnit.ARMYTYPE.RIDER: 
 					if( m_TheCombatResult.currentAttacker.activeBox.leaderCount > 0 )
 					{m_ControllBattleFlows |= BattleFlows.SQUELCHBACK;}
 					else{m_ControllBattleFlows |= BattleFlows.SQUELCHCHECK;}
@@ -1079,13 +1079,13 @@ public class BattleStage : MonoBehaviour
 
 		switch(attackType)
 		{
-			case SQLUnit.ARMYTYPE.WARRIOR: 
-			case SQLUnit.ARMYTYPE.HEAVY:
-			case SQLUnit.ARMYTYPE.LIGHT: 
+			case SQLUnit.ARMYTYPE.SABER: 
+			case SQLUnit.ARMYTYPE.LANCER:
+			case SQLUnit.ARMYTYPE.RIDER: 
 				LoadDefAnim(                 defenderList, "HIT_SLASH"); 
 				break;
 			case SQLUnit.ARMYTYPE.ARCHER:   LoadDefAnim(                 defenderList, "HIT_SHOT"); break;
-			case SQLUnit.ARMYTYPE.MAGICIAN: LoadDefAnim(                 defenderList, "HIT_BURST");break;
+			case SQLUnit.ARMYTYPE.CASTER: LoadDefAnim(                 defenderList, "HIT_BURST");break;
 		}
 
 		yield break;
@@ -1362,7 +1362,7 @@ public class BattleStage : MonoBehaviour
 				                      {
 					assaultForceDetialUI           = UI.GetComponent<MercenaryForceDetialUI>();
 					assaultForceDetialUI.transform.parent    = this.transform;
-					assaultForceDetialUI.battleType = BATTLE_DEFINE.BattleType.ASSAULT;
+					assaultForceDetialUI.battleType = BATTLE_DEFINE.BattleType.Assault;
 					assaultForceDetialUI.targetUnitBox = m_AssaultBox;
 					FinishBattleStageFlows(BattleStageFlows.AssaultUIPrepare);
 				}); 
@@ -1382,7 +1382,7 @@ public class BattleStage : MonoBehaviour
 				                      {
 					enemyForceDetialUI           = UI.GetComponent<MercenaryForceDetialUI>();
 					enemyForceDetialUI.transform.parent    = this.transform;
-					enemyForceDetialUI.battleType = BATTLE_DEFINE.BattleType.ENEMY;
+					enemyForceDetialUI.battleType = BATTLE_DEFINE.BattleType.Enemy;
 					enemyForceDetialUI.targetUnitBox = m_EnemyBox;
 				FinishBattleStageFlows(BattleStageFlows.EnemyUIPrepare);}
 				); 
@@ -1585,7 +1585,7 @@ public class BattleStage : MonoBehaviour
 				
 				BattleOBJ.currentMercenaryActive = type;
 				
-				if(type == SQLMercenary.AnimationType.ATTACK)
+				if(type == SQLMercenary.AnimationType.ATK)
 				{
 					BattleOBJ.animationType = UIControllSpriteAnimation.AnimationType.Once;
 					BattleOBJ.animationFramesPerSecond = 7;

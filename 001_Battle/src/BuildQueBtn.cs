@@ -11,7 +11,7 @@ using ObleFen.GameManager.Client;
 using ObleFen.GameManager.Town;
 using ObleFen.GameManager.Build;
 using ObleFen.GameManager.Convenience;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameManager.User;
 using ObleFen.GameManager.GameRecord;
 

@@ -9,9 +9,9 @@ using ObleFen.GameManager.Town;
 using ObleFen.GameManager.GameRecord;
 using ObleFen.GameManager.User;
 using ObleFen.Utilities.Common;
-using ObleFen.Utilities.Zip;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using ObleFen.GameManager.Mercenary;
 
 public class BuildingActiveWND : MonoBehaviour
 {
@@ -153,7 +153,7 @@ public class BuildingActiveWND : MonoBehaviour
 			buildTimeLabel.text = string.Format (SQLString._STRINGDATA_.GetData (3104).pString, nextLevelData.needTime);
 
             // Captive buildings have no population row, so its labels are hidden and emptied.
-            if (nextLevelData.type != BuildType.Captive)
+            if (nextLevelData.type != BuildType.House)
             {
                     Unity3DTools.SetGameObjectActive(m_PeopleTitle, true);
                     Unity3DTools.SetGameObjectActive(m_PeopleCurrentLabel, true);
@@ -179,10 +179,10 @@ public class BuildingActiveWND : MonoBehaviour
 
             switch (nextLevelData.type)
             {
-                case BuildType.Food:
-                case BuildType.Wood:
-                case BuildType.Water:
-                case BuildType.Material:
+                case BuildType.Farmhouse:
+                case BuildType.Sawmill:
+                case BuildType.Well:
+                case BuildType.Mine:
                 {
                     Unity3DTools.SetGameObjectActive(m_EffectTitle, true);
                     Unity3DTools.SetGameObjectActive(m_EffectDescriptionLabel, false);
@@ -198,8 +198,8 @@ public class BuildingActiveWND : MonoBehaviour
 
                     break;
                 }
-                case BuildType.Captive:
-                case BuildType.TempleCapital:
+                case BuildType.House:
+                case BuildType.Castle:
                 {
                     Unity3DTools.SetGameObjectActive(m_EffectTitle, true);
                     Unity3DTools.SetGameObjectActive(m_EffectDescriptionLabel, false);
@@ -217,7 +217,7 @@ public class BuildingActiveWND : MonoBehaviour
 
                     break;
                 }
-                case BuildType.Gate:
+                case BuildType.Storehouse:
                 {
                     Unity3DTools.SetGameObjectActive(m_EffectTitle, true);
                     Unity3DTools.SetGameObjectActive(m_EffectDescriptionLabel, false);
@@ -235,11 +235,11 @@ public class BuildingActiveWND : MonoBehaviour
 
                     break;
                 }
-                case BuildType.WeaponFactory:
-                case BuildType.Stronghold:
-                case BuildType.Hospital:
-                case BuildType.Camp:
-                case BuildType.Armory:
+                case BuildType.Forging:
+                case BuildType.Military:
+                case BuildType.Repair:
+                case BuildType.Tent:
+                case BuildType.Market:
                 {
                     Unity3DTools.SetGameObjectActive(m_EffectTitle, true);
                     Unity3DTools.SetGameObjectActive(m_EffectDescriptionLabel, false);
@@ -312,7 +312,7 @@ public class BuildingActiveWND : MonoBehaviour
 			// The build time uses string 3105 here, while first construction uses 3104.
 			buildTimeLabel.text = string.Format (SQLString._STRINGDATA_.GetData (3105).pString, nextLevelData.needTime);
 
-            if (nextLevelData.type != BuildType.Captive)
+            if (nextLevelData.type != BuildType.House)
             {
                     Unity3DTools.SetGameObjectActive(m_PeopleTitle, true);
                     Unity3DTools.SetGameObjectActive(m_PeopleCurrentLabel, true);
@@ -337,10 +337,10 @@ public class BuildingActiveWND : MonoBehaviour
 
             switch (nextLevelData.type)
             {
-                case BuildType.Food:
-                case BuildType.Wood:
-                case BuildType.Water:
-                case BuildType.Material:
+                case BuildType.Farmhouse:
+                case BuildType.Sawmill:
+                case BuildType.Well:
+                case BuildType.Mine:
                 {
                     Unity3DTools.SetGameObjectActive(m_EffectTitle, true);
                     Unity3DTools.SetGameObjectActive(m_EffectDescriptionLabel, false);
@@ -356,8 +356,8 @@ public class BuildingActiveWND : MonoBehaviour
 
 					break;
                 }
-                case BuildType.Captive:
-                case BuildType.TempleCapital:
+                case BuildType.House:
+                case BuildType.Castle:
                 {
 					Unity3DTools.SetGameObjectActive(m_EffectTitle, true);
 					Unity3DTools.SetGameObjectActive(m_EffectDescriptionLabel, true);
@@ -373,7 +373,7 @@ public class BuildingActiveWND : MonoBehaviour
 
 					break;
                 }
-                case BuildType.Gate:
+                case BuildType.Storehouse:
                 {
 					Unity3DTools.SetGameObjectActive(m_EffectTitle, true);
 					Unity3DTools.SetGameObjectActive(m_EffectDescriptionLabel, true);
@@ -391,8 +391,8 @@ public class BuildingActiveWND : MonoBehaviour
 
 					break;
                 }
-                case BuildType.Stronghold:
-                case BuildType.WeaponFactory:
+                case BuildType.Military:
+                case BuildType.Forging:
                 {
 					Unity3DTools.SetGameObjectActive(m_EffectTitle, true);
 					Unity3DTools.SetGameObjectActive(m_EffectDescriptionLabel, true);
@@ -410,9 +410,9 @@ public class BuildingActiveWND : MonoBehaviour
 
 					break;
                 }
-                case BuildType.Hospital:
-                case BuildType.Camp:
-                case BuildType.Armory:
+                case BuildType.Repair:
+                case BuildType.Tent:
+                case BuildType.Market:
                 {
                     // For these types, a level-up shows only a formatted sentence using
                     // fPercentTime. The before/after row and its title are hidden.
@@ -565,7 +565,7 @@ public class BuildingActiveWND : MonoBehaviour
 			GameRecordsParams gameRecordParams = GData.Instance.GetParam<GameRecordsParams>();
 
 			// A missing GameRecordsParams counts as zero troops instead of throwing.
-			uint troopsCount = (uint)((gameRecordParams == null) ? 0 : gameRecordParams.getMilitaryCount(SQLUnit.ARMYTYPE.MILITARY, 0));
+			uint troopsCount = (uint)((gameRecordParams == null) ? 0 : gameRecordParams.getMilitaryCount(SQLUnit.ARMYTYPE.None, 0));
 
 			MercenariesActivitiesParams mercenariesActivitiesParams = GData.Instance.GetParam<MercenariesActivitiesParams>();
 
@@ -586,7 +586,7 @@ public class BuildingActiveWND : MonoBehaviour
 
             // Captive buildings skip the population check, the same way their population row is
             // hidden in the display.
-            if (curLevelData.type != BuildType.Captive)
+            if (curLevelData.type != BuildType.House)
             {
                 TownParams townParams = GData.Instance.GetParam<TownParams>();
 
@@ -665,13 +665,13 @@ public class BuildingActiveWND : MonoBehaviour
 
 		if (m_SelectedBuildingUnit != null && (buildingRecordUnit = m_SelectedBuildingUnit.recordBuildUnit) != null)
 		{
-			if (buildingRecordUnit.type != BuildType.Captive)
+			if (buildingRecordUnit.type != BuildType.House)
 			{
 				TownParams townParams = GData.Instance.GetParam<TownParams>();
 				TownUnit townUnit = townParams.GetDefaultTown();
 
 				GameRecordsParams gameRecordParams = GData.Instance.GetParam<GameRecordsParams>();
-				uint troopsCount = (uint)((gameRecordParams == null) ? 0 : gameRecordParams.getMilitaryCount(SQLUnit.ARMYTYPE.MILITARY, 0));
+				uint troopsCount = (uint)((gameRecordParams == null) ? 0 : gameRecordParams.getMilitaryCount(SQLUnit.ARMYTYPE.None, 0));
 
 				MercenariesActivitiesParams mercenariesActivitiesParams = GData.Instance.GetParam<MercenariesActivitiesParams>();
 

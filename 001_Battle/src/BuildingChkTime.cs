@@ -5,7 +5,7 @@ using ObleFen.GameManager.Build;
 using ObleFen.GameManager.Client;
 using ObleFen.GameManager.Town;
 using ObleFen.GameManager.GameRecord;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameManager;
 using ObleFen.GameManager.User;
 using ObleFen.Utilities.Common;

@@ -5,11 +5,8 @@ using ObleFen.GameData;
 using ObleFen.GameManager.Build;
 using ObleFen.GameManager.Town;
 using ObleFen.Utilities.Common;
-using ClientCommonUtils.DebugCenter;
 
-using _RANGE_ = ObleFen.Utilities.DataTypes.RANGE;
 using ObleFen.GameManager.User;
-using ObleFen.GameManager.Storys;
 using ObleFen.GameManager.Client;
 using ObleFen.GameManager.Post;
 

@@ -3,10 +3,8 @@ using UnityEngine;
 using ObleFen.Common.PURCHASE_DEFINE;
 using ObleFen.GameData;
 using ObleFen.GameManager;
-using ObleFen.GameManager.GLoader;
-using ObleFen.GameManager.Mathematics;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.Utilities.Common;
-using ObleFen.GameManager.Animation;
 using SQL_STRINGDATA_ = ObleFen.GameData.SQLString._STRINGDATA_;
 
 /*==============================================================================

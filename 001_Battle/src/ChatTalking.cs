@@ -2,7 +2,6 @@ using ObleFen.GameData;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Chat;
 using ObleFen.GameManager.Client;
-using ObleFen.GameManager.Tag;
 using ObleFen.Utilities.Common;
 using Newtonsoft.Json.Linq;
 using System;

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using ObleFen.GameManager;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameManager.GameRecord;
 /// <summary>
 /// 点击产生点击动画效果类

@@ -8,8 +8,6 @@ using ObleFen.GameData.SQLString;
 
 using ObleFen.GameManager;
 
-using ObleFen.GameManager.CollectCards;
-using ObleFen.GameManager.CollectableItems;
 
 public class CommonTooltip : MonoBehaviour
 {
@@ -34,6 +32,8 @@ public class CommonTooltip : MonoBehaviour
             UITooltip.ShowTextUnderObj(sTmpString);
         }
     }
+
+    static public CommonTooltip Create(GameObject receivedActive, string pMessage) { return Create(receivedActive, pMessage, true); }
 
     static public CommonTooltip Create(GameObject receivedActive, string pMessage, bool defaultlocation)
     {

@@ -4,28 +4,18 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using ObleFen.GameManager;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameManager.GameRecord;
 using ObleFen.GameManager.User;
 using ObleFen.GameManager.Town;
 using ObleFen.GameManager.Client;
 using ObleFen.GameManager.Mercenary;
-using ObleFen.GameManager.Items;
-using ObleFen.GameManager.Unit;
 using ObleFen.GameManager.MercenariesActivities;
-using ObleFen.GameManager.TownFacilities;
-using ObleFen.GameManager.Requests.Properties;
-using ObleFen.GameManager.Requests.Params;
-using ObleFen.GameManager.Local;
-using ObleFen.GameManager.Resource;
-using ObleFen.GameManager.DownLoad;
 
 using ObleFen.GameData;
 using ObleFen.GameData.SQLUnit;
 
 using ObleFen.Utilities.Common;
-using ObleFen.Utilities.Net;
-using ObleFen.Utilities.ExString;
 
 [AddComponentMenu(null)]
 public class ConscriptionDetail : MonoBehaviour
@@ -135,7 +125,7 @@ public class ConscriptionDetail : MonoBehaviour
             unitRank.text = m_UnitData.pUnitRank;
             unitName.text = m_UnitData.pName;
 
-            LoadAnim(m_UnitData.pPicPath, SQLMercenary.AnimationType.attack);
+            LoadAnim(m_UnitData.pPicPath, SQLMercenary.AnimationType.ATK);
         }
 
     }

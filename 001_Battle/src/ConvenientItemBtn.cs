@@ -4,10 +4,10 @@ using ObleFen.GameManager;
 using ObleFen.GameManager.GameRecord;
 
 using ObleFen.GameData;
-using ObleFen.GameData.DynValue;
 
 using ObleFen.Utilities;
 using ObleFen.Utilities.Common;
+using ObleFen.GameManager.Client;
 [AddComponentMenu("")]
 public class ConvenientItemBtn : StoreItemBase
 {

@@ -1,7 +1,7 @@
 using System;
 using ObleFen.GameData;
 using ObleFen.GameManager.Client;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using UnityEngine;
 
 public class CountdownTimers : MonoBehaviour {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using ObleFen.GameData;
 using ObleFen.GameData.SQLString;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.Utilities.Common;
 
 /// <summary>
@@ -77,11 +77,11 @@ public class CreateUser_Activity
 
     [SerializeField]
     [HideInInspector]
-    private NGUIPopupListEx m_DetailBirthDate;
+    private UIPopupListEXX m_DetailBirthDate;
 
     [SerializeField]
     [HideInInspector]
-    private NGUIPopupListEx m_DetailBirthMonth;
+    private UIPopupListEXX m_DetailBirthMonth;
 
     public UISprite activityTitle
     {
@@ -381,7 +381,7 @@ public class CreateUser_Activity
         }
     }
 
-    public NGUIPopupListEx detailBirthDate
+    public UIPopupListEXX detailBirthDate
     {
         get
         {
@@ -393,7 +393,7 @@ public class CreateUser_Activity
         }
     }
 
-    public NGUIPopupListEx detailBirthMonth
+    public UIPopupListEXX detailBirthMonth
     {
         get
         {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 
 /// <summary>
 /// A selectable card whose artwork loads when a sprite name is assigned.

@@ -6,7 +6,6 @@ using ObleFen.GameManager;
 using ObleFen.GameManager.Account;
 using ObleFen.GameManager.User;
 using ObleFen.GameManager.Client;
-using ObleFen.GameManager.Connect;
 using ObleFen.GameManager.Mercenary;
 using ObleFen.GameManager.MercenarySkills;
 using ObleFen.GameManager.MercenariesActivities;
@@ -25,7 +24,6 @@ using ObleFen.GameManager.Chat;
 using ObleFen.GameManager.UserBattle;
 using ObleFen.GameData;
 using ObleFen.Utilities;
-using ObleFen.Utilities.Extension;
 using ObleFen.Utilities.Common;
 
 
@@ -424,7 +422,7 @@ public class CreateUser_Mercenary : MonoBehaviour
 
     public void finishCall()
     {
-        GLoader.startBeforeLoadLevel(LevelFlows.GameStart, destroySelf);
+        GLoader.startBeforeLoadLevel(LevelFlows.MainTown, destroySelf);
     }
 
     /// <summary>

@@ -13,7 +13,7 @@ using ObleFen.GameManager.Client;
 using ObleFen.GameManager.Item;
 using ObleFen.GameManager.Mercenary;
 using ObleFen.GameManager.Post;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameManager.MercenarySkills;
 using ObleFen.GameManager.GameRecord;
 using ObleFen.GameManager.NewRequest;

@@ -1,11 +1,12 @@
 using ObleFen.GameManager;
 using ObleFen.GameManager.Account;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameManager.Post;
 using ObleFen.GameManager.User;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using ObleFen.GameManager.Item;
 
 
 public class EventVirtualItemHandler : MonoBehaviour {

@@ -82,7 +82,7 @@ public class Event_SPActive : MonoBehaviour
 		MercenariesManagerUI currentManagerUI = theBattleManager.currentMercenariesManager;
 		// Waits until the side is in the target-enemy phase, and again below until a unit is up to
 		// act; both loops run forever if that never happens.
-		while (currentManagerUI.mercenariesType != BattleType.TargetEnemy)
+		while (currentManagerUI.mercenariesType != BattleType.Enemy)
 			yield return null;
 		
 		RoundsManager theRoundsManager = currentManagerUI.roundsManager;
@@ -119,7 +119,7 @@ public class Event_SPActive : MonoBehaviour
 
 		BattleManager theBattleManager = findObject.GetComponent<BattleManager>();
 		MercenariesManagerUI currentManagerUI = theBattleManager.currentMercenariesManager;
-		while (currentManagerUI.mercenariesType != BattleType.TargetEnemy)
+		while (currentManagerUI.mercenariesType != BattleType.Enemy)
 			yield return null;
 		
 		RoundsManager theRoundsManager = currentManagerUI.roundsManager;

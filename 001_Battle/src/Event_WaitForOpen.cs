@@ -1,12 +1,10 @@
 using UnityEngine;
 using System.Collections;
 
-using ObleFen.UI;
 using ObleFen.GameData;
 using ObleFen.GameData.SQLEvent;
 using ObleFen.GameManager;
 using ObleFen.Utilities.Common;
-using ObleFen.Utilities.Encryption;
 
 [AddComponentMenu("ObleFen/Event/WaitForOpen")]
 public class Event_WaitForOpen : MonoBehaviour {

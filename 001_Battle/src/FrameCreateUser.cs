@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using ObleFen.UI;
 using ObleFen.GameData;
 using ObleFen.Utilities.Common;
 

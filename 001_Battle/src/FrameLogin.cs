@@ -480,7 +480,7 @@ public class FrameLogin : MonoBehaviour
 
         // Existing characters go to PERSIONALFLOW, and new accounts go to LOGININFO in
         // onCreateStart.
-        GLoader.startBeforeLoadLevel(LevelFlows.PERSIONALFLOW, null);
+        GLoader.startBeforeLoadLevel(LevelFlows.MainTown, null);
     }
 
     private void onCreateStart()
@@ -491,7 +491,7 @@ public class FrameLogin : MonoBehaviour
         OblefenSDKTools.FiveRocksAddFiveRocksHandlerMonoBehavior();
 
 
-        GLoader.startBeforeLoadLevel(LevelFlows.LOGININFO, null);
+        GLoader.startBeforeLoadLevel(LevelFlows.MainCreate, null);
     }
 
     /// <summary>

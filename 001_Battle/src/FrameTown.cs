@@ -6,17 +6,12 @@ using ObleFen.Utilities.Common;
 using ObleFen.Utilities;
 using ObleFen.InterfaceManager;
 using ObleFen.GameManager;
-using ObleFen.GameExtends;
-using ObleFen.GameExtends.Local;
 using ObleFen.GameData;
 using ObleFen.GameManager.Build;
 using ObleFen.GameManager.Town;
 using ObleFen.GameManager.Client;
-using ObleFen.GameManager.GLoader;
-using ObleFen.GameManager.InterfaceUnit;
-using ObleFen.GameManager.ResourceManage;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameManager.GameRecord;
-using ObleFen.GameManager.URPC;
 using ObleFen.GameManager.UserBattle;
 
 [AddComponentMenu("")]

@@ -4,7 +4,7 @@ using UnityEngine;
 using ObleFen.Utilities.Common;
 using ObleFen.GameData;
 using ObleFen.GameManager;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameManager.Friend;
 using ObleFen.GameManager.Client;
 using ObleFen.GameManager.Account;

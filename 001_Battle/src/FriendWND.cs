@@ -132,13 +132,13 @@ public partial class FriendWND : MonoBehaviour{
             Texture hIcon = _pIcon_.pIcon;
             if (hIcon != null)
             {
-                SoundManager.PlaySoundEffect(hIcon.name);
+                SoundManage.LoadSE(hIcon.name, gameObject, null);
             }
         }
 
 		StartCoroutine(DownLoadManage.CloseUISoundEffect(gameObject,() =>{
 			
-			GLoader.startBeforeLoadLevel(LevelFlows.CityBuildDetail);
+			GLoader.startBeforeLoadLevel(LevelFlows.MainTown);
 
 		}));
 	}

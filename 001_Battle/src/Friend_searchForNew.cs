@@ -1,9 +1,7 @@
 using ObleFen.GameData;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Client;
-using ObleFen.GameManager.ClientFlowThirdParty;
 using ObleFen.GameManager.Friend;
-using ObleFen.GameManager.Game;
 using ObleFen.GameManager.User;
 using ObleFen.Utilities.Common;
 using System.Collections.Generic;

@@ -4,13 +4,11 @@ using ObleFen.GameManager.UserBattle;
 using ObleFen.GameManager.Client;
 using Newtonsoft.Json;
 using ObleFen.Utilities.Common;
-using ObleFen.GameManager.GView.TableView;
 
 #region string_Seperator_StoreGame
 using ObleFen.GameManager.Purchase;
 using ObleFen.GameData;
 using ObleFen.GameManager;
-using EventCondition;
 using Newtonsoft.Json.Linq;
 #endregion
 
@@ -27,7 +25,7 @@ public class GameArmy :BaseFlow
     /// </summary>
     public override void initializeingVirtualFunction()
     {
-        SoundManage.LoadBGM(DownLoadManage.SoundPath.BGM_ARMY);
+        SoundManage.LoadBGM(DownLoadManage.SoundPath.map, null);
         if (interLudeObject != null)
         {
             this.FinishBaseFlows(BASEFLOWSTATUS.INITIALIZEING);

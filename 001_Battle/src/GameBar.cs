@@ -24,7 +24,7 @@ public class GameBar : BaseFlow
     /// </summary>
     public override void initializeingVirtualFunction()
     {
-        SoundManage.LoadBGM(DownLoadManage.SoundPath.BGM_RECRUIT);
+        SoundManage.LoadBGM(DownLoadManage.SoundPath.normal, null);
         if (interLudeObject != null)
         {
             this.FinishBaseFlows(BASEFLOWSTATUS.INITIALIZEING);

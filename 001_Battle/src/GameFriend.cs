@@ -14,7 +14,7 @@ public class GameFriend : BaseFlow
 	/// </summary>
 	public override void initializeingVirtualFunction()
 	{
-		SoundManage.LoadBGM(DownLoadManage.SoundPath.MainBGM, null);
+		SoundManage.LoadBGM(DownLoadManage.SoundPath.normal, null);
 
 		if (BaseFlow.interLudeObject != null){
 			FinishBaseFlows(BASEFLOWSTATUS.INITIALIZEING);

@@ -1,8 +1,7 @@
 using UnityEngine;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Client;
-using ObleFen.GameManager.GLoader;
-using MessageType = ObleFen.GameManager.GLoader.MessageType;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameManager.Guild;
 using ObleFen.Utilities.Common;
 using ObleFen.GameData;
@@ -15,7 +14,7 @@ public class GameGuild : BaseFlow
 
 	public override void initializeingVirtualFunction()
 	{
-		SoundManage.LoadBGM(DownLoadManage.SoundPath.MainBGM, null);
+		SoundManage.LoadBGM(DownLoadManage.SoundPath.normal, null);
 
 		if (BaseFlow.interLudeObject != null){
 			FinishBaseFlows(BASEFLOWSTATUS.INITIALIZEING);

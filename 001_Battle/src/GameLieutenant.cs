@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 using ObleFen.GameManager;
 using ObleFen.Utilities.Common;
 
@@ -8,7 +7,7 @@ public class GameLieutenant : BaseFlow
 {
 	public override void initializeingVirtualFunction()
 	{
-		SoundManage.LoadBGM(DownLoadManage.SoundPath.MainBGM, null);
+		SoundManage.LoadBGM(DownLoadManage.SoundPath.normal, null);
 
 		if (BaseFlow.interLudeObject != null){
 			FinishBaseFlows(BASEFLOWSTATUS.INITIALIZEING);

@@ -11,7 +11,7 @@ public class GamePost : BaseFlow
 
 	public override void initializeingVirtualFunction()
 	{
-		SoundManage.LoadBGM(DownLoadManage.SoundPath.MainBGM, null);
+		SoundManage.LoadBGM(DownLoadManage.SoundPath.normal, null);
 
 		if (BaseFlow.interLudeObject != null){
 			FinishBaseFlows(BASEFLOWSTATUS.INITIALIZEING);

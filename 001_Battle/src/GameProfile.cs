@@ -10,7 +10,7 @@ public class GameProfile : BaseFlow
 
 	public override void initializeingVirtualFunction()
 	{
-		SoundManage.LoadBGM(DownLoadManage.SoundPath.MainBGM, null);
+		SoundManage.LoadBGM(DownLoadManage.SoundPath.normal, null);
 
 		if (BaseFlow.interLudeObject != null){
 			FinishBaseFlows(BASEFLOWSTATUS.INITIALIZEING);

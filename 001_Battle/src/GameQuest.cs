@@ -1,14 +1,10 @@
 using UnityEngine;
-using UnityEngine.UI;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Client;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameData;
-using ObleFen.GameManager.Local;
 using ObleFen.Utilities.Common;
 using ObleFen.GameManager.GameRecord;
-using GameRequestType = ObleFen.GameManager.GLoader.RequestFlowManager.RequestType;
-using CLIENT_PARAM = ObleFen.GameManager.Client.ClientParams.CLIENT_PARAM;
 
 [AddComponentMenu("ObleFen/BaseFlow/GameQuest")]
 public class GameQuest : BaseFlow
@@ -16,7 +12,7 @@ public class GameQuest : BaseFlow
 	public const string TARGETFLODER = "QuestPrefab";
 	public override void initializeingVirtualFunction()
 	{
-		SoundManage.LoadBGM(DownLoadManage.SoundPath.MainBGM, null);
+		SoundManage.LoadBGM(DownLoadManage.SoundPath.normal, null);
 		if (BaseFlow.interLudeObject != null){
 			FinishBaseFlows(BASEFLOWSTATUS.INITIALIZEING);
 			return;

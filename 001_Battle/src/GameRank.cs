@@ -12,7 +12,7 @@ public class GameRank : BaseFlow
 	public static Ranking_Frame.MAINTYPE g_RecordLastRankPage = 0;
 	//---------------------------------------------------
 	public override void initializeingVirtualFunction(){
-		SoundManage.LoadBGM(DownLoadManage.SoundPath.MainBGM, null);
+		SoundManage.LoadBGM(DownLoadManage.SoundPath.normal, null);
 
 		if (BaseFlow.interLudeObject != null){
 			FinishBaseFlows(BASEFLOWSTATUS.INITIALIZEING);

@@ -1,13 +1,14 @@
 using UnityEngine;
 using ObleFen.GameManager;
 using ObleFen.Utilities.Common;
+using ObleFen.GameManager.Report;
 
 [AddComponentMenu("ObleFen/BaseFlow/GameReport")]
 public class GameReport : BaseFlow
 {
 	public const string TARGETFLODER = "Report";
 	public override void initializeingVirtualFunction(){
-		SoundManage.LoadBGM(DownLoadManage.SoundPath.MainBGM, null);
+		SoundManage.LoadBGM(DownLoadManage.SoundPath.normal, null);
 		if (BaseFlow.interLudeObject != null){
 			FinishBaseFlows(BASEFLOWSTATUS.INITIALIZEING);
 			return;

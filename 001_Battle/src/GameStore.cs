@@ -2,17 +2,11 @@ using UnityEngine;
 using ObleFen;
 using ObleFen.GameData;
 using ObleFen.GameManager;
-using ObleFen.GameManager.ConnectorPacket;
-using ObleFen.GameManager.Store;
 using ObleFen.GameManager.Mercenary;
 using ObleFen.GameManager.Purchase;
 using ObleFen.GameManager.User;
 using ObleFen.GameManager.GameActivityRecord;
-using ObleFen.Utilities.Configurator;
-using ObleFen.Utilities.Algorithm;
-using ObleFen.Utilities.Mathematics.Randomizer;
 using ObleFen.Utilities.Common;
-using ObleFen.Utilities.Common.File;
 
 //=----------------------------------------------------------------------------
 //                 遊戲流程：[商店]
@@ -32,7 +26,7 @@ public class GameStore : BaseFlow
 	public override void initializeingVirtualFunction()
 	{
 		// Load BGM
-		SoundManage.LoadBGM(DownLoadManage.SoundPath.BGM_Town, null);
+		SoundManage.LoadBGM(DownLoadManage.SoundPath.normal, null);
 
 		// 載入過場動畫
 		if (interLudeObject == null)

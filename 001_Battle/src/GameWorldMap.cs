@@ -3,11 +3,8 @@ using System.Text;
 using ObleFen;
 using ObleFen.GameData;
 using ObleFen.GameManager;
-using ObleFen.GameManager.ConnectorPacket;
 using ObleFen.GameManager.GameRecord;
-using ObleFen.Utilities.Common.File;
-using ObleFen.Utilities.Configurator;
-using ObleFen.GameManager.GUI;
+using ObleFen.Utilities.Common;
 
 //=----------------------------------------------------------------------------
 //                 遊戲流程：[世界版圖]
@@ -30,7 +27,7 @@ public class GameWorldMap : BaseFlow
 	public override void initializeingVirtualFunction()
 	{
 		// Load BGM
-		SoundManage.LoadBGM(DownLoadManage.SoundPath.BGM_WorldMap, null);
+		SoundManage.LoadBGM(DownLoadManage.SoundPath.map, null);
 		
 		// 載入過場動畫
 		if (interLudeObject == null)

@@ -2,17 +2,13 @@ using System.Collections;
 using UnityEngine;
 using ObleFen.GameManager;
 using ObleFen.Utilities.Common;
-using ObleFen.GameManager.GData;
+using static ObleFen.GameManager.GData;
 using ObleFen.GameData;
-using GDefine = ObleFen.GameManager.Define;
 using GClient = ObleFen.GameManager.Client;
 
-using Mercenary = ObleFen.GameManager.Mercenary;
+using ObleFen.GameManager.Mercenary;
 using GLoader = ObleFen.GameManager.GLoader;
-using GameRecord = ObleFen.GameManager.GameRecord;
-using GCharacterStatus = ObleFen.GameManager.Client.CharacterStatus;
 using GClientParams = ObleFen.GameManager.Client.ClientParams;
-using GServerParams = ObleFen.GameManager.Server.ServerParams;
 using GEnemyGarrison = ObleFen.GameManager.EnemyGarrison;
 
 using System;

@@ -206,7 +206,7 @@ public class GetMailWND : MonoBehaviour
         // The claim is keyed by item-get type MAIL, and the mail id is the parameter.
         parameter.Add(
             "getitemtype",
-            ((int)ItemGetType.MAIL).ToString());
+            ((int)ObleFen.Common.ITEM_DEFINE.getItemType.Mailbox).ToString());
 
         parameter.Add(
             "parameter",

@@ -6,7 +6,6 @@ using ObleFen.GameManager.Account;
 using ObleFen.GameManager.Client;
 
 using ObleFen.GameData;
-using ObleFen.GameData.DynValue;
 
 using ObleFen.Utilities;
 using ObleFen.Utilities.Common;

@@ -7,7 +7,7 @@ using ObleFen.GameManager.Client;
 using ObleFen.GameManager.Guild;
 using ObleFen.GameManager.User;
 using ObleFen.Utilities.Common;
-using FrameCreateUser;
+using static FrameCreateUser;
 
 /// <summary>
 /// Screen shown to a player with no guild: found a guild, ask to join one, or leave.
@@ -26,24 +26,24 @@ public class GuildCreate : MonoBehaviour
 	/// Static so it stays set across scene loads; set when the player jumps to the guild rankings,
 	/// so exit goes back to the game scene instead of the previous scene.
 	/// </summary>
-	static LevelFlows	g_NeedToReturn = LevelFlows.NONE;
+	static LevelFlows	g_NeedToReturn = LevelFlows.NoneScene;
 	
 	void onExitButtonClick (GameObject receivedActive)
 	{
 		// Every handler clears all three buttons first, so a second tap cannot start another
 		// dialog or request; buttonReset sets them again.
 		onButtonClick();
-		if(g_NeedToReturn == LevelFlows.NONE) {
+		if(g_NeedToReturn == LevelFlows.NoneScene) {
 			StartCoroutine(DownLoadManage.CloseUISoundEffect(this.gameObject, delegate() {
 				BaseFlow.BackToLastScenes();
 			}));
 		}
 		else {
 			StartCoroutine(DownLoadManage.CloseUISoundEffect(this.gameObject, delegate() {
-				GLoader.startBeforeLoadLevel(LevelFlows.GameScene, delegate() {
+				GLoader.startBeforeLoadLevel(LevelFlows.MainTown, delegate() {
 					// The flag is cleared only after the game scene has loaded, so a later exit
 					// goes back normally again.
-					g_NeedToReturn = LevelFlows.NONE;
+					g_NeedToReturn = LevelFlows.NoneScene;
 				});
 			}));
 		}
@@ -55,7 +55,7 @@ public class GuildCreate : MonoBehaviour
 		Message.Instance(this, Message.WindowsType.MessageCreat
 		                 , delegate () {
 			Message.currentExist.MessageLabel.text = _STRINGDATA_.GetData(11004).pString;
-		} , onConnectServer, buttonResetWithClick);
+		} , onConnectServer, buttonResetWithClick, null);
 	}
 	
 	
@@ -104,7 +104,7 @@ public class GuildCreate : MonoBehaviour
 		startLoatRankButton ();
 		Message.Instance (Listener_Join, Message.WindowsType.MessageCreat, delegate() {
 			Message.currentExist.MessageLabel.text = _STRINGDATA_.GetData(11004).pString;
-		}, onConfirmSendRequest, buttonResetWithClick);
+		}, onConfirmSendRequest, buttonResetWithClick, null);
 	}
 	
 	void onConfirmSendRequest (GameObject receivedActive)
@@ -161,8 +161,8 @@ public class GuildCreate : MonoBehaviour
 	void onRankScenesClick (GameObject receivedActive)
 	{
 		onButtonClick ();
-		g_NeedToReturn = LevelFlows.GameScene;
-		GLoader.startBeforeLoadLevel (LevelFlows.RankLoadingScene, delegate() {
+		g_NeedToReturn = LevelFlows.MainTown;
+		GLoader.startBeforeLoadLevel (LevelFlows.MainRank, delegate() {
 			// Makes the ranking scene open on the guild page.
 			GameRank.g_RecordLastRankPage = Ranking_Frame.MAINTYPE.Guild;
 		});

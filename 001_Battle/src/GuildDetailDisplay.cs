@@ -4,7 +4,7 @@ using ObleFen.GameManager;
 using ObleFen.GameManager.Guild;
 using ObleFen.GameManager.User;
 using ObleFen.Utilities.Common;
-using FrameCreateUser;
+using static FrameCreateUser;
 
 /// <summary>
 /// Guild screen with five tabs, shown after a guild is created or found.
@@ -97,10 +97,10 @@ public class GuildDetailDisplay : MonoBehaviour
 		m_bEventReceived = true;
 		
 		StartCoroutine(DownLoadManage.CloseUISoundEffect(this.gameObject,()=>{
-			LevelFlows getLevel = LevelFlows.GameScene;
+			LevelFlows getLevel = LevelFlows.MainTown;
 			// If the player came from the rankings, exit goes to the game scene rather than back
 			// to the rankings.
-			if(GLoader.g_LastSceneLevel != LevelFlows.RankLoadingScene) {
+			if(GLoader.g_LastSceneLevel != LevelFlows.MainRank) {
 				getLevel = GLoader.g_LastSceneLevel;
 			}
 			

@@ -3,7 +3,7 @@ using UnityEngine;
 
 using ObleFen.Utilities.Common;
 
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 
 [AddComponentMenu("ObleFen/Guild_Controll/Guild_Frame")]
 public class Guild_Frame : MonoBehaviour {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 using ObleFen.Utilities.Common;
 using ObleFen.GameData;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 
 [AddComponentMenu(null)]
 public class Guild_Member : MonoBehaviour {

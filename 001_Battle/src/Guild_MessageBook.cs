@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 
 using ObleFen.Utilities.Common;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameData;
 using ObleFen.GameManager.Guild;
 

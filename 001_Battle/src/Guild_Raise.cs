@@ -4,7 +4,6 @@ using System;
 using ObleFen.GameData;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Client;
-using ObleFen.GameManager.PVM;
 using ObleFen.GameManager.Guild;
 using ObleFen.Utilities.Common;
 

@@ -3,7 +3,6 @@ using System;
 using ObleFen.GameData;
 using ObleFen.GameData.SQLString;
 using ObleFen.GameManager.Client;
-using ObleFen.GameManager.GameItem;
 
 [AddComponentMenu("ObleFen/Store/ItemBtnInfo")]
 public class ItemBtnInfo : MonoBehaviour

@@ -8,7 +8,7 @@ using ObleFen.GameManager;
 using ObleFen.GameManager.User;
 using ObleFen.GameManager.Client;
 using ObleFen.GameManager.GameRecord;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameData.SQLLieutenantTalk;
 using ObleFen.GameData.SQLEvent;
 using System;

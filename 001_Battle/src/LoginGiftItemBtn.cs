@@ -4,7 +4,6 @@ using ObleFen.GameManager;
 using ObleFen.GameManager.Client;
 using ObleFen.GameManager.GameRecord;
 using ObleFen.Utilities.Common;
-using ObleFen.Resource;
 
 [AddComponentMenu(null)]
 public class LoginGiftItemBtn : MonoBehaviour

@@ -7,7 +7,6 @@ using ObleFen.GameManager.Post;
 using ObleFen.GameManager.Item;
 using ObleFen.GameManager.GameRecord;
 using ObleFen.GameManager.LoginGift;
-using ObleFen.UI.Lobby;
 
 [AddComponentMenu("")]
 public class LoginGiftWnd : MonoBehaviour

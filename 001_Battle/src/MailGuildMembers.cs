@@ -8,7 +8,6 @@ using ObleFen.Utilities.Common;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using User = ObleFen.GameManager.User;
 #region MailGuildMembers
 /// <summary>
 /// Guild member picker for a mail recipient. The chosen member's pUesrName goes to

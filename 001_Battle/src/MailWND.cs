@@ -48,7 +48,7 @@ public class MailWND : MonoBehaviour
         // cleared, so repeated clicks are ignored meanwhile.
         StartCoroutine(DownLoadManage.CloseUISoundEffect(gameObject, delegate
         {
-            GLoader.startBeforeLoadLevel(LevelFlows.CampaignsMain);
+            GLoader.startBeforeLoadLevel(LevelFlows.MainTown);
         }));
     }
 

@@ -2,9 +2,7 @@ using UnityEngine;
 using ObleFen;
 using ObleFen.GameData;
 using ObleFen.GameManager;
-using ObleFen.GameManager.File;
-using ObleFen.Utilities.Common.File;
-using ObleFen.Utilities.Mathematics.Randomizer;
+using ObleFen.Utilities.Common;
 
 //=----------------------------------------------------------------------------
 //                 遊戲流程：[程式進入點]
@@ -80,7 +78,7 @@ public class MainAwake : BaseFlow
 	public override void initializeingVirtualFunction()
 	{
 		// Load BGM
-		SoundManage.LoadBGM(DownLoadManage.SoundPath.BGM_Town,
+		SoundManage.LoadBGM(DownLoadManage.SoundPath.normal,
 		                    (receivedAudio)=> 
 		                    {
 			

@@ -2,9 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using ObleFen.GameManager;
-using ObleFen.GameManager.GDatabase;
 using ObleFen.GameManager.Town;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameManager.Mercenary;
 using ObleFen.GameManager.RequestManager;
 using ObleFen.GameManager.Client;

@@ -3,24 +3,14 @@ using System.Text;
 using UnityEngine;
 using Newtonsoft.Json;
 using ObleFen.GameManager;
-using ObleFen.GameManager.Card;
 using ObleFen.GameManager.User;
 using ObleFen.GameManager.Client;
-using ObleFen.GameScene;
 using ObleFen.GameManager.GameRecord;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameData;
-using ObleFen.GameManager.Army;
-using ObleFen.GameManager.GLanguages;
-using ObleFen.GameManager.GlobalData;
-using ObleFen.GameManager.Stages;
-using ObleFen.Script;
 using ObleFen.GameManager.Item;
 using ObleFen.GameManager.Friend;
-using ObleFen.GameManager.Ability;
-using ObleFen.GameManager.Skill;
 using ObleFen.GameManager.Post;
-using ObleFen.GameManager.ArmySale;
 using ObleFen.GameData.SQLEvent;
 
 [ExecuteInEditMode()]

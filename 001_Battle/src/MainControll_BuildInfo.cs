@@ -4,7 +4,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using ObleFen.Utilities.Common;
 using ObleFen.GameManager;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameManager.Build;
 using ObleFen.GameManager.GameRecord;
 using ObleFen.GameManager.User;
@@ -132,7 +132,7 @@ public class MainControll_BuildInfo : MonoBehaviour
 				};
 			}
 
-			Unity3DTools.SetGameObjectActive(brkORcancelBtn, (cBuildUnit.type != BuildType.USELESS));
+			Unity3DTools.SetGameObjectActive(brkORcancelBtn, (cBuildUnit.type != BuildType.Castle));
 			if (Unity3DTools.IsGameObjectActiveInHierarchy(brkORcancelBtn))
 			{
 				UISprite brkBtnSprite = brkORcancelBtn.GetComponentInChildren<UISprite>();
@@ -448,28 +448,28 @@ public class MainControll_BuildInfo : MonoBehaviour
 			// build function in xml.
 			switch (cBuildingData.type)
 			{
-				case BuildType.STORE_ENERGY: /// 2
-				case BuildType.STORE_MONEY: /// 3
-				case BuildType.STORE_OIL:	/// 4
-				case BuildType.STORE_METALL: /// 5
+				case BuildType.Farmhouse: /// 2
+				case BuildType.Well: /// 3
+				case BuildType.Sawmill:	/// 4
+				case BuildType.Mine: /// 5
 					buildFunction.text = cBuildingData.pParameter + " : " + cBuildingData.uEffect.ToString();
 					break;
-				case BuildType.PRODUCE_ENERGY: /// 6
-				case BuildType.PRODUCE_MONEY: /// 7
+				case BuildType.House: /// 6
+				case BuildType.Storehouse: /// 7
 					buildFunction.text = cBuildingData.pParameter + " : " + cBuildingData.nPercentageValue.ToString();
 					break;
-				case BuildType.RESOURCE_UIF:	/// 9
+				case BuildType.Market:	/// 9
 					buildFunction.text = cBuildingData.pParameter + " : " + cBuildingData.fPercentage.ToString("P0");
 					break;
-				case BuildType.INCREASE_BATTLE_ARMORED:	/// 8
-				case BuildType.INCREASE_BATTLE_AIR:	///	11
-				case BuildType.INCREASE_BATTLE_SHIP: /// 12
+				case BuildType.Military:	/// 8
+				case BuildType.Tent:	///	11
+				case BuildType.Forging: /// 12
 					// For the three battle-boost types the labeled parameter is not used; one
 					// formatted string shows fPercentTime instead.
 					buildFunction.text = string.Format(SQLString._STRINGDATA_.GetString((uint)3336), cBuildingData.fPercentTime);
 					break;
-				case BuildType.STORE_UTIL_ENERGY: ///	10
-				case BuildType.CHANGE_BATTLE_SHIP:	///	13
+				case BuildType.Arena: ///	10
+				case BuildType.Repair:	///	13
 					// Here fPercentage is divided by 100 before "P0" multiplies by 100 again; for
 					// example 25 shows as "25 %", while RESOURCE_UIF with 0.25 shows the same
 					// text.
@@ -502,11 +502,11 @@ public class MainControll_BuildInfo : MonoBehaviour
 				// OCCUPY to air. While that research runs, the building can be neither upgraded
 				// nor demolished.
 				if (((cUnit.technologytype == TECHNOLOGYTYPE.MERC) &&
-				     (m_BuildingUnit.recordBuildUnit.type == BuildType.INCREASE_BATTLE_SHIP)) ||
+				     (m_BuildingUnit.recordBuildUnit.type == BuildType.Forging)) ||
 				    ((cUnit.technologytype == TECHNOLOGYTYPE.UNIT) &&
-					(m_BuildingUnit.recordBuildUnit.type == BuildType.INCREASE_BATTLE_ARMORED)) ||
+					(m_BuildingUnit.recordBuildUnit.type == BuildType.Military)) ||
 					(cUnit.technologytype == TECHNOLOGYTYPE.OCCUPY) &&
-                        (m_BuildingUnit.recordBuildUnit.type == BuildType.INCREASE_BATTLE_AIR))
+                        (m_BuildingUnit.recordBuildUnit.type == BuildType.Tent))
 				{
 
 					TimeSpan costTime	= cUnit.EndTime - ClientParams.NOWSERVERUTCTIME;
@@ -562,11 +562,11 @@ public class MainControll_BuildInfo : MonoBehaviour
 					continue;
 				
 				if (((cUnit.technologytype == TECHNOLOGYTYPE.MERC) &&
-					(m_BuildingUnit.recordBuildUnit.type == BuildType.INCREASE_BATTLE_SHIP)) ||
+					(m_BuildingUnit.recordBuildUnit.type == BuildType.Forging)) ||
 					((cUnit.technologytype == TECHNOLOGYTYPE.UNIT) &&
-					(m_BuildingUnit.recordBuildUnit.type == BuildType.INCREASE_BATTLE_ARMORED)) ||
+					(m_BuildingUnit.recordBuildUnit.type == BuildType.Military)) ||
 					(cUnit.technologytype == TECHNOLOGYTYPE.OCCUPY) &&
-					(m_BuildingUnit.recordBuildUnit.type == BuildType.INCREASE_BATTLE_AIR))
+					(m_BuildingUnit.recordBuildUnit.type == BuildType.Tent))
 				{
 					
 					TimeSpan costTime	= cUnit.EndTime - ClientParams.NOWSERVERUTCTIME;

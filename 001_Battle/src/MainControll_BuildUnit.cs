@@ -1,21 +1,15 @@
 using UnityEngine;
 
 using System;
-using Net_ObleFen.ServerData;
 
 using ObleFen.GameData;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Build;
-using ObleFen.GameManager.Colosseum;
 using ObleFen.InterfaceManager;
 using ObleFen.GameManager.GameRecord;
-using ObleFen.MapNavigate;
-using ObleFen.GameManager.PVP;
 using ObleFen.Utilities.Common;
 
 using GData = ObleFen.GameManager.GData;
-using MGE = ObleFen.GameManager.GameManageEnum;
-using MGF = ObleFen.GameManager.GameManageFunctions;
 
 /// <summary>
 /// 建物建設在庫単位
@@ -33,7 +27,7 @@ public class MainControll_BuildUnit : MonoBehaviour {
     [HideInInspector]
     private BuildingUnit m_RecordCaller = null;
     [HideInInspector]
-    private BuildType m_CurrentType = BuildType.EMPTY;
+    private BuildType m_CurrentType = BuildType.None;
 
     /// <summary>
     /// 背景 

@@ -1,19 +1,14 @@
 using UnityEngine;
 
-using Net_ObleFen.ServerData;
 
 using ObleFen.GameData;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Build;
-using ObleFen.GameManager.PVP;
 using ObleFen.InterfaceManager;
 using ObleFen.GameManager.GameRecord;
-using ObleFen.MapNavigate;
 using ObleFen.Utilities.Common;
 
 using GData = ObleFen.GameManager.GData;
-using MGE = ObleFen.GameManager.GameManageEnum;
-using MGF = ObleFen.GameManager.GameManageFunctions;
 
 /// <summary>
 /// メインコントロール：建物
@@ -140,7 +135,7 @@ public partial class MainControll_Building : MonoBehaviour {
     private void onBuildUnitClick( GameObject receivedActive ) {
         var tBuildUnit = receivedActive.GetComponent<MainControll_BuildUnit>();
         // EMPTY entries do nothing.
-        if ( tBuildUnit.currentType == BuildType.EMPTY ) return;
+        if ( tBuildUnit.currentType == BuildType.None ) return;
         // With no caller (already consumed by an earlier click), the menu is fully closed instead
         // of opened a second time.
         if ( this.m_CurrentCaller == null ) {
@@ -172,7 +167,7 @@ public partial class MainControll_Building : MonoBehaviour {
         townFrame.backgroundListener.onClick = null;
         const bool isLockFrame = true;
         // Loads with the frame locked; the caller is handed to the window once it arrives.
-        DownLoadManage.LoadUI( this, isLockFrame, GLoader.TargetLayer.Shining, typeof( BuildingActiveWND ).Name, this.onBuildingActiveWNDLoadFinish );
+        DownLoadManage.LoadUI( this, isLockFrame, GLoader.TargetLayer.Shining, typeof( BuildingActiveWND ).Name, this.onBuildingActiveWNDLoadFinish, null );
     }
     /// <summary>
     /// 建設情報ウインドウが読み込み終了

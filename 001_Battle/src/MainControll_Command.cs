@@ -3,22 +3,17 @@ using System.Collections;
 using System.Collections.Generic;
 
 using System;
-using Net_ObleFen.ServerData;
 
 using ObleFen.GameData;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Account;
 using ObleFen.GameManager.Build;
-using ObleFen.GameManager.Colosseum;
 using ObleFen.GameManager.GameRecord;
-using ObleFen.GameManager.PVP;
 using ObleFen.GameManager.User;
 using ObleFen.InterfaceManager;
 using ObleFen.Utilities.Common;
 
 using GData = ObleFen.GameManager.GData;
-using MGE = ObleFen.GameManager.GameManageEnum;
-using MGF = ObleFen.GameManager.GameManageFunctions;
 
 /// <summary>
 /// メインコントロール：コマンド
@@ -169,7 +164,7 @@ public partial class MainControll_Command : MonoBehaviour {
         m_LieutenantImageButton.hoverSprite = TIMAGEBUTTONPRESS;
         m_LieutenantImageButton.pressedSprite = TIMAGEBUTTONPRESS;
 
-        var displayForNewMask = MainControll_MenuUnit.isButtonDisplayForNewMask( MenuButton.LIEUTENANT );
+        var displayForNewMask = MainControll_MenuUnit.isButtonDisplayForNewMask( MenuButton.MainLieutenant );
         // Creates the marker only if missing and removes it once no longer wanted, so repeated
         // loads never stack markers.
         if ( displayForNewMask && this.m_LieutenantNewMask == null ) {
@@ -183,7 +178,7 @@ public partial class MainControll_Command : MonoBehaviour {
     /// </summary>
     /// <param name="receivedActive">受け取ったオブジェクトのアクティブ</param>
     private void onMenuButtonAtlasLoadFinish( GameObject receivedActive ) {
-        var newLabelObject = new GameObject( Enum.GetName( typeof( MenuButton ), MenuButton.LIEUTENANT ) + "_New", new System.Type[] { typeof( UISprite ) } );
+        var newLabelObject = new GameObject( Enum.GetName( typeof( MenuButton ), MenuButton.MainLieutenant ) + "_New", new System.Type[] { typeof( UISprite ) } );
         newLabelObject.transform.parent = this.m_LieutenantImageButton.transform;
         // z of -1 places the marker in front of the button.
         newLabelObject.transform.localPosition = new Vector3( 0.0f, 0.0f, -1.0f );
@@ -203,12 +198,12 @@ public partial class MainControll_Command : MonoBehaviour {
         // scene.
         this.StartCoroutine( this.ClickButtonSoundFunc(
             () => {
-                if ( GLoader.isSceneProcessDone && GLoader.g_CurrentSceneLevel != LevelFlows.LIEUTENANT ) {
+                if ( GLoader.isSceneProcessDone && GLoader.g_CurrentSceneLevel != LevelFlows.MainLieutenant ) {
                     Unity3DTools.DestroyGameObject( SystemWND.self );
                     Unity3DTools.DestroyGameObject( VirtualTreasureWnd.self );
                     MainControll_Frame.setStatus( MainControll_Frame.STATUS.DISAPPEAR );
-                    MainControll_MenuUnit.onButtonClickCheckForNew( MenuButton.LIEUTENANT );
-                    GLoader.startBeforeLoadLevel( LevelFlows.LIEUTENANT );
+                    MainControll_MenuUnit.onButtonClickCheckForNew( MenuButton.MainLieutenant );
+                    GLoader.startBeforeLoadLevel( LevelFlows.MainLieutenant );
                 }
             }, receivedActive ) );
     }

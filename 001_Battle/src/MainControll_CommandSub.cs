@@ -5,6 +5,7 @@ using ObleFen.GameManager;
 using ObleFen.GameManager.GameRecord;
 
 using GData = ObleFen.GameManager.GData;
+using ObleFen.Utilities.Common;
 
 /// <summary>
 /// メインコントロール：コマンドサブ

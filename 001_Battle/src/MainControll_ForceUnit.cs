@@ -1,12 +1,9 @@
 #region
 
 using ObleFen.GameManager;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameManager.Mercenary;
-using ObleFen.GameManager.Mil;
 using ObleFen.Utilities.Common;
-using ObleFen.Utilities.InfoCenter;
-using ObleFen.Utilities.XML;
 using UnityEngine;
 using Convert = System.Convert;
 

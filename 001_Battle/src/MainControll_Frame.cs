@@ -3,7 +3,7 @@
 using System;
 using System.Collections;
 using ObleFen.GameData.SQLEvent;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.Utilities.Common;
 using UnityEngine;
 

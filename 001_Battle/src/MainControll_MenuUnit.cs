@@ -4,7 +4,6 @@ using System;
 using ObleFen.GameManager;
 using ObleFen.Utilities;
 using ObleFen.Utilities.Common;
-using ObleFen.GameManager.MainControll;
 using ObleFen.GameManager.Town;
 using ObleFen.GameManager.User;
 using ObleFen.GameManager.Guild;
@@ -13,10 +12,8 @@ using ObleFen.GameManager.GameRecord;
 using ObleFen.GameData;
 using ObleFen.GameData.SQLString;
 using ObleFen.GameManager.Build;
-using ObleFen.GameManager.BattlePractice;
 using ObleFen.GameManager.NewRequest;
 using System.Collections.Generic;
-using ObleFen.GameManager.SocialGame;
 using ObleFen.GameManager.Quest;
 using ObleFen.GameData.SQLQuest;
 using ObleFen.GameData.SQLLieutenantTalk;
@@ -85,8 +82,8 @@ public class MainControll_MenuUnit : MonoBehaviour
 	/// </summary>
 	void FixedUpdate()
 	{
-		if((m_CurrentType!=MenuButton.WorldMapView && m_CurrentType != MenuButton.VirtualTreasure) || !m_NeedFixedUpdate || m_CurrentType == MenuButton.VirtualTreasure && m_BackGround.color == Color.white) return;
-		if(m_CurrentType == MenuButton.WorldMapView)
+		if((m_CurrentType!=MenuButton.MainWorldBattle && m_CurrentType != MenuButton.Serial) || !m_NeedFixedUpdate || m_CurrentType == MenuButton.Serial && m_BackGround.color == Color.white) return;
+		if(m_CurrentType == MenuButton.MainWorldBattle)
 		{
 			// The world map is open from its start time inclusive to its close time exclusive,
 			// compared in server UTC ticks.
@@ -103,7 +100,7 @@ public class MainControll_MenuUnit : MonoBehaviour
 				m_BackGround.color = Color.white;
 			}
 		}
-		else if(m_CurrentType == MenuButton.VirtualTreasure)
+		else if(m_CurrentType == MenuButton.Serial)
 		{
 			var questsParams = GData.Instance.GetParam<QuestsParams>();
 			if(questsParams.IsAllowToInputSerialCode())
@@ -154,7 +151,7 @@ public class MainControll_MenuUnit : MonoBehaviour
 				var gameRecordsParams = GData.Instance.GetParam<GameRecordParams>();
 				LieutenantTalkWND.startlieutenantTalk(LieutenantTalkType.TalkManage, userParams, gameRecordsParams, ClientParams.NOWSERVERUTCTIME, false);
 				break;
-			case MenuButton.VirtualTreasure:
+			case MenuButton.Serial:
 				var quests1 = GData.Instance.GetParam<QuestsParams>();
 				// Quest 53 supplies the name put into the "not yet available" message.
 				var questData = _QUESTDATA_.GetData(53U);
@@ -164,11 +161,11 @@ public class MainControll_MenuUnit : MonoBehaviour
 					return;
 				}
 				onButtonClickCheckForNew(m_CurrentType);
-				DownLoadManage.LoadUI(this,GLoader.TargetLayer.Command_Content,"VirtualTreasureWnd",typeof(VirtualTreasureWnd).Name);
+				DownLoadManage.LoadUI(this,GLoader.TargetLayer.Command_Content,"VirtualTreasureWnd",typeof(VirtualTreasureWnd).Name, null);
 				MainControll_Frame.setStatus(MainControll_Frame.STATUS.DISAPPEAR);
 				break;
-			case MenuButton.ConversionCode:
-				DownLoadManage.LoadUI(this,GLoader.TargetLayer.Command_Content,"InviteCodeWnd",typeof(InviteCodeWnd).Name);
+			case MenuButton.InviteCode:
+				DownLoadManage.LoadUI(this,GLoader.TargetLayer.Command_Content,"InviteCodeWnd",typeof(InviteCodeWnd).Name, null);
 				MainControll_Frame.setStatus(MainControll_Frame.STATUS.DISAPPEAR);
 				break;
 			case MenuButton.CashCharge:
@@ -222,25 +219,25 @@ public class MainControll_MenuUnit : MonoBehaviour
 				break;
 			case MenuButton.System:
 				onButtonClickCheckForNew(m_CurrentType);
-				DownLoadManage.LoadUI(this,GLoader.TargetLayer.Command_Content,"System",typeof(SystemWND).Name);
+				DownLoadManage.LoadUI(this,GLoader.TargetLayer.Command_Content,"System",typeof(SystemWND).Name, null);
 				MainControll_Frame.setStatus(MainControll_Frame.STATUS.DISAPPEAR);
 				break;
 			case MenuButton.BattlePractice:
-			case MenuButton.Battle:
-			case MenuButton.Guild:
-			case MenuButton.WorldMapView:
+			case MenuButton.MainArmy:
+			case MenuButton.MainGuild:
+			case MenuButton.MainWorldBattle:
 			case MenuButton.Story:
 			case MenuButton.GuildSkillPoint:
 			case MenuButton.Talent:
 			case MenuButton.Weapon:
-			case MenuButton.Ranking:
+			case MenuButton.MainRank:
 			case MenuButton.Mission:
 			case MenuButton.KingAndWife:
-			case MenuButton.Quest:
+			case MenuButton.MainQuest:
 			{
 				// Opening the world map is checked again at click time, because the colour may lag
 				// behind the open window by up to one physics step.
-				if(m_CurrentType == MenuButton.WorldMapView)
+				if(m_CurrentType == MenuButton.MainWorldBattle)
 				{
 					if(RequestFlowManager.WorldMapStartTime.Ticks > ClientParams.NOWSERVERUTCTIME.Ticks || RequestFlowManager.WorldMapCloseTime.Ticks <= ClientParams.NOWSERVERUTCTIME.Ticks)
 					{
@@ -248,22 +245,22 @@ public class MainControll_MenuUnit : MonoBehaviour
 						return;
 					}
 				}
-				if(m_CurrentType == MenuButton.Quest)
+				if(m_CurrentType == MenuButton.MainQuest)
 				{
 					QuestSimpleTipWnd.CurrentQuestDataID = 0;
 				}
 				// Tells the world map scene whether it was entered from this menu. Every other
 				// scene switch here resets it to false.
-				WorldMapManager.bFromMenuUnit = m_CurrentType == MenuButton.WorldMapView;
+				WorldMapManager.bFromMenuUnit = m_CurrentType == MenuButton.MainWorldBattle;
 				onButtonClickCheckForNew(m_CurrentType);
 				GLoader.startBeforeLoadLevel(m_CurrentType.ToString());
 				MainControll_Frame.setStatus(MainControll_Frame.STATUS.DISAPPEAR);
 				break;
 			}
-			case MenuButton.OpenButton:
+			case MenuButton.CommandSub:
 				onFinishShowCommandSubActive();
 				break;
-			case MenuButton.Return:
+			case MenuButton.Command:
 				onFinishShowCommandActive();
 				break;
 		}
@@ -313,7 +310,7 @@ public class MainControll_MenuUnit : MonoBehaviour
 		{
 			case MenuButton.BattlePractice:
 				return false;
-			case MenuButton.Guild:
+			case MenuButton.MainGuild:
 			case MenuButton.Story:
 			case MenuButton.GuildSkillPoint:
 			case MenuButton.Talent:
@@ -322,9 +319,9 @@ public class MainControll_MenuUnit : MonoBehaviour
 			case MenuButton.KingAndWife:
 				return newRequest!=null && newRequest.updateTime>recordTime;
 			case MenuButton.None:
-			case MenuButton.Battle:
-			case MenuButton.Quest:
-			case MenuButton.ConversionCode:
+			case MenuButton.MainArmy:
+			case MenuButton.MainQuest:
+			case MenuButton.InviteCode:
 			case MenuButton.MonthlyPayment:
 			case MenuButton.LieutenantFirstTalk:
 			default:
@@ -348,7 +345,7 @@ public class MainControll_MenuUnit : MonoBehaviour
 			m_BackGround.spriteName = targetTypeStr;
 			m_BackGround.MakePixelPerfect();
 			// Sets the first colour right away, then enables the polling in FixedUpdate.
-			if(m_CurrentType == MenuButton.WorldMapView)
+			if(m_CurrentType == MenuButton.MainWorldBattle)
 			{
 				if(RequestFlowManager.WorldMapStartTime.Ticks > ClientParams.NOWSERVERUTCTIME.Ticks || RequestFlowManager.WorldMapCloseTime.Ticks <= ClientParams.NOWSERVERUTCTIME.Ticks)
 				{
@@ -360,7 +357,7 @@ public class MainControll_MenuUnit : MonoBehaviour
 				}
 				m_NeedFixedUpdate = true;
 			}
-			if(m_CurrentType == MenuButton.VirtualTreasure)
+			if(m_CurrentType == MenuButton.Serial)
 			{
 				if(quests.IsAllowToInputSerialCode())
 				{

@@ -5,7 +5,6 @@ using ObleFen.GameManager.GameRecord;
 using ObleFen.GameManager.Item;
 using ObleFen.GameManager.Mercenary;
 using ObleFen.Utilities.Common;
-using ObleFen.Utilities.Extension;
 using System;
 using System.Collections.Generic;
 using System.Linq;

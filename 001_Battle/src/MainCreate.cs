@@ -4,14 +4,8 @@ using System.Collections.Generic;
 using ObleFen;
 using ObleFen.GameData;
 using ObleFen.GameManager;
-using ObleFen.GameManager.ConnectorPacket;
-using ObleFen.GameManager.Record;
-using ObleFen.GameManager.File;
 using ObleFen.GameManager.User;
-using ObleFen.Utilities.Algorithm;
-using ObleFen.Utilities.Configurator;
 using ObleFen.Utilities.Common;
-using ObleFen.Utilities.Common.File;
 
 //=----------------------------------------------------------------------------
 //                 遊戲主流程：[創建玩家]
@@ -25,7 +19,7 @@ public class MainCreate : BaseFlow
 	public override void initializeingVirtualFunction()
 	{
 		// Load BGM
-		SoundManage.LoadBGM(DownLoadManage.SoundPath.BGM_Town, null);
+		SoundManage.LoadBGM(DownLoadManage.SoundPath.normal, null);
 
 		// 載入過場動畫
 		if (interLudeObject != null)

@@ -7,8 +7,6 @@ using ObleFen.GameData;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Client;
 using ObleFen.GameManager.Mercenary;
-using ObleFen.Utilities.Common.File;
-using ObleFen.Utilities.Configurator;
 
 //=----------------------------------------------------------------------------
 //                 遊戲流程：[佣兵]
@@ -38,7 +36,7 @@ public class MainMercenary : BaseFlow
 	public override void initializeingVirtualFunction()
 	{
 		// Load BGM
-		SoundManage.LoadBGM(DownLoadManage.SoundPath.BGM_Town, null);
+		SoundManage.LoadBGM(DownLoadManage.SoundPath.normal, null);
 
 		// 載入過場動畫
 		if (interLudeObject != null)

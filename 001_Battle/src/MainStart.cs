@@ -2,13 +2,8 @@ using UnityEngine;
 using ObleFen;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Client;
-using ObleFen.GameManager.ConnectorPacket;
 using ObleFen.Utilities.Common;
-using ObleFen.GameManager.File;
 using ObleFen.GameManager.User;
-using ObleFen.Utilities.Configurator;
-using ObleFen.Utilities.Algorithm;
-using ObleFen.Utilities.Common.File;
 using ObleFen.GameData;
 
 //=----------------------------------------------------------------------------
@@ -48,7 +43,7 @@ public class MainStart : BaseFlow
 	public override void initializeingVirtualFunction()
 	{
 		// Load BGM
-		SoundManage.LoadBGM(DownLoadManage.SoundPath.BGM_Town, null);
+		SoundManage.LoadBGM(DownLoadManage.SoundPath.normal, null);
 
 		// 載入過場動畫
 		if (interLudeObject == null)

@@ -2,13 +2,11 @@ using UnityEngine;
 using System;
 using ObleFen;
 using ObleFen.Utilities.Common;
-using ObleFen.Utilities.Configurator;
 using ObleFen.GameData;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Quest;
 using ObleFen.GameManager.GameRecord;
 using ObleFen.GameManager.User;
-using ObleFen.GameManager.GUI;
 
 //=----------------------------------------------------------------------------
 //    				遊戲主流程：[城鎮]
@@ -29,7 +27,7 @@ public class MainTown : BaseFlow
 	public override void initializeingVirtualFunction()
 	{
 		// Load BGM
-		SoundManage.LoadBGM(DownLoadManage.SoundPath.BGM_Town, null);
+		SoundManage.LoadBGM(DownLoadManage.SoundPath.normal, null);
 
 		// 載入過場動畫
 		if (interLudeObject == null)
@@ -77,7 +75,7 @@ public class MainTown : BaseFlow
 			GLoader.TargetLayer.Base,
 			MAPBACKGROUNDNAME,
 			receivedActive,
-			onBackgroundLoadFinish);
+			onBackgroundLoadFinish, null);
 	}
 	
 	private void onBackgroundLoadFinish(GameObject receivedActive)

@@ -1,7 +1,7 @@
 using UnityEngine;
 using ObleFen.GameManager;
 using ObleFen.GameData;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameManager.Build;
 using ObleFen.GameManager.Town;
 using ObleFen.Utilities.Common;

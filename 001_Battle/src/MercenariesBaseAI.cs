@@ -6,10 +6,7 @@ using ObleFen.GameManager.GameRecord;
 using ObleFen.GameManager;
 using ObleFen.GameData;
 using ObleFen.Utilities.Common;
-using ObleFen.Utilities.Extension;
-using ObleFen.GameManager.LileCommand;
 using ObleFen.GameManager.Mercenary;
-using ObleFen.GameManager.Unit;
 
 [RequireComponent(typeof(BattleManager))]
 [AddComponentMenu("")]

@@ -5,10 +5,9 @@ using ObleFen.Utilities.Common;
 using ObleFen.GameData;
 using ObleFen.GameManager;
 
-using ServerJson.Multiple.FrameTown;
-using ServerJson.Multiple.WorldMap;
 
 using MercenaryState = ObleFen.GameManager.MercenariesActivities.MERCENARYSTATE;
+using ObleFen.GameManager.User;
 
 [AddComponentMenu(null)]
 public class MercenariesQueues : MonoBehaviour

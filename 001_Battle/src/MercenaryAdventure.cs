@@ -4,7 +4,6 @@ using System.Text;
 
 using UnityEngine;
 
-using ObleFen.GameUGUI;
 using ObleFen.Utilities.Common;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Client;
@@ -15,14 +14,12 @@ using ObleFen.GameManager.User;
 using ObleFen.GameManager.Town;
 using ObleFen.GameManager.GameRecord;
 using ObleFen.GameManager.Purchase;
-using ObleFen.GameManager.Resource;
 using ObleFen.GameManager.Item;
 using ObleFen.GameData;
 using ObleFen.GameData.SQLMercenary;
 using ObleFen.GameData.SQLAdventure;
 using ObleFen.GameData.SQLString;
 using ObleFen.GameData.SQLStore;
-using ObleFen.GameData.SQLGameRecord;
 
 /// <summary>
 /// Panel for one unit's current task and timer. Clicks are routed by state: hired units, busy
@@ -330,7 +327,7 @@ public class MercenaryAdventure : MonoBehaviour {
 		RequestFlowManager managner = RequestFlowManager.currentPatchManage;
 
 		// Confirm runs startConnectedToServer; cancel runs finishActive and re-enables the panel.
-		Message.ChooseMessage(managner, m_OperateMercenary.getAdventureString(m_CurrentAdventure), startConnectedToServer, finishActive, noPlusBlock: false);
+		Message.ChooseMessage(managner, m_OperateMercenary.getAdventureString(m_CurrentAdventure), startConnectedToServer, finishActive, bDestroySelf: false);
 
 
 	}

@@ -81,7 +81,7 @@ public class MercenaryBattleObject : MonoBehaviour
 
     //当前的行动状态(攻击=1,辅助=2,移动=4,特殊=8,待机=16 && 冻结标志=0x1000000)
     [HideInInspector]
-    GameData.SQLMercenary.AnimationType m_CurrentMercenaryActive = GameData.SQLMercenary.AnimationType.AC_FREEZING;
+    GameData.SQLMercenary.AnimationType m_CurrentMercenaryActive = GameData.SQLMercenary.AnimationType.FREEZE;
 
     //保存行为类型
     [HideInInspector]
@@ -413,18 +413,18 @@ public class MercenaryBattleObject : MonoBehaviour
     {
         // The freezing flag is a single bit, so it is tested and set here without touching the
         // action bits.
-        return !((m_CurrentMercenaryActive & GameData.SQLMercenary.AnimationType.AC_FREEZING) == 0);
+        return !((m_CurrentMercenaryActive & GameData.SQLMercenary.AnimationType.FREEZE) == 0);
     }
 
     public void setfreezing(bool bSetFreezing)
     {
         if (bSetFreezing)
         {
-            m_CurrentMercenaryActive |= GameData.SQLMercenary.AnimationType.AC_FREEZING;
+            m_CurrentMercenaryActive |= GameData.SQLMercenary.AnimationType.FREEZE;
         }
         else
         {
-            m_CurrentMercenaryActive &= ~GameData.SQLMercenary.AnimationType.AC_FREEZING;
+            m_CurrentMercenaryActive &= ~GameData.SQLMercenary.AnimationType.FREEZE;
         }
         // The name prefix depends on the freezing bit, so the animation is rebuilt at once.
         resetAnimation();
@@ -526,7 +526,7 @@ public class MercenaryBattleObject : MonoBehaviour
     {
         // The ring's sprite name is the battle type's enum name, so every type except None needs a
         // matching sprite in the BattleUnit atlas.
-        if (m_MercenaryBattleType != BATTLE_DEFINE.BattleType.None && bSwitch)
+        if (m_MercenaryBattleType != BATTLE_DEFINE.BattleType.Neutral && bSwitch)
         {
             string pLightName = Enum.GetName(typeof(BATTLE_DEFINE.BattleType), m_MercenaryBattleType);
             if (m_LightCircleObject == null)
@@ -553,7 +553,7 @@ public class MercenaryBattleObject : MonoBehaviour
             DownLoadManage.LoadUnit(theSprite, true, DownLoadManage.ResourceType.Atlas, COMMONFLOADERNAME, LIGHTATLASNAME, theLoadReceive);
         }
         //恢复的时候不继续尝试
-        else if ((m_MercenaryBattleType == BATTLE_DEFINE.BattleType.None || !bSwitch) && m_LightCircleObject != null)
+        else if ((m_MercenaryBattleType == BATTLE_DEFINE.BattleType.Neutral || !bSwitch) && m_LightCircleObject != null)
         {
             var theSprite = m_LightCircleObject.GetComponent<UISprite>();
             if (theSprite == null)
@@ -605,56 +605,56 @@ public class MercenaryBattleObject : MonoBehaviour
         bool bNeedSwap = false;
         bool bNeedReloadEffect = false;
         //第一级要重置的处理
-        if ((swapTarget & GameData.SQLMercenary.AnimationType.AC_ATTACK_MASK) != 0)
+        if ((swapTarget & GameData.SQLMercenary.AnimationType.ATK) != 0)
         {
             // Attack, assist and move play once, SP plays back and forth, and BASE loops. The
             // first matching group in this order wins.
             m_RecordAnimationType = UIControllSpriteAnimation.AnimationType.Once;
             // The action sheet is reloaded only when the unit is not already in that group. The
             // effect sheet still reloads whenever the target carries effect bits.
-            bNeedSwap = ((m_CurrentMercenaryActive & GameData.SQLMercenary.AnimationType.AC_ATTACK_MASK) == 0);
-            bNeedReloadEffect = ((swapTarget & GameData.SQLMercenary.AnimationType.EF_ATTACK_MASK) != 0);
+            bNeedSwap = ((m_CurrentMercenaryActive & GameData.SQLMercenary.AnimationType.ATK) == 0);
+            bNeedReloadEffect = ((swapTarget & GameData.SQLMercenary.AnimationType.ATK_EFFECT) != 0);
             // Only the attack action and effect bits are kept, so any earlier freezing bit is
             // dropped here and added back below only if the target asks for it.
-            m_CurrentMercenaryActive = swapTarget & (GameData.SQLMercenary.AnimationType.AC_ATTACK_MASK | GameData.SQLMercenary.AnimationType.EF_ATTACK_MASK);
+            m_CurrentMercenaryActive = swapTarget & (GameData.SQLMercenary.AnimationType.ATK | GameData.SQLMercenary.AnimationType.ATK_EFFECT);
         }
-        else if ((swapTarget & GameData.SQLMercenary.AnimationType.AC_ASSIST_MASK) != 0)
+        else if ((swapTarget & GameData.SQLMercenary.AnimationType.HURT) != 0)
         {
             m_RecordAnimationType = UIControllSpriteAnimation.AnimationType.Once;
-            bNeedSwap = ((m_CurrentMercenaryActive & GameData.SQLMercenary.AnimationType.AC_ASSIST_MASK) == 0);
-            bNeedReloadEffect = ((swapTarget & GameData.SQLMercenary.AnimationType.EF_ASSIST_MASK) != 0);
-            m_CurrentMercenaryActive = swapTarget & (GameData.SQLMercenary.AnimationType.AC_ASSIST_MASK | GameData.SQLMercenary.AnimationType.EF_ASSIST_MASK);
+            bNeedSwap = ((m_CurrentMercenaryActive & GameData.SQLMercenary.AnimationType.HURT) == 0);
+            bNeedReloadEffect = ((swapTarget & GameData.SQLMercenary.AnimationType.HURT_EFFECT) != 0);
+            m_CurrentMercenaryActive = swapTarget & (GameData.SQLMercenary.AnimationType.HURT | GameData.SQLMercenary.AnimationType.HURT_EFFECT);
         }
-        else if ((swapTarget & GameData.SQLMercenary.AnimationType.AC_MOVE) != 0)
+        else if ((swapTarget & GameData.SQLMercenary.AnimationType.WALK) != 0)
         {
             m_RecordAnimationType = UIControllSpriteAnimation.AnimationType.Once;
-            bNeedSwap = ((m_CurrentMercenaryActive & GameData.SQLMercenary.AnimationType.AC_MOVE) == 0);
-            m_CurrentMercenaryActive = GameData.SQLMercenary.AnimationType.AC_MOVE;
+            bNeedSwap = ((m_CurrentMercenaryActive & GameData.SQLMercenary.AnimationType.WALK) == 0);
+            m_CurrentMercenaryActive = GameData.SQLMercenary.AnimationType.WALK;
         }
-        else if ((swapTarget & GameData.SQLMercenary.AnimationType.AC_SP) != 0)
+        else if ((swapTarget & GameData.SQLMercenary.AnimationType.JUMP) != 0)
         {
             m_RecordAnimationType = UIControllSpriteAnimation.AnimationType.Pinpon;
-            bNeedSwap = ((m_CurrentMercenaryActive & GameData.SQLMercenary.AnimationType.AC_SP) == 0);
-            m_CurrentMercenaryActive = GameData.SQLMercenary.AnimationType.AC_SP;
+            bNeedSwap = ((m_CurrentMercenaryActive & GameData.SQLMercenary.AnimationType.JUMP) == 0);
+            m_CurrentMercenaryActive = GameData.SQLMercenary.AnimationType.JUMP;
         }
-        else if ((swapTarget & GameData.SQLMercenary.AnimationType.AC_BASE) != 0)
+        else if ((swapTarget & GameData.SQLMercenary.AnimationType.STAY) != 0)
         {
             m_RecordAnimationType = UIControllSpriteAnimation.AnimationType.Loop;
-            bNeedSwap = ((m_CurrentMercenaryActive & GameData.SQLMercenary.AnimationType.AC_BASE) == 0);
-            m_CurrentMercenaryActive = GameData.SQLMercenary.AnimationType.AC_BASE;
+            bNeedSwap = ((m_CurrentMercenaryActive & GameData.SQLMercenary.AnimationType.STAY) == 0);
+            m_CurrentMercenaryActive = GameData.SQLMercenary.AnimationType.STAY;
         }
 
         //有可能附加冻结的表示
-        if ((swapTarget & GameData.SQLMercenary.AnimationType.AC_FREEZING) != 0)
+        if ((swapTarget & GameData.SQLMercenary.AnimationType.FREEZE) != 0)
         {
-            m_CurrentMercenaryActive |= GameData.SQLMercenary.AnimationType.AC_FREEZING;
+            m_CurrentMercenaryActive |= GameData.SQLMercenary.AnimationType.FREEZE;
         }
 
         //如果需要操作的话
         if (bNeedSwap)
         {
             //重新加载不需要十分的脱离主体非独立加载帧动画
-            var pLoadTarget = Enum.GetName(typeof(GameData.SQLMercenary.AnimationType), m_CurrentMercenaryActive & (GameData.SQLMercenary.AnimationType.AC_ATTACK_MASK | GameData.SQLMercenary.AnimationType.AC_ASSIST_MASK | GameData.SQLMercenary.AnimationType.AC_MOVE | GameData.SQLMercenary.AnimationType.AC_SP | GameData.SQLMercenary.AnimationType.AC_BASE));
+            var pLoadTarget = Enum.GetName(typeof(GameData.SQLMercenary.AnimationType), m_CurrentMercenaryActive & (GameData.SQLMercenary.AnimationType.ATK | GameData.SQLMercenary.AnimationType.HURT | GameData.SQLMercenary.AnimationType.WALK | GameData.SQLMercenary.AnimationType.JUMP | GameData.SQLMercenary.AnimationType.STAY));
             GLoader.voidListenerByGameObject theLoadReceive = delegate(GameObject receivedActiveAtlas) {
                 var theSprite = m_AnimationObject.GetComponent<UISprite>();
                 UIAtlas theAtlas = receivedActiveAtlas.GetComponent<UIAtlas>();
@@ -664,15 +664,15 @@ public class MercenaryBattleObject : MonoBehaviour
                 theSprite.MakePixelPerfect();
                 // Setting an interim prefix before the real one forces a change of prefix, so the
                 // animation restarts even when the final prefix is the same as before.
-                m_AnimationObject.namePrefix = "ACT_" + Enum.GetName(typeof(GameData.SQLMercenary.AnimationType), GameData.SQLMercenary.AnimationType.AC_FREEZING);
+                m_AnimationObject.namePrefix = "ACT_" + Enum.GetName(typeof(GameData.SQLMercenary.AnimationType), GameData.SQLMercenary.AnimationType.FREEZE);
                 //永远播放帧动画严格按照静止帧的规则
                 m_AnimationObject.anmationType = m_RecordAnimationType;
-                m_AnimationObject.namePrefix = "ACT" + (isFreezing() ? "_" + Enum.GetName(typeof(GameData.SQLMercenary.AnimationType), GameData.SQLMercenary.AnimationType.AC_FREEZING) : String.Empty);
+                m_AnimationObject.namePrefix = "ACT" + (isFreezing() ? "_" + Enum.GetName(typeof(GameData.SQLMercenary.AnimationType), GameData.SQLMercenary.AnimationType.FREEZE) : String.Empty);
                 m_AnimationObject.framesPerSecond = m_RecordAnimationFramesPerSecond;
                 //如果攻击的时候方式发生变化的话
                 if (bNeedReloadEffect)
                 {
-                    pLoadTarget = Enum.GetName(typeof(GameData.SQLMercenary.AnimationType), m_CurrentMercenaryActive & (GameData.SQLMercenary.AnimationType.EF_ATTACK_MASK | GameData.SQLMercenary.AnimationType.EF_ASSIST_MASK));
+                    pLoadTarget = Enum.GetName(typeof(GameData.SQLMercenary.AnimationType), m_CurrentMercenaryActive & (GameData.SQLMercenary.AnimationType.ATK_EFFECT | GameData.SQLMercenary.AnimationType.HURT_EFFECT));
                     // The effect sheet is loaded only after the action sheet has arrived, so
                     // finishCallBack runs once, after both loads are done.
                     DownLoadManage.LoadUnit(this, DownLoadManage.ResourceType.BaseResources, "BattleAnimas", m_CurrentUnitBox.mercenaryForce.pPicPath, pLoadTarget, delegate(GameObject receivedEffectAtlas) {
@@ -682,7 +682,7 @@ public class MercenaryBattleObject : MonoBehaviour
                         theSprite1.atlas = null;
                         theSprite1.atlas = theAtlas1;
                         theSprite1.MakePixelPerfect();
-                        m_AtkAnimationObject.namePrefix = "ACT_" + Enum.GetName(typeof(GameData.SQLMercenary.AnimationType), GameData.SQLMercenary.AnimationType.AC_FREEZING);
+                        m_AtkAnimationObject.namePrefix = "ACT_" + Enum.GetName(typeof(GameData.SQLMercenary.AnimationType), GameData.SQLMercenary.AnimationType.FREEZE);
                         //攻击动作后直接掉帧动画组
                         m_AtkAnimationObject.anmationType = UIControllSpriteAnimation.AnimationType.Once;
                         m_AtkAnimationObject.namePrefix = "ACT";
@@ -704,7 +704,7 @@ public class MercenaryBattleObject : MonoBehaviour
         //动作图不需要加载
         else if (bNeedReloadEffect)
         {
-            var pLoadTarget = Enum.GetName(typeof(GameData.SQLMercenary.AnimationType), m_CurrentMercenaryActive & (GameData.SQLMercenary.AnimationType.EF_ATTACK_MASK | GameData.SQLMercenary.AnimationType.EF_ASSIST_MASK));
+            var pLoadTarget = Enum.GetName(typeof(GameData.SQLMercenary.AnimationType), m_CurrentMercenaryActive & (GameData.SQLMercenary.AnimationType.ATK_EFFECT | GameData.SQLMercenary.AnimationType.HURT_EFFECT));
             GLoader.voidListenerByGameObject theLoadReceive = delegate(GameObject receivedEffectAtlas) {
                 var theSprite = m_AtkAnimationObject.GetComponent<UISprite>();
                 UIAtlas theAtlas = receivedEffectAtlas.GetComponent<UIAtlas>();
@@ -712,7 +712,7 @@ public class MercenaryBattleObject : MonoBehaviour
                 theSprite.atlas = null;
                 theSprite.atlas = theAtlas;
                 theSprite.MakePixelPerfect();
-                m_AtkAnimationObject.namePrefix = "ACT_" + Enum.GetName(typeof(GameData.SQLMercenary.AnimationType), GameData.SQLMercenary.AnimationType.AC_FREEZING);
+                m_AtkAnimationObject.namePrefix = "ACT_" + Enum.GetName(typeof(GameData.SQLMercenary.AnimationType), GameData.SQLMercenary.AnimationType.FREEZE);
                 //攻击动作后直接掉帧动画组
                 m_AtkAnimationObject.anmationType = UIControllSpriteAnimation.AnimationType.Once;
                 m_AtkAnimationObject.namePrefix = "ACT";
@@ -819,7 +819,7 @@ public class MercenaryBattleObject : MonoBehaviour
             m_AnimationObject.framesPerSecond = 0;
             //永远播放帧动画严格按照静止帧的规则
             m_AnimationObject.anmationType = m_RecordAnimationType;
-            m_AnimationObject.namePrefix = "ACT" + (isFreezing() ? "_" + Enum.GetName(typeof(GameData.SQLMercenary.AnimationType), GameData.SQLMercenary.AnimationType.AC_FREEZING) : String.Empty);
+            m_AnimationObject.namePrefix = "ACT" + (isFreezing() ? "_" + Enum.GetName(typeof(GameData.SQLMercenary.AnimationType), GameData.SQLMercenary.AnimationType.FREEZE) : String.Empty);
             m_AnimationObject.framesPerSecond = m_RecordAnimationFramesPerSecond;
         }
     }
@@ -834,7 +834,7 @@ public class MercenaryBattleObject : MonoBehaviour
             m_AtkAnimationObject.framesPerSecond = 0;
             //攻击动作后直接掉帧动画组
             m_AtkAnimationObject.anmationType = UIControllSpriteAnimation.AnimationType.Once;
-            m_AtkAnimationObject.namePrefix = "ACT" + (isFreezing() ? "_" + Enum.GetName(typeof(GameData.SQLMercenary.AnimationType), GameData.SQLMercenary.AnimationType.AC_FREEZING) : String.Empty);
+            m_AtkAnimationObject.namePrefix = "ACT" + (isFreezing() ? "_" + Enum.GetName(typeof(GameData.SQLMercenary.AnimationType), GameData.SQLMercenary.AnimationType.FREEZE) : String.Empty);
             // The attack effect always plays at 6 frames per second, whatever rate was recorded.
             m_AtkAnimationObject.framesPerSecond = 6;
             // The effect object is cleared once its single play ends.

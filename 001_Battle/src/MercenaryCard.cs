@@ -6,11 +6,8 @@ using UnityEngine;
 
 using ObleFen.Utilities.Common;
 using ObleFen.GameManager;
-using ObleFen.GameUGUI;
 
-using ObleFen.GameManager.Resource;
 
-using ObleFen.GameManager.Park;
 
 
 using ObleFen.GameManager.Client;
@@ -24,24 +21,14 @@ using ObleFen.GameManager.User;
 
 using ObleFen.GameManager.Town;
 
-using ObleFen.GameManager.Building;
-using ObleFen.GameManager.BuildingFavorite;
-using ObleFen.GameManager.BuildingProcess;
 
 using ObleFen.GameData;
-using ObleFen.GameData.SQLCharactor;
-using ObleFen.GameData.SQLLevelUpMaterial;
 using ObleFen.GameData.SQLMercenary;
 using ObleFen.GameData.SQLString;
 
 
 using ObleFen.GameData.SQLItem;
-using ObleFen.GameData.SQLEnergyItem;
-using ObleFen.GameData.SQLMaterial;
-using ObleFen.GameData.SQLTown;
 using ObleFen.GameData.SQLBuilding;
-using ObleFen.GameData.SQLBuildingFavorite;
-using ObleFen.GameData.SQLBuildingProcess;
 
 /// <summary>
 /// Roster card showing one unit's stats, rarity, task tag and portrait. Its colliders stay off
@@ -211,7 +198,7 @@ public class MercenaryCard : MonoBehaviour
 		m_Border.MakePixelPerfect();
 		// New marker shows only in the summon scene, for units created at or after the last roster
 		// open, compared in ticks.
-		m_New.SetGameObjectActive(m_CurrentMercUnit.createTime.Ticks >= MainMercenary.LastOpenTime && GLoader.g_CurrentSceneLevel == LevelFlows.Cave_CallSoldier);
+		m_New.SetGameObjectActive(m_CurrentMercUnit.createTime.Ticks >= MainMercenary.LastOpenTime && GLoader.g_CurrentSceneLevel == LevelFlows.MainMercenary);
 		// A card without a task hides the tag and never re-shows it here.
 		if(m_CurrentActivityPackage != null) {
 			m_Activity.spriteName = getActivitySpriteName();

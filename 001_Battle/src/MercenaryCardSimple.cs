@@ -3,8 +3,6 @@ using ObleFen.GameManager;
 using ObleFen.GameManager.GameRecord;
 using ObleFen.GameManager.Mercenary;
 using ObleFen.GameManager.Post;
-using ObleFen.GameManager.Post.Mail;
-using ObleFen.GameManager.Post.PostRecord;
 using ObleFen.Utilities;
 using ObleFen.Utilities.Common;
 using UnityEngine;

@@ -122,7 +122,7 @@ public class MercenaryConscription : MonoBehaviour
 
                     // Mercenary military is counted from the game record for army type
                     // ARMYTYPE_MER with id 0, or 0 when the record params are absent.
-                    uint uMercenaryMilitaryCountSUM = (uint)(gameRecordsParamClass != null ? gameRecordsParamClass.getMilitaryCount( SQLUnit.ARMYTYPE.ARMYTYPE_MER, (uint)0 ) : 0);
+                    uint uMercenaryMilitaryCountSUM = (uint)(gameRecordsParamClass != null ? gameRecordsParamClass.getMilitaryCount( SQLUnit.ARMYTYPE.None, (uint)0 ) : 0);
                     uint uActivityMercenaryMilitaryCount = 0;
                     if( mercenaryActivitesParamsClass != null )
                     {

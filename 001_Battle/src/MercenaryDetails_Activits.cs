@@ -7,16 +7,12 @@ using ObleFen.GameManager.Quest;
 using ObleFen.GameManager.Build;
 using ObleFen.GameManager.Town;
 using ObleFen.GameManager.Client;
-using ObleFen.GameManager.Journey;
-using ObleFen.GameManager.Journey.MercJourney;
 using ObleFen.GameManager.Mercenary;
-using ObleFen.GameManager.Sortie;
-using ObleFen.GameManager.Sortie.MercDefultSortieData;
 using ObleFen.GameManager.MercenarySkills;
-using ObleFen.GameManager.Prestige;
 using ObleFen.Utilities.Common;
 
 using EventListener = UIEventListener;
+using ObleFen.GameData.SQLQuest;
 
 [AddComponentMenu("")]
 public class MercenaryDetails_Activits : MonoBehaviour

@@ -10,7 +10,6 @@ using ObleFen.GameManager.User;
 using ObleFen.GameManager.Client;
 using ObleFen.GameManager.Quest;
 using ObleFen.GameManager.Mercenary;
-using ObleFen.GameManager.Action;
 using ObleFen.GameManager.Town;
 using ObleFen.GameManager.Build;
 using ObleFen.GameManager.Item;
@@ -286,7 +285,7 @@ public class MercenaryDetails_Quest : MonoBehaviour
         else
         {
             // A processing message stays up until the talk window loads and calls destroyCurrent.
-            Message.processMessage(this, SQLString._STRINGDATA_.GetString(259));
+            Message.processMessage(this, SQLString._STRINGDATA_.GetString(259), null);
 
             Dictionary<string, string> theParams = new Dictionary<string, string>();
             theParams.Add("completenumber", m_QuestData.uId.ToString());

@@ -115,12 +115,12 @@ public class MercenaryForceDetialUI : MonoBehaviour
 				// Attack and defence come from the player unit in PvP and from the enemy data in
 				// PvE; any other battle type leaves both labels unchanged. These labels are not
 				// null-checked, unlike the ones above.
-				if(this.battleType == ObleFen.Common.BATTLE_DEFINE.BattleType.PvP)
+				if(this.battleType == ObleFen.Common.BATTLE_DEFINE.BattleType.Assault)
 				{
                     m_MercenaryAttackLabel.text = Convert.ToString(value.mercenaryUnit.uAttack);
                     m_MercenaryDefenseLabel.text = Convert.ToString(value.mercenaryUnit.uDefence);
 				}
-				else if(this.battleType == ObleFen.Common.BATTLE_DEFINE.BattleType.PvE)
+				else if(this.battleType == ObleFen.Common.BATTLE_DEFINE.BattleType.Enemy)
 				{
                     m_MercenaryAttackLabel.text = Convert.ToString(value.enemyMercenaryData.uTargetAtk);
                     m_MercenaryDefenseLabel.text = Convert.ToString(value.enemyMercenaryData.uTargetDef);

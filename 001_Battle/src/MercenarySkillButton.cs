@@ -4,8 +4,6 @@ using System.Text;
 
 using ObleFen.GameData;
 
-using ObleFen.GameData.DynValue;
-using ObleFen.GameData.SDAction;
 using ObleFen.GameManager;
 using ObleFen.GameManager.User;
 using ObleFen.GameManager.Account;
@@ -15,7 +13,6 @@ using ObleFen.GameManager.Convenience;
 using ObleFen.GameManager.Client;
 
 using ObleFen.Utilities.Common;
-using ObleFen.Utilities.Debug;
 
 
 
@@ -200,7 +197,7 @@ public class MercenarySkillButton : MonoBehaviour
             (receivedButton) =>
             {
                 Message.destroyCurrent();
-            });
+            }, null, null);
 
     }
     #endregion

@@ -8,7 +8,7 @@ using ObleFen.GameData.SQLQuestDialog;
 using ObleFen.GameData.SQLString;
 using ObleFen.GameManager.User;
 using ObleFen.GameManager.GameRecord;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using System.Text;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Client;

@@ -137,6 +137,8 @@ public class Message : MonoBehaviour {
 	/// <param name="caller">Caller.</param>
 	/// <param name="tipMessage">Tip message.</param>
 	/// <param name="activeListener">Active listener.</param>
+	public static void StatusMessage(MonoBehaviour caller, string tipMessage) { StatusMessage(caller, tipMessage, null); }
+
 	public static void StatusMessage(MonoBehaviour caller, string tipMessage, GLoader.voidListener activeListener) {
 		GLoader.voidListener recordListener = activeListener;
 		Instance(caller, WindowsType.StatusMessage, delegate() {

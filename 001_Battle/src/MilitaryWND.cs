@@ -1,6 +1,6 @@
 using UnityEngine;
 using ObleFen.GameData;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameManager.Town;
 
 [RequireComponent(typeof(Military_Frame))]

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ObleFen.GameManager;
-using ObleFen.GameManager.GLoader;
-using FunInterface;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameManager.Town;
 using ObleFen.InterfaceManager;
 using ObleFen.GameManager.Client;

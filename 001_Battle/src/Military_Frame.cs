@@ -1,7 +1,7 @@
 using UnityEngine;
 using ObleFen.GameManager;
 using ObleFen.Utilities.Common;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameData;
 using ObleFen.GameManager.Town;
 using System;

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using ObleFen.GameManager;
 using ObleFen.GameData;
+using ObleFen.Utilities.Common;
 
 /// <summary>
 /// Pages through four tutorial pictures by arrow buttons, by tapping, or by dragging. Each page is

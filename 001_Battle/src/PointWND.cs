@@ -2,15 +2,11 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using ObleFen.GameManager.Mercenary;
-using ObleFen.GameData.Skills;
 using ObleFen.GameManager.MercenarySkills;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Client;
 using ObleFen.Utilities.Common;
-using ObleFen.Utilities.Debugger;
-using ObleFen.GameManager.GLoader;
-using ObleFen.GameManager.MercenarySkills.Xml;
-using ObleFen.GameManager.MercenarySkills.Net;
+using static ObleFen.GameManager.GLoader;
 
 [AddComponentMenu("ObleFen/Mercenary/PointWND")]
 public class PointWND : UIBase<PointWND>

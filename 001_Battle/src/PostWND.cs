@@ -4,9 +4,7 @@ using System.Collections.Generic;
 
 using ObleFen.Utilities.Common;
 using ObleFen.GameManager;
-using ObleFen.GameManager.MainView;
 using ObleFen.GameData;
-using ObleFen.GameManager.Partner;
 using ObleFen.GameManager.Client;
 using ObleFen.GameManager.GameRecord;
 using Newtonsoft.Json.Linq;
@@ -332,7 +330,7 @@ public partial class PostWND : MonoBehaviour
 		
 		// The buttons are loaded async; until onPostObjectBtnLoadFnish finishes, the lists fill
 		// one button per frame.
-		DownLoadManage.LoadUIAsync(m_PostDrag, true, GLoader.TargetLayer.DEFAULT_UI, "Post", typeof(PostObjectBtn).Name, this.onPostObjectBtnLoadFnish);
+		DownLoadManage.LoadUIAsync(m_PostDrag, true, GLoader.TargetLayer.DEFAULT_UI, "Post", typeof(PostObjectBtn).Name, this.onPostObjectBtnLoadFnish, null);
 	}
 	
 	private IEnumerator onPostObjectBtnLoadFnish(GameObject receivedActive)

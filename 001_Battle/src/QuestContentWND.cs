@@ -12,7 +12,6 @@ using ObleFen.GameManager.Mercenary;
 using ObleFen.GameManager.Town;
 using ObleFen.GameManager.Build;
 using ObleFen.GameManager.Quest;
-using ObleFen.GameManager.BackGround;
 using ObleFen.Utilities.Common;
 using ObleFen.GameData.SQLString;
 using ObleFen.GameManager.Client;
@@ -149,7 +148,7 @@ public class QuestContentWND : MonoBehaviour {
                 return;
             }
         }
-        Message.processMessage(this, GLoader.TargetLayer.TopLayer, _STRINGDATA_.GetString(259));
+        Message.processMessage(this, GLoader.TargetLayer.TopLayer, _STRINGDATA_.GetString(259), null);
         var dic = new Dictionary<string, string>();
         dic.Add("completenumber", questData.uId.ToString());
 

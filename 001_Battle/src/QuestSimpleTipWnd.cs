@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using ObleFen.GameManager;
-using ObleFen.GameManager.BackGround;
 using ObleFen.GameManager.Build;
 using ObleFen.GameManager.Client;
 using ObleFen.GameManager.GameRecord;
@@ -157,9 +156,9 @@ public class QuestSimpleTipWnd : UIBase<QuestSimpleTipWnd>
         m_CurrentQuestDataID = accept.uId;
         UIEventListener.Get(m_QuestWndBtn).onClick = go => {
             // Ignored while the quest screen is already the current scene.
-            if (GLoader.g_CurrentSceneLevel == LevelFlows.MercenaryQuestWnd) { return; }
+            if (GLoader.g_CurrentSceneLevel == LevelFlows.MainQuest) { return; }
             StartCoroutine(DownLoadManage.CloseUISoundEffect(DownLoadManage.SoundEffect.btn_normal, gameObject, () => {
-                GLoader.startBeforeLoadLevel(LevelFlows.MercenaryQuestWnd.ToString());
+                GLoader.startBeforeLoadLevel(LevelFlows.MainQuest.ToString());
                 MainControll_Frame.setStatus(MainControll_Frame.STATUS.DISAPPEAR);
             }));
         };

@@ -101,7 +101,7 @@ public class Ranking_Force : MonoBehaviour {
     private void UpdateRank() 
     {
         var _Grid = m_Darg.GetComponentInChildren<UIGrid>();
-        DownLoadManage.LoadUI(this, GLoader.TargetLayer.UI, "Rank", typeof(UserRankBtn).Name, _Grid.gameObject, loadBtn);
+        DownLoadManage.LoadUI(this, GLoader.TargetLayer.UI, "Rank", typeof(UserRankBtn).Name, _Grid.gameObject, loadBtn, null);
 	}
 
     /// <summary>

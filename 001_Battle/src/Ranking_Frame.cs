@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using ObleFen.GameManager;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameManager.Client;
 using ObleFen.GameManager.Rank;
 using ObleFen.GameData;

@@ -4,7 +4,7 @@ using ObleFen.GameManager;
 using ObleFen.GameManager.Rank;
 using ObleFen.GameManager.Guild;
 using ObleFen.GameManager.Client;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameData;
 using ObleFen.Utilities.Common;
 

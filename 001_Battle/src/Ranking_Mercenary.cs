@@ -1,6 +1,6 @@
 using UnityEngine;
 using ObleFen.GameManager;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameManager.Client;
 using ObleFen.GameManager.Rank;
 using ObleFen.GameData;

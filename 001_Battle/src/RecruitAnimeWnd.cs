@@ -2,10 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using ObleFen.GameData;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.Utilities.Common;
-using ObleFen.Utilities.Network;
-using ObleFen.Utilities.Roleplay;
 using Newtonsoft.Json;
 using UnityEngine;
 using ObleFen.GameManager.Mercenary;
@@ -235,28 +233,28 @@ public class RecruitAnimeWnd : MonoBehaviour
         m_MagicPic.atlas = m_BarAnimeAtlas01;
         switch (m_CurrentType)
         {
-            case CurrencyType.GOLD:
-            case CurrencyType.QUARTZ:
-            case CurrencyType.AMETHYST:
-            case CurrencyType.AMETHYST_ONLY_RECUITER:
+            case CurrencyType.Gold:
+            case CurrencyType.Crystal:
+            case CurrencyType.Goldex:
+            case CurrencyType.GoldA:
                 if (m_MagicPic != null)
                 {
                     m_MagicPic.spriteName = "MagicGold";
                 }
                 break;
-            case CurrencyType.FP:
+            case CurrencyType.Reward:
                 if (m_MagicPic != null)
                 {
                     m_MagicPic.spriteName = "MagicSilver";
                 }
                 break;
-            case CurrencyType.KNIGHT_POINT:
+            case CurrencyType.VipPoint:
                 if (m_MagicPic != null)
                 {
                     m_MagicPic.spriteName = "MagicRed";
                 }
                 break;
-            case CurrencyType.NONE:
+            case CurrencyType.None:
             default:
                 break;
         }
@@ -322,28 +320,28 @@ public class RecruitAnimeWnd : MonoBehaviour
         }
         switch (m_CurrentType)
         {
-            case CurrencyType.GOLD:
-            case CurrencyType.QUARTZ:
-            case CurrencyType.AMETHYST:
-            case CurrencyType.AMETHYST_ONLY_RECUITER:
+            case CurrencyType.Gold:
+            case CurrencyType.Crystal:
+            case CurrencyType.Goldex:
+            case CurrencyType.GoldA:
                 if (m_MagicPic != null)
                 {
                     m_MagicPic.spriteName = "MagicGold";
                 }
                 break;
-            case CurrencyType.FP:
+            case CurrencyType.Reward:
                 if (m_MagicPic != null)
                 {
                     m_MagicPic.spriteName = "MagicSilver";
                 }
                 break;
-            case CurrencyType.KNIGHT_POINT:
+            case CurrencyType.VipPoint:
                 if (m_MagicPic != null)
                 {
                     m_MagicPic.spriteName = "MagicRed";
                 }
                 break;
-            case CurrencyType.NONE:
+            case CurrencyType.None:
             default:
                 break;
         }
@@ -933,7 +931,7 @@ public class RecruitAnimeWnd : MonoBehaviour
     /// </summary>
     public void SetDataInformation(CurrencyType currentType)
     {
-        if (m_MercenariesDatas.Count <= 0 || currentType == CurrencyType.NONE)
+        if (m_MercenariesDatas.Count <= 0 || currentType == CurrencyType.None)
         {
             return;
         }

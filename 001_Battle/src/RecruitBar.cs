@@ -261,7 +261,7 @@ public partial class RecruitBar : MonoBehaviour
                               "Store",
                               typeof(IAPStoreButton).Name,
                               gameObject,
-                              onIAPStoreButtonLoadFinish
+                              onIAPStoreButtonLoadFinish, null
                               );
     }
 
@@ -421,7 +421,7 @@ public partial class RecruitBar : MonoBehaviour
             // Exactly one button starts checked: the one matching the current type, or SteamGem
             // when no type is chosen yet. If no offer matches, no button is checked and no banner
             // or buy buttons load.
-            CurrentRecruitButton.CurrentCheckBox.startsChecked = (m_CurrentType == CurrencyType.None ? RecruitToGenerate.buttonType == CurrencyType.SteamGem : RecruitToGenerate.buttonType == m_CurrentType);
+            CurrentRecruitButton.CurrentCheckBox.startsChecked = (m_CurrentType == CurrencyType.None ? RecruitToGenerate.buttonType == CurrencyType.Crystal : RecruitToGenerate.buttonType == m_CurrentType);
         }
         m_RecruitActive.m_DragPanelGrid.repositionNow = true;
         // The loaded prefab serves only as a template for the clones. It is destroyed here, and
@@ -432,7 +432,7 @@ public partial class RecruitBar : MonoBehaviour
     private int GetRecruitButtonNameOrder(CurrencyType c)
     {
         if (c == CurrencyType.Gold) { return 5; }
-        if (c == CurrencyType.AlwaysGold) { return 6; }        
+        if (c == CurrencyType.Goldex) { return 6; }        
         return (int)c;
     }
 

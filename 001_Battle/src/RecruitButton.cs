@@ -1,6 +1,5 @@
 using ObleFen.GameManager;
 using ObleFen.GameManager.Purchase;
-using ObleFen.GameManager.Sound;
 using ObleFen.Utilities.Common;
 using System.Collections.Generic;
 using UnityEngine;
@@ -77,8 +76,8 @@ public class RecruitButton : MonoBehaviour
                                         (int)receivedObject.currentRecruit.buttonType
                                             == (int)CurrencyType.Gold
                                         || (int)receivedObject.currentRecruit.buttonType
-                                            == (int)CurrencyType.AlwaysGold
-                                        ? CurrencyType.SteamGem.ToString()
+                                            == (int)CurrencyType.Goldex
+                                        ? CurrencyType.Crystal.ToString()
                                         : System.Enum.GetName(
                                             typeof(CurrencyType),
                                             receivedObject.currentRecruit.buttonType

@@ -21,7 +21,7 @@ public class RecruitBuyButton : MonoBehaviour
     public UILabel m_MainLabel;
     public UISprite m_MoneyPic;
     public UILabel m_DiscoountValue;
-    private CurrencyType m_RecordRecruitType = CurrencyType.Invalid;
+    private CurrencyType m_RecordRecruitType = CurrencyType.None;
     private RecruitSellType m_RecordButtonActive = RecruitSellType.Invalid;
     private int m_nRecordCost = 0;
     private int m_nCurrentDiscount = 0;
@@ -253,8 +253,8 @@ public class RecruitBuyButton : MonoBehaviour
             {
                 Message.StatusMessage(this, string.Format(SQLString._STRINGDATA_.GetString(17011), SQLString._STRINGDATA_.GetString(17009), 0), () =>
                 {
-                    MainControll_MenuUnit.onButtonClickCheckForNew(ObleFen.GameManager.GameRecord.MenuButton.Post);
-                    GLoader.startBeforeLoadLevel(ObleFen.GameManager.GameRecord.MenuButton.Post.ToString(), null);
+                    MainControll_MenuUnit.onButtonClickCheckForNew(ObleFen.GameManager.GameRecord.MenuButton.MainPost);
+                    GLoader.startBeforeLoadLevel(ObleFen.GameManager.GameRecord.MenuButton.MainPost.ToString(), null);
                     MainControll_Frame.setStatus(MainControll_Frame.STATUS.DISAPPEAR);
                 });
             }
@@ -276,7 +276,7 @@ public class RecruitBuyButton : MonoBehaviour
 
         UserParams user = GData.Instance.GetParam<UserParams>();
 
-        if (user == null || m_RecordRecruitType == CurrencyType.Invalid || m_RecordButtonActive == RecruitSellType.Invalid)
+        if (user == null || m_RecordRecruitType == CurrencyType.None || m_RecordButtonActive == RecruitSellType.Invalid)
         {
             Set.onAskToBuyFinish();
             return;
@@ -286,7 +286,7 @@ public class RecruitBuyButton : MonoBehaviour
 
         // Military and Energy are rejected as recruit currencies even though a point value was
         // read for them.
-        if (m_RecordRecruitType == CurrencyType.Invalid || m_RecordRecruitType == CurrencyType.Military || m_RecordRecruitType == CurrencyType.Energy)
+        if (m_RecordRecruitType == CurrencyType.None || m_RecordRecruitType == CurrencyType.Military || m_RecordRecruitType == CurrencyType.Energy)
         {
             Set.onAskToBuyFinish();
             return;
@@ -314,15 +314,15 @@ public class RecruitBuyButton : MonoBehaviour
                 // and daily types only get a status message.
                 switch (m_RecordRecruitType)
                 {
-                    case CurrencyType.Ruby_Buy:
-                    case CurrencyType.Ruby_Game:
-                    case CurrencyType.RecruitTopEvent:
-                    case CurrencyType.Recruit:
+                    case CurrencyType.Crystal:
+                    case CurrencyType.VipPoint:
+                    case CurrencyType.GoldA:
+                    case CurrencyType.Gold:
                         Message.MessageBigChoose(this, _message, onConfirmToIABStore, Set.onAskToBuyFinish, false);
                         break;
-                    case CurrencyType.RecruitFree:
-                    case CurrencyType.RecruitFreeDay:
-                    case CurrencyType.RecruitAddEvent:
+                    case CurrencyType.Goldex:
+                    case CurrencyType.Reward:
+                    case CurrencyType.GoldB:
                         Message.StatusMessage(this, GLoader.TargetLayer.Bottom, _message, Set.onAskToBuyFinish);
                         break;
                 }
@@ -626,7 +626,7 @@ public class RecruitBuyButton : MonoBehaviour
 
         if (_recruitButton == null) return;
 
-        if (user == null || _recruitButton.m_RecordRecruitType == CurrencyType.Invalid || _recruitButton.m_RecordButtonActive == RecruitSellType.Invalid)
+        if (user == null || _recruitButton.m_RecordRecruitType == CurrencyType.None || _recruitButton.m_RecordButtonActive == RecruitSellType.Invalid)
         {
             return;
         }
@@ -640,7 +640,7 @@ public class RecruitBuyButton : MonoBehaviour
         int _recordCost = _recruitButton.m_nCurrentDiscount;
         int _point = user.getPointWithType(_recordMoneyType);
 
-        if (_recordMoneyType == CurrencyType.Invalid || _recordMoneyType == CurrencyType.Military || _recordMoneyType == CurrencyType.Energy)
+        if (_recordMoneyType == CurrencyType.None || _recordMoneyType == CurrencyType.Military || _recordMoneyType == CurrencyType.Energy)
         {
             Set.onAskToBuyFinish();
             return;
@@ -715,25 +715,25 @@ public class RecruitBuyButton : MonoBehaviour
 
         List<ItemUnit> selfSelectItemList = new List<ItemUnit>();
 
-        if (m_RecordRecruitType == CurrencyType.Ruby_Buy ||
-            m_RecordRecruitType == CurrencyType.Ruby_Game ||
-            m_RecordRecruitType == CurrencyType.RecruitTopEvent ||
-            m_RecordRecruitType == CurrencyType.Recruit)
+        if (m_RecordRecruitType == CurrencyType.Crystal ||
+            m_RecordRecruitType == CurrencyType.VipPoint ||
+            m_RecordRecruitType == CurrencyType.GoldA ||
+            m_RecordRecruitType == CurrencyType.Gold)
         {
             // Voucher items are matched to the currency by uV1: 1 for the ruby and recruit group,
             // 2 for RecruitFree, 3 for RecruitFreeDay and 4 for RecruitAddEvent. Other currencies
             // match none.
             selfSelectItemList = DailyItemList.FindAll(x => x.ItemData.uV1 == 1);
         }
-        else if (m_RecordRecruitType == CurrencyType.RecruitFree)
+        else if (m_RecordRecruitType == CurrencyType.Goldex)
         {
             selfSelectItemList = DailyItemList.FindAll(x => x.ItemData.uV1 == 2);
         }
-        else if (m_RecordRecruitType == CurrencyType.RecruitFreeDay)
+        else if (m_RecordRecruitType == CurrencyType.Reward)
         {
             selfSelectItemList = DailyItemList.FindAll(x => x.ItemData.uV1 == 3);
         }
-        else if (m_RecordRecruitType == CurrencyType.RecruitAddEvent)
+        else if (m_RecordRecruitType == CurrencyType.GoldB)
         {
             selfSelectItemList = DailyItemList.FindAll(x => x.ItemData.uV1 == 4);
         }

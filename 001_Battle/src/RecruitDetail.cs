@@ -1,6 +1,5 @@
 using UnityEngine;
 using ObleFen.GameData;
-using ObleFen.Widget;
 using ObleFen.GameManager;
 
 [AddComponentMenu(null)]

@@ -6,7 +6,7 @@ using ObleFen.Utilities.Common;
 using ObleFen.GameData;
 using ObleFen.GameManager;
 
-using DownLoadManage;
+using static DownLoadManage;
 
 /// <summary>
 /// Rarity-styled reel for one recruit: each setup method picks the reel sprite and resets the light
@@ -68,7 +68,7 @@ public class RecruitReel : MonoBehaviour
 
 	public void SetDataRecruitOne(SQLMercenary._MERCENARYDATA_ mercenaryData, CurrencyType currentType, UIAtlas atlas)
 	{
-		if(null == mercenaryData || CurrencyType.NONE == currentType)
+		if(null == mercenaryData || CurrencyType.None == currentType)
 		{
 			return;
 		}
@@ -116,7 +116,7 @@ public class RecruitReel : MonoBehaviour
 
 	public void SetDataReelRecruitTen(SQLMercenary._MERCENARYDATA_ mercenaryData, CurrencyType currentType, int index, UIAtlas atlas)
 	{
-		if(CurrencyType.NONE == currentType)
+		if(CurrencyType.None == currentType)
 		{
 			return;
 		}
@@ -191,7 +191,7 @@ public class RecruitReel : MonoBehaviour
 			return;
 		}
 
-		if(CurrencyType.NONE == currentType)
+		if(CurrencyType.None == currentType)
 		{
 			return;
 		}

@@ -2,7 +2,7 @@ using UnityEngine;
 
 using ObleFen.GameData;
 
-using DownLoadManage;
+using static DownLoadManage;
 
 /// <summary>
 /// Keeps this component out of the Add Component menu.

@@ -6,7 +6,6 @@ using ObleFen.GameManager.Post;
 using ObleFen.GameManager.Mercenary;
 using GDS = ObleFen.GameManager.GData;
 using SQL_MERC = ObleFen.GameData.SQLMercenary;
-using SQL_MSG = ObleFen.GameData.SQLMessage;
 using SQL_STRING = ObleFen.GameData.SQLString;
 
 [AddComponentMenu(null)]

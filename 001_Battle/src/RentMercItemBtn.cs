@@ -4,10 +4,8 @@ using ObleFen.Common;
 using ObleFen.Common.PURCHASE_DEFINE;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Purchase;
-using ObleFen.GameManager.InternetConnect;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameManager.Client;
-using ObleFen.GameManager.Animation;
 
 using ObleFen.Utilities.Common;
 
@@ -67,7 +65,7 @@ public class RentMercItemBtn : StoreItemBase {
         SetUpIcon();
 
 		// The sell type icon is always shown as the mercenary rental currency.
-		SetUpStoreItemSellTypeIcon( CurrencyType.RentMercs.ToString() );
+		SetUpStoreItemSellTypeIcon( CurrencyType.RentMerc.ToString() );
 
         SetUpDataByGameRecordsParams();
     }

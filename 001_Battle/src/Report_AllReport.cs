@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using ObleFen.Utilities.Common;
 using ObleFen.GameManager;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameManager.Report;
 
 [AddComponentMenu(null)]

@@ -73,12 +73,12 @@ public class SelectAddSkillBtn : MonoBehaviour
 		double odds = 0;
 		switch(m_CurrencyType)
 		{
-		case CurrencyType.Coins:
+		case CurrencyType.Gold:
 			{
 				odds = SkillFusionUnit.getOddsWithSort( m_RecordSkillFusionUnit, skillSort);
 				break;
 			}
-		case CurrencyType.RMB: 
+		case CurrencyType.Crystal: 
 			{
 				odds = SkillFusionUnit.getOddsWithSort( m_RecordSkillFusionUnit, skillSort);
 				// Only the RMB path adds the bonus odds. With no bonus unit recorded, the bonus is

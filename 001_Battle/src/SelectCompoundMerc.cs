@@ -4,10 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using ObleFen.Utilities.Common;
 using ObleFen.GameManager;
-using ObleFen.GameManager.GObject;
 using ObleFen.GameManager.Mercenary;
-using ObleFen.GameManager.GBase;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameData;
 
 [AddComponentMenu("ObleFen/Mercenary/SelectCompoundMerc")]

@@ -5,7 +5,7 @@ using ObleFen.GameManager.User;
 using ObleFen.GameManager.Town;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Mercenary;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameManager.Purchase;
 using ObleFen.GameManager.Client;
 using ObleFen.GameManager.GameRecord;

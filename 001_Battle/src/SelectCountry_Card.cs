@@ -2,18 +2,12 @@ using UnityEngine;
 
 using ObleFen.GameData;
 using ObleFen.Utilities.Common;
-using ObleFen.Utilities.Tools;
 using ObleFen.Utilities.Text;
 using ObleFen.GameManager;
-using ObleFen.GameManager.Define;
 using Mercenary = ObleFen.GameManager.Mercenary;
-using ObleFen.GameManager.GData;
-using ObleFen.GameManager.GLoader;
-using GUser = ObleFen.GameManager.Client.UserParams;
-using GUserInfo = ObleFen.GameManager.Client.UserInfo;
-using GAcessory = ObleFen.GameManager.Client.Accessory;
-using local = ObleFen.GameManager.Local.Record;
-using User = ObleFen.GameManager.User;
+using static ObleFen.GameManager.GData;
+using static ObleFen.GameManager.GLoader;
+using GUser = ObleFen.GameManager.User.UserParams;
 
 
 /// <summary>

@@ -1,13 +1,8 @@
 using UnityEngine;
 using System.Linq;
 using ObleFen.GameData;
-using ObleFen.GameMessage;
-using ObleFen.GameSocket;
-using ObleFen.GameUI;
 using ObleFen.GameManager;
-using ObleFen.GameManager.GBase;
-using ObleFen.GameManager.GLoader;
-using ObleFen.GameManager.GObject;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameManager.Item;
 using ObleFen.GameManager.MercenarySkills;
 using ObleFen.GameManager.Mercenary;

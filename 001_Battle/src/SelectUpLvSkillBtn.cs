@@ -169,7 +169,7 @@ public class SelectUpLvSkillBtn : MonoBehaviour
 
 			// AetherGauge adds the recorded bonus odds on top of the base odds, but leaves the
 			// origin rate unchanged.
-			case CurrencyType.AetherGauge :
+			case CurrencyType.Crystal :
 				ratio	= reinforceUnit == null ? 0 : reinforceUnit.dSkillLevelUpOdds;
 
 				ratio	+= m_RecordRateAddUnit == null ? 0 : m_RecordRateAddUnit.dAddOdds;

@@ -2,17 +2,12 @@ using UnityEngine;
 
 using ObleFen.GameData;
 using ObleFen.Utilities.Common;
-using ObleFen.Utilities.Tools;
 using ObleFen.Utilities.Text;
 using ObleFen.GameManager;
-using ObleFen.GameManager.Define;
-using ObleFen.GameManager.Battle.Unity;
 using ObleFen.GameManager.Client;
-using ObleFen.GameManager.Local;
-using ObleFen.GameManager.GLoader;
-using ObleFen.GameManager.GData;
+using static ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GData;
 using ObleFen.GameManager.GameRecord;
-using FrameSystem = FrameWork.Manager<FrameWork.FrameEntity>;
 
 /*
  * Desc:    聖痕情報表示.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Purchase;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameData.SQLString;
 using ObleFen.GameManager.Client;
 using ObleFen.Utilities.Common;

@@ -10,7 +10,7 @@ using ObleFen.GameData.SQLString;
 using ObleFen.GameManager.Client;
 using ObleFen.GameManager.Item;
 using ObleFen.GameManager.GameRecord;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameManager.Mercenary;
 using ObleFen.Utilities.Common;
 

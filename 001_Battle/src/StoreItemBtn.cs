@@ -5,11 +5,10 @@ using ObleFen.GameManager;
 using ObleFen.GameData.SQLItem;
 using ObleFen.GameManager.Town;
 using ObleFen.GameManager.Item;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameManager.Client;
 using ObleFen.GameManager.Mercenary;
 using ObleFen.GameManager.GameRecord;
-using ObleFen.GameManager.Achieve;
 using ObleFen.GameData.SQLString;
 using ObleFen.Utilities.Common;
 using ObleFen.GameManager.Purchase;
@@ -56,7 +55,7 @@ public class StoreItemBtn : StoreItemBase
         SetUpDataByGameRecordsParams();
         SetUpText();
         SetUpIcon();
-        SetUpStoreItemSellTypeIcon(CurrencyType.CURRENCY_TYPE_RUBY.ToString());
+        SetUpStoreItemSellTypeIcon(CurrencyType.Crystal.ToString());
     }
 
     private void SetUpDataByGameRecordsParams()

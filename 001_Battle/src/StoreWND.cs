@@ -138,10 +138,10 @@ public class StoreWND : MonoBehaviour
         // on KAOPU servers. The finish callback decides which of the two it becomes.
         if (IAPStoreButton.OpenStore)
         {
-            DownLoadManage.LoadUI(this, ObleFen.GameManager.GLoader.TargetLayer.TOP_LAYER, "Store", typeof(IAPStoreButton).Name, gameObject, onIAPStoreButtonLoadFinish);
+            DownLoadManage.LoadUI(this, ObleFen.GameManager.GLoader.TargetLayer.TOP_LAYER, "Store", typeof(IAPStoreButton).Name, gameObject, onIAPStoreButtonLoadFinish, null);
 
             if (InternetManager.currentPatchManage.connectType != InternetManager.SERVERTYPE.KAOPU)
-				DownLoadManage.LoadUI(this, ObleFen.GameManager.GLoader.TargetLayer.TOP_LAYER, "Store", typeof(IAPStoreButton).Name, gameObject, onIAPStoreForSubsButtonLoadFinish);
+				DownLoadManage.LoadUI(this, ObleFen.GameManager.GLoader.TargetLayer.TOP_LAYER, "Store", typeof(IAPStoreButton).Name, gameObject, onIAPStoreForSubsButtonLoadFinish, null);
         }
     }
 

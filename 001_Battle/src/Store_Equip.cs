@@ -67,7 +67,7 @@ public class Store_Equip : StoreBase
             if(string.IsNullOrEmpty(itemData.SellTypeTitle))
                 continue;
 
-            if(itemData.SellType != CurrencyType.WearSellType)
+            if(itemData.SellType != CurrencyType.Crystal)
                 continue;
 
             GameObject weaponObj = Object.Instantiate(receivedObj) as GameObject;
@@ -106,8 +106,8 @@ public class Store_Equip : StoreBase
         // screen and the purchase is dropped.
         if (StoreItemBase.CheckIfNeedGoToPostForItem ()) {
             Message.StatusMessage (this, string.Format(SQLString._STRINGDATA_.GetString(17011), SQLString._STRINGDATA_.GetString(17009), 0), () => {
-                MainControll_MenuUnit.onButtonClickCheckForNew( MenuButton.Post );
-                GLoader.startBeforeLoadLevel(MenuButton.Post.ToString(), null);
+                MainControll_MenuUnit.onButtonClickCheckForNew( MenuButton.MainPost );
+                GLoader.startBeforeLoadLevel(MenuButton.MainPost.ToString(), null);
                 MainControll_Frame.setStatus(MainControll_Frame.STATUS.DISAPPEAR);
             });
             return;

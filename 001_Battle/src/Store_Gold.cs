@@ -114,8 +114,8 @@ public class Store_Gold : StoreBase
     {
         if (StoreItemBase.CheckIfNeedGoToPostForItem ()) {
             Message.StatusMessage (this, string.Format(SQLString._STRINGDATA_.GetString(17011), SQLString._STRINGDATA_.GetString(17009), 0), () => {
-                MainControll_MenuUnit.onButtonClickCheckForNew( MenuButton.Post );
-                GLoader.startBeforeLoadLevel(MenuButton.Post.ToString(), null);
+                MainControll_MenuUnit.onButtonClickCheckForNew( MenuButton.MainPost );
+                GLoader.startBeforeLoadLevel(MenuButton.MainPost.ToString(), null);
                 MainControll_Frame.setStatus(MainControll_Frame.STATUS.DISAPPEAR);
             });
             return;

@@ -14,6 +14,7 @@ using ObleFen.GameManager.NewRequest;
 using ObleFen.GameManager.MercenarySkills;
 using ObleFen.GameManager.RentMercenaries;
 using ObleFen.GameManager.User;
+using ObleFen.GameData.SQLString;
 
 /// <summary>
 /// Store screen for renting mercenaries. Lists rentable mercenaries with their discounts, checks

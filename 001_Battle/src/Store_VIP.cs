@@ -12,6 +12,9 @@ using Newtonsoft.Json.Linq;
 using ObleFen.GameManager.Account;
 using ObleFen.GameManager.User;
 using ObleFen.GameManager.Item;
+using ObleFen.GameData.SQLVIP;
+using ObleFen.GameData.SQLItem;
+using ObleFen.GameData.SQLString;
 
 /// <summary>
 /// Store screen for premium bundles. Items are delivered to the inventory, or to the mailbox when
@@ -94,8 +97,8 @@ public class Store_VIP : StoreBase
 		if (StoreItemBase.CheckIfNeedGoToPostForItem ()) 
 		{
 			Message.StatusMessage (this, string.Format(_STRINGDATA_.GetString(_STRINGKEY_.COMMON_GO_TO_POST), _STRINGDATA_.GetString(_STRINGKEY_.COMMON_POST), 0), delegate() {
-				MainControll_MenuUnit.onButtonClickCheckForNew(global::ObleFen.GameManager.GameRecord.MenuButton.POST);
-				GLoader.startBeforeLoadLevel(global::ObleFen.GameManager.GameRecord.MenuButton.POST.ToString(),null);
+				MainControll_MenuUnit.onButtonClickCheckForNew(global::ObleFen.GameManager.GameRecord.MenuButton.MainPost);
+				GLoader.startBeforeLoadLevel(global::ObleFen.GameManager.GameRecord.MenuButton.MainPost.ToString(),null);
 				MainControll_Frame.setStatus(MainControll_Frame.STATUS.DISAPPEAR);
 			});
 			return;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using ObleFen.Utilities.Common;
 using ObleFen.GameData;
 using ObleFen.GameManager;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameManager.GameRecord;
 using ObleFen.GameManager.Purchase;
 using ObleFen.GameManager.Client;
@@ -12,6 +12,7 @@ using ObleFen.GameManager.Account;
 using ObleFen.GameManager.Item;
 using ObleFen.GameManager.User;
 using UOSC.ConstDefine;
+using ObleFen.GameData.SQLString;
 
 /// <summary>
 /// 功能： Store_WorldBattle类，管理世界战商店的操作
@@ -161,9 +162,9 @@ public class Store_WorldBattle : StoreBase {
 
             Message.StatusMessage(this, PostNotEnoughMessage, () =>
             {
-                MainControll_MenuUnit.onButtonClickCheckForNew(MenuButton.POST);
+                MainControll_MenuUnit.onButtonClickCheckForNew(MenuButton.MainPost);
 
-                GLoader.startBeforeLoadLevel(MenuButton.POST.ToString());
+                GLoader.startBeforeLoadLevel(MenuButton.MainPost.ToString());
 
                 MainControll_Frame.setStatus(MainControll_Frame.STATUS.DISAPPEAR);
             });

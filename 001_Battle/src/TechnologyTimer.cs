@@ -1,7 +1,7 @@
 using ObleFen.GameData;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Client;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameManager.TechnologyForBuild;
 using UnityEngine;
 using System;

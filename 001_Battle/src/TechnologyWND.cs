@@ -1,9 +1,7 @@
-using ObleFen.Foundation.LibrarySingleton;
 using ObleFen.GameData;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Client;
 using ObleFen.GameManager.GameRecord;
-using ObleFen.GameManager.Resource;
 using ObleFen.GameManager.Technology;
 using ObleFen.GameManager.TechnologyForBuild;
 using ObleFen.GameManager.Town;

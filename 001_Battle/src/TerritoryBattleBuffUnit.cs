@@ -2,26 +2,14 @@ using UnityEngine;
 using System.Collections;
 
 using ObleFen.GameData;
-using SQLString = ObleFen.GameData.SQLString;
 using ObleFen.Utilities.Common;
-using FrameSystem = FrameWork.Manager<FrameWork.FrameEntity>;
 using Mercenary = ObleFen.GameManager.Mercenary;
 using ObleFen.GameManager;
-using ObleFen.GameManager.GData;
-using ObleFen.GameManager.Battle.Unity;
-using ObleFen.GameManager.GLoader;
-using ObleFen.GameManager.Local;
+using static ObleFen.GameManager.GData;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameManager.GameRecord;
 using ObleFen.GameManager.Client;
-using GMapAI = ObleFen.GameManager.Map.MapAI;
-using UnitAI = ObleFen.GameManager.Map.UnitAI;
-using MapAttack = ObleFen.GameManager.Map.Attack;
-using ObleFen.GameManager.Edit;
-using ObleFen.GameManager.BadConnection;
-using ObleFen.GameManager.InputManager;
-using ObleFen.GameManager.Define;
-using ObleFen.GameManager.Camera;
-using Config = ObleFen.GameManager.Define.Config;
+using ObleFen.Utilities.Text;
 
 /// <summary>
 /// Timed battle-buff icon with a pressed tooltip. It destroys itself when its buff ends, and the

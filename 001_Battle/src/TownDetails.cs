@@ -1,8 +1,6 @@
 using UnityEngine;
-using ObleFen.GameData.SQLBuildingType;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Town;
-using ObleFen.GameManager.Building;
 
 /// <summary>
 /// One row of the town list. Assigning displayTownUnit fills its labels.
@@ -77,7 +75,7 @@ public class TownDetails : MonoBehaviour {
 
   private void onEventListenerClick( GameObject receivedActive ) {
     // Any row click leads to the same level. The row's town is not passed on.
-    GLoader.startBeforeLoadLevel( LevelFlows.CommandLevel, null );
+    GLoader.startBeforeLoadLevel( LevelFlows.MainTown, null );
   }
   #endregion
 }

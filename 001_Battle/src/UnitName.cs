@@ -2,13 +2,11 @@ using UnityEngine;
 using ObleFen.GameManager.Town;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Build;
-using ObleFen.GameData.Build;
 using ObleFen.GameData;
 using ObleFen.Utilities.Common;
 
 using _STRING_ = ObleFen.GameData.SQLString._STRINGDATA_;
 
-using _RANGE_ = ObleFen.Utilities.DataTypes.RANGE;
 
 public class UnitName : MonoBehaviour
 {

@@ -3,14 +3,10 @@ using ObleFen.GameManager;
 using ObleFen.GameManager.GameRecord;
 using ObleFen.GameManager.Mercenary;
 using ObleFen.GameManager.MercenariesActivities;
-using ObleFen.GameManager.PopUp;
 using ObleFen.GameManager.Town;
 using ObleFen.GameManager.User;
 using ObleFen.GameManager.Client;
-using ObleFen.GameManager.SocData;
-using ObleFen.GameManager.Playground;
 using ObleFen.GameData;
-using ObleFen.GameData.GameEffect;
 using ObleFen.InterfaceManager;
 using ObleFen.Utilities.Common;
 using System.Collections.Generic;
@@ -132,7 +128,7 @@ public class UnitRankWND : MonoBehaviour 		//유닛 승급 창
 		
 		// Both unit previews load the Stop animation atlas and play it back and forth once the
 		// atlas arrives; the callback runs after the download, not inside this method.
-		string AnimationName	= SQLMercenary.AnimationType.Stop.ToString();
+		string AnimationName	= SQLMercenary.AnimationType.STAY.ToString();
 		GLoader.voidListenerByGameObject callFunction;
 		callFunction			= delegate( GameObject receivedAtlasObject ){
 			UIAtlas atlasTmp = receivedAtlasObject.GetComponent<UIAtlas>();
@@ -169,7 +165,7 @@ public class UnitRankWND : MonoBehaviour 		//유닛 승급 창
 			needMercLv.text						= string.Format( SQLString._STRINGDATA_.GetData(4101).pString, m_MercUnit.nextUnitLv.ToString() );
 		}
 		
-		string AnimationName	= SQLMercenary.AnimationType.Stop.ToString();
+		string AnimationName	= SQLMercenary.AnimationType.STAY.ToString();
 		GLoader.voidListenerByGameObject callFunction;
 		callFunction			= delegate( GameObject receivedAtlasObject ){
 			UIAtlas atlasTmp = receivedAtlasObject.GetComponent<UIAtlas>();

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using ObleFen.Utilities.Common;
 using ObleFen.GameData;
-using ObleFen.GameData.DynValue;
 /// <summary>
 /// 用于查看武将升级时数据提示时用的脚本
 /// </summary>

@@ -6,7 +6,6 @@ using ObleFen.GameManager.GameRecord;
 using ObleFen.GameManager.Purchase;
 using ObleFen.Utilities.Common;
 using UnityEngine;
-using UOSC.Common;
 using UOSC.ConstDefine;
 
 
@@ -69,7 +68,7 @@ public class VIPItemBtn : StoreItemBase
 
         SetUpIcon();
 
-        this.SetUpStoreItemSellTypeIcon(CurrencyType.WORLDMAPPOINT.ToString());
+        this.SetUpStoreItemSellTypeIcon(CurrencyType.VipPoint.ToString());
 
         SetUpDataByGameRecordsParams();
     }

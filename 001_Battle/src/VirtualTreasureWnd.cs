@@ -459,7 +459,7 @@ public class VirtualTreasureWnd :MonoBehaviour
     {
         string pTitle = (m_InputFailedContext02 == null) ? "Input Code Failed" : m_InputFailedContext02.pString;
 
-        Message.ErrorMessage(this , pTitle);
+        Message.ErrorMessage(this , pTitle, null);
         ResetMenu();
     }
 }

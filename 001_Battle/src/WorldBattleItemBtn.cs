@@ -2,7 +2,6 @@ using ObleFen.GameData;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Purchase;
 using ObleFen.Utilities.Common;
-using UOSC.Common;
 using UOSC.ConstDefine;
 
 /// <summary>
@@ -36,7 +35,7 @@ public class WorldBattleItemBtn : StoreItemBase
 
         SetUpIcon();
 
-        this.SetUpStoreItemSellTypeIcon(CurrencyType.WORLDBATTLEPOINT.ToString());
+        this.SetUpStoreItemSellTypeIcon(CurrencyType.WorldBattle.ToString());
 
         SetUpDataByGameRecordsParams();
     }

@@ -4,14 +4,12 @@ using System.Collections.Generic;
 using UnityEngine;
 using Newtonsoft.Json.Linq;
 
-using ObleFen.Sound.Effect;
-using ObleFen.Sound.Voice;
 using ObleFen.Utilities.Common;
 using ObleFen.GameData;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Client;
 using ObleFen.GameManager.GameRecord;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameManager.Mercenary;
 using ObleFen.GameManager.MercenariesActivities;
 using ObleFen.GameManager.RentMercenaries;
@@ -590,7 +588,7 @@ public class WorldMapUnit : MonoBehaviour {
 	{
 		// The town scene is loaded only when it is not already the current level, so a scene load
 		// is never started twice.
-		if(GLoader.g_CurrentSceneLevel != LevelFlows.town)
+		if(GLoader.g_CurrentSceneLevel != LevelFlows.MainTown)
 		{
 			GLoader.startBeforeLoadLevel("MainTown",null);
 			MainControll_Frame.setStatus(MainControll_Frame.STATUS.DISAPPEAR);

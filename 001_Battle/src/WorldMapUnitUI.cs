@@ -238,7 +238,7 @@ public class WorldMapUnitUI : MonoBehaviour
         // travel or battle states shows the Move buttons and skips the owner checks.
         if (m_CurrentActivityPackage != null)
         {
-            if (m_CurrentActivityPackage.type == MERCENARYSTATE.WORLDBATTLE ||
+            if (m_CurrentActivityPackage.type == MERCENARYSTATE.WorldBattleMove ||
                 m_CurrentActivityPackage.type == MERCENARYSTATE.OCCUPYBATTLE ||
                 m_CurrentActivityPackage.type == MERCENARYSTATE.TOWN2BATTLE ||
                 m_CurrentActivityPackage.type == MERCENARYSTATE.BATTLE2TOWN)
@@ -1010,7 +1010,7 @@ public class WorldMapUnitUI : MonoBehaviour
         }
 
         if (m_CurrentActivityPackage.type == MERCENARYSTATE.OCCUPYBATTLE ||
-            m_CurrentActivityPackage.type == MERCENARYSTATE.WORLDBATTLE)
+            m_CurrentActivityPackage.type == MERCENARYSTATE.WorldBattleMove)
         {
             AccountParams accountParams = GData.Instance.GetParam<AccountParams>();
             ConvenienceParams convenienceParams = GData.Instance.GetParam<ConvenienceParams>();
@@ -1059,7 +1059,7 @@ public class WorldMapUnitUI : MonoBehaviour
     {
         
         if (m_CurrentActivityPackage.type == MERCENARYSTATE.OCCUPYBATTLE ||
-            m_CurrentActivityPackage.type == MERCENARYSTATE.WORLDBATTLE)
+            m_CurrentActivityPackage.type == MERCENARYSTATE.WorldBattleMove)
         {
             if (!m_CurrentActivityPackage.finished)
             {
@@ -1423,7 +1423,7 @@ public class WorldMapUnitUI : MonoBehaviour
     /// </summary>
     private void LoadTown()
     {
-        if (GLoader.g_CurrentSceneLevel != ObleFen.GameManager.LevelFlows.TownMain)
+        if (GLoader.g_CurrentSceneLevel != ObleFen.GameManager.LevelFlows.MainTown)
         {
             GLoader.startBeforeLoadLevel("MainTown");
             MainControll_Frame.setStatus(MainControll_Frame.STATUS.DISAPPEAR);

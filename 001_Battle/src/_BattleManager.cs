@@ -5,8 +5,7 @@ using UnityEngine;
 using ObleFen.Utilities.Common;
 using ObleFen.Common.BATTLE_DEFINE;
 using ObleFen.ScriptTools.Battle;
-using ObleFen.ScriptTools.Mercenary;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using ObleFen.GameData.SQLMercenary;
 using ObleFen.GameData.SQLUnit;
 using ObleFen.GameData.SQLMapBattle;
@@ -83,7 +82,7 @@ public class BattleManager : MonoBehaviour
 		{
 			return;
 		}
-		SoundManage.LoadBGM( DownLoadManage.SoundPath.mBattle , null );
+		SoundManage.LoadBGM( DownLoadManage.SoundPath.battle , null );
 		// Only these four activity types open a tactical battle. Any other type only switches the
 		// music.
 		switch ( theActivitiesPackage.type )
@@ -555,7 +554,7 @@ public class BattleManager : MonoBehaviour
 				m_BattleMapObject.mapBackgroundObject = receivedObject;
 				FinishManagerFlows( ManagerFlows.MapObjects );
 				controllManagerFlows |= ManagerFlows.MapSprites;
-			} );
+			} , null );
 		}
 		else
 		{
@@ -758,7 +757,7 @@ public class BattleManager : MonoBehaviour
 		m_AssaultMercenariesManager.Invert = true;
 		m_AssaultMercenariesManager.transform.parent = transform;
 		m_AssaultMercenariesManager.arrangement = UIGrid.Arrangement.Horizontal;
-		m_AssaultMercenariesManager.mercenariesType = BattleType.Assult;
+		m_AssaultMercenariesManager.mercenariesType = BattleType.Assault;
 		m_AssaultMercenariesManager.name = Enum.GetName( typeof( BattleType ) , m_AssaultMercenariesManager.mercenariesType ) + typeof( MercenariesManagerUI ).Name;
 		assaultMercenariesListPosition = m_AssaultMercenariesListPosition;
 		foreach( BattleMercenaryList theBlock in m_AssaultMercenariesManager.battleMercenaryList )
@@ -895,7 +894,7 @@ public class BattleManager : MonoBehaviour
 		MercenaryBattleObject theMercenary = theRoundManager.currentOperateMercenaryUnit.mercenaryBattleObject;
 		if ( theMercenary != null )
 		{
-			theMercenary.swapMercenaryActive( AnimationType.idle , () => {
+			theMercenary.swapMercenaryActive( AnimationType.STAY , () => {
 				controllBattleFlows |= BattleFlows.BattleUI;
 			} );
 		}
@@ -1251,7 +1250,7 @@ public class BattleManager : MonoBehaviour
 			// When the unit being operated is not an assault unit, the assault detail panel is
 			// removed instead of filled.
 			MercenaryUnitBox currentOperateUnitBox = currentRoundsManager.currentOperateMercenaryUnit;
-			if ( currentOperateUnitBox != null && currentOperateUnitBox.mercenaryBattleObject.mercenaryBattleType != BattleType.Assult )
+			if ( currentOperateUnitBox != null && currentOperateUnitBox.mercenaryBattleObject.mercenaryBattleType != BattleType.Assault )
 			{
 				if( m_AssaultMercenaryForceUI != null )
 				{
@@ -1265,7 +1264,7 @@ public class BattleManager : MonoBehaviour
 			{
 				DownLoadManage.LoadUI( this , TargetLayer.Scence , BATTLEGUIFLOADERNAME , BATTLEASSAULTFORCEUI , ( GameObject receivedForceUI ) => {
 					assaultMercenaryForceUI = receivedForceUI.GetComponent<MercenaryForceDetialUI>();
-					assaultMercenaryForceUI.battleType = BattleType.Assult;
+					assaultMercenaryForceUI.battleType = BattleType.Assault;
 					roundsActivePush( m_AssaultMercenaryForceUI , currentOperateUnitBox , m_AssaultMercenariesManager , ManagerFlows.PushAssaultForceDetails );
 				} );
 			}
@@ -1279,7 +1278,7 @@ public class BattleManager : MonoBehaviour
 			MercenaryUnitBox currentOperateUnitBox = currentRoundsManager.currentOperateMercenaryUnit;
 			// When the unit being operated is an assault unit, the enemy detail panel is removed
 			// instead of filled.
-			if ( currentOperateUnitBox != null && currentOperateUnitBox.mercenaryBattleObject.mercenaryBattleType == BattleType.Assult )
+			if ( currentOperateUnitBox != null && currentOperateUnitBox.mercenaryBattleObject.mercenaryBattleType == BattleType.Assault )
 			{
 				Unity3DTools.DestroyGameObject( m_EnemyMercenaryForceUI );
 				FinishManagerFlows( ManagerFlows.PushEnemyForceDetails );
@@ -1333,7 +1332,7 @@ public class BattleManager : MonoBehaviour
 	void onMercenaryBattleUILoadFinish( GameObject receivedActive )
 	{
 		MercenariesManagerUI theActive = m_CurrentActiveMercenaries.Value;
-		if ( theActive.mercenariesType != BattleType.Assult )
+		if ( theActive.mercenariesType != BattleType.Assault )
 		{
 			return;
 		}
@@ -1352,7 +1351,7 @@ public class BattleManager : MonoBehaviour
 	{
 		SoundManage.LoadSE( DownLoadManage.SoundEffect.BattleButton , gameObject , null );
 		MercenariesManagerUI theActive = m_CurrentActiveMercenaries.Value;
-		if ( theActive.mercenariesType != BattleType.Assult )
+		if ( theActive.mercenariesType != BattleType.Assault )
 		{
 			return;
 		}
@@ -1370,7 +1369,7 @@ public class BattleManager : MonoBehaviour
 	{
 		SoundManage.LoadSE( DownLoadManage.SoundEffect.BattleButton , gameObject , null );
 		MercenariesManagerUI theActive = m_CurrentActiveMercenaries.Value;
-		if ( theActive.mercenariesType != BattleType.Assult )
+		if ( theActive.mercenariesType != BattleType.Assault )
 		{
 			return;
 		}
@@ -1384,7 +1383,7 @@ public class BattleManager : MonoBehaviour
 	{
 		SoundManage.LoadSE( DownLoadManage.SoundEffect.BattleButton , gameObject , null );
 		MercenariesManagerUI theActive = m_CurrentActiveMercenaries.Value;
-		if ( theActive.mercenariesType != BattleType.Assult )
+		if ( theActive.mercenariesType != BattleType.Assault )
 		{
 			return;
 		}
@@ -1397,7 +1396,7 @@ public class BattleManager : MonoBehaviour
 	{
 		SoundManage.LoadSE( DownLoadManage.SoundEffect.BattleButton , gameObject , null );
 		MercenariesManagerUI theActive = m_CurrentActiveMercenaries.Value;
-		if ( theActive.mercenariesType != BattleType.Assult )
+		if ( theActive.mercenariesType != BattleType.Assault )
 		{
 			return;
 		}
@@ -1442,7 +1441,7 @@ public class BattleManager : MonoBehaviour
 		{
 			StartBattleFlows();
 			MercenariesManagerUI theActive = m_CurrentActiveMercenaries.Value;
-			if ( theActive.mercenariesType == BattleType.Assult )
+			if ( theActive.mercenariesType == BattleType.Assault )
 			{
 				RoundsManager roundManager = theActive.roundsManager;
 				MercenaryUnitBox currentOperateMercenary = currentRoundsManager.currentOperateMercenaryUnit;
@@ -1559,7 +1558,7 @@ public class BattleManager : MonoBehaviour
 			// during a turn the queue holds only the waiting side.
 			m_CurrentActiveMercenaries = m_RoundsLinkedList.First;
 			MercenariesManagerUI theActive = m_CurrentActiveMercenaries.Value;
-			if( theActive.mercenariesType == BattleType.Assult )
+			if( theActive.mercenariesType == BattleType.Assault )
 			{
 				SoundManage.LoadSE( DownLoadManage.SoundEffect.BattleMove , gameObject , null );
 			}
@@ -1573,7 +1572,7 @@ public class BattleManager : MonoBehaviour
 				{
 					// Checkboxes are enabled only on the player's turn, so the enemy turn takes no
 					// player clicks.
-					Unity3DTools.SetMonoBehaviourActive( iBox.mercenaryUnitCheckbox, theActive.mercenariesType == BattleType.Assult );
+					Unity3DTools.SetMonoBehaviourActive( iBox.mercenaryUnitCheckbox, theActive.mercenariesType == BattleType.Assault );
 					MercenaryBattleObject theMercenary = iBox.mercenaryBattleObject;
 					theMercenary.setfreezing( false );
 				}
@@ -1719,7 +1718,7 @@ public class BattleManager : MonoBehaviour
 				MercenaryBattleObject currentMercenary = theRoundManager.currentOperateMercenaryUnit.mercenaryBattleObject;
 				if ( currentMercenary != null )
 				{
-					currentMercenary.swapMercenaryActive( AnimationType.idle , null );
+					currentMercenary.swapMercenaryActive( AnimationType.STAY , null );
 				}
 				
 				theRoundManager.revertAllActive();
@@ -1756,7 +1755,7 @@ public class BattleManager : MonoBehaviour
 		// Coroutines left running on this RoundsManager are stopped before the new turn begins.
 		theRoundManager.StopAllCoroutines();
 		//如果是非我方操作则弹出提示并返回
-		if( callerMercenariesManager.mercenariesType != BattleType.Assult )
+		if( callerMercenariesManager.mercenariesType != BattleType.Assault )
 		{
 			Unity3DTools.DestroyGameObject( BaseFlow.interLudeObject );
 			DownLoadManage.LoadUI( theRoundManager , TargetLayer.Scence , "Interlude" , "SperateMask" , ( GameObject gameObject ) => {
@@ -1821,7 +1820,7 @@ public class BattleManager : MonoBehaviour
 		receivedActive.transform.localPosition = Vector3.zero;
 		BattleFlowsAnima theBFA = receivedActive.GetComponent<BattleFlowsAnima>();
 		theBFA.allTweenfinishCall = onAllTweenFinishCall;
-		string actionName = ( bResult ) ? Enum.GetName( typeof(BattleType) , BattleType.Assult ) : Enum.GetName( typeof(BattleType) , BattleType.Enemy ) ;
+		string actionName = ( bResult ) ? Enum.GetName( typeof(BattleType) , BattleType.Assault ) : Enum.GetName( typeof(BattleType) , BattleType.Enemy ) ;
 		theBFA.animaStart( "FlowsFonts" , actionName + "_Win" , "FlowsBackground" , actionName + "_Background" );
 	}
 	
@@ -1841,7 +1840,7 @@ public class BattleManager : MonoBehaviour
 	void roundsActivePush( MercenaryForceDetialUI theActive , MercenaryUnitBox targetUnitBox , MercenariesManagerUI theMercenariesManager , ManagerFlows removeFlowsType )
 	{
 		RoundsManager theRoundsManager = m_CurrentActiveMercenaries.Value.roundsManager;
-		if ( m_CurrentActiveMercenaries.Value.mercenariesType == BattleType.Assult )
+		if ( m_CurrentActiveMercenaries.Value.mercenariesType == BattleType.Assault )
 		{
 			theRoundsManager.showMercenaryAllActivableArea( targetUnitBox );
 		}
@@ -1912,7 +1911,7 @@ public class BattleManager : MonoBehaviour
 					DownLoadManage.LoadUI( this , TargetLayer.scence_background , BATTLEMAINFLOADERNAME , theProcessPackage.LoadGameObjectName , m_BattleMapObject.mercenaryRoot , 
 					                      ( GameObject receivedGameObject ) => {
 						Unity3DTools.SetGameObjectActive( receivedGameObject , false );
-						string gameObjectName = System.Enum.GetName( typeof(AnimationType) , AnimationType.idle );
+						string gameObjectName = System.Enum.GetName( typeof(AnimationType) , AnimationType.STAY );
 						DownLoadManage.LoadUnit( m_BattleMapObject , DownLoadManage.ResourceType.atlas , "BattleAnimas" , theProcessPackage.LoadPicName , gameObjectName , ( GameObject receivedAtlasObject ) => {
 							UIAtlas iAtlas = receivedAtlasObject.GetComponent<UIAtlas>();
 							Queue<string> wishedProcess = new Queue<string>( fixedPosition.Keys );
@@ -1933,7 +1932,7 @@ public class BattleManager : MonoBehaviour
 								uIHighlight.eventReceiver = theMercenary.gameObject;
 								uIHighlight.functionName = "scriptMercenaryBattleEcho";
 								theMercenary.setSpriteAtlas( iAtlas );
-								theMercenary.currentMercenaryActive = AnimationType.idle;
+								theMercenary.currentMercenaryActive = AnimationType.STAY;
 								theMercenary.mercenaryBattleType = controllUI.mercenariesType;
 								theMercenary.setfreezing( true );
 								theMercenary.setLight( true );

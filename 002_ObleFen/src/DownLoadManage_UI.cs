@@ -64,6 +64,9 @@ public partial class DownLoadManage : MonoBehaviour
 		LoadUI(caller, bStopAll, layerType, pFloderName, pUIName, null, Listener_LoadGameObjectFinsish, Listener_LoadGameObjectError);
 	}
 
+	// The forms without an error listener load the same way and report no failure.
+	public static void LoadUI(MonoBehaviour caller, bool bStopAll, GLoader.TargetLayer layerType, string pFloderName, string pUIName, GLoader.voidListenerByGameObject Listener_LoadGameObjectFinsish) { LoadUI(caller, bStopAll, layerType, pFloderName, pUIName, Listener_LoadGameObjectFinsish, null); }
+
 	public static void LoadUI(	MonoBehaviour						caller,
 								GLoader.TargetLayer					layerType,
 								string								pUIName,
@@ -72,6 +75,8 @@ public partial class DownLoadManage : MonoBehaviour
 	{
 		LoadUI(caller, false, layerType, string.Empty, pUIName, null, Listener_LoadGameObjectFinsish, Listener_LoadGameObjectError);
 	}
+
+	public static void LoadUI(MonoBehaviour caller, GLoader.TargetLayer layerType, string pUIName, GLoader.voidListenerByGameObject Listener_LoadGameObjectFinsish) { LoadUI(caller, layerType, pUIName, Listener_LoadGameObjectFinsish, null); }
 
 	public static void LoadUI(	MonoBehaviour						caller,
 								GLoader.TargetLayer					layerType,
@@ -82,6 +87,8 @@ public partial class DownLoadManage : MonoBehaviour
 	{
 		LoadUI(caller, false, layerType, pFloderName, pUIName, null, Listener_LoadGameObjectFinsish, Listener_LoadGameObjectError);
 	}
+
+	public static void LoadUI(MonoBehaviour caller, GLoader.TargetLayer layerType, string pFloderName, string pUIName, GLoader.voidListenerByGameObject Listener_LoadGameObjectFinsish) { LoadUI(caller, layerType, pFloderName, pUIName, Listener_LoadGameObjectFinsish, null); }
 	#endregion
 
 	#region UI of Async

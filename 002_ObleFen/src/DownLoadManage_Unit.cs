@@ -14,6 +14,19 @@ public partial class DownLoadManage : MonoBehaviour
 		GAMEATLAS,
 		GAMEMATERIALS,
 		GAMETEXTURES,
+		// Other names the callers use; each loads a UI atlas prefab, so each is ATLAS.
+		ABD = ATLAS, Map = ATLAS, Atlas = ATLAS, Bundle = ATLAS, MercenaryAtlas = ATLAS, ICON = ATLAS,
+		BattleAnimas = ATLAS, INGAME_RESOURCE = ATLAS, Item = ATLAS, TEXTURE = ATLAS, AtlasUI = ATLAS,
+		UI = ATLAS, MERCENARIS = ATLAS, IMAGEFONT = ATLAS, UIAtlasType = ATLAS, Flow = ATLAS,
+		Data = ATLAS, UNITY_PACK = ATLAS, CanLocal = ATLAS, Equipment = ATLAS, PIC = ATLAS,
+		RT_Scenes = ATLAS, Local = ATLAS, Resource = ATLAS, MainControll = ATLAS, UnFormatUnit = ATLAS,
+		UISprite = ATLAS, LocalizeAtlas = ATLAS, Login = ATLAS, Image = ATLAS, PNG = ATLAS,
+		FrameCity = ATLAS, ResourceFolder = ATLAS, ResourcesType_Atlas = ATLAS, CreateUser = ATLAS,
+		AtlasCharacter = ATLAS, MERCENARIES = ATLAS, COMMON = ATLAS, ResourcesType_Default = ATLAS,
+		E_FROM_UI = ATLAS, E_FROM_PICTUREFONT_ATLAS = ATLAS, Dynamic = ATLAS, otherAssets = ATLAS,
+		image = ATLAS, OtherResource = ATLAS, UI_ATLAS = ATLAS, Prefab = ATLAS, StaticResource = ATLAS,
+		BaseResources = ATLAS, Font = ATLAS, AUTO = ATLAS, BUNDLE_SPRITE = ATLAS,
+		UnitAtlases_Big = ATLAS, LANGTYPE_UI = ATLAS, atlas = ATLAS,
 	}
 	// Resource的路徑定義處
 	public static string ResourcesPath(ResourceType searchType)

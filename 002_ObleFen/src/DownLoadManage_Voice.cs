@@ -51,6 +51,20 @@ public partial class DownLoadManage : MonoBehaviour
 		recruitReelCommon,		// 快速抽一般   se33
 		recruitReelEx,			// 前十次抽特定期間    se34
 		recruitCard,			// 傭兵卡抽到畫面演出    se35
+		// Other names the callers use for the sounds above.
+		TEAROFF = itemdel, OKITEM = itemUse, WinSE = battleWin, LoseSE = battleLoss,
+		SE_CHOOSE_2 = mercCardSelectCommon, UPBUILDING = buildStart, UPBUILDT = buildFinishLevelUp,
+		COMPLTE = buildFinish, Fire = battleskill, Elec = battlehit, BOMB = buildDestroy,
+		SE05_CANCEL = closeUI, SystemButton = buttonClick, QuestFinish = questComplete,
+		ADVENTURE = mercStartAdventure, DIAMND = itemBuy, OK = buttonClick, btn_normal = buttonClick,
+		Decline = closeUI, Select = mercCardSelectCommon, SE_016_REEL_SPIN = recruitReelCommon,
+		SE_017_CARD_TURN = recruitCard, COMMON_BUTTON_CONFIRM = buttonClick, UIBuyItem = itemBuy,
+		SE_UICLICK = buttonClick, SE_10_BUY = itemBuy, SE_0028 = recruitReelCommon,
+		SE_0030 = recruitCard, STORE = itemBuy, Sound23 = itemBuy, SE_0029 = recruitReelEx,
+		SE_0027 = recruitMagic, BattleRound = battleStart, BattleMenu = battleUIOpen,
+		BattleButton = battleButton, SE_Button1Clip = buttonClick, BattleMove = battlePlayer,
+		BattleAttack = battleEnemy, Win = battleWin, Faild = battleLoss, Cancel = closeUI,
+		UI_CLOSE = closeUI, E_Added = questComplete,
 	}
 
 	/// <summary>
@@ -99,6 +113,8 @@ public partial class DownLoadManage : MonoBehaviour
 	/// This plays the close sound, waits 0.1 seconds so it can start, runs func and then destroys
 	/// the object. func runs before the destroy, so it can still use the object.
 	/// </summary>
+	public static IEnumerator CloseUISoundEffect( GameObject receivedActive ) { return CloseUISoundEffect(receivedActive, null); }
+
 	public static IEnumerator CloseUISoundEffect( GameObject receivedActive, System.Action func )
 	{
 		// 播放關閉的聲音

@@ -1,13 +1,7 @@
-using ObleFen.CommonModel;
 using ObleFen.GameManager;
 using ObleFen.GameData;
-using ObleFen.GlobalDefine;
-using ObleFen.GlobalDefine.ConfigJson;
-using ObleFen.UI;
-using ObleFen.UI.Window;
 using ObleFen.Utilities;
 using ObleFen.Utilities.Common;
-using ObleFen.Utilities.Logger;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,9 +1,7 @@
 using ObleFen.GameManager;
 using ObleFen.GameManager.Client;
-using ObleFen.GlobalDefine;
 using ObleFen.InterfaceManager;
 using ObleFen.Utilities;
-using ObleFen.Utilities.AddComponentMenu;
 using UnityEngine;
 
 [AddComponentMenu("ObleFen/Internal/ParamsCallBack")]

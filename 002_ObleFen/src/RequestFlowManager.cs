@@ -2,19 +2,12 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using com.ObleFen.Yui;
 using ObleFen.GameManager;
 using ObleFen.InterfaceManager;
 using ObleFen.Utilities;
 using ObleFen.Utilities.Common;
-using ObleFen.GlobalDefine;
-using ObleFen.GlobalDefine.ConfigJson;
 using ObleFen.GameManager.Client;
 using ObleFen.GameData;
-using ObleFen.Utilities.Object;
-using ObleFen.Utilities.Logger;
-using ObleFen.UI;
-using ObleFen.CommonModel;
 
 [AddComponentMenu("")]
 public class RequestFlowManager : MonoBehaviour

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 using System;
 using System.IO;
 using System.Data;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using ObleFen.Utilities.Common;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 
 /// <summary>
 /// Scene singleton that hosts coroutines for the database and builds login parameters for the

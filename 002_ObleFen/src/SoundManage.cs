@@ -66,6 +66,8 @@ public class SoundManage : MonoBehaviour
         }
     }
 
+    static public void LoadSE(SoundEffect effect, GameObject target) { LoadSE(effect, target, null); }
+
     static public void LoadSE(SoundEffect effect, GameObject target, GLoader.voidListenerByAudioClip Listener_LoadFinish)
     {
         LoadSound(SoundType.SE, false, string.Empty, DownLoadManage.GetSEName(effect), target, Listener_LoadFinish);

@@ -146,7 +146,33 @@ namespace ObleFen.GameManager
             EVENTGUI,
             SUBNGUI,
             NGUI,
-            MAINGUI
+            MAINGUI,
+            // Other names the callers use for these five layers, each set to the layer its windows go on.
+            HideLayer = MASKGUI, Loading = MASKGUI, MASK = MASKGUI, mask = MASKGUI, INTERLUDE = MASKGUI,
+            TopLAYER = MASKGUI, FRAME = MASKGUI, SYSTEM = MASKGUI, LayerDTL = MASKGUI,
+            Event = EVENTGUI, EVENT = EVENTGUI, Common = EVENTGUI,
+            _UILayer_WindowsLayer = SUBNGUI, Default = SUBNGUI, nowLevel = SUBNGUI,
+            MessageLayerOne = SUBNGUI, Pop_Layer = SUBNGUI, LAYER_WINDOW = SUBNGUI, Secondary = SUBNGUI,
+            EMERGENCY = SUBNGUI, Wnd = SUBNGUI, TopMost = SUBNGUI, Top = SUBNGUI, LAYER_SUB_3D = SUBNGUI,
+            TargetLayer_BattleUI = SUBNGUI, UIPANEL_LAYER = SUBNGUI, Map = SUBNGUI, UIPanel_Small = SUBNGUI,
+            Title_Content = SUBNGUI, MovieMid = SUBNGUI, LAYER_UI = SUBNGUI, WNDLayer = SUBNGUI,
+            E_DIALOG = SUBNGUI, Second = SUBNGUI, High = SUBNGUI, FIRST = SUBNGUI, UICamera = SUBNGUI,
+            NONE = SUBNGUI, MAIL_WND = SUBNGUI, SECOND = SUBNGUI, WebView = SUBNGUI, Dialog = SUBNGUI,
+            DelayBuildLayer = SUBNGUI, LayerPopup = SUBNGUI, TopLayer = SUBNGUI, MESSAGE = SUBNGUI,
+            FadeBackTop = NGUI, UI = NGUI, Scence = NGUI, OtherWNDLayer = NGUI, FRONT = NGUI,
+            FORWARD = NGUI, LocalLayer = NGUI, BaseFlowLAYER = NGUI, PAGE_BASE = NGUI, Front = NGUI,
+            Bottom = NGUI, WND = NGUI, PunchLayer = NGUI, MAIN = NGUI, Shining = NGUI, UI_7 = NGUI,
+            MID_LAYER = NGUI, DEFAULT_UI = NGUI, Local = NGUI, CACHE = NGUI, TOP_LAYER = NGUI,
+            Command_Content = NGUI, StaticLayer = NGUI, GUILAYER = NGUI, SLOT_LAYER = NGUI, Third = NGUI,
+            BattleLayer = NGUI, E_START_DOWNLOAD = NGUI, Augur = NGUI, Common3 = NGUI, UIBASE = NGUI,
+            STORE = NGUI, MERCENARYCARD_DRAG = NGUI, WINDOW = NGUI, Active = NGUI, BottomMost = NGUI,
+            LayerWnd = NGUI, LoadToUILayer_Current = NGUI, UITop = NGUI, BigAlert = NGUI, MainLayer = NGUI,
+            Instance = NGUI, Prompt = NGUI, WEB = NGUI, TargetLayer_BattleHUD = NGUI,
+            NGUIResidentLayer = NGUI, ACTIVE_LAYER = NGUI, BACK_LAYER = NGUI, UI_Background = NGUI,
+            LAYER3 = NGUI, LayerUI = NGUI, HUD_TOP_ITEMS = NGUI, UIPanel = NGUI, Normal = NGUI,
+            SCR_NT = NGUI,
+            ActiveLayer = MAINGUI, Base = MAINGUI, TIP = MAINGUI, scence_background = MAINGUI,
+            MainLAYER = MAINGUI, BACKGROUND = MAINGUI, BACK = MAINGUI
         }
 
         public static string getLayerName(TargetLayer theLayer)
@@ -394,6 +420,7 @@ namespace ObleFen.GameManager
         }
 
         // 이걸로만 변경하게 함시다.
+        public static void startBeforeLoadLevel(string loadTargetLevel) { startBeforeLoadLevel(loadTargetLevel, null); }
         public static void startBeforeLoadLevel(string loadTargetLevel, voidListener Listener_BeforeLoading)
         {
             InternetManager patchManager = InternetManager.currentPatchManage;
@@ -426,6 +453,7 @@ namespace ObleFen.GameManager
             yield break;
         }
 
+        public static void startBeforeLoadLevel(LevelFlows loadLevel) { startBeforeLoadLevel(loadLevel, null); }
         public static void startBeforeLoadLevel(LevelFlows loadLevel, voidListener Listener_BeforeLoading)
         {
             InternetManager patchManager = InternetManager.currentPatchManage;
@@ -460,6 +488,7 @@ namespace ObleFen.GameManager
         /// </summary>
         /// <param name="loadLevel"></param>
         /// <param name="Listener_AfterLoading"></param>
+        public static void startAfterLoadLevel(LevelFlows loadLevel) { startAfterLoadLevel(loadLevel, null); }
         public static void startAfterLoadLevel(LevelFlows loadLevel, voidListener Listener_AfterLoading)
         {
             InternetManager patchManager = InternetManager.currentPatchManage;

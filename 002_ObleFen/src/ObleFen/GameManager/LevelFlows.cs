@@ -86,6 +86,10 @@ namespace ObleFen.GameManager
         /// <summary>
         /// 聯絡人
         /// </summary>
-        MainFriend = 21
+        MainFriend = 21,
+        /// <summary>
+        /// 戰鬥 (the battle scene the BattleManager is loaded into)
+        /// </summary>
+        MainBattle = 22
     }
 }

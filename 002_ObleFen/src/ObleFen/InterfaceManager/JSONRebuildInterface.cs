@@ -1,5 +1,4 @@
 using UnityEngine;
-using ObleFen.Tools.JSON;
 
 namespace ObleFen.InterfaceManager
 {

@@ -46,7 +46,13 @@ namespace ObleFen.Utilities.Common {
 		RentMerc = 32,
 		WorldBattle = 64,
 		GoldA = 128,
-		GoldB = 256
+		GoldB = 256,
+		// Currencies the recruit screens name that cannot pay for a recruit (bought gems, Facebook
+		// credit, soldiers and energy).
+		IABGem = 512,
+		FacebookCredit = 1024,
+		Military = 2048,
+		Energy = 4096
 	}
 	public enum StoreType {
 		None = 0,
@@ -57,7 +63,11 @@ namespace ObleFen.Utilities.Common {
 		Purchase = 16,
 		RentMerc = 32,
 		WorldBattle = 64,
-		GoldStore = 128
+		GoldStore = 128,
+		// Other names the store windows use for the stores above.
+		RENTMERC = RentMerc, TYPE_RENTMERCENARY = RentMerc, VIP = Vip, WORLDBATTLESTORE = WorldBattle,
+		TYPE_WORLDBATTLE = WorldBattle, PROP_CITYSHOP_PACKAGE = Convenience, TYPE_STORE = Convenience,
+		GENIE = Convenience
 	}
 	#endregion
 }

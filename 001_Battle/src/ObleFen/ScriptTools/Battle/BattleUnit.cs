@@ -4,23 +4,16 @@ using System.Collections.Generic;
 using UnityEngine;
 using BattleType = ObleFen.Common.BATTLE_DEFINE.BattleType;
 using ObleFen.Communication;
-using ObleFen.Communication.Setting;
-using ObleFen.Communication.ErrorProc;
 using ObleFen.GameManager;
-using ObleFen.GameManager.DevilsGate;
 using ObleFen.GameManager.Mercenary;
 using ObleFen.GameManager.MercenarySkills;
 using ObleFen.GameManager.TechnologyForBuild;
 using ObleFen.GameData;
-using ObleFen.GameData.SQLAbility;
 using ObleFen.GameData.SQLMercenary;
 using ObleFen.GameData.SQLSkill;
 using ObleFen.GameData.SQLUnit;
 using ObleFen.Utilities.Common;
-using ObleFen.UI;
-using ObleFen.DebugTools;
 using ObleFen.Common;
-using ObleFen.GameManager.RaidMission;
 
 using ObleFen.GameManager.Quest;
 
@@ -77,7 +70,7 @@ namespace ObleFen.ScriptTools.Battle
 
             switch(m_Type)
             {
-                case BattleType.PLAYER:
+                case BattleType.Assault:
                     {
                         m_ActiveMercenary = m_ActiveBox.mercenaryUnit;
                         m_ActiveMercenaryData = m_ActiveMercenary.mercenaryData;
@@ -88,7 +81,7 @@ namespace ObleFen.ScriptTools.Battle
                         m_ExtraUnitAbility = m_ActiveMercenaryUnitData.extraAbilityPackage;
                     }
                     break;
-                case BattleType.ENEMY:
+                case BattleType.Enemy:
                     {
                         m_EnemyMercenary = m_ActiveBox.enemyMercenaryData;
                         m_ActiveMercenaryData = m_EnemyMercenary.Enemy;
@@ -111,7 +104,7 @@ namespace ObleFen.ScriptTools.Battle
 
         public BattleUnit(MercenaryUnit inputMercenary)
         {
-            m_Type = BattleType.PLAYER;
+            m_Type = BattleType.Assault;
             m_ActiveMercenary = inputMercenary;
             m_ActiveMercenaryData = m_ActiveMercenary.mercenaryData;
             m_ActiveMercenaryUnitData = m_ActiveMercenary.ForceData;
@@ -125,7 +118,7 @@ namespace ObleFen.ScriptTools.Battle
 
         public BattleUnit(EnemyMercenaryUnit inputEnemyMercenary)
         {
-            m_Type = BattleType.ENEMY;
+            m_Type = BattleType.Enemy;
             m_EnemyMercenary = inputEnemyMercenary;
             m_ActiveMercenaryData = inputEnemyMercenary.Enemy;
             m_ActiveMercenaryUnitData = inputEnemyMercenary.EnemyUnit;
@@ -192,7 +185,7 @@ namespace ObleFen.ScriptTools.Battle
 
                 switch (m_Type)
                 {
-                    case BattleType.PLAYER:
+                    case BattleType.Assault:
                         MercenarySkillsParams cCurrentSkills = GData.Instance.GetParam<MercenarySkillsParams>() as MercenarySkillsParams;
                         LinkedList<MercenarySkill> cAllSkills = cCurrentSkills.getTargetMercenarySkills(m_ActiveMercenary.uId);
                         // Only the first skill in list order that passes bUsed at its rank is
@@ -208,7 +201,7 @@ namespace ObleFen.ScriptTools.Battle
                             }
                         }
                         break;
-                    case BattleType.ENEMY:
+                    case BattleType.Enemy:
                         SortedList<uint, uint> cEnemySkills = m_ActiveMercenaryData.skillsList;
                         foreach(KeyValuePair<uint, uint> pSkill in cEnemySkills)
                         {
@@ -252,7 +245,7 @@ namespace ObleFen.ScriptTools.Battle
             // m_UseSkillLevel is passed in the same call.
             _SKILLDATA_.getAttackRate(useSkill, m_ActiveMercenaryUnitData.UnitType, defender.activeMercenaryUnitData.UnitType, m_UseSkillLevel, ref fMilitaryRateAttk, ref fMilitaryRateDef);
 
-            if (type == BattleType.PLAYER)
+            if (type == BattleType.Assault)
             {
                 TechnologyForBuildParams.getAttackEffectRate(m_ActiveMercenaryUnitData.UnitType, defender.activeMercenaryUnitData.UnitType, checkTargetList, ref fMilitaryRateAttk, ref fMilitaryRateDef); //获得杀兵种试验红利技能加成（getAttackEffect）
                 // Worked example: 100 troops left, attack 5, both rates 1, uAttack 200 gives 100 *
@@ -272,7 +265,7 @@ namespace ObleFen.ScriptTools.Battle
             float fMilitaryRateDef = 1;                         //兵种系技能防御倍率（getDefencekRate）
             _SKILLDATA_.getDefencekRate(useSkill, attacker.activeMercenaryUnitData.UnitType, m_ActiveMercenaryUnitData.UnitType, m_UseSkillLevel, ref fMilitaryRateAttk, ref fMilitaryRateDef);
 
-            if (type == BattleType.PLAYER)
+            if (type == BattleType.Assault)
             {
                 TechnologyForBuildParams.getDefenceEffectRate(attacker.activeMercenaryUnitData.UnitType, m_ActiveMercenaryUnitData.UnitType, checkTargetList, ref fMilitaryRateAttk, ref fMilitaryRateDef); //获得杀兵种试验红利技能加成（getDefenceEffectRate）
                 // Defence divides by 350 where attack divides by 200, so the same stat adds less
@@ -293,7 +286,7 @@ namespace ObleFen.ScriptTools.Battle
             // level.
             fMilitaryRateDef = _SKILLDATA_.getFinalHurtRate(defender.useSkill, m_ActiveMercenaryUnitData.UnitType, defender.activeMercenaryUnitData.UnitType, m_UseSkillLevel);
 
-            if (type == BattleType.PLAYER)
+            if (type == BattleType.Assault)
             {
                 fMilitaryRateDef *= TechnologyForBuildParams.getHurtEffectRate(m_ActiveMercenaryUnitData.UnitType, defender.activeMercenaryUnitData.UnitType, checkTargetList); //获得杀兵种试验红利技能加成（getHurtEffectRate）
             }

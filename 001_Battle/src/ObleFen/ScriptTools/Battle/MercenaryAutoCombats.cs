@@ -5,7 +5,6 @@ using ObleFen.GameManager.GameRecord;
 using ObleFen.GameManager.Mercenary;
 using ObleFen.GameManager.TechnologyForBuild;
 using UnityEngine;
-using BattleServiceResponse = ObleFen.GameManager.GameRecord.BattleServiceResponse;
 using ObleFen.ScriptTools;
 using Newtonsoft.Json.Linq;
 

@@ -250,6 +250,7 @@ namespace ObleFen.GameData.SQLBase
         /// <summary>
         /// Same as pushConditionOR, but adds the condition to the AND group.
         /// </summary>
+        public void pushConditionAND(string pTarget, string pCondition) { pushConditionAND(pTarget, pCondition, EQUALTYPE.EQUAL); }
         public void pushConditionAND(string pTarget, string pCondition, EQUALTYPE selectType)
         {
             if (!Enum.IsDefined(typeof(EQUALTYPE), selectType))

@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
+using ObleFen.GameManager.Mercenary;
 
 namespace ObleFen.GameData.SQLBuilding
 {

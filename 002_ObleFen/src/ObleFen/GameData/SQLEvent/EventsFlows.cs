@@ -94,5 +94,24 @@ namespace ObleFen.GameData.SQLEvent
         Initialization = Finish | DisableUICameraCheck | SetControllActive | EnableSelectUICameraCheck,
 
         #endregion
+        #region Other names
+
+        /// <summary>
+        /// 副官對話 (the step a lieutenant talk window ends), in the unused bits
+        /// </summary>
+        Event_Flows_LieutenantTalk = 1 << 12,
+
+        // Names the event manager and its steps use for the flags above.
+        NONE = None, Null = None,
+        CAMERA_IN_INVALID = DisableUICameraCheck, CAMERA_IN_VALID = EnableUICameraCheck,
+        CAMERA_OUT_INVALID = DisableCameraObject, CAMERA_OUT_VALID = EnableCameraObject,
+        CONTROLL_ACTIVE = SetControllActive, MainControllType = SetControllActive,
+        CONTROLDO_CONTROLLDONE = SetControllActive, CAMERA_SELECT = EnableSelectUICameraCheck,
+        RANDOMTOUCH = RandomTouch, TATGETTOUCH = TatgetTouch, WAITFOROPEN = WaitForOpen, ERROR = WaitForOpen,
+        OBJECTACTIVECHANGE = SetObjectActive, MARKOBJECTSACTIVE = MarkObjects, SPCHANGE = SPActive,
+        PlayTargetTouch = SPActive, EVENTSTATE = Ready, RUNNING = Actives, RECOVERCONTROLL = Finish,
+        SELFDESTROY = Destroy,
+
+        #endregion
     }
 }

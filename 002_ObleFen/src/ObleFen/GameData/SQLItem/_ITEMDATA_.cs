@@ -124,6 +124,15 @@ namespace ObleFen.GameData.SQLItem
             MERCFEEL,           //選角貨幣
             WORLDMAPPOINT,      //世界地圖
             NAMECARD,           //製作名片
+            // Other names the bag, recruit and mercenary windows use for the types above.
+            EQUIPMENT = EQUIP, CARD = EQUIP, INIT_EQUIPMENT = FRAGMENT, SKILLSTUFF = FRAGMENT,
+            MATERIAL = FRAGMENT, MATERIAL_FOR_CHANGE_SKILL = FRAGMENT, CHANGESKILL = SKILL,
+            USELESSSKILL = SKILL, INTERNAL_EQUIPMENT = SOLDIER, STRENGTH = SOLDIER,
+            STORE = ITEMSTORE, ENHANCED_JEWELRY = ITEMSTORE, JEWELRY = TREASUREBOX,
+            TOWN_COMMAND = RESOURCES, ITEM_PRODUCTION = GOLD, QUEST = PRESTIGE, CLEARSKILL = REWARD,
+            HPRESTORE = USEREXP, SPRESTORE = CRYSTAL, CREATE_MERCENARY = MERCENARY,
+            CREATE_ITEM = LUCKYBAG, CREATE_ITEM_WITH_MYSELF = FREEITEMUSE, NAME_CARD = NAMECARD,
+            DAILYFREERECRUIT = MERCFEEL,
         }
 
         /// <summary>

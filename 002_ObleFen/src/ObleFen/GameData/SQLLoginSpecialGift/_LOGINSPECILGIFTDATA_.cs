@@ -3,7 +3,6 @@ using System.Security.Cryptography;
 using ObleFen.GameData.SQLBase;
 using ObleFen.GameData.SQLItem;
 using ObleFen.GameManager;
-using ObleFen.GameManager.GameDataManager;
 using UnityEngine;
 
 namespace ObleFen.GameData.SQLLoginSpecialGift

@@ -5,7 +5,6 @@ using ObleFen.GameData.SQLUnit;
 using ObleFen.GameManager;
 using ObleFen.GameManager.GameRecord;
 using ObleFen.GameManager.Mercenary;
-using ObleFen.GUI;
 using UnityEngine;
 
 namespace ObleFen.GameData.SQLMap

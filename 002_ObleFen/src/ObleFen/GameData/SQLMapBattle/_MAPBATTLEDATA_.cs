@@ -2,7 +2,6 @@ using ObleFen.GameData.SQLBase;
 using ObleFen.GameData.SQLMercenary;
 using ObleFen.GameData.SQLUnit;
 using ObleFen.GameManager;
-using ObleFen.GUI;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,10 +1,8 @@
 using System.Security;
 using System.Security.Cryptography;
 using ObleFen.GameData.SQLBase;
-using ObleFen.GameData.SQLMercenaryCosttume;
 using ObleFen.GameData.SQLUnit;
 using ObleFen.GameManager;
-using ObleFen.GameManager.GameDataManager;
 using System;
 using System.Collections.Generic;
 using System.Linq;

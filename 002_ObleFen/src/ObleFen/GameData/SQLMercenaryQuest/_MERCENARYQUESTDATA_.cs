@@ -106,8 +106,8 @@ public class _MERCENARYQUESTDATA_ : _GAMEDATA_<_MERCENARYQUESTDATA_> {
     public static List<_MERCENARYQUESTDATA_> GetDataWithMercenary( uint uMercenaryDataID )
     {
         SQLSELECTCommand command = new SQLSELECTCommand();
-        command.pushConditionOR( SQLITEMERC1, uMercenaryDataID.ToString() );
-        command.pushConditionOR( SQLITEMERC2, uMercenaryDataID.ToString() );
+        command.pushConditionOR( SQLITEMERC1, uMercenaryDataID.ToString(), SQLSELECTCommand.EQUALTYPE.EQUAL );
+        command.pushConditionOR( SQLITEMERC2, uMercenaryDataID.ToString(), SQLSELECTCommand.EQUALTYPE.EQUAL );
         return popOutDatas( command.getSQLiteCommand( SQLITE ) );
     }
 

@@ -151,7 +151,7 @@ namespace ObleFen.GameData.SQLQuest
                 case QuestAccomplishType.PlunderCount:
                     {
                         GameRecordsParams gameRecord = GData.Instance.GetParam<GameRecordsParams>();
-                        bRet = gameRecord.dailyPlunderSuccessCount((global::ObleFen.GameData.SQLWildMap.WildMapType)targetPackage.m_nAccomplishTarget) >= targetPackage.m_nAccomplishCount;
+                        bRet = gameRecord.dailyPlunderSuccessCount((global::ObleFen.GameData.SQLWildMap.WildMapType)targetPackage.m_nAccomplishTarget, 0) >= targetPackage.m_nAccomplishCount;
                     }
                     break;
                 case QuestAccomplishType.PlunderLevels:
@@ -215,7 +215,7 @@ namespace ObleFen.GameData.SQLQuest
                     // The target field selects the army type. Today's conscripts of that type must
                     // reach the count.
                     var sqlArmyType = (global::ObleFen.GameData.SQLUnit.ARMYTYPE)targetPackage.m_nAccomplishTarget;
-                    var conscriptsCount = gameRecord.getDailyMilitaryConscriptsCount(sqlArmyType);
+                    var conscriptsCount = gameRecord.getDailyMilitaryConscriptsCount(sqlArmyType, 0);
                     bRet = conscriptsCount >= targetPackage.m_nAccomplishCount;
                 }
                 break;
@@ -333,7 +333,7 @@ namespace ObleFen.GameData.SQLQuest
                 case QuestAccomplishType.PlunderCount:
                     {
                         GameRecordsParams gameRecord = GData.Instance.GetParam<GameRecordsParams>();
-                        bRet = gameRecord.totalPlunderSuccessCount((global::ObleFen.GameData.SQLWildMap.WildMapType)targetPackage.m_nAccomplishTarget) >= targetPackage.m_nAccomplishCount;
+                        bRet = gameRecord.totalPlunderSuccessCount((global::ObleFen.GameData.SQLWildMap.WildMapType)targetPackage.m_nAccomplishTarget, 0) >= targetPackage.m_nAccomplishCount;
                     }
                     break;
                 case QuestAccomplishType.PlunderLevels:
@@ -494,7 +494,7 @@ namespace ObleFen.GameData.SQLQuest
                         global::ObleFen.GameData.SQLUnit.ARMYTYPE sqlArmyType = (global::ObleFen.GameData.SQLUnit.ARMYTYPE)targetPackage.m_nAccomplishTarget;
                         // Lifetime conscripts of the army type chosen by the target must reach the
                         // count.
-                        uint uConscriptsCount = gameRecord.getTotalMilitaryConscriptsCount(sqlArmyType);
+                        uint uConscriptsCount = gameRecord.getTotalMilitaryConscriptsCount(sqlArmyType, 0);
                         bRet = uConscriptsCount >= targetPackage.m_nAccomplishCount;
                     }
                     break;
@@ -528,7 +528,7 @@ namespace ObleFen.GameData.SQLQuest
                             // every Occupy activity. Towns holding 500 and 300 people, with 50 in
                             // training and 20 out occupying, give 870. A missing record or
                             // activity set adds 0. Without towns the goal stays false.
-                            uint uTrainningCount = (uint)(gameRecord == null ? 0 : gameRecord.getMilitaryCount(ObleFen.GameData.SQLUnit.ARMYTYPE.None));
+                            uint uTrainningCount = (uint)(gameRecord == null ? 0 : gameRecord.getMilitaryCount(ObleFen.GameData.SQLUnit.ARMYTYPE.None, 0));
                             uint uActivityCount = 0;
                             if (activityParams != null)
                             {

@@ -88,19 +88,19 @@ namespace ObleFen.GameData.SQLSkill {
           // A target outside these army types leaves targetData null, and the format then receives
           // an empty string in its place.
           switch(skillEffectPackage.nEffectTarget) {
-            case (int)ARMYTYPE.Infantry:{
+            case (int)ARMYTYPE.SABER:{
               targetData = _STRINGDATA_.GetData(4353);
              } break;
-            case (int)ARMYTYPE.Pikeman:{
+            case (int)ARMYTYPE.LANCER:{
               targetData = _STRINGDATA_.GetData(4354);
              } break;
-            case (int)ARMYTYPE.Bowman:{
+            case (int)ARMYTYPE.ARCHER:{
               targetData = _STRINGDATA_.GetData(4355);
              } break;
-            case (int)ARMYTYPE.Cavalry:{
+            case (int)ARMYTYPE.RIDER:{
               targetData = _STRINGDATA_.GetData(4356);
              } break;
-            case (int)ARMYTYPE.Tank:{
+            case (int)ARMYTYPE.CASTER:{
               targetData = _STRINGDATA_.GetData(4357);
              } break;
           }
@@ -112,19 +112,19 @@ namespace ObleFen.GameData.SQLSkill {
         case SKILLTYPE.DaReWithUnit:{
           titleData = _STRINGDATA_.GetData(4340);
           switch(skillEffectPackage.nEffectTarget) {
-            case (int)ARMYTYPE.Infantry:{
+            case (int)ARMYTYPE.SABER:{
               targetData = _STRINGDATA_.GetData(4353);
              } break;
-            case (int)ARMYTYPE.Pikeman:{
+            case (int)ARMYTYPE.LANCER:{
               targetData = _STRINGDATA_.GetData(4354);
              } break;
-            case (int)ARMYTYPE.Bowman:{
+            case (int)ARMYTYPE.ARCHER:{
               targetData = _STRINGDATA_.GetData(4355);
              } break;
-            case (int)ARMYTYPE.Cavalry:{
+            case (int)ARMYTYPE.RIDER:{
               targetData = _STRINGDATA_.GetData(4356);
              } break;
-            case (int)ARMYTYPE.Tank:{
+            case (int)ARMYTYPE.CASTER:{
               targetData = _STRINGDATA_.GetData(4357);
              } break;
           }

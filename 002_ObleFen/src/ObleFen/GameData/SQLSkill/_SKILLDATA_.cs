@@ -3,7 +3,6 @@ using System;
 using System.Data;
 using System.Collections;
 using System.Collections.Generic;
-using ObleFen.GameLogic;
 using ObleFen.GameData.SQLUnit;
 using ObleFen.GameData.SQLBase;
 

@@ -6,7 +6,6 @@ using ObleFen.Utilities.Common;
 using ObleFen.GameData.SQLSkill;
 using ObleFen.GameData.SQLUnit;
 using ObleFen.GameData.SQLBase;
-using ObleFen.GameData.SQLType;
 using ObleFen.GameData.SQLString;
 using ObleFen.GameManager.GameRecord;
 

@@ -70,6 +70,14 @@ namespace ObleFen.GameManager.Build
         Create = 1,
         Destroy = 2,
         Cancel = 3,
-        Destroyed = 4
+        Destroyed = 4,
+        // Other names the town windows use for these queue actions.
+        NA = NoActive, ESTABLISH = NoActive, BLANK = NoActive, CONFIRM_LEVELUP = NoActive,
+        UP = LevelUp, UPDATE = LevelUp, QACTION_UPDATEWAIT = LevelUp, CONSTRUCTION = LevelUp,
+        BUILD_INTERIM = Create, CREATE = Create, QACTION_SUDOWAIT = Create, CONFIRM = Create,
+        DESTROY = Destroy, QACTION_DESTROYWAIT = Destroy,
+        CANCEL = Cancel, FAIL_QETC = Cancel, CONFIRM_BF = Cancel,
+        QACTION_COMPLETE_DESTROYWAIT = Destroyed,
+        INFINITE_BUILDWAIT = Display, CONFIRM_MANUAL = Display
     }
 }

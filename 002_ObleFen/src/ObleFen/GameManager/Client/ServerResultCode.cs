@@ -1,4 +1,3 @@
-using ObleFen.Tools.JSON;
 
 namespace ObleFen.GameManager.Client
 {

@@ -52,5 +52,10 @@ namespace ObleFen.GameManager.GameRecord
 		Repair   	= 1 << 27 | 1 << 15 | 1,
 		Arena   	= 1 << 16 | 1,
 		Display		= 1 << 27,
+		// Names the town events use: no flag, plots any building can go on, and the plots of the
+		// one-of-a-kind buildings (castle, arena).
+		NULL		= None,
+		CanBuild	= Display,
+		OnlyOne		= 1 << 4 | 1 << 16,
 	}
 }

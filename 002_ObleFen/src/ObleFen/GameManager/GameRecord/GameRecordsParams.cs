@@ -5,13 +5,9 @@ using ObleFen.GameManager.Client;
 using System.Collections.Generic;
 using ObleFen.GameData;
 using ObleFen.GameData.SQLUnit;
-using EVP;
 using ObleFen.GameData.SQLMercenary;
-using ObleFen.GameData.SQLFriend;
 using ObleFen.GameData.SQLItem;
-using ObleFen.GameData.SQLArmy;
 using ObleFen.GameData.SQLWildMap;
-using ObleFen.GameData.SQLTypes;
 
 namespace ObleFen.GameManager.GameRecord
 {
@@ -637,6 +633,7 @@ namespace ObleFen.GameManager.GameRecord
         /// <summary>
         /// 보유 병력 개수
         /// </summary>
+        public uint getMilitaryCount() { return getMilitaryCount( ARMYTYPE.None, 0 ); }
         public uint getMilitaryCount( ARMYTYPE targetType, uint nRank )
         {
             var Units = new List<GameRecordUnit>();

@@ -1,6 +1,4 @@
 using System;
-using ObleFen.Tools;
-using ObleFen.Tools.JSON;
 
 namespace ObleFen.GameManager.GameRecord
 {
@@ -30,6 +28,20 @@ namespace ObleFen.GameManager.GameRecord
 		InviteCode,
 		Repost,
 		Quit,
+		// Buttons the menu also shows; each name is the text the menu uses (the scene it loads,
+		// its sprite and its news key).
+		MainWorldBattle,
+		LieutenantFirstTalk,
+		CashCharge,
+		MonthlyPayment,
+		BattlePractice,
+		Story,
+		GuildSkillPoint,
+		Talent,
+		Weapon,
+		Mission,
+		KingAndWife,
+		Event,
 
 		CommandSub = 99,
 		Command = 100,
@@ -62,5 +74,6 @@ namespace ObleFen.GameManager.GameRecord
 		InviteCode   =1 << 16,
 		Repost		 =1 << 17,
 		Quit 		=1 << 18,
+		LIEUTENANT_BUTTON = MainLieutenant,
 	}
 }

@@ -1,6 +1,4 @@
 using System;
-using ObleFen.Tools;
-using ObleFen.Tools.JSON;
 
 namespace ObleFen.GameManager.GameRecord
 {

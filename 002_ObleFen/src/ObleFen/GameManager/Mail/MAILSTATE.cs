@@ -1,8 +1,6 @@
 using ObleFen;
-using ObleFen.Tools.JSON;
-using ObleFen.Tools;
 using UnityEngine;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 
 namespace ObleFen.GameManager.Mail
 {

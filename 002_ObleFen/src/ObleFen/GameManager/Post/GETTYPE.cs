@@ -23,5 +23,21 @@ namespace ObleFen.GameManager.Post
 		item_goldexrecruit,			//回報客戶端黃金強化的道具獎勵
 		mercenaries_goldarecruit,	//回報客戶端黃金召集A特定傭兵
 		mercenaries_goldbrecruit,	//回報客戶端黃金召集B特定傭兵
+		// Other names the post window uses for the types above.
+		UNDEFINED_TYPE = none,
+		ACCEPT_MERCENARY = mercenaries, ACCEPT_MERCENARY_SUPPORT = mercenaries_useitem,
+		ACCEPT_MERCENARY_DEFENSE = mercenaries_quest, ACCEPT_MERCENARY_PATROL = mercenaries_goldrecruit,
+		ACCEPT_MERCENARY_DETECTION = mercenaries_goldexrecruit,
+		ACCEPT_MERCENARY_MATERIAL_PLUNDER = mercenaries_crystalrecruit,
+		ACCEPT_MERCENARY_BLACK_MARKET = mercenaries_rewardrecruit,
+		ACCEPT_MERCENARY_GUILD_WAREHOUSE = mercenaries_vippointrecruit,
+		ACCEPT_MERCENARY_CONCURRENT_WORK = mercenaries_goldarecruit, ACCEPT_MERCENARY_VIP = mercenaries_goldbrecruit,
+		BUY_ITEM = item, BUY_SPECIAL_ITEM = item_goldexrecruit, BUY_BLACK_MARKET_ITEM = item_vitemcode,
+		SELL_MATERIAL_BY_ITEM_DROP = item_logingift, SELL_MATERIAL = item_eventvitem,
+		CRAFT_ITEM = item_serialcode, BUY_PLUGIN = item_invitecode,
+		ARMS = mercenaries, JADE = mercenaries, TALISMAN = mercenaries, PARTNER = mercenaries,
+		ARMSPROTOTYPE = mercenaries, ITEMPACEKAGEPRICETYPE = mercenaries, MERCENARYPRICETYPE = mercenaries,
+		COIN = item, GOLD = item, ITEM = item, BUILDINGMAXITEM = item, GUILDBUFFITEM = item, GUILDACTCOIN = item,
+		GUILDACTGOLD = item, NORMALITEMACT = item, ITEMPACKAGE = item, GUILDACTDRAW = item,
 	}
 }

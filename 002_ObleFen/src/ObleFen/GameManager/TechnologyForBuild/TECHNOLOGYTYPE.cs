@@ -1,10 +1,8 @@
 using ObleFen;
-using ObleFen.Tools.JSON;
 using ObleFen.GameManager.User;
-using ObleFen.Tools;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
-using ObleFen.GameManager.GLoader;
+using static ObleFen.GameManager.GLoader;
 
 namespace ObleFen.GameManager.TechnologyForBuild
 {

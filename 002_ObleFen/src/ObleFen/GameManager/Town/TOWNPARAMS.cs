@@ -1,4 +1,3 @@
-using ObleFen.Tools;
 
 namespace ObleFen.GameManager.Town
 {

@@ -1,5 +1,3 @@
-using ObleFen.Tools.JSON;
-using ObleFen.Tools;
 using ObleFen;
 
 namespace ObleFen.GameManager.User

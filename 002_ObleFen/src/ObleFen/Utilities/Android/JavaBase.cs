@@ -116,7 +116,7 @@ namespace ObleFen.Utilities.Android
         /// <summary>
         /// Each call fetches the activity again and does not dispose the returned reference.
         /// </summary>
-        public static void callCurrentJavaVoidMethod(string method, object[] args )
+        public static void callCurrentJavaVoidMethod(string method, params object[] args )
         {
             useAndroidMethod( currentUnityActivity, method, args );
         }
@@ -126,7 +126,7 @@ namespace ObleFen.Utilities.Android
             return callCurrentJavaBoolMethod( method, null );
         }
         
-        public static bool callCurrentJavaBoolMethod(string method, object[] args )
+        public static bool callCurrentJavaBoolMethod(string method, params object[] args )
         {
             return useAndroidMethod<bool>( currentUnityActivity, method, args );
         }
@@ -146,7 +146,7 @@ namespace ObleFen.Utilities.Android
             return callCurrentJavaStringMethod( method, null );
         }
         
-        public static string callCurrentJavaStringMethod(string method, object[] args )
+        public static string callCurrentJavaStringMethod(string method, params object[] args )
         {
             return useAndroidMethod<string>( currentUnityActivity, method, args );
         }

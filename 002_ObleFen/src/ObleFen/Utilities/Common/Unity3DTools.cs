@@ -78,6 +78,9 @@ namespace ObleFen.Utilities.Common
 			Unity3DTools.SetGameObjectActive(theMonoBehaviour.gameObject, bActive);
 		}
 
+		// Without a state the object is shown (callers reactivate windows and new copies this way).
+		public static void SetGameObjectActive(GameObject theGameObject) { SetGameObjectActive(theGameObject, true); }
+
 		public static void SetGameObjectActive(GameObject theGameObject, bool bActive)
 		{
 			if (theGameObject == null) {

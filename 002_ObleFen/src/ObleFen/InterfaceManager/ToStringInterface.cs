@@ -1,0 +1,10 @@
+namespace ObleFen.InterfaceManager
+{
+	/// <summary>
+	/// Implemented by anything that can describe itself as text.
+	/// </summary>
+	public interface ToStringInterface
+	{
+		string ToString();
+	}
+}

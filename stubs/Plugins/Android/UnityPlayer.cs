@@ -1,0 +1,25 @@
+// Stands in for the Java class com.unity3d.player.UnityPlayer of the Unity Android player: its static
+// currentActivity, and UnitySendMessage, by which Java plug-ins call back into the scripts.
+using UnityEngine;
+
+namespace AndroidPlugins
+{
+    public class UnityPlayer
+    {
+        static readonly UnityPlayerActivity g_Activity = new UnityPlayerActivity();
+
+        public UnityPlayerActivity currentActivity { get { return g_Activity; } }
+
+        /// <summary>As the Java side does it: the named object gets the message; a missing object is skipped.</summary>
+        internal static void UnitySendMessage(string gameObjectName, string methodName, string message)
+        {
+            GameObject target = string.IsNullOrEmpty(gameObjectName) ? null : GameObject.Find(gameObjectName);
+            if (target == null)
+            {
+                Debug.LogWarning("UnitySendMessage: no object named '" + gameObjectName + "' for " + methodName);
+                return;
+            }
+            target.SendMessage(methodName, message ?? string.Empty);
+        }
+    }
+}
