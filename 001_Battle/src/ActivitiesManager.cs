@@ -1404,7 +1404,7 @@ public class ActivitiesManager : MonoBehaviour
 
 			BattleManager battleSelf = BattleManager.self;
 			// Win means our side kills and the enemy dies, and a loss is the reverse.
-			battleSelf.LoadAutoBattleAnim( mercenariesList, enemiesList, battleResult ? BattleAutoShow.Assailant.KILL : BattleAutoShow.Assailant.DIE, battleResult ? BattleAutoShow.Assailant.DIE : BattleAutoShow.Assailant.KILL );
+			battleSelf.LoadAutoBattleAnim( mercenariesList, enemiesList, battleResult ? BattleAutoShow.Assailant.Enemy : BattleAutoShow.Assailant.Assault, battleResult ? BattleAutoShow.Assailant.Assault : BattleAutoShow.Assailant.Enemy );
 
 			// Brings back the main control bar if the battle hid it.
 			if( MainControll_Frame.currentStatus == MainControll_Frame.STATUS.HIDE )

@@ -154,7 +154,7 @@ public class AllConfrimFriendList : MonoBehaviour
                 tempFriendUnitButton.friendUnit = tempFriendUnit;
                 // Event page type with setListener(false), because the row's click goes to
                 // onFriendUnitButtonClick and not to the button's own friend actions.
-                tempFriendUnitButton.friendPageType = FriendPageType.Event;
+                tempFriendUnitButton.friendPageType = FriendPageType.None;
                 tempFriendUnitButton.setListener(false);
             }
         }

@@ -113,8 +113,8 @@ public class BagWND : MonoBehaviour
                     TownUnit _TownUnit = _TownParams.GetDefaultTown();
                     uint nAllPeople = _TownUnit.uAllPeople;
                     uint nMaxPeople = _TownUnit.uMaxPeople;
-                    GameRecordsParams _GameRecordsParams = GData.Instance.GetParam<GameRecordsParams>();
-                    uint uMilitaryCount = (uint)(_GameRecordsParams == null ? 0 : _GameRecordsParams.getMilitaryCount());
+                    GameRecordsParams _GameRecordsParams1 = GData.Instance.GetParam<GameRecordsParams>();
+                    uint uMilitaryCount = (uint)(_GameRecordsParams1 == null ? 0 : _GameRecordsParams1.getMilitaryCount());
                     MercenariesActivitiesParams _ActivitiesParams = GData.Instance.GetParam<MercenariesActivitiesParams>();
                     uint uActivitiesCount = 0;
                     if (_ActivitiesParams != null)

@@ -1304,7 +1304,7 @@ public class BattleStage : MonoBehaviour
 			// runs.
 			UISprite theReloadTarget = m_BattleMapSprite.AddComponent<UISprite>();
 			StartBattleStageFlows();
-			SQLMap.AreaType theBattleMapAreType = ObleFen.GameManager.BattleManager.self.battleMapAreaType;
+			SQLMap.AreaType theBattleMapAreType = BattleManager.self.battleMapAreaType;
 			if( theReloadTarget.atlas == null )
 			{
 				// NONE means there is no backdrop image. The step is finished with an empty

@@ -39,7 +39,7 @@ public class ContributeWND : MonoBehaviour
 	/// <summary>
 	/// Digits go to this resource until another resource button is clicked; it starts on food.
 	/// </summary>
-	RESOURCE ResourcesType = RESOURCE.FOOD;
+	RESOURCE ResourcesType = RESOURCE.food;
 	
 	/// <summary>
 	/// Each amount stays between zero and the matching town stock, because setContribute clamps it
@@ -116,7 +116,7 @@ public class ContributeWND : MonoBehaviour
 			ResourcesBtn1.onClick= delegate(GameObject Select) {
 				// Moves the highlight frame onto the clicked resource button.
 				Border.transform.position = Select.transform.position;
-				ResourcesType = RESOURCE.FOOD;
+				ResourcesType = RESOURCE.food;
 				
 			};
 		}
@@ -125,7 +125,7 @@ public class ContributeWND : MonoBehaviour
 		{
 			ResourcesBtn2.onClick= delegate(GameObject Select) {
 				Border.transform.position = Select.transform.position;
-				ResourcesType = RESOURCE.WATER;
+				ResourcesType = RESOURCE.water;
 				
 			};
 		}
@@ -133,7 +133,7 @@ public class ContributeWND : MonoBehaviour
 		{
 			ResourcesBtn3.onClick= delegate(GameObject Select) {
 				Border.transform.position = Select.transform.position;
-				ResourcesType = RESOURCE.WOOD;
+				ResourcesType = RESOURCE.wood;
 				
 			};
 		}
@@ -142,7 +142,7 @@ public class ContributeWND : MonoBehaviour
 		{
 			ResourcesBtn4.onClick= delegate(GameObject Select) {
 				Border.transform.position = Select.transform.position;
-				ResourcesType = RESOURCE.IRON;
+				ResourcesType = RESOURCE.material;
 				
 			};
 		}
@@ -205,7 +205,7 @@ public class ContributeWND : MonoBehaviour
 	void setContribute(int Number){
 		switch(ResourcesType){
 
-			case RESOURCE.FOOD:
+			case RESOURCE.food:
 				if(ResourcesInputFood.label.text.Length<ResourcesInputFood.maxChars && Number<10){
 					// Digit entry works in base ten: with 12 shown, pressing 5 gives 125; if the
 					// town holds 100, it is clamped to 100.
@@ -220,7 +220,7 @@ public class ContributeWND : MonoBehaviour
 						ResourcesInputFood.label.text = FoodNumber.ToString();
 					}}
 				break;
-			case RESOURCE.WATER:
+			case RESOURCE.water:
 				if(ResourcesInputWater.label.text.Length<ResourcesInputWater.maxChars && Number<10){
 					WaterNumber = (WaterNumber *10) + Number;
 					if(WaterNumber>TownUnitData.nWater){WaterNumber = TownUnitData.nWater;}
@@ -233,7 +233,7 @@ public class ContributeWND : MonoBehaviour
 
 				
 				break;
-			case RESOURCE.WOOD:
+			case RESOURCE.wood:
 				if(ResourcesInputWood.label.text.Length<ResourcesInputWood.maxChars && Number<10){
 					WoodNumber = (WoodNumber *10) + Number;
 										if(WoodNumber>TownUnitData.nWood){WoodNumber = TownUnitData.nWood;}
@@ -246,7 +246,7 @@ public class ContributeWND : MonoBehaviour
 				
 				
 				break;
-			case RESOURCE.IRON:
+			case RESOURCE.material:
 				if(ResourcesInputaterial.label.text.Length<ResourcesInputaterial.maxChars && Number<10){
 					IronNumber = (IronNumber*10) + Number;
 										if(IronNumber>TownUnitData.nMaterial){IronNumber = TownUnitData.nMaterial;}

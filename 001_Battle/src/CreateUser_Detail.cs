@@ -16,7 +16,7 @@ public partial class CreateUser_Detail : MonoBehaviour
     private const string TITLE = "Detail_Select";
 
 	[HideInInspector, SerializeField]
-	private static SQLMercenary.RACETYPE g_CurrentSelect = SQLMercenary.RACETYPE.KINGDOM_OF_NAVAL;
+	private static SQLMercenary.RACETYPE g_CurrentSelect = SQLMercenary.RACETYPE.SAINT;
 	/// <summary>
 	/// The field is static, so the chosen race outlives this component and can still be read after
 	/// the flow moves on.
@@ -196,6 +196,39 @@ public partial class CreateUser_Detail : MonoBehaviour
                     "Word_" + Convert.ToString(_card.currentCode));
             }
         }
+    }
+
+    /// <summary>
+    /// One card per race (1 to 4), a single-choice group; the card of the stored race starts
+    /// checked, else the first. The loaded card is the template and is destroyed.
+    /// </summary>
+    void onCardLoadFinish(GameObject receivedActive)
+    {
+        Unity3DTools.SetGameObjectActive(receivedActive, false);
+        CreateUser_Activity _activity = FrameCreateUser.theActivity;
+        if (_activity != null)
+        {
+            NGUITools.SetActive(_activity.activityDragPanel.gameObject, true);
+            bool bStoredShown = (int)g_CurrentSelect >= (int)SQLMercenary.RACETYPE.SAINT && (int)g_CurrentSelect <= (int)SQLMercenary.RACETYPE.DEVIL;
+            for (int code = (int)SQLMercenary.RACETYPE.SAINT; code <= (int)SQLMercenary.RACETYPE.DEVIL; code++)
+            {
+                GameObject _cardObject = Instantiate(receivedActive) as GameObject;
+                _cardObject.name = typeof(CreateUser_Card).Name + "_" + code;
+                _cardObject.transform.parent = _activity.activityGrid.transform;
+                _cardObject.transform.localPosition = Vector3.zero;
+                _cardObject.AddComponent<UIDragPanelContents>().draggablePanel = _activity.activityDragPanel;
+                Unity3DTools.SetGameObjectActive(_cardObject, true);
+                CreateUser_Card _card = _cardObject.GetComponent<CreateUser_Card>();
+                _card.currentCode = code;
+                _card.cardSpriteName = "Detail_" + code;
+                UICheckbox _check = _cardObject.GetComponent<UICheckbox>();
+                _check.radioButtonRoot = _activity.activityGrid.transform;
+                _check.startsChecked = bStoredShown ? code == (int)g_CurrentSelect : code == (int)SQLMercenary.RACETYPE.SAINT;
+                _check.onStateChange = onSwitchCard;
+            }
+            _activity.activityGrid.repositionNow = true;
+        }
+        Unity3DTools.DestroyGameObject(receivedActive);
     }
 
     /// <summary>

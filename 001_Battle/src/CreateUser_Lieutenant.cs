@@ -17,7 +17,7 @@ public partial class CreateUser_Lieutenant : MonoBehaviour
     /// later steps.
     /// </summary>
     [SerializeField, HideInInspector]
-    private static SQLLieutenantTalk.Lieutenants g_CurrentSelect = SQLLieutenantTalk.Lieutenants.NERA;
+    private static SQLLieutenantTalk.Lieutenants g_CurrentSelect = SQLLieutenantTalk.Lieutenants.Celia;
     public static SQLLieutenantTalk.Lieutenants currentSelect
     {
         get
@@ -59,6 +59,39 @@ public partial class CreateUser_Lieutenant : MonoBehaviour
     }
 
     /// <summary>
+    /// One card per lieutenant, a single-choice group; the stored lieutenant's card starts
+    /// checked. The loaded card is the template and is destroyed.
+    /// </summary>
+    void onCardLoadFinish(GameObject receivedActive)
+    {
+        Unity3DTools.SetGameObjectActive(receivedActive, false);
+        CreateUser_Activity _activity = FrameCreateUser.theActivity;
+        if (_activity != null)
+        {
+            NGUITools.SetActive(_activity.activityDragPanel.gameObject, true);
+            for (var each = SQLLieutenantTalk.Lieutenants.Celia; each <= SQLLieutenantTalk.Lieutenants.Cervantes; each++)
+            {
+                int code = (int)each;
+                GameObject _cardObject = Instantiate(receivedActive) as GameObject;
+                _cardObject.name = typeof(CreateUser_Card).Name + "_" + code;
+                _cardObject.transform.parent = _activity.activityGrid.transform;
+                _cardObject.transform.localPosition = Vector3.zero;
+                _cardObject.AddComponent<UIDragPanelContents>().draggablePanel = _activity.activityDragPanel;
+                Unity3DTools.SetGameObjectActive(_cardObject, true);
+                CreateUser_Card _card = _cardObject.GetComponent<CreateUser_Card>();
+                _card.currentCode = code;
+                _card.cardSpriteName = "Lieutenant_" + code;
+                UICheckbox _check = _cardObject.GetComponent<UICheckbox>();
+                _check.radioButtonRoot = _activity.activityGrid.transform;
+                _check.startsChecked = each == g_CurrentSelect;
+                _check.onStateChange = onSwitchCard;
+            }
+            _activity.activityGrid.repositionNow = true;
+        }
+        Unity3DTools.DestroyGameObject(receivedActive);
+    }
+
+    /// <summary>
     /// Select handler for companion cards. On a select it shows the portrait, a random standby line
     /// and the voice clip.
     /// </summary>
@@ -94,7 +127,7 @@ public partial class CreateUser_Lieutenant : MonoBehaviour
 				// NONE has no voice clip, so no load is started for it. The asset key is the
 				// companion name and file name joined, for example "NERA_" followed by the file
 				// name.
-				if (g_CurrentSelect != SQLLieutenantTalk.Lieutenants.NONE)
+				if (g_CurrentSelect != SQLLieutenantTalk.Lieutenants.None)
 				{
                 	SoundManage.LoadVOICE(
 						_audioFileName,
@@ -102,7 +135,7 @@ public partial class CreateUser_Lieutenant : MonoBehaviour
 						_card.gameObject,
 						null);
 				}
-				_activity.Voice.text = g_CurrentSelect == SQLLieutenantTalk.Lieutenants.NONE ? 
+				_activity.Voice.text = g_CurrentSelect == SQLLieutenantTalk.Lieutenants.None ? 
 					string.Empty : 
 					SQLString._STRINGDATA_.GetString(117 + (uint)g_CurrentSelect);
             }

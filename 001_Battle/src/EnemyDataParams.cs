@@ -1,6 +1,5 @@
 using System;
 using Newtonsoft.Json.Linq;
-using ObleFen.Common.MERCENARY_DEFINE;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Mercenary;
 
@@ -9,15 +8,15 @@ using ObleFen.GameManager.Mercenary;
 /// </summary>
 public class EnemyDataParams : BaseParams
 {
-    public const string MERCDATAID = "mercdid";
-    public const string UNITID = "unitid";
-    public const string LEVEL = "level";
-    public const string FORCECOUNT = "forcecount";
-    public const string ATKPOINTS = MercenaryPostKey.POINTATK;
-    public const string DEFPOINTS = MercenaryPostKey.POINTDEF;
+    public const string MERCDATAID = MercenaryUnit.DATAIDPARAMS;
+    public const string UNITID = MercenaryUnit.UNITNUMBERPARAMS;
+    public const string LEVEL = MercenaryUnit.LEVELPARAMS;
+    public const string FORCECOUNT = MercenaryUnit.MILITARYPARAMS;
+    public const string ATKPOINTS = MercenaryUnit.ATKPOINTSPARAMS;
+    public const string DEFPOINTS = MercenaryUnit.DEFPOINTSPARAMS;
     public const string ATKRATE = "atkrate";
     public const string DEFRATE = "defrate";
-    public const string EQUIPITEM = "equipitem";
+    public const string EQUIPITEM = MercenaryUnit.EQUIPITEMPARAMS;
 
     public EnemyDataParams() : base() { }
     public EnemyDataParams(JObject receivedJSONObject) : base(receivedJSONObject) { }

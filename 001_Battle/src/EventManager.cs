@@ -54,6 +54,35 @@ public class EventManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Plays the event group (null plays none), then hands the manager's object to finishActive
+    /// as its Event_Flows_LieutenantTalk step, which finishActive finishes; the manager then removes
+    /// itself. The running manager is reused.
+    /// </summary>
+    public static void instance( LinkedListNode<_EVENTDATA_> eventGroup, GLoader.voidListenerByGameObject finishActive )
+    {
+        EventManager manager = g_Self;
+        if ( manager == null )
+        {
+            GameObject host = SQLiteManager.self != null ? SQLiteManager.self.gameObject : new GameObject( typeof( EventManager ).Name );
+            manager = host.AddComponent<EventManager>();
+        }
+        manager.finishEvent();
+        manager.m_FinishActive = ( GameObject receivedManager ) =>
+        {
+            manager.m_CurrentControllFlows &= ~EventsFlows.RECOVERCONTROLL;
+            if ( finishActive == null )
+            {
+                manager.m_CurrentControllFlows &= ~EventsFlows.RUNNING;
+                manager.m_bSetNeedUpdate = true;
+                return;
+            }
+            manager.m_CurrentControllFlows |= EventsFlows.Event_Flows_LieutenantTalk;
+            finishActive( receivedManager );
+        };
+        manager.startEvent( eventGroup );
+    }
+
     //結束Event
     public void finishEvent()
     {

@@ -98,19 +98,19 @@ public class FrameLogin : MonoBehaviour
 
     void onAuthFinishFunction(GarnorexSDK.AUTH_RESULT result)
     {
-        if (result != GarnorexSDK.AUTH_RESULT.AUTHED)
+        if (result != GarnorexSDK.AUTH_RESULT.SUCCESS)
         {
             String strResult = string.Empty;
 
-            if (result == GarnorexSDK.AUTH_RESULT.AUTH_CANCLED)
+            if (result == GarnorexSDK.AUTH_RESULT.ERROR_PERMISSION_CANCELLED)
             {
                 strResult = SQLString._STRINGDATA_.GetString(327);
             }
-            else if (result == GarnorexSDK.AUTH_RESULT.NEED_INSTALL)
+            else if (result == GarnorexSDK.AUTH_RESULT.ERROR_CANT_FIND_GOOGLE_ACCOUNT)
             {
                 strResult = SQLString._STRINGDATA_.GetString(326);
             }
-            else if (result == GarnorexSDK.AUTH_RESULT.NETWORK_DISCONNECTED)
+            else if (result == GarnorexSDK.AUTH_RESULT.ERROR_NETWORK)
             {
                 strResult = SQLString._STRINGDATA_.GetString(328);
             }
@@ -220,7 +220,7 @@ public class FrameLogin : MonoBehaviour
         bState = bState && GData.Instance.SetParam<GameRecord.GameRecordsParams>(pClientParams.userGameRecord);
         bState = bState && GData.Instance.SetParam<Town.TownParams>(pClientParams.townUnits);
         bState = bState && GData.Instance.SetParam<Build.BuildParams>(pClientParams.buildUnits);
-        bState = bState && GData.Instance.SetParam<Mercenary.MercenariesParams>(pClientParams.mercenaries);
+        bState = bState && GData.Instance.SetParam<ObleFen.GameManager.Mercenary.MercenariesParams>(pClientParams.mercenaries);
         bState = bState && GData.Instance.SetParam<MercenarySkills.MercenarySkillsParams>(pClientParams.mercenariesSkills);
         bState = bState && GData.Instance.SetParam<Convenience.ConvenienceParams>(pClientParams.convenienceParams);
 

@@ -123,7 +123,7 @@ public class FrameResource : MonoBehaviour {
 			m_bSetNeedUpdate = true; return; }
 		
 		// HEALTH loads no mark atlas, so its mark sprite is left as it is.
-		if (m_FrameUnitBase.frameType != Town.RESOURCE.HEALTH) {
+		if (m_FrameUnitBase.frameType != Town.RESOURCE.People) {
 			DownLoadManage.LoadUnit(this, DownLoadManage.ResourceType.CanLocal, TARGETFLODER, TARGETALTAR, onAtlasLoadFinish);
 		}
 		// Both flags are cleared so the next update needs a new request.

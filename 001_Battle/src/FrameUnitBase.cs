@@ -41,7 +41,7 @@ public class FrameUnitBase : MonoBehaviour {
 	/// Clears the frame type before the object is destroyed.
 	/// </summary>
 	public void SetDisable() {
-		m_FrameType = RESOURCE.NULL;
+		m_FrameType = RESOURCE.none;
 		Unity3DTools.DestroyGameObject(gameObject);
 	}
 	

@@ -96,7 +96,7 @@ public class FriendUnitButton : MonoBehaviour {
 		// FRIENDLIST rows show the friend* fields, APPLICANT rows the user* fields; any other page
 		// type leaves the labels and sprite names empty.
 		switch(m_FriendPageType) {
-		case FriendPageType.FRIENDLIST:	{
+		case FriendPageType.asConfirm:	{
 				resendSpriteName	= "SendPower";
 				disfriendSpriteName	= "DisFriend";
 			
@@ -116,7 +116,7 @@ public class FriendUnitButton : MonoBehaviour {
 				m_LastLoginLabel.text	= m_FriendUnit.friendFinalLoginTime.ToString("yyyy/MM/dd");
 				
 				} break;
-			case FriendPageType.APPLICANT:	{
+			case FriendPageType.askForConfirm:	{
 				resendSpriteName	= "Accept";
 				disfriendSpriteName	= "Refusal";
 				
@@ -162,11 +162,11 @@ public class FriendUnitButton : MonoBehaviour {
 	
 	public void setupButtonActive() {
 		switch(m_FriendPageType) {
-		case FriendPageType.FRIENDLIST:
+		case FriendPageType.asConfirm:
 			m_SendPowerButton.onClick		= onSendFriendPowerButtonClick;
 			m_DisFriendButton.onClick		= onFriendBreakOffButtonClick;
 			break;
-		case FriendPageType.APPLICANT:
+		case FriendPageType.askForConfirm:
 			m_SendPowerButton.onClick		= onAcceptFriendButtonClick;
 			m_DisFriendButton.onClick		= onRefusalFriendButtonClick;
 			break;
@@ -402,10 +402,10 @@ public class FriendUnitButton : MonoBehaviour {
 		
 		// Other page types leave the receiver field empty.
 		switch(m_FriendPageType) {
-		case FriendPageType.FRIENDLIST:	
+		case FriendPageType.asConfirm:	
 			pushSendMailWND.ReceiverInput.text = m_FriendUnit.friendName;
 			break;
-		case FriendPageType.APPLICANT:
+		case FriendPageType.askForConfirm:
 			pushSendMailWND.ReceiverInput.text = m_FriendUnit.userName;
 			break;
 		}

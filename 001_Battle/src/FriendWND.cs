@@ -121,6 +121,35 @@ public partial class FriendWND : MonoBehaviour{
 	}
 
 	/// <summary>
+	/// One tab per friend page, in one radio group; the first tab starts checked and so opens its
+	/// page. The loaded button is the template and is destroyed.
+	/// </summary>
+	void onFriendPageButtonLoadFinish(GameObject receivedActive){
+
+		Unity3DTools.SetGameObjectActive(receivedActive, false);
+		UIGrid hGrid = m_DragPanel.GetComponentInChildren<UIGrid>();
+		Transform hParent = hGrid == null ? m_DragPanel.transform : hGrid.transform;
+		foreach(FriendPageType hType in Enum.GetValues(typeof(FriendPageType))){
+
+			if(hType == FriendPageType.None) continue;
+			GameObject hButton = Instantiate(receivedActive) as GameObject;
+			hButton.transform.parent = hParent;
+			hButton.transform.localPosition = Vector3.zero;
+			hButton.transform.localScale = Vector3.one;
+			hButton.AddComponent<UIDragPanelContents>().draggablePanel = m_DragPanel;
+			UICheckbox hCheckbox = hButton.GetComponent<UICheckbox>() ?? hButton.AddComponent<UICheckbox>();
+			hCheckbox.radioButtonRoot = hParent;
+			hCheckbox.optionCanBeNone = false;
+			hCheckbox.startsChecked = hType == FriendPageType.askForConfirm;
+			hCheckbox.onStateChange = FriendPageButton.onSelected;
+			hButton.GetComponent<FriendPageButton>().targetType = hType;
+			Unity3DTools.SetGameObjectActive(hButton, true);
+		}
+		if(hGrid != null) hGrid.Reposition();
+		Unity3DTools.DestroyGameObject(receivedActive);
+	}
+
+	/// <summary>
 	/// Sound plays only when icon 1180 and its texture both exist; the close and level change run
 	/// either way.
 	/// </summary>
@@ -178,7 +207,7 @@ public partial class FriendWND : MonoBehaviour{
 		// Other page types get no setup call after loading.
 		switch(m_SelectedType){
 		
-			case FriendPageType.AskForConfirm:
+			case FriendPageType.askForConfirm:
 				Friend_askForConfirm hRequestWND = m_CurrentTypeWND.GetComponent<Friend_askForConfirm>();
 				
 				hRequestWND.setListener();
@@ -186,7 +215,7 @@ public partial class FriendWND : MonoBehaviour{
 				hRequestWND.reFlash();
 			break;
 			
-			case FriendPageType.ASConfirm:
+			case FriendPageType.asConfirm:
 				Friend_asConfirm hRefusalWND = m_CurrentTypeWND.GetComponent<Friend_asConfirm>();
 				
 				hRefusalWND.setListener();
@@ -194,7 +223,7 @@ public partial class FriendWND : MonoBehaviour{
 				hRefusalWND.reFlash();
 			break;
 
-			case FriendPageType.SearchForNew:
+			case FriendPageType.searchForNew:
 				Friend_searchForNew hSearchFor = m_CurrentTypeWND.GetComponent<Friend_searchForNew>();
 
 				hSearchFor.setListener();

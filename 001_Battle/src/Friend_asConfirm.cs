@@ -217,7 +217,7 @@ public class Friend_asConfirm : MonoBehaviour{
 			
 			hUnitButton.friendUnit = hFriend;
 			
-			hUnitButton.friendPageType = FriendPageType.ASConfirm;
+			hUnitButton.friendPageType = FriendPageType.asConfirm;
 
 			hUnitButton.setListener(true);
 

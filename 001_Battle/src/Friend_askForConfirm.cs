@@ -137,7 +137,7 @@ public class Friend_askForConfirm : MonoBehaviour{
 			
 			hUnitButton.friendUnit = hFriend;
 			
-			hUnitButton.friendPageType = FriendPageType.AskForConfirm;
+			hUnitButton.friendPageType = FriendPageType.askForConfirm;
 
 			hUnitButton.setListener(true);
 			

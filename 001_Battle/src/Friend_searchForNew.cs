@@ -143,7 +143,7 @@ public class Friend_searchForNew : MonoBehaviour
             SearchForNewButton theNewButton = theClone.GetComponent<SearchForNewButton>();
             theNewButton.currentDragablePanel = m_DragPanel;
             theNewButton.friendUserUnit       = theData;
-            theNewButton.friendPageType       = FriendPageType.SEARCH_FOR_NEW;
+            theNewButton.friendPageType       = FriendPageType.searchForNew;
             theNewButton.setListener();
             ++nIndex;
         }

@@ -31,15 +31,15 @@ public class GarrisonUnit : MonoBehaviour
     public UILabel m_Defence;               //防禦
     public UILabel m_ForceLabel;            //兵糧
 
-    private Mercenary.MercenaryUnit m_CurrentMercUnit;    //雇傭兵本體
-    private Mercenary.EnemyMercenaryUnit m_CurrentMonster;
+    private MercenaryUnit m_CurrentMercUnit;    //雇傭兵本體
+    private EnemyMercenaryUnit m_CurrentMonster;
     private WorldMapUnitUI m_CurrentWorldMapUnitUI;
     System.Action<GameObject> m_CurrentClickFunction;
 
     private GEnemyGarrison.EnemyGarrisonParams m_CurrentEnemyGarrisonParam;
     private GameRecord.GameRecordsParams m_CurrentUserGameRecordsParam;
-    public Mercenary.MercenaryUnit CurrentMercUnit { set { m_CurrentMercUnit = value; } get { return m_CurrentMercUnit; } }
-    public Mercenary.EnemyMercenaryUnit CurrentMonster { set { m_CurrentMonster = value; } }
+    public MercenaryUnit CurrentMercUnit { set { m_CurrentMercUnit = value; } get { return m_CurrentMercUnit; } }
+    public EnemyMercenaryUnit CurrentMonster { set { m_CurrentMonster = value; } }
     public WorldMapUnitUI CurrentWorldMapUnitUI { set { m_CurrentWorldMapUnitUI = value; } }
     public System.Action<GameObject> CurrentClickFunction { set { m_CurrentClickFunction = value; } }
     // Use this for initialization

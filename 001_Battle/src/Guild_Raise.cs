@@ -45,7 +45,7 @@ public class Guild_Raise : MonoBehaviour
         {
             Unity3DTools.DestroyGameObject(currentProcess);
         }
-        DownLoadManage.LoadUI(this, DownLoadManage.TargetLayer.UI, "Guild", typeof(Guild_MemberBtn).Name, onGuild_MemberBtnLoadFinish);
+        DownLoadManage.LoadUI(this, GLoader.TargetLayer.UI, "Guild", typeof(Guild_MemberBtn).Name, onGuild_MemberBtnLoadFinish);
     }
     
     private void onGuild_MemberBtnLoadFinish(GameObject receivedActive)

@@ -91,7 +91,7 @@ public class Guild_Tap : MonoBehaviour
             flowProcess.setTypeAsNone();
             // Destroys any earlier editor so only one exists at a time.
             Unity3DTools.DestroyGameObject(m_CurrentProcessInput);
-            DownLoadManage.LoadUI(flowProcess, DownLoadManage.TargetLayer.UI, "Guild", typeof(GuildInfo_Input).Name, onProcessInputLoadFinish);
+            DownLoadManage.LoadUI(flowProcess, GLoader.TargetLayer.UI, "Guild", typeof(GuildInfo_Input).Name, onProcessInputLoadFinish);
         }
     }
     
@@ -159,7 +159,7 @@ public class Guild_Tap : MonoBehaviour
         {
             onButtonClick();
             flowProcess.setTypeAsNone();
-            DownLoadManage.LoadUI(flowProcess, DownLoadManage.TargetLayer.UI, "Mail", typeof(SendMailWND).Name, onSendMailWNDLoadFinish);
+            DownLoadManage.LoadUI(flowProcess, GLoader.TargetLayer.UI, "Mail", typeof(SendMailWND).Name, onSendMailWNDLoadFinish);
         }
     }
     

@@ -50,7 +50,7 @@ public class InterludeConnect : MonoBehaviour , ConnectInterface
 			m_LieutenantSprite.StopAllCoroutines();
 			// The load runs only when the value changes, so setting the same lieutenant again
 			// keeps the current atlas.
-			if(m_Currentlieutenant != value && System.Enum.IsDefined(typeof(SQLLieutenantTalk.Lieutenants), value) && value != SQLLieutenantTalk.Lieutenants.Invalid)
+			if(m_Currentlieutenant != value && System.Enum.IsDefined(typeof(SQLLieutenantTalk.Lieutenants), value) && value != SQLLieutenantTalk.Lieutenants.None)
 			{
 				// The atlas name uses the enum's numeric value, e.g. a value of 3 loads
 				// "Lieutenant_3".
@@ -69,7 +69,7 @@ public class InterludeConnect : MonoBehaviour , ConnectInterface
 					m_LieutenantSprite.MakePixelPerfect();
 				});
 			}
-			else if(!System.Enum.IsDefined(typeof(SQLLieutenantTalk.Lieutenants), value) || value == SQLLieutenantTalk.Lieutenants.Invalid)
+			else if(!System.Enum.IsDefined(typeof(SQLLieutenantTalk.Lieutenants), value) || value == SQLLieutenantTalk.Lieutenants.None)
 			{
 				m_LieutenantSprite.atlas						= null;
 				m_LieutenantSprite.spriteName					= string.Empty;

@@ -135,7 +135,7 @@ public class LieutenantTalkWND : MonoBehaviour
 	/// </summary>
 	public static bool startlieutenantTalk( Lieutenants targetLieutenant, LieutenantTalkType talkType, bool bWithTrigger, GameObject Target, string FunctionName )
 	{
-		if ( targetLieutenant == Lieutenants.Null || talkType == LieutenantTalkType.Null )
+		if ( targetLieutenant == Lieutenants.None || talkType == LieutenantTalkType.Null )
 			return false;
 
 		List<_LIEUTENANTTALKDATA_> targetLieutenantTalks = null;

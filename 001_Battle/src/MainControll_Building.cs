@@ -121,6 +121,45 @@ public partial class MainControll_Building : MonoBehaviour {
     }
 
     /// <summary>
+    /// One button per building that fits the selected plot (same town or outskirt side, and the
+    /// plot takes buildings in general or that one-of-a-kind building) and is unlocked in the
+    /// record's building mask (an empty mask locks none). A click remembers the building's flags
+    /// in recordOld. The loaded button is the template and is destroyed.
+    /// </summary>
+    private void onBuildUnitLoadFinish( GameObject receivedActive ) {
+        Unity3DTools.SetGameObjectActive( receivedActive, false );
+        var tGrid = this.m_DragPanel.GetComponentInChildren<UIGrid>();
+        if ( this.m_CurrentCaller != null && tGrid != null ) {
+            const BuildTypeControll REGION = BuildTypeControll.City | BuildTypeControll.OutSkirt;
+            var plot = this.m_CurrentCaller.currentMapData.activeType;
+            var unlocked = GData.Instance.GetParam<GameRecordParams>().theBuildTypeButtons;
+            for ( var type = BuildType.Castle; type <= BuildType.Repair; type++ ) {
+                var flags = (BuildTypeControll)System.Enum.Parse( typeof( BuildTypeControll ), type.ToString() );
+                var own = flags & ~REGION & ~BuildTypeControll.Display;
+                if ( ( flags & plot & REGION ) == 0 || ( flags & plot & ~REGION ) == 0 ) continue;
+                if ( unlocked != BuildTypeControll.None && ( unlocked & own ) != own ) continue;
+                var unitObject = Instantiate( receivedActive ) as GameObject;
+                unitObject.transform.parent = tGrid.transform;
+                unitObject.transform.localPosition = Vector3.zero;
+                unitObject.transform.localScale = Vector3.one;
+                Unity3DTools.SetGameObjectActive( unitObject, true );
+                unitObject.AddComponent<UIDragPanelContents>().draggablePanel = this.m_DragPanel;
+                var tBuildUnit = unitObject.GetComponent<MainControll_BuildUnit>();
+                tBuildUnit.recordCaller = this.m_CurrentCaller;
+                tBuildUnit.currentType = type;
+                UIEventListener.Get( unitObject ).onClick = ( GameObject clicked ) => {
+                    recordOld = flags;
+                    this.onBuildUnitClick( clicked );
+                };
+            }
+            tGrid.Reposition();
+        }
+        Unity3DTools.DestroyGameObject( receivedActive );
+        this.escButtonListener.onClick = this.commandShowAndClearWithGameObject;
+        if ( FrameTown.self != null ) FrameTown.self.backgroundListener.onClick = this.commandShowAndClearWithGameObject;
+    }
+
+    /// <summary>
     /// ボタン表示を初期化
     /// </summary>
     private void resetAllButton() {

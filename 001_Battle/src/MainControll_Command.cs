@@ -87,9 +87,9 @@ public partial class MainControll_Command : MonoBehaviour {
         this.m_CurrentUserParams = GData.Instance.GetParam<UserParams>();
         // Copies the three account balances into user params under their enum names so bound
         // labels can observe them.
-        this.m_CurrentUserParams.Add( ACCOUNTPARAMS.POINTS.ToString(), tAccountParams.POINTS.ToString() );
-        this.m_CurrentUserParams.Add( ACCOUNTPARAMS.VIPPOINTS.ToString(), tAccountParams.VIPPOINTS.ToString() );
-        this.m_CurrentUserParams.Add( ACCOUNTPARAMS.WORLDMAPPOINTS.ToString(), tAccountParams.WORLDMAPPOINTS.ToString() );
+        this.m_CurrentUserParams.Add( ACCOUNTPARAMS.points.ToString(), tAccountParams.POINTS.ToString() );
+        this.m_CurrentUserParams.Add( ACCOUNTPARAMS.vippoints.ToString(), tAccountParams.VIPPOINTS.ToString() );
+        this.m_CurrentUserParams.Add( ACCOUNTPARAMS.worldmappoints.ToString(), tAccountParams.WORLDMAPPOINTS.ToString() );
 
         this.m_UserGameRecordParams = GData.Instance.GetParam<GameRecordParams>();
         var tCallerInterface = (ParamsCallBackInterface)this.m_CurrentUserParams;
@@ -152,6 +152,44 @@ public partial class MainControll_Command : MonoBehaviour {
             var buttonListener = this.m_LieutenantImageButton.GetComponent<UIEventListener>();
             buttonListener.onClick = this.onLieutenantButtonClick;
         }
+    }
+    /// <summary>
+    /// One menu button per scene whose bit is set in the control mask (MenuButtonControll bit n
+    /// is MenuButton n + 1; the world map comes with the map), and under the extra button the one
+    /// that opens the sub menu. The loaded button is the template and is destroyed.
+    /// </summary>
+    private void onMenuUnitLoadFinish( GameObject receivedActive ) {
+        Unity3DTools.SetGameObjectActive( receivedActive, false );
+        if ( this.m_UserGameRecordParams != null ) {
+            var controllButtons = this.m_UserGameRecordParams.theControllButtons;
+            var gridOfBase = this.m_DragPanel.GetComponentInChildren<UIGrid>();
+            var shown = this.allReadyBuildTypeList;
+            var types = new List<MenuButton>();
+            for ( var type = MenuButton.MainTown; type <= MenuButton.MainBar; type++ ) {
+                if ( type != MenuButton.System && type != MenuButton.Serial && type != MenuButton.Announce && type != MenuButton.MainLieutenant &&
+                     ( (int)controllButtons & ( 1 << ( (int)type - 1 ) ) ) != 0 ) types.Add( type );
+            }
+            if ( ( controllButtons & MenuButtonControll.MainMap ) != 0 ) types.Add( MenuButton.MainWorldBattle );
+            foreach ( var type in types ) {
+                if ( !shown.Contains( type ) ) this.addMenuUnit( receivedActive, gridOfBase.transform, type );
+            }
+            if ( this.m_ButtonEx != null && this.m_ButtonEx.GetComponentInChildren<MainControll_MenuUnit>( true ) == null ) {
+                this.addMenuUnit( receivedActive, this.m_ButtonEx.transform, MenuButton.CommandSub );
+            }
+            gridOfBase.Reposition();
+        }
+        Unity3DTools.DestroyGameObject( receivedActive );
+    }
+    private void addMenuUnit( GameObject template, Transform parent, MenuButton type ) {
+        var unitObject = Instantiate( template ) as GameObject;
+        unitObject.transform.parent = parent;
+        unitObject.transform.localPosition = Vector3.zero;
+        unitObject.transform.localScale = Vector3.one;
+        unitObject.name = type.ToString();
+        Unity3DTools.SetGameObjectActive( unitObject, true );
+        if ( this.m_DragPanel != null && ( this.m_ButtonEx == null || parent != this.m_ButtonEx.transform ) ) unitObject.AddComponent<UIDragPanelContents>().draggablePanel = this.m_DragPanel;
+        unitObject.GetComponent<MainControll_MenuUnit>().currentType = type;
+        this.m_CurrentLoadingObjects.Add( unitObject );
     }
     /// <summary>
     /// アトラスが受け取れたときは画像をセットする

@@ -79,6 +79,39 @@ public partial class MainControll_CommandSub : MonoBehaviour {
         }
     }
     /// <summary>
+    /// One menu button per system function whose bit is set in the control mask (MenuButtonControll
+    /// bit n is MenuButton n + 1), the system setting button and the button back to the command
+    /// menu. The loaded button is the template and is destroyed.
+    /// </summary>
+    private void onMenuUnitLoadFinish( GameObject receivedActive ) {
+        Unity3DTools.SetGameObjectActive( receivedActive, false );
+        if ( this.m_UserGameRecordParams != null ) {
+            var controllButtons = (int)this.m_UserGameRecordParams.theControllButtons;
+            var gridOfBase = this.m_DragPanel.GetComponentInChildren<UIGrid>();
+            var shown = this.allReadyBuildTypeList;
+            foreach ( var type in new MenuButton[] { MenuButton.Serial, MenuButton.Announce, MenuButton.InviteCode, MenuButton.Repost, MenuButton.Quit } ) {
+                if ( ( controllButtons & ( 1 << ( (int)type - 1 ) ) ) != 0 && !shown.Contains( type ) ) this.addMenuUnit( receivedActive, gridOfBase.transform, type, true );
+            }
+            if ( this.m_ButtonSystemSetting.GetComponentInChildren<MainControll_MenuUnit>( true ) == null )
+                this.addMenuUnit( receivedActive, this.m_ButtonSystemSetting.transform, MenuButton.System, false );
+            if ( this.m_ButtonCommand.GetComponentInChildren<MainControll_MenuUnit>( true ) == null )
+                this.addMenuUnit( receivedActive, this.m_ButtonCommand.transform, MenuButton.Command, false );
+            gridOfBase.Reposition();
+        }
+        Unity3DTools.DestroyGameObject( receivedActive );
+    }
+    private void addMenuUnit( GameObject template, Transform parent, MenuButton type, bool bInDragPanel ) {
+        var unitObject = Instantiate( template ) as GameObject;
+        unitObject.transform.parent = parent;
+        unitObject.transform.localPosition = Vector3.zero;
+        unitObject.transform.localScale = Vector3.one;
+        unitObject.name = type.ToString();
+        Unity3DTools.SetGameObjectActive( unitObject, true );
+        if ( bInDragPanel ) unitObject.AddComponent<UIDragPanelContents>().draggablePanel = this.m_DragPanel;
+        unitObject.GetComponent<MainControll_MenuUnit>().currentType = type;
+        this.m_CurrentLoadingObjects.Add( unitObject );
+    }
+    /// <summary>
     /// クリア
     /// </summary>
     public void clearMenu() {

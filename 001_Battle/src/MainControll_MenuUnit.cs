@@ -149,7 +149,7 @@ public class MainControll_MenuUnit : MonoBehaviour
 			case MenuButton.LieutenantFirstTalk:
 				var userParams = GData.Instance.GetParam<UserParams>();
 				var gameRecordsParams = GData.Instance.GetParam<GameRecordParams>();
-				LieutenantTalkWND.startlieutenantTalk(LieutenantTalkType.TalkManage, userParams, gameRecordsParams, ClientParams.NOWSERVERUTCTIME, false);
+				LieutenantTalkWND.startlieutenantTalk(LieutenantTalkType.TalkManage, userParams, gameRecordsParams, ClientParams.NOWSERVERUTCTIME, false, null, string.Empty);
 				break;
 			case MenuButton.Serial:
 				var quests1 = GData.Instance.GetParam<QuestsParams>();

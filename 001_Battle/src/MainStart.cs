@@ -15,6 +15,11 @@ public class MainStart : BaseFlow
 	// 目標流程場景
 	private const string TARGETPATH = "Login";
 
+	/// <summary>
+	/// The scene this flow runs in, which the first scene loads.
+	/// </summary>
+	public const LevelFlows LEVELFLOW = LevelFlows.MainStart;
+
 	// 結束紀錄
 	private FrameLogin m_RecordFrameLogin = null;
 

@@ -19,7 +19,7 @@ public partial class MarketWND : MonoBehaviour
     /// Defaults to food, so the window opens with food as the resource being given when setListener
     /// reassigns this field through the property.
     /// </summary>
-    private RESOURCE m_FromResourcesType = RESOURCE.RESOURCE_FOOD;
+    private RESOURCE m_FromResourcesType = RESOURCE.food;
     private RESOURCE m_toResourcesType;
     public UICheckbox[] resourcesBtn = new UICheckbox[3];
     public UIEventListener EseBtn;
@@ -173,25 +173,25 @@ public partial class MarketWND : MonoBehaviour
         EnterBtn.onClick = onConfirmButtonClick;
         foodBtn.onClick = delegate(GameObject click)
         {
-            fromResourcesType = RESOURCE.RESOURCE_FOOD;
+            fromResourcesType = RESOURCE.food;
             m_CurrentResourcePic.spriteName = m_FromResourcesType.ToString();
             m_CurrentResourcePic.MakePixelPerfect();
         };
         waterBtn.onClick = delegate(GameObject click)
         {
-            fromResourcesType = RESOURCE.RESOURCE_WATER;
+            fromResourcesType = RESOURCE.water;
             m_CurrentResourcePic.spriteName = m_FromResourcesType.ToString();
             m_CurrentResourcePic.MakePixelPerfect();
         };
         woodBtn.onClick = delegate(GameObject click)
         {
-            fromResourcesType = RESOURCE.RESOURCE_WOOD;
+            fromResourcesType = RESOURCE.wood;
             m_CurrentResourcePic.spriteName = m_FromResourcesType.ToString();
             m_CurrentResourcePic.MakePixelPerfect();
         };
         materialBtn.onClick = delegate(GameObject click)
         {
-            fromResourcesType = RESOURCE.RESOURCE_MATERIAL;
+            fromResourcesType = RESOURCE.material;
             m_CurrentResourcePic.spriteName = m_FromResourcesType.ToString();
             m_CurrentResourcePic.MakePixelPerfect();
         };
@@ -334,16 +334,16 @@ public partial class MarketWND : MonoBehaviour
         int ToHaveResource = 0;
         switch (m_toResourcesType)
         {
-            case RESOURCE.RESOURCE_FOOD:
+            case RESOURCE.food:
                 ToHaveResource = mTownUnit.nFood;
                 break;
-            case RESOURCE.RESOURCE_WATER:
+            case RESOURCE.water:
                 ToHaveResource = mTownUnit.nWater;
                 break;
-            case RESOURCE.RESOURCE_WOOD:
+            case RESOURCE.wood:
                 ToHaveResource = mTownUnit.nWood;
                 break;
-            case RESOURCE.RESOURCE_MATERIAL:
+            case RESOURCE.material:
                 ToHaveResource = mTownUnit.nMaterial;
                 break;
         }
@@ -359,16 +359,16 @@ public partial class MarketWND : MonoBehaviour
         int FromHaveResource = 0;
         switch (m_FromResourcesType)
         {
-            case RESOURCE.RESOURCE_FOOD:
+            case RESOURCE.food:
                 FromHaveResource = mTownUnit.nFood;
                 break;
-            case RESOURCE.RESOURCE_WATER:
+            case RESOURCE.water:
                 FromHaveResource = mTownUnit.nWater;
                 break;
-            case RESOURCE.RESOURCE_WOOD:
+            case RESOURCE.wood:
                 FromHaveResource = mTownUnit.nWood;
                 break;
-            case RESOURCE.RESOURCE_MATERIAL:
+            case RESOURCE.material:
                 FromHaveResource = mTownUnit.nMaterial;
                 break;
         }
@@ -431,6 +431,29 @@ public partial class MarketWND : MonoBehaviour
             }
         }
         setListener();
+    }
+
+    /// <summary>
+    /// The three target buttons take the three resources other than the one given, in one radio
+    /// group; the first starts checked, so a target is always chosen.
+    /// </summary>
+    private void setToResourcesBtn()
+    {
+        int nIndex = 0;
+        foreach (RESOURCE mResource in new RESOURCE[] { RESOURCE.food, RESOURCE.water, RESOURCE.wood, RESOURCE.material })
+        {
+            if (mResource == m_FromResourcesType || nIndex >= resourcesBtn.Length) continue;
+            UICheckbox mButton = resourcesBtn[nIndex++];
+            ResourcesBtnManager mResourcesBtnManager = mButton.gameObject.GetComponent<ResourcesBtnManager>() ?? mButton.gameObject.AddComponent<ResourcesBtnManager>();
+            mResourcesBtnManager.resourceType = mResource;
+            mButton.radioButtonRoot = ToResources == null ? null : ToResources.transform;
+            mButton.onStateChange = onStateChangeListener;
+            mButton.SetMonoBehaviourActive(true);
+            mButton.isChecked = nIndex == 1;
+        }
+        checkBoxChecked();
+        m_ReplaceResourcePic.spriteName = m_toResourcesType.ToString();
+        m_ReplaceResourcePic.MakePixelPerfect();
     }
 
     private void checkBoxChecked()

@@ -124,7 +124,7 @@ public class MercRankBtn : MonoBehaviour {
             Unity3DTools.SetGameObjectActive(m_Unit.gameObject, true);
             m_Unit.spriteName = m_MercUnit.unitData.UnitType.ToString();
             m_Unit.MakePixelPerfect();
-            var _Country = Mercenary.MercenaryUnit.GetIconCountry((byte)m_MercUnit.mercData.race);
+            var _Country = ObleFen.GameManager.Mercenary.MercenaryUnit.GetIconCountry((byte)m_MercUnit.mercData.race);
             if(!string.IsNullOrEmpty(_Country))
             {
                 Unity3DTools.SetGameObjectActive(m_Country.gameObject , true);

@@ -173,7 +173,7 @@ public class MercenariesBaseAI : MonoBehaviour
                     var targetMercenaryBattleObject = theMercenariesRoundsManager.currentOperateMercenaryUnit.mercenaryBattleObject;
                     if (targetMercenaryBattleObject != null)
                     {
-                        targetMercenaryBattleObject.swapMercenaryActive(SQLMercenary.AnimationType.Move, () =>
+                        targetMercenaryBattleObject.swapMercenaryActive(SQLMercenary.AnimationType.WALK, () =>
                         {
                             FinishAIFlows(AIFlows.MoveToTargetPosition);
                         });

@@ -102,9 +102,9 @@ public class MercenariesQueues : MonoBehaviour
 			if(WorldMapUnitUI.Self != null) WorldMapUnitUI.Self.OnExitBtnClick(null);
 			WorldMapManager.self.UserInfoUI.CheckCloseOtherDetail();
 			WorldMapManager.self.UserInfoUI.CheckOpenOtherDetailByState(UserTownPos.UIOpenState.mercactivitydetail);
-            DownLoadManage.LoadUI(WorldMapManager.self, DownLoadManage.TargetLayer.UI, queWNDLoadBundleType, queWNDLoadBundleName, onQueWNDLoadFinish);
+            DownLoadManage.LoadUI(WorldMapManager.self, GLoader.TargetLayer.UI, queWNDLoadBundleType, queWNDLoadBundleName, onQueWNDLoadFinish);
 		}
-        else DownLoadManage.LoadUI(this, DownLoadManage.TargetLayer.UI, queWNDLoadBundleType, queWNDLoadBundleName, onQueWNDLoadFinish);
+        else DownLoadManage.LoadUI(this, GLoader.TargetLayer.UI, queWNDLoadBundleType, queWNDLoadBundleName, onQueWNDLoadFinish);
 	}
 
 	// QueWND
@@ -120,7 +120,7 @@ public class MercenariesQueues : MonoBehaviour
 		m_CurrentQueWND.ContentLable.text = title == null || contetn == null ? string.Empty : string.Format(contetn.pString,title.pString);
 		
 		string queWNDBtnLoadBundleType = WorldMapManager.self != null ? NEWBTN : typeof(ActivityStatusQueBtn).Name;
-        DownLoadManage.LoadUI(m_CurrentQueWND, DownLoadManage.TargetLayer.UI, "WorldMap", queWNDBtnLoadBundleType, onActivityStatusQueBtnLoadFinish);
+        DownLoadManage.LoadUI(m_CurrentQueWND, GLoader.TargetLayer.UI, "WorldMap", queWNDBtnLoadBundleType, onActivityStatusQueBtnLoadFinish);
         m_OnCLickActive.onClick = destroyCurrentQueWND;
 		m_CurrentQueWND.ExitBtn.onClick = destroyCurrentQueWND;
 	}

@@ -267,6 +267,35 @@ public partial class PostWND : MonoBehaviour
 		Message.processMessage(this, pString == null ? string.Empty : pString.pString, this.onProcessStart);
 	}
 	
+	/// <summary>
+	/// One tab per mailbox (normal, special), a single-choice group whose current mailbox starts
+	/// checked and so lists its mail. The loaded tab is the template and is destroyed.
+	/// </summary>
+	private void onPostTypeCheckButtonLoadFnish(GameObject receivedActive)
+	{
+		Unity3DTools.SetGameObjectActive(receivedActive, false);
+		UIGrid pGrid = m_PostTypeDrag.GetComponentInChildren<UIGrid>();
+		Transform pParent = pGrid == null ? m_PostTypeDrag.transform : pGrid.transform;
+		foreach (PostTypeCheckButton pOld in pParent.GetComponentsInChildren<PostTypeCheckButton>(true))
+			Unity3DTools.DestroyGameObject(pOld);
+		foreach (POSTTYPE pType in new POSTTYPE[] { POSTTYPE.NORMAL, POSTTYPE.SPECIAL })
+		{
+			GameObject pButton = Instantiate(receivedActive) as GameObject;
+			pButton.transform.parent = pParent;
+			pButton.transform.localPosition = Vector3.zero;
+			pButton.AddComponent<UIDragPanelContents>().draggablePanel = m_PostTypeDrag;
+			UICheckbox pUICheckbox = pButton.GetComponent<UICheckbox>() ?? pButton.AddComponent<UICheckbox>();
+			pUICheckbox.radioButtonRoot = pParent;
+			pUICheckbox.optionCanBeNone = false;
+			pUICheckbox.startsChecked = pType == m_CurrentExistType;
+			pUICheckbox.onStateChange = onPostTypeCheckButtonSelected;
+			pButton.GetComponent<PostTypeCheckButton>().currentSetupType = pType;
+			Unity3DTools.SetGameObjectActive(pButton, true);
+		}
+		if (pGrid != null) pGrid.repositionNow = true;
+		Unity3DTools.DestroyGameObject(receivedActive);
+	}
+
 	private void onPostTypeCheckButtonSelected(bool bSelectStates)
 	{
 		if(bSelectStates == false)

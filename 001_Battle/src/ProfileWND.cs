@@ -113,7 +113,7 @@ public class ProfileWND : MonoBehaviour {
         Newtonsoft.Json.Linq.JToken tmpJToken = null;
         // The local introduction changes only if the response carries the field. Otherwise the old
         // value stays.
-        if( receivedParams.tryGetValue( USERPARAMS.pIntroduction.ToString(), out tmpJToken ) ) {
+        if( receivedParams.tryGetValue( USERPARAMS.introduction.ToString(), out tmpJToken ) ) {
           currentParams.pIntroduction = tmpJToken.ToString();
         }
 

@@ -182,7 +182,7 @@ public class QuestContentWND : MonoBehaviour {
             GameRecordsParams gameRecordsParams = GData.Instance.GetParam<GameRecordsParams>();
             gameRecordsParams.replace(completeQuestParams.effectGameRecords);
         }
-        else if (questData.bAutoEventTalk && questData.questType != QuestType.TimeEvent) {
+        else if (questData.bAutoEventTalk && questData.questType != QuestType.EveryDays) {
             DownLoadManage.LoadUI(this, GLoader.TargetLayer.WNDLayer,
                                       "TalkPrefab",
                                       typeof(MercenaryTalkWND).Name,

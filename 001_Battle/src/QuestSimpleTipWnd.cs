@@ -96,7 +96,7 @@ public class QuestSimpleTipWnd : UIBase<QuestSimpleTipWnd>
 
         foreach (_QUESTDATA_ target in questList) {
             // Main quests and time events are never suggested here.
-            if (target.questType == QuestType.MainQuests || target.questType == QuestType.TimeEvent ) {
+            if (target.questType == QuestType.Main || target.questType == QuestType.EveryDays ) {
                 continue;
             }
             // Quests the player already holds are skipped, whatever their state.
@@ -128,12 +128,12 @@ public class QuestSimpleTipWnd : UIBase<QuestSimpleTipWnd>
             }
             // Otherwise the preferred order is city quest, then lieutenant quest, then building
             // quest, with the first acceptable quest as the fallback.
-            if (target.questType == QuestType.CityQuests) {
-                if (accept.questType == QuestType.LieutenantQuests || accept.questType == QuestType.BuildingQuests) {
+            if (target.questType == QuestType.GrowUp) {
+                if (accept.questType == QuestType.Mercenaries || accept.questType == QuestType.GrowUp) {
                     accept = target;
                 }
             }
-            if (target.questType == QuestType.LieutenantQuests && accept.questType == QuestType.BuildingQuests) {
+            if (target.questType == QuestType.Mercenaries && accept.questType == QuestType.GrowUp) {
                 accept = target;
             }
             

@@ -15,7 +15,7 @@ public class QuestTypeBtn  : MonoBehaviour
 			// sprite.
 			m_FontBackGround.StopAllCoroutines();
 			// Main quests and time events get no title image.
-			if (value == QuestType.MainQuests || value == QuestType.TimeEvent) {
+			if (value == QuestType.Main || value == QuestType.EveryDays) {
 				m_FontBackGround.spriteName = string.Empty;
 				m_FontBackGround.atlas = null;
 			} else {

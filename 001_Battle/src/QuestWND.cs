@@ -122,6 +122,35 @@ public partial class QuestWND : MonoBehaviour {
     #endregion
 
     #region 選單種類
+    /// <summary>
+    /// One tab per quest type, a single-choice group whose main-quest tab starts checked. The
+    /// loaded tab is the template and is destroyed.
+    /// </summary>
+    private void onQuestTypeBtnLoadFinish(GameObject receivedActive)
+    {
+        Unity3DTools.SetGameObjectActive(receivedActive, false);
+        var _Grid = m_DragPanel.GetComponentInChildren<UIGrid>();
+        var _Parent = _Grid == null ? m_DragPanel.transform : _Grid.transform;
+        foreach (var _Type in new[] { ObleFen.GameData.SQLQuest.QuestType.Main, ObleFen.GameData.SQLQuest.QuestType.GrowUp,
+                                      ObleFen.GameData.SQLQuest.QuestType.EveryDays, ObleFen.GameData.SQLQuest.QuestType.Mercenaries })
+        {
+            var _NewBtn = Instantiate(receivedActive) as GameObject;
+            _NewBtn.name = "QuestTypeBtn_" + _Type;
+            _NewBtn.transform.parent = _Parent;
+            _NewBtn.transform.localPosition = Vector3.zero;
+            _NewBtn.AddComponent<UIDragPanelContents>().draggablePanel = m_DragPanel;
+            var _Chk = _NewBtn.GetComponent<UICheckbox>() ?? _NewBtn.AddComponent<UICheckbox>();
+            _Chk.radioButtonRoot = _Parent;
+            _Chk.optionCanBeNone = false;
+            _Chk.startsChecked = _Type == ObleFen.GameData.SQLQuest.QuestType.Main;
+            _Chk.onStateChange = onSelected;
+            _NewBtn.GetComponent<QuestTypeBtn>().mainType = _Type;
+            Unity3DTools.SetGameObjectActive(_NewBtn, true);
+        }
+        if (_Grid != null) _Grid.repositionNow = true;
+        Unity3DTools.DestroyGameObject(receivedActive);
+    }
+
     private void onSelected(bool bCheck)
     {
         var _Chk     = UICheckbox.current;

@@ -563,6 +563,39 @@ public partial class RecruitBar : MonoBehaviour
 
 
     /// <summary>
+    /// One buy button per way to recruit (once, ten times, ten plus one) that the selected
+    /// currency's offer prices: the offer holds each price under the way's name in lower case
+    /// ("once", "tentimes", "tenaddtimes"). The loaded button is the template and is destroyed.
+    /// </summary>
+    private static void onRecruitBuyButtonLoadFinish(GameObject receivedActive)
+    {
+        Unity3DTools.SetGameObjectActive(receivedActive, false);
+        RecruitBar Tmp = RecruitBar.self;
+        PurchaseableResponse purchaseable = GData.Instance.GetParam<PurchaseableResponse>();
+        PurchaseableBarDetails offer = Tmp == null || Tmp.m_RecruitMercenary == null || purchaseable == null || purchaseable.mercenariesRecruitable == null ? null
+            : purchaseable.mercenariesRecruitable.Find(each => each.buttonType == Tmp.m_CurrentType);
+        if (offer != null)
+        {
+            foreach (RecruitSellType sellType in new[] { RecruitSellType.Once, RecruitSellType.TenTimes, RecruitSellType.TenAddTimes })
+            {
+                Newtonsoft.Json.Linq.JToken cost;
+                if (!offer.tryGetValue(sellType.ToString().ToLowerInvariant(), out cost)) continue;
+                GameObject buyObject = Instantiate(receivedActive) as GameObject;
+                buyObject.name = typeof(RecruitBuyButton).Name + "_" + (int)sellType;
+                buyObject.transform.parent = Tmp.m_RecruitMercenary.m_DragPanelGrid.transform;
+                buyObject.transform.localPosition = Vector3.zero;
+                buyObject.AddComponent<UIDragPanelContents>().draggablePanel = Tmp.m_RecruitMercenary.m_DragPanel;
+                Unity3DTools.SetGameObjectActive(buyObject, true);
+                RecruitBuyButton buyButton = buyObject.GetComponent<RecruitBuyButton>();
+                Tmp.m_CurrentRecruitBuyButtonList.Add(buyButton);
+                buyButton.setupActive((int)cost, Tmp.m_CurrentType, sellType, new List<PurchaseableDiscount>());
+            }
+            Tmp.m_RecruitMercenary.m_DragPanelGrid.repositionNow = true;
+        }
+        Unity3DTools.DestroyGameObjectImmediate(receivedActive);
+    }
+
+    /// <summary>
     /// While a purchase prompt is open, exit, view-all, the store button, currency selection and
     /// buy clicks are all disabled. onAskToBuyFinish turns them back on in the same groups.
     /// </summary>

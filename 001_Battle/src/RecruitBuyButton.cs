@@ -22,7 +22,7 @@ public class RecruitBuyButton : MonoBehaviour
     public UISprite m_MoneyPic;
     public UILabel m_DiscoountValue;
     private CurrencyType m_RecordRecruitType = CurrencyType.None;
-    private RecruitSellType m_RecordButtonActive = RecruitSellType.Invalid;
+    private RecruitSellType m_RecordButtonActive = RecruitSellType.None;
     private int m_nRecordCost = 0;
     private int m_nCurrentDiscount = 0;
 
@@ -218,7 +218,7 @@ public class RecruitBuyButton : MonoBehaviour
 
         m_TheBackground.atlas = _atlas;
         // Single uses the "Negative" sprite, and every other sell type uses "Positive".
-        m_TheBackground.spriteName = (m_RecordButtonActive == RecruitSellType.Single ? "Negative" : "Positive");
+        m_TheBackground.spriteName = (m_RecordButtonActive == RecruitSellType.Once ? "Negative" : "Positive");
         m_TheBackground.MakePixelPerfect();
     }
     private void onFontSpriteLoadFinish(GameObject receivedActive)
@@ -276,7 +276,7 @@ public class RecruitBuyButton : MonoBehaviour
 
         UserParams user = GData.Instance.GetParam<UserParams>();
 
-        if (user == null || m_RecordRecruitType == CurrencyType.None || m_RecordButtonActive == RecruitSellType.Invalid)
+        if (user == null || m_RecordRecruitType == CurrencyType.None || m_RecordButtonActive == RecruitSellType.None)
         {
             Set.onAskToBuyFinish();
             return;
@@ -626,7 +626,7 @@ public class RecruitBuyButton : MonoBehaviour
 
         if (_recruitButton == null) return;
 
-        if (user == null || _recruitButton.m_RecordRecruitType == CurrencyType.None || _recruitButton.m_RecordButtonActive == RecruitSellType.Invalid)
+        if (user == null || _recruitButton.m_RecordRecruitType == CurrencyType.None || _recruitButton.m_RecordButtonActive == RecruitSellType.None)
         {
             return;
         }
@@ -701,7 +701,7 @@ public class RecruitBuyButton : MonoBehaviour
         List<ItemUnit> DailyItemList = GData.Instance.GetParam<AllItemsParams>().FindAll(x => x.ItemData.type == SQLItem._ITEMDATA_.ITEMTYPE.DAILYFREERECRUIT);
         string productName = string.Empty;
 
-        if (m_RecordButtonActive == RecruitSellType.Invalid)
+        if (m_RecordButtonActive == RecruitSellType.None)
         {
             return;
         }
@@ -754,15 +754,15 @@ public class RecruitBuyButton : MonoBehaviour
 
         if (selfSelectItemList.Count > 0)
         {
-            if (m_RecordButtonActive == RecruitSellType.Single)
+            if (m_RecordButtonActive == RecruitSellType.Once)
             {
                 m_OneRecruitFreeItemCount = selfSelectItemList[0].nFragment;
             }
-            else if (m_RecordButtonActive == RecruitSellType.Ten)
+            else if (m_RecordButtonActive == RecruitSellType.TenTimes)
             {
                 m_TenRecruitFreeItemCount = selfSelectItemList[0].nFragment;
             }
-            else if (m_RecordButtonActive == RecruitSellType.AddTen)
+            else if (m_RecordButtonActive == RecruitSellType.TenAddTimes)
             {
                 m_TenAddRecruitFreeItemCount = selfSelectItemList[0].nFragment;
             }
@@ -774,17 +774,17 @@ public class RecruitBuyButton : MonoBehaviour
         // price applies.
         m_CurrentFreeRecruitMessage = string.Empty;
 
-        if (m_RecordButtonActive == RecruitSellType.Single && m_OneRecruitFreeItemCount <= 0)
+        if (m_RecordButtonActive == RecruitSellType.Once && m_OneRecruitFreeItemCount <= 0)
         {
             return;
         }
 
-        if (m_RecordButtonActive == RecruitSellType.Ten && m_TenRecruitFreeItemCount <= 0)
+        if (m_RecordButtonActive == RecruitSellType.TenTimes && m_TenRecruitFreeItemCount <= 0)
         {
             return;
         }
 
-        if (m_RecordButtonActive == RecruitSellType.AddTen && m_TenAddRecruitFreeItemCount <= 0)
+        if (m_RecordButtonActive == RecruitSellType.TenAddTimes && m_TenAddRecruitFreeItemCount <= 0)
         {
             return;
         }
@@ -799,19 +799,19 @@ public class RecruitBuyButton : MonoBehaviour
             m_MainLabel.text = SQLString._STRINGDATA_.GetString(9070);
         }
 
-        if (m_RecordButtonActive == RecruitSellType.Single)
+        if (m_RecordButtonActive == RecruitSellType.Once)
         {
             // Format is a new line, then the name, text and count in parentheses. This string is
             // appended directly to the cost message.
             m_CurrentFreeRecruitMessage = m_OneRecruitFreeItemCount > 0 ? string.Format("\n({0} {1} {2})", productName, Message, m_OneRecruitFreeItemCount.ToString()) : string.Empty;
         }
 
-        if (m_RecordButtonActive == RecruitSellType.Ten)
+        if (m_RecordButtonActive == RecruitSellType.TenTimes)
         {
             m_CurrentFreeRecruitMessage = m_TenRecruitFreeItemCount > 0 ? string.Format("\n({0} {1} {2})", productName, Message, m_TenRecruitFreeItemCount.ToString()) : string.Empty;
         }
 
-        if (m_RecordButtonActive == RecruitSellType.AddTen)
+        if (m_RecordButtonActive == RecruitSellType.TenAddTimes)
         {
             m_CurrentFreeRecruitMessage = m_TenAddRecruitFreeItemCount > 0 ? string.Format("\n({0} {1} {2})", productName, Message, m_TenAddRecruitFreeItemCount.ToString()) : string.Empty;
         }

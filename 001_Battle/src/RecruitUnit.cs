@@ -19,11 +19,8 @@ public class RecruitUnit : BaseParams
     {
         get
         {
-            
-            if (!CheckIsExist(GameRecordsResponseParams.DATAMERCENARY, out t) || !(t is JObject)) return null;
-            MercenaryUnit unit = new MercenaryUnit();
-            unit.JSONReload((JObject)t);
-            return unit;
+            JObject o = getObject(GameRecordsResponseParams.DATAMERCENARY);
+            return o == null ? null : new MercenaryUnit(o);
         }
     }
 

@@ -44,7 +44,7 @@ public class SelectAddSkill : MonoBehaviour
 			btn.skillSort = sort++;
 			btn.operateFromMercenary = operateFromMercenary;
 			btn.currentSkillData = skill.skillData;
-			btn.currencyType = CurrencyType.Coins;
+			btn.currencyType = CurrencyType.Gold;
 			UIEventListener.Get(row).onClick = delegate(GameObject go)
 			{
 				Message.ChooseMessage(this, string.Format("{0} ({1})", btn.SkillName.text, btn.PercentLabel.text), delegate { postAdd(skill); }, false);
@@ -60,7 +60,7 @@ public class SelectAddSkill : MonoBehaviour
 		postData.Add("tomercid", operateToMercenary.uId.ToString());
 		postData.Add("frommercid", operateFromMercenary.uId.ToString());
 		postData.Add("skilldatanum", skill.skillData.uId.ToString());
-		postData.Add("currencytype", ((int)CurrencyType.Coins).ToString());
+		postData.Add("currencytype", ((int)CurrencyType.Gold).ToString());
 		RequestFlowManager.postRequest("merccompoundskilladd_.php", postData, onCompoundFinish);
 	}
 

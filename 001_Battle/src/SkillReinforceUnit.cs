@@ -1,13 +1,14 @@
 using System;
 using Newtonsoft.Json.Linq;
 using ObleFen.GameManager;
+using ObleFen.GameManager.MercenarySkills;
 
 /// <summary>
 /// Odds of raising a skill of one rank by one level (0..1).
 /// </summary>
 public class SkillReinforceUnit : BaseParams
 {
-    public const string SKILLRANK = "skillrank";
+    public const string SKILLRANK = MercenarySkill.SKILLRANKPARAMS;
     public const string ODDS = "odds";
 
     public SkillReinforceUnit() : base() { }

@@ -166,6 +166,9 @@ public class BattleManager : MonoBehaviour
 		/// </summary>
 		Prepare = Awake | End | Start | Enable ,
 		Restart = End | Start | Enable ,
+		// Names the stage uses after a clash: refresh the battle UI, then end the attack turn
+		// (whichever side struck first).
+		ManagerUIChange = BattleUI, ManagerFlowsFirst = End, ManagerFlowsSecond = End,
 	}
 	/// <summary>
 	/// Loading-phase bit set processed by SelfUpdate, one step per pass. Finish is 0, so "all done"

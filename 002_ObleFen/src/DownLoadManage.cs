@@ -8,6 +8,15 @@ using ObleFen.GameManager;
 [AddComponentMenu(null)]
 public partial class DownLoadManage : MonoBehaviour
 {
+	// Resource folders (and the loading prefab) the battle screens load from.
+	public const string BattleGUI = "BattleGUI";
+	public const string BattleMain = "BattleMain";
+	public const string BattleMaps = "BattleMaps";
+	public const string BattleAnimas = "BattleAnimas";
+	public const string BattleEffects = "BattleEffects";
+	public const string Interlude = "Interlude";
+	public const string Loading = "Loading";
+
 	[HideInInspector]
 	private WWW 							m_downLoadTarget				= null;
 

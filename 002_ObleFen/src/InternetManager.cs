@@ -11,7 +11,9 @@ using UnityEngine;
 public class InternetManager : MonoBehaviour
 {
     public  enum PATCHCONNECTTYPE { NONE, FY, GarnorexTest, GarnorexServer };    
-    public enum SERVERTYPE { NONE, FY_Inner,FY_Outside ,Garnorex_46, Garnorex_server, Garnorex_iOS ,TW_1758};
+    public enum SERVERTYPE { NONE, FY_Inner,FY_Outside ,Garnorex_46, Garnorex_server, Garnorex_iOS ,TW_1758,
+        // Other server builds the windows check for.
+        ALBUM, PRESERVER, INDONESIA, KAOPU, gReview, SYSTEMCLOSED };
     public const string INTERNETFLOADERNAME = "Internet";
     public const string INTERNETMANAGERNAME = "InternetManager";
     [HideInInspector]

@@ -16,6 +16,15 @@ public class RequestFlowManager : MonoBehaviour
     public const string REQUESTMASKFLOADERNAME =  "Interlude";
     public const string REQUESTMASKNAME =  "InterludeConnect";
 
+    /// <summary>
+    /// The game-server scripts the login flow posts to.
+    /// </summary>
+    public static class PostDomain
+    {
+        /// <summary>Logging in to the game server chosen at start.</summary>
+        public const string INGAMESERVER = ObleFen.Common.LOGIN_DEFINE.LoginPostDomain.LOGINSERVICE;
+    }
+
     #region Variable
     static RequestFlowManager g_selfInstance = null;
 

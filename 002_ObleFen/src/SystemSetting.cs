@@ -37,6 +37,8 @@ public class SystemSetting
         off= 0 ,        
         lv  = 1 ,
         name = 2 ,
+        // Other names the town uses for these label settings.
+        TurnAll = off, TurnNumber = lv, LEVEL = lv, LowLv = lv, TurnName = name, NAME = name,
     }
 
 

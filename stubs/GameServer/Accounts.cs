@@ -26,6 +26,7 @@ internal sealed class Accounts
 	const int REGIONHOURS = 8;
 	const int RESOURCEPERIOD = 60;             // seconds per production step (resourcelastupdatetime.param1)
 	const int RESOURCERECORDTYPE = 217;        // GAMERECORDTYPEPARAMS.resourcelastupdatetime
+	public const double PRODUCTIONRATE = 1.0;  // GameActivityRecordParams rate of each resource
 	const int STARTRESOURCE = 500, MAXRESOURCE = 5000, MAXPEOPLE = 50;
 	const int STARTGOLD = 1000, STARTCRYSTAL = 50, STARTCRUSADE = 10;
 	// MenuButtonControll: MainTown, MainMercenary, MainPack, MainPost, System, MainProfile.
@@ -186,7 +187,7 @@ internal sealed class Accounts
 		foreach (string each in RESOURCES)
 		{
 			int current = (int)account.Town[each + "Current"];
-			long made = (long)(int)account.Town[each + "Output"] * steps * RESOURCEPERIOD / 3600;
+			long made = (long)Math.Floor((int)account.Town[each + "Output"] * steps * RESOURCEPERIOD / 3600.0 * PRODUCTIONRATE);
 			if (current < max) account.Town[each + "Current"] = (int)Math.Min(max, current + made);
 		}
 		account.ResourceRecord["time"] = since + steps * RESOURCEPERIOD;

@@ -16,6 +16,7 @@ internal sealed class GameSide
 	// Prices in crystals of the convenience services (ConvenienceType: building speed-up,
 	// technology speed-up, building cancel, technology cancel).
 	static readonly int[][] CONVENIENCEPRICES = { new[] { 20, 5 }, new[] { 21, 5 }, new[] { 22, 0 }, new[] { 23, 0 } };
+	const int POSTBOX = 100;
 
 	readonly Accounts m_Accounts;
 	readonly List<JsonObject> m_Announces = new List<JsonObject>();
@@ -52,6 +53,7 @@ internal sealed class GameSide
 			case "getlogingiftrecord_": return LoginGiftRecord(account);
 			case "getitem_": return GetItem(account, form);
 			case "serverannounce_": return Announces();
+			case "invitecodecountcheck_": return InviteRewards();
 		}
 		return Failure(NONE, "The stand-in server does not serve " + endpoint + ".php.");
 	}
@@ -130,9 +132,20 @@ internal sealed class GameSide
 		reply["datamercskills"] = account.Skills.DeepClone();
 		reply["dataconvenience"] = prices;
 		reply["dataitems"] = account.Items.DeepClone();
-		foreach (string empty in new[] { "datamercactivities", "dataquests", "dataworlds", "datatechnologies", "datacampaignevents", "datafriends" })
+		foreach (string empty in new[] { "datamercactivities", "dataquests", "dataworlds", "datatechnologies", "datacampaignevents", "datafriends", "datanewrequests" })
 			reply[empty] = new JsonArray();
 		reply["friendupdatetime"] = now;
+		// PostsSetParams / PostParams: the post boxes (empty) and their sizes.
+		reply["dataposts"] = new JsonObject
+		{
+			["posts"] = new JsonArray(), ["normalcount"] = 0, ["specialcount"] = 0,
+			["maxnormal"] = POSTBOX, ["warningnormal"] = POSTBOX - 10, ["maxspecial"] = POSTBOX, ["warningspecial"] = POSTBOX - 10,
+		};
+		reply["postupdatetime"] = now;
+		// GameActivityRecordParams: the town's production rates (Accounts.Produce uses the same).
+		var rates = new JsonObject();
+		foreach (string each in new[] { "food", "water", "wood", "material" }) rates[each + "rate"] = Accounts.PRODUCTIONRATE;
+		reply["datagameactivityrecord"] = rates;
 		return reply;
 	}
 	#endregion
@@ -216,6 +229,17 @@ internal sealed class GameSide
 		if (item == null) return Failure(OPERATEDATADISABLE, "Today's gift was taken already.");
 		JsonObject reply = Success();
 		reply["dataitem"] = new JsonArray(item.DeepClone());
+		return reply;
+	}
+
+	/// <summary>
+	/// InvitedItemHandler (opened with the news): the items earned by players who entered this
+	/// player's invite code. No code can be entered here (invitecodeinput_ is not served), so none.
+	/// </summary>
+	static JsonObject InviteRewards()
+	{
+		JsonObject reply = Success();
+		reply["dataitems"] = new JsonArray();
 		return reply;
 	}
 

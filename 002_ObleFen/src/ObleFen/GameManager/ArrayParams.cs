@@ -30,7 +30,6 @@ namespace ObleFen.GameManager
         }
 
         public int Count { get { return m_Units.Count; } }
-        public T this[int index] { get { return m_Units[index]; } }
 
         /// <summary>
         /// A copy, so callers may add or remove while they walk it.
@@ -56,8 +55,6 @@ namespace ObleFen.GameManager
         {
             return (target != null && m_Units.Remove(target)) ? target : null;
         }
-
-        public void Clear() { m_Units.Clear(); }
 
         public override string ToString()
         {

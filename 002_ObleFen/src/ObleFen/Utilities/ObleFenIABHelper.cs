@@ -23,7 +23,8 @@ namespace ObleFen.Utilities {
 	public enum IabActive {
 		None = 0,
 		Purchase = 1,
-		Restore = 2
+		Restore = 2,
+		tryToStartPurchaseActive = Purchase
 	}
 	#endregion
 }

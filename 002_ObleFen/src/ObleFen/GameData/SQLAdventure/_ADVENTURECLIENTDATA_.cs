@@ -4,40 +4,29 @@ using ObleFen.GameData.SQLBase;
 namespace ObleFen.GameData.SQLAdventure
 {
     /// <summary>
-    /// One outing a mercenary can be sent on: the adventure map group it draws from (the server
-    /// picks the map), the mercenary level it needs and how long it takes.
+    /// The outing a mercenary of a level is sent on: the adventure map group it draws from (the
+    /// server picks the map, _ADVENTUREDATA_.uMapGroup) and its description for the confirmation.
     /// </summary>
     public class _ADVENTURECLIENTDATA_ : _GAMEDATA_<_ADVENTURECLIENTDATA_>
     {
         public const string SQLITE = "adventureClient";
-        private const string SQLITEID = "col_1";
-        private const string SQLITENAME = "col_2";
-        private const string SQLITENEEDLEVEL = "col_3";
-        private const string SQLITENEEDSECONDS = "col_4";
+        private const string SQLITELEVEL = "col_1";
+        private const string SQLITEGROUP = "col_2";
+        private const string SQLITEDESCRIBE = "col_3";
 
-        /// <summary>The adventure map group (_ADVENTUREDATA_.uMapGroup) of this outing.</summary>
-        public readonly uint uMapGroup = GetUInt32(SQLITEID);
-        public readonly string pName = GetString(SQLITENAME);
-        public readonly uint uNeedMercenaryLevel = GetUInt32(SQLITENEEDLEVEL);
-        public readonly uint uNeedSeconds = GetUInt32(SQLITENEEDSECONDS);
+        public readonly uint uMercenaryLevel = GetUInt32(SQLITELEVEL);
+        public readonly uint uGroup = GetUInt32(SQLITEGROUP);
+        public readonly string pDescribe = GetString(SQLITEDESCRIBE);
 
         public _ADVENTURECLIENTDATA_() { }
 
-        public static _ADVENTURECLIENTDATA_ GetData(uint uMapGroup)
-        {
-            SQLSELECTCommand cmm = new SQLSELECTCommand();
-            cmm.pushConditionAND(SQLITEID, uMapGroup.ToString(), SQLSELECTCommand.EQUALTYPE.EQUAL);
-            return popOutData(cmm.getSQLiteCommand(SQLITE));
-        }
-
         /// <summary>
-        /// The hardest outing a mercenary of this level may go on, or null when none is open yet.
+        /// The outing of a mercenary of this level; null when it has none.
         /// </summary>
-        public static _ADVENTURECLIENTDATA_ GetDataWithMercenaryLevel(uint uMercenaryLevel)
+        public static _ADVENTURECLIENTDATA_ GetData(uint uMercenaryLevel)
         {
             SQLSELECTCommand cmm = new SQLSELECTCommand();
-            cmm.pushConditionValueAND(SQLITENEEDLEVEL, uMercenaryLevel.ToString(), SQLSELECTCommand.EQUALTYPE.SMALLERTHEN);
-            cmm.requestOrder(SQLITENEEDLEVEL, SQLSELECTCommand.ORDERTYPE.DESC, SQLSELECTCommand.COLTYPE.VALUE, 1);
+            cmm.pushConditionAND(SQLITELEVEL, uMercenaryLevel.ToString(), SQLSELECTCommand.EQUALTYPE.EQUAL);
             return popOutData(cmm.getSQLiteCommand(SQLITE));
         }
     }

@@ -20,5 +20,11 @@ namespace ObleFen.GameData.SQLLieutenantTalk
         Login = 12,
         Logout = 13,
         CreateSelect = 14,
+        // Other names the talk window and its callers use for the types above.
+        Null = None, STEP_INDEX = Tutorials, TriggerSubmarine = Tutorials, TriggerEnd = Logout,
+        GAMEPLAY_SUPPLY = Lieutenant, GAMEPLAY_AIRFORCE_OR_ARMY_ENHANCE = Lieutenant,
+        STAGEQUESTION_2_PAGE = Lieutenant, TalkManage = Lieutenant, QuestComplete = MissionFinish,
+        QuestAchievement = MissionFinish, kProfileUpDate = Profile, SubmarineOtherIntroduce = OthersProfile,
+        Standby = CreateSelect,
     }
 }

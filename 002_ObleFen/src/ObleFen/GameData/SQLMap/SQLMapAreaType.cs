@@ -47,6 +47,12 @@ namespace ObleFen.GameData.SQLMap
         /// 埋葬的龍之峽谷II
         /// </summary>
         BurialDragonCanyonII = 102,
+        /// <summary>
+        /// 世界地圖戰場 (world map battles, and maps without data)
+        /// </summary>
+        BattleArea = 9,
+        // Other names the battle code uses: no area, so no backdrop.
+        NONE = Empty, beginner = Empty, TownArea = Empty,
     }
 
     /// <summary>

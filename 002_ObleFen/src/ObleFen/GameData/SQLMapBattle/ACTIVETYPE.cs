@@ -6,6 +6,7 @@ namespace ObleFen.GameData.SQLMapBattle
     public enum ACTIVETYPE
     {
         NONE = 0,
-        FLAT = 1
+        FLAT = 1,
+        Disable = NONE
     }
 }

@@ -6,6 +6,7 @@ namespace ObleFen.GameData.SQLMapBattle
     public enum MAPTYPE
     { 
         NONE = 0,
-        NORMAL = 1
+        NORMAL = 1,
+        Battle = NORMAL
     }
 }

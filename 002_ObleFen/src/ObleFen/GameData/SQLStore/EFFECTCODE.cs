@@ -23,5 +23,8 @@ namespace ObleFen.GameData.SQLStore
         StigmataShield = 15, //郡所保護
         MercenaryTerritoryBattleAttackUp = 16, //傭兵擊敗領土戰攻擊力上升
         MercenaryTerritoryBattleDefenceUp = 17, //傭兵被敵軍擊敗時防禦力上升
+        // Other names the mercenary pickers use.
+        HPRECOVER = MercenaryHPReset, EFFECTCODE_MERCENARY_HEAL = MercenaryHPReset,
+        EFFECTCODE_MERCENARYEXPANDPOINT = MercenaryPointReset,
     }
 }

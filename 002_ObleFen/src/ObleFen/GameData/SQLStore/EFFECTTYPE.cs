@@ -17,5 +17,11 @@ namespace ObleFen.GameData.SQLStore
         StigmataProtect = 10, //郡所保護
         MercTerritoryBattleAtkUpBuff = 11, //傭兵擊敗領土戰攻擊力上升
         MercTerritoryBattleDefUpBuff = 12, //傭兵被敵軍擊敗時防禦力上升
+        // Other names the store and bag windows use for the types above.
+        COMMISION = MercenaryEnhanced, MERCENARY = MercenaryEnhanced, USE = MercenaryConvenience,
+        ENERGY = MercenaryConvenience, GOLD = ResourceOffer, AUTOBUY_GOLD = ResourceConvenience,
+        GOLD_TO_DIAMOND = TownEnhanced, CURRENCY = TownConvenience, CHALLENGE = ArmyEnhanced,
+        ZENY = ArmyConvenience, LOCATION = WorldMap, FREE = StigmataProtect,
+        UP = MercTerritoryBattleAtkUpBuff, REDUCE = MercTerritoryBattleDefUpBuff,
     }
 }

@@ -8,6 +8,8 @@ namespace ObleFen.GameData.SQLTechnology_Unit
         Atk = 1,
         Def = 2,
         Unit = 3,
+        // Names the military windows use.
+        ATK = Atk, DEF = Def,
     }
 
     /// <summary>

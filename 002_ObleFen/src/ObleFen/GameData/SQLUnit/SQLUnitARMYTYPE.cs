@@ -65,5 +65,6 @@ namespace ObleFen.GameData.SQLUnit
         /// 直線十字
         /// </summary>
         LinearCross = 3,
+        NORMAL = None,
     }
 }

@@ -10,9 +10,9 @@ namespace ObleFen.GameManager.Account
         public AccountParams() : base() { }
         public AccountParams(JObject receivedJSONObject) : base(receivedJSONObject) { }
 
-        public int POINTS { get { return getInt(ACCOUNTPARAMS.points.ToString()); } set { setValue(ACCOUNTPARAMS.points.ToString(), value); } }
-        public int VIPPOINTS { get { return getInt(ACCOUNTPARAMS.vippoints.ToString()); } set { setValue(ACCOUNTPARAMS.vippoints.ToString(), value); } }
-        public int WORLDMAPPOINTS { get { return getInt(ACCOUNTPARAMS.worldmappoints.ToString()); } set { setValue(ACCOUNTPARAMS.worldmappoints.ToString(), value); } }
+        public int POINTS { get { return getInt(ACCOUNTPARAMS.points.ToString()); } }
+        public int VIPPOINTS { get { return getInt(ACCOUNTPARAMS.vippoints.ToString()); } }
+        public int WORLDMAPPOINTS { get { return getInt(ACCOUNTPARAMS.worldmappoints.ToString()); } }
         public bool ISGM { get { return getBool(ACCOUNTPARAMS.isgm.ToString()); } }
     }
 }

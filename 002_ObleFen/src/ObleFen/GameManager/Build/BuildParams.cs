@@ -17,7 +17,7 @@ namespace ObleFen.GameManager.Build
         public List<BuildUnit> FindAllTownBuilding(TownUnit town) { return FindAll(x => town != null && x.townID == town.uId); }
         public BuildUnit FindCastle(TownUnit town) { return Find(x => town != null && x.townID == town.uId && x.type == BuildType.Castle); }
         public BuildUnit Find(TownUnit town, _MAPUNITDATA_ mapData) { return mapData == null ? null : Find(x => x.isOnPlot(town, mapData.tileX, mapData.tileY)); }
-        public BuildUnitSurvey GetBuildSurvey(TownUnit town) { return new BuildUnitSurvey(town, FindAllTownBuilding(town)); }
+        public BuildUnitSurvey GetBuildSurvey(TownUnit town) { return new BuildUnitSurvey(town); }
 
         /// <summary>
         /// Puts the building in place of the one with its id, or of whatever stands on its plot

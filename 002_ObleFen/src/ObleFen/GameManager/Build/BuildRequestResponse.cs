@@ -12,7 +12,7 @@ namespace ObleFen.GameManager.Build
         public const string DATABUILD = "databuild";
 
         public BuildRequestResponse() : base() { }
-        public BuildRequestResponse(JObject receivedJSONObject) : base(receivedJSONObject) { }
+        public BuildRequestResponse(JToken receivedJSONToken) : base(receivedJSONToken as JObject) { }
 
         /// <summary>Null when the reply has no building.</summary>
         public BuildUnit buildResponse { get { return getUnit<BuildUnit>(DATABUILD); } }

@@ -12,7 +12,7 @@ namespace ObleFen.GameManager.Build
         public const string DATABUILDS = "databuilds";
 
         public BuildServiceResponse() : base() { }
-        public BuildServiceResponse(JObject receivedJSONObject) : base(receivedJSONObject) { }
+        public BuildServiceResponse(JToken receivedJSONToken) : base(receivedJSONToken as JObject) { }
 
         /// <summary>Null when no building changed.</summary>
         public BuildParams effectbuildings { get { JArray a = getArray(DATABUILDS); return a == null ? null : new BuildParams(a); } }

@@ -1,16 +1,14 @@
-using System.Collections.Generic;
 using ObleFen.GameManager.Town;
 
 namespace ObleFen.GameManager.Build
 {
     /// <summary>
-    /// A town with the buildings that stand in it.
+    /// The town whose buildings a town screen shows.
     /// </summary>
     public class BuildUnitSurvey
     {
-        public BuildUnitSurvey(TownUnit town, List<BuildUnit> buildings) { townData = town; buildUnits = buildings; }
+        public BuildUnitSurvey(TownUnit town) { townData = town; }
 
         public TownUnit townData { get; private set; }
-        public List<BuildUnit> buildUnits { get; private set; }
     }
 }

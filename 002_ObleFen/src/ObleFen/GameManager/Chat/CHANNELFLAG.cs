@@ -20,6 +20,8 @@ namespace ObleFen.GameManager.Chat
         /// <summary>
         /// 種族聊天
         /// </summary>
-        RACE = 3
+        RACE = 3,
+        // Other names the chat windows use.
+        NULL = NONE, ALLIANCE = GUILD, ROOM = RACE
     }
 }

@@ -16,7 +16,7 @@ namespace ObleFen.GameManager.Chat
         public const string CONTENT = ChatPostKey.CHATCONTENT;
         public const string SPEAKER = "speaker";
         public const string TIME = "time";
-        public const string GUILDID = "guildid";
+        public const string GUILDID = Guild.GuildMemberUnit.GUILDIDPARAMS;
         public const string RACE = "race";
 
         public ChatUnit() : base() { }

@@ -158,5 +158,9 @@ namespace ObleFen.GameManager.Client
 		kFailureCode_StoreBuyEffect,
 		kFailureCode_StoreBuyCrusadLimit,
 		kFailureCode_StoreBuyResourceFull,
+		/// <summary>
+		/// The name the flows use for "no failure".
+		/// </summary>
+		SUCCESS = kFailureCode_None,
 	}
 }

@@ -54,5 +54,22 @@ namespace ObleFen.GameManager.Convenience
 		kConvenience_GoldBRecruit,						//39
 		kConvenience_TenGoldBRecruit,					//40
 		kConvenience_TenAddOneGoldBRecruit,				//41
+
+		// Other names the windows use when they ask for a price.
+		Invalid = kConvenience_None,
+		DeleteSkillJudge = kConvenience_MercenarySkillDelete,
+		ADVENTUREMONEYMAKING = kConvenience_MercenaryAdventureSpeedUp,
+		RANKUP = kConvenience_MercenaryUnitRankSpeedUp,
+		WORLD_BATTLE_SPEED_UP = kConvenience_ForceAttackWorldSpeedUp,
+		BACK_TOWN_SPEED_UP = kConvenience_ForceAttackWorldReturnSpeedUp,
+		MAPRETURN_MONEYMAKING = kConvenience_ForceAttackWorldReturnSpeedUp,
+		OCCUP_TERRITORY_SPEED_UP = kConvenience_ForceOccupyWorldSpeedUp,
+		OCCUP_BATTLE_SPEED_UP = kConvenience_ForceOccupyWorldSpeedUp,
+		OCCUPYMOVING = kConvenience_ForceOccupyWorldSpeedUp,
+		BACKWORLD = kConvenience_ForceOccupyWorldReturnSpeedUp,
+		BuildingQMME = kConvenience_BuildingBuildSpeedUp,
+		BUILD_SPEED = kConvenience_BuildingBuildSpeedUp,
+		BUILD_CANCEL = kConvenience_BuildingBuildCancel,
+		CONSCRIPT_TERRITORY = kConvenience_TerritoryMercConscript,
 	}
 }

@@ -26,5 +26,7 @@ namespace ObleFen.GameManager.Friend
 		askRefusal,
 		askForConfirm,
 		asConfirm,
+		// Other names the chat window uses: ignored, accepted, still waiting.
+		Ignore = askRefusal, Accept = asConfirm, None = askForConfirm,
 	}
 }

@@ -349,5 +349,26 @@ namespace ObleFen.GameManager.GameRecord
 		mercenarieshprecoverrateup,							// 傭兵回復體力效應
 		playergetexprateup,									// 玩家獲得經驗值效應
 		buildingmaxvalueup,									// 領地建築物容量效應
+
+		// Other names the quest checks and the stores use for the records above: the daily and
+		// total territory, stigmata and report records, and the discount-use record that stores
+		// read by discount row.
+		dailycontrolterritorycount = territorymaxcount, gameoverwincontrolterritorycount = territorymaxtotalcount,
+		occupystigmacount = stigmatamaxcount, occupystigmagewinplot = stigmatamaxtotalcount,
+		occupycountryterritorycount = territorycountrymaxcount,
+		occupywincountryterritorycount = territorycountrymaxtotalcount,
+		occupycountrystigmacount = stigmatacountrymaxcount,
+		occupywincountrystigmacount = stigmatacountrymaxtotalcount,
+		dailycontrolstigmaattack = stigmataattackwinmaxcount, totalcontrolstigmaattack = stigmataattackwinmaxtotalcount,
+		dailycontrolstigmadefence = stigmatadefencewinmaxcount,
+		totalcontrolstigmadefence = stigmatadefencewinmaxtotalcount,
+		maxdailycontrolterritorycount = recordpointdaymaxcount, maxwincontrolterritorycount = recordpointdaymaxtotalcount,
+		maxdailyoccupycount = recordpointmonthmaxcount, maxdailyoccupywincount = recordpointmonthmaxtotalcount,
+		maxdailycountryoccupycount = recordpointcountrymaxcount,
+		maxdailycountryoccupywincount = recordpointcountrymaxtotalcount,
+		USEDPRUCHASEIDS = discountrecordcount, DISCOUNTRENTMERC = discountrecordcount,
+		GAMERECORDTYPEPARAMS_STOREDISCOUNTUSE = discountrecordcount, COMMEND_COMSUME_GOLD_SHOP_ID = discountrecordcount,
+		PURCHASE_DISCOUNT = discountrecordcount, FIXED_RANDOM_SUCCESSCOUNTFIVEFIFTY = discountrecordcount,
+		STOREDISCOUNT = discountrecordcount,
 	}
 }

@@ -17,5 +17,14 @@ namespace ObleFen.GameManager.GameRecord
 		ShowPostCheck			= 1 << 5,
 		ShowGameFlowTip			= 1 << 6,
 		ShowMovieWnd			= 1 << 7,
+		// Other names the town's start-up screens use for the flags above.
+		showStartGuide			= ShowTutorials,
+		showNews				= ShowAnnouncement,
+		showLoginGift			= ShowDailyReward,
+		showIsCheatWnd			= ShowGameWebView,
+		showLieutenantSupply	= ShowLieutenantTalk,
+		showMail				= ShowPostCheck,
+		showNoviceTipWnd		= ShowGameFlowTip,
+		showNoticeWnd			= ShowMovieWnd,
 		}
 }

@@ -12,6 +12,8 @@ namespace ObleFen.GameManager.Guild
 		VicePresident,
 		HonoraryMember,
 		Member, 
-		ChareMember
+		ChareMember,
+		// Other names the member profile uses.
+		LeaderRank = President, SubLeaderRank = VicePresident, NormalRank = Member,
 	}
 }

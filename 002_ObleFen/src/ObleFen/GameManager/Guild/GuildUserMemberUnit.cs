@@ -1,6 +1,5 @@
 using System;
 using Newtonsoft.Json.Linq;
-using ObleFen.Common.USERBATTLE_DEFINE;
 using ObleFen.GameData.SQLMercenary;
 using ObleFen.GameManager.User;
 
@@ -13,10 +12,10 @@ namespace ObleFen.GameManager.Guild
     /// </summary>
     public class GuildUserMemberUnit : BaseParams
     {
-        public const string USERID = UserBattlePostKey.USERID;
-        public const string RANK = "rank";
-        public const string RANKNAME = "rankname";
-        public const string CONTRIBUTION = "contribution";
+        public const string USERID = GuildMemberUnit.USERIDPARAMS;
+        public const string RANK = GuildMemberUnit.RANKPARAMS;
+        public const string RANKNAME = GuildMemberUnit.RANKNAMEPARAMS;
+        public const string CONTRIBUTION = GuildMemberUnit.CONTRIBUTIONPARAMS;
         public const string JOINTIME = "jointime";
 
         public GuildUserMemberUnit() : base() { }

@@ -11,6 +11,10 @@ namespace ObleFen.GameManager.Mail
 	{
 		None,
 		UnReader,
-		Reader
+		Reader,
+		// 已領取 (a mail whose attachment was taken)
+		Claimed,
+		// Other names the mail buttons use.
+		UNREAD = UnReader, READ = Reader
 	}
 }

@@ -15,8 +15,8 @@ namespace ObleFen.GameManager.Mercenary
     {
         public const string DATARECRUITS = "datarecruits";
         public const string DATASPECIALRECRUITS = "dataspecialrecruits";
-        public const string DATAPOSTS = "dataposts";
-        public const string DATASPECIALPOSTS = "dataspecialposts";
+        public const string DATARECRUITPOSTS = "datarecruitposts";
+        public const string DATASPECIALRECRUITPOSTS = "dataspecialrecruitposts";
         public const string DATAITEMPOSTS = "dataitemposts";
         public const string DATAPRIZEITEMS = "dataprizeitems";
 
@@ -26,8 +26,8 @@ namespace ObleFen.GameManager.Mercenary
         /// <summary>The lists below are empty when the reply lacks them.</summary>
         public ArrayParams<RecruitUnit> allMerc { get { return new ArrayParams<RecruitUnit>(getArray(DATARECRUITS)); } }
         public ArrayParams<RecruitUnit> allSpMerc { get { return new ArrayParams<RecruitUnit>(getArray(DATASPECIALRECRUITS)); } }
-        public PostArrayParams allPost { get { return new PostArrayParams(getArray(DATAPOSTS)); } }
-        public PostArrayParams allSpPost { get { return new PostArrayParams(getArray(DATASPECIALPOSTS)); } }
+        public PostArrayParams allPost { get { return new PostArrayParams(getArray(DATARECRUITPOSTS)); } }
+        public PostArrayParams allSpPost { get { return new PostArrayParams(getArray(DATASPECIALRECRUITPOSTS)); } }
         public PostArrayParams itemaAllPost { get { return new PostArrayParams(getArray(DATAITEMPOSTS)); } }
         public AllItemsParams itemaAllParams { get { return new AllItemsParams(getArray(DATAPRIZEITEMS)); } }
         /// <summary>Null when no item changed or went.</summary>

@@ -8,5 +8,7 @@ namespace ObleFen.GameManager.MercenarySkills
 		None = -1,
 		Reinforce,		//強化
 		Fusion,			//融合
+		// Names the rate buttons use.
+		LEVELUP = Reinforce, SYNTHESIS = Fusion,
 	}
 }

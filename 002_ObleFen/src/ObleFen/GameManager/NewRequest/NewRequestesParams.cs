@@ -11,7 +11,6 @@ namespace ObleFen.GameManager.NewRequest
         public const string DATAALLNEWREQUEST = "datanewrequests";
 
         private static DateTime g_LastUpdateTime = DateTime.MinValue;
-        public static DateTime lastUpdateTime { get { return g_LastUpdateTime; } }
 
         public NewRequestesParams() : base() { }
         public NewRequestesParams(JObject receivedJSONObject) : base(receivedJSONObject)

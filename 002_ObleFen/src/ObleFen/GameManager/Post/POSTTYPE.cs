@@ -8,5 +8,9 @@ namespace ObleFen.GameManager.Post
 		none = -1,
 		normal = 0,
 		special,
+		// Other names the post, bag and store windows use.
+		NORMAL = normal, POST_NORMAL = normal, POSTTYPE_NORMAL = normal, NormalPost = normal,
+		GIFT = normal, MYSELF = normal,
+		SPECIAL = special, POST_SPECIAL = special, REWARD = special,
 	}
 }

@@ -22,16 +22,18 @@ namespace ObleFen.GameManager.Post
         }
 
         /// <summary>
-        /// Each post replaces the one with its id.
+        /// Each post replaces the one with its id; returns the posts put in.
         /// </summary>
-        public void Replace(PostArrayParams targets)
+        public List<PostUnit> Replace(PostArrayParams targets)
         {
-            if (targets == null) return;
+            List<PostUnit> result = new List<PostUnit>();
+            if (targets == null) return result;
             foreach (PostUnit each in targets.GetAll())
             {
                 Remove(each.uPostId);
-                Add(each);
+                result.Add(Add(each));
             }
+            return result;
         }
     }
 }

@@ -25,6 +25,7 @@ namespace ObleFen.GameManager.Quest
         public uint uMercNumber { get { return getUInt(MERCNUMBERPARAMS); } }
         public uint uMercUID { get { return getUInt(MERCUIDPARAMS); } }
         public DateTime UpdateTimeDate { get { return getTime(UPDATETIMEPARAMS); } }
-        public QuestType questType { get { _QUESTDATA_ data = _QUESTDATA_.GetData(uQuestNumber); return data == null ? default(QuestType) : data.questType; } }
+        public _QUESTDATA_ questData { get { return _QUESTDATA_.GetData(uQuestNumber); } }
+        public QuestType questType { get { _QUESTDATA_ data = questData; return data == null ? default(QuestType) : data.questType; } }
     }
 }

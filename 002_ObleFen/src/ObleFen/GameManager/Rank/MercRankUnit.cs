@@ -11,20 +11,18 @@ namespace ObleFen.GameManager.Rank
     public class MercRankUnit : BaseParams
     {
         public const string CONTRACT = "contract";
-        public const string LEVEL = "level";
-        public const string MILITARYCOUNT = "militarycount";
-        public const string ATTACK = "attack";
+                        public const string ATTACK = "attack";
         public const string DEFENSE = "defense";
 
         public MercRankUnit() : base() { }
         public MercRankUnit(JObject receivedJSONObject) : base(receivedJSONObject) { }
 
         public uint uRankID { get { return getUInt(RankParams.RANKID); } }
-        public _MERCENARYDATA_ mercData { get { return _MERCENARYDATA_.GetData(getUInt(EnemyDataParams.MERCDATAID)); } }
-        public _UNITDATA_ unitData { get { return _UNITDATA_.GetData(getUInt(EnemyDataParams.UNITID)); } }
+        public _MERCENARYDATA_ mercData { get { return _MERCENARYDATA_.GetData(getUInt(Mercenary.MercenaryUnit.DATAIDPARAMS)); } }
+        public _UNITDATA_ unitData { get { return _UNITDATA_.GetData(getUInt(Mercenary.MercenaryUnit.UNITNUMBERPARAMS)); } }
         public string pContract { get { return getString(CONTRACT); } }
-        public uint uMercLv { get { return getUInt(LEVEL); } }
-        public uint uMilitaryCount { get { return getUInt(MILITARYCOUNT); } }
+        public uint uMercLv { get { return getUInt(Mercenary.MercenaryUnit.LEVELPARAMS); } }
+        public uint uMilitaryCount { get { return getUInt(Mercenary.MercenaryUnit.MILITARYPARAMS); } }
         public int nAttack { get { return getInt(ATTACK); } }
         public int nDefense { get { return getInt(DEFENSE); } }
     }

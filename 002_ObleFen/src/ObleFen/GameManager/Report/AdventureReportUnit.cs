@@ -12,7 +12,7 @@ namespace ObleFen.GameManager.Report
     public class AdventureReportUnit : BaseParams
     {
         public const string ADVENTUREID = "adventureid";
-        public const string MERCDATAID = EnemyDataParams.MERCDATAID;
+        public const string MERCDATAID = Mercenary.MercenaryUnit.DATAIDPARAMS;
         public const string MERCFROMHP = "mercfromhp";
         public const string MERCTOHP = "merctohp";
         public const string MERCFROMNICE = "mercfromnice";

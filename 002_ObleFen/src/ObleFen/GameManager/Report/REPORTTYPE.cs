@@ -10,5 +10,7 @@ namespace ObleFen.GameManager.Report
 		ArmyBattleReport = 2,
 		WorldATKReport = 3,
 		WorldOccupiedReport = 4,
+		// Other names the report pages use.
+		AdvReport = AdventureReport, BattleReport = ArmyBattleReport,
 	}
 }

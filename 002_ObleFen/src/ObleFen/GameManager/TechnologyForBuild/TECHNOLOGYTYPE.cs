@@ -14,6 +14,8 @@ namespace ObleFen.GameManager.TechnologyForBuild
 		None = 0,
 		Unit,
 		Merc,
-		Occupied
+		Occupied,
+		// Other names the town's building info uses.
+		UNIT = Unit, MERC = Merc, OCCUPY = Occupied
 	}
 }

@@ -23,6 +23,8 @@ namespace ObleFen.GameManager.Town
         public int wId { get { return getInt(K(TOWNPARAMS.wid)); } }
         public string name { get { return getString(K(TOWNPARAMS.name)); } }
         public bool isDefault { get { return getBool(K(TOWNPARAMS.isDefault)); } }
+        public int nWorldX { get { return getInt(K(TOWNPARAMS.worldX)); } }
+        public int nWorldY { get { return getInt(K(TOWNPARAMS.worldY)); } }
         public string getPosition { get { return string.Format("({0}, {1})", getInt(K(TOWNPARAMS.worldX)), getInt(K(TOWNPARAMS.worldY))); } }
         public uint uAllPeople { get { return getUInt(K(TOWNPARAMS.allPeople)); } }
         public uint uMaxPeople { get { return getUInt(K(TOWNPARAMS.maxPeople)); } }
@@ -32,6 +34,11 @@ namespace ObleFen.GameManager.Town
         public int nWater { get { return currentResource(TOWNPARAMS.waterCurrent, TOWNPARAMS.waterOutput, GAMERECORDTYPEPARAMS.townproducewaterrateup); } }
         public int nWood { get { return currentResource(TOWNPARAMS.woodCurrent, TOWNPARAMS.woodOutput, GAMERECORDTYPEPARAMS.townproducewoodrateup); } }
         public int nMaterial { get { return currentResource(TOWNPARAMS.materialCurrent, TOWNPARAMS.materialOutput, GAMERECORDTYPEPARAMS.townproducematerialrateup); } }
+
+        public int nFoodOutput { get { return getInt(K(TOWNPARAMS.foodOutput)); } }
+        public int nWaterOutput { get { return getInt(K(TOWNPARAMS.waterOutput)); } }
+        public int nWoodOutput { get { return getInt(K(TOWNPARAMS.woodOutput)); } }
+        public int nMaterialOutput { get { return getInt(K(TOWNPARAMS.materialOutput)); } }
 
         private int currentResource(TOWNPARAMS current, TOWNPARAMS output, GAMERECORDTYPEPARAMS rateType)
         {

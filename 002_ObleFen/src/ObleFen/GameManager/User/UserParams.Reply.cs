@@ -23,13 +23,13 @@ namespace ObleFen.GameManager.User
         public int nId { get { return getInt(K(USERPARAMS.id)); } }
         public string pName { get { return getString(K(USERPARAMS.name)); } }
         public RACETYPE race { get { return (RACETYPE)getInt(K(USERPARAMS.race)); } }
-        public uint uLevel { get { return getUInt(K(USERPARAMS.level)); } set { setValue(K(USERPARAMS.level), value); } }
-        public int nExp { get { return getInt(K(USERPARAMS.exp)); } set { setValue(K(USERPARAMS.exp), value); } }
-        public int nPrestige { get { return getInt(K(USERPARAMS.prestige)); } set { setValue(K(USERPARAMS.prestige), value); } }
-        public int nReward { get { return getInt(K(USERPARAMS.reward)); } set { setValue(K(USERPARAMS.reward), value); } }
-        public int nCrystal { get { return getInt(K(USERPARAMS.crystal)); } set { setValue(K(USERPARAMS.crystal), value); } }
-        public int nGold { get { return getInt(K(USERPARAMS.gold)); } set { setValue(K(USERPARAMS.gold), value); } }
-        public int nCrusade { get { return getInt(K(USERPARAMS.crusade)); } set { setValue(K(USERPARAMS.crusade), value); } }
+        public uint uLevel { get { return getUInt(K(USERPARAMS.level)); } }
+        public int nExp { get { return getInt(K(USERPARAMS.exp)); } }
+        public int nPrestige { get { return getInt(K(USERPARAMS.prestige)); } }
+        public int nReward { get { return getInt(K(USERPARAMS.reward)); } }
+        public int nCrystal { get { return getInt(K(USERPARAMS.crystal)); } }
+        public int nGold { get { return getInt(K(USERPARAMS.gold)); } }
+        public int nCrusade { get { return getInt(K(USERPARAMS.crusade)); } }
         public Lieutenants lieutenant { get { return (Lieutenants)getInt(K(USERPARAMS.lieutenant)); } }
         public string pIntroduction { get { return getString(K(USERPARAMS.introduction)); } set { setValue(K(USERPARAMS.introduction), value); } }
         public DateTime finallogintime { get { return getTime(K(USERPARAMS.finallogintime)); } }

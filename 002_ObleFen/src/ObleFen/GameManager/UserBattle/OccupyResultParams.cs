@@ -12,7 +12,7 @@ namespace ObleFen.GameManager.UserBattle
     public class OccupyResultParams : ComplexTownResponseParams
     {
         public OccupyResultParams() : base() { }
-        public OccupyResultParams(JObject receivedJSONObject) : base(receivedJSONObject) { }
+        public OccupyResultParams(JToken receivedJSONToken) : base(receivedJSONToken as JObject) { }
 
         /// <summary>Null when no mercenary changed.</summary>
         public MercenariesParams effectMercs { get { JArray a = getArray(DATAMERCENARIES); return a == null ? null : new MercenariesParams(a); } }

@@ -12,5 +12,8 @@ namespace ObleFen.GameManager.ValidCutover
 		ErrorPassWordOrAccount = 2,
 		HadNoAccount = 3,
 		EmptyPassword,
+		// Other names the cutover windows use.
+		VALID_CUTOVER = AllreadyHadAccount, NO_ERROR = Success, FIELD_EMPTY = EmptyWords,
+		PASSWORD_EMPTY = EmptyPassword,
 	}
 }

@@ -46,6 +46,14 @@ namespace ObleFen.Utilities.Common
 			if (theComponent != null) Unity3DTools.DestroyGameObject(theComponent.gameObject);
 		}
 
+		/// <summary>
+		/// Where the object sits on its layer's panel, plus offset (GLoader).
+		/// </summary>
+		public static Vector3 getGameObjectLocalPositionFromPanel(this GameObject checkTarget, Vector3 offset)
+		{
+			return ObleFen.GameManager.GLoader.getGameObjectLocalPositionFromPanel(checkTarget, offset);
+		}
+
 		public static DateTime ConvertToDateTime(this string timestamp)
 		{
 			return Localize.ConvertToDateTime(timestamp);
