@@ -109,7 +109,7 @@ internal sealed class Accounts
 			["id"] = id, ["aid"] = account.AccId, ["name"] = userName, ["race"] = race, ["level"] = 1, ["exp"] = 0,
 			["prestige"] = 0, ["reward"] = 0, ["crystal"] = STARTCRYSTAL, ["gold"] = STARTGOLD, ["crusade"] = STARTCRUSADE,
 			["lieutenant"] = lieutenant, ["birthdayMon"] = month + 1, ["birthdayDay"] = day + 1,
-			["territoryName"] = townName, ["introduction"] = "", ["finallogintime"] = now,
+			["territoryName"] = townName, ["introduction"] = "", ["finallogintime"] = now, ["armyBattleConquers"] = 0,
 		};
 
 		int townId = id;

@@ -171,13 +171,13 @@ internal sealed class GameSide
 	{
 		if (account.User != null) return Failure(OPERATEDATADISABLE, "The character exists already.");
 		JsonObject names = CheckNames(form, account);
-		foreach (string flag in new[] { "usernameban", "usernamerpt", "townnameban", "townnamerpt" })
-			if ((bool)names[flag])
-			{
-				JsonObject refused = Failure(OPERATEDATAERROR, "Name refused.");
-				foreach (string each in new[] { "usernameban", "usernamerpt", "townnameban", "townnamerpt" }) refused[each] = names[each].DeepClone();
-				return refused;
-			}
+		string[] flags = { "usernameban", "usernamerpt", "townnameban", "townnamerpt" };
+		if (Array.Exists(flags, flag => (bool)names[flag]))
+		{
+			JsonObject refused = Failure(OPERATEDATAERROR, "Name refused.");
+			foreach (string flag in flags) refused[flag] = names[flag].DeepClone();
+			return refused;
+		}
 
 		int race, lieutenant, mercenary, month, day;
 		if (!Number(form, "race", 1, Accounts.RACES, out race) || !Number(form, "lientenant", 1, Accounts.LIEUTENANTS, out lieutenant)

@@ -176,15 +176,16 @@ namespace Player
 			return list;
 		}
 
-		// Prints the scene loaded, windows opened and closed and the new or changed label texts, once
-		// the screen has not changed for a few frames.
+		// Prints the scene loaded and the windows opened and closed at once, with the label texts that
+		// are new or changed; changes of labels alone once the screen has not changed for a few frames.
 		static void TrackScreen()
 		{
 			var labels = Labels();
 			var windows = Windows();
 			string seen = string.Join("\n", windows) + "\n\n" + string.Join("\n", labels);
-			if (seen != s_LastSeen) { s_LastSeen = seen; s_QuietFrames = 0; return; }
-			if (++s_QuietFrames != 5 || (seen == s_PrintedSeen && s_SceneToPrint == null)) return;
+			if (seen != s_LastSeen) { s_LastSeen = seen; s_QuietFrames = 0; }
+			else s_QuietFrames++;
+			if (s_SceneToPrint == null && s_PrintedWindows.SetEquals(windows) && (s_QuietFrames != 5 || seen == s_PrintedSeen)) return;
 			if (s_SceneToPrint != null) Print("== scene " + s_SceneToPrint);
 			s_SceneToPrint = null;
 			var open = new HashSet<string>(windows);

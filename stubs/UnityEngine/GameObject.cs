@@ -136,7 +136,7 @@ namespace UnityEngine
 			}
 			foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && GetComponent(req) == null) AddComponent(req);
+					if (req != null && !req.IsAssignableFrom(componentType) && GetComponent(req) == null) AddComponent(req);
 			var comp = (Component)Activator.CreateInstance(componentType, true);
 			AttachComponent(comp);
 			return comp;
