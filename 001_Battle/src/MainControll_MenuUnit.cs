@@ -234,6 +234,14 @@ public class MainControll_MenuUnit : MonoBehaviour
 			case MenuButton.Mission:
 			case MenuButton.KingAndWife:
 			case MenuButton.MainQuest:
+			case MenuButton.MainMercenary:
+			case MenuButton.MainMap:
+			case MenuButton.MainStore:
+			case MenuButton.MainPack:
+			case MenuButton.MainPost:
+			case MenuButton.MainProfile:
+			case MenuButton.MainLieutenant:
+			case MenuButton.MainBar:
 			{
 				// Opening the world map is checked again at click time, because the colour may lag
 				// behind the open window by up to one physics step.

@@ -7,7 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
-internal sealed class Account
+internal sealed partial class Account
 {
 	public string AccId;
 	public string Sid;
@@ -53,6 +53,7 @@ internal sealed class Accounts
 	int m_NextId = 1;
 
 	public Accounts(DataFile data) { m_Data = data; }
+	public DataFile Data { get { return m_Data; } }
 
 	public static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 	public static long Day(long unixSeconds) { return (unixSeconds + REGIONHOURS * 3600) / 86400; }
@@ -228,7 +229,7 @@ internal sealed class Accounts
 		return AddItem(account, int.Parse(item));
 	}
 
-	JsonObject AddItem(Account account, int dataNumber)
+	public JsonObject AddItem(Account account, int dataNumber)
 	{
 		foreach (JsonNode each in account.Items)
 			if ((int)each["datanumber"] == dataNumber)

@@ -5,10 +5,25 @@
 // read. A request without a known session gets resultcode -1 (session expired).
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using System.Text.Json.Nodes;
 
-internal sealed class GameSide
+/// <summary>Marks the handler (Account, form) of one endpoint past the start, in the files beside this one.</summary>
+[AttributeUsage(AttributeTargets.Method)]
+internal sealed class EndpointAttribute : Attribute
 {
+	public readonly string Name;
+	public EndpointAttribute(string name) { Name = name; }
+}
+
+internal sealed partial class GameSide
+{
+	static readonly Dictionary<string, MethodInfo> s_Endpoints = typeof(GameSide)
+		.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+		.Where(m => m.GetCustomAttribute<EndpointAttribute>() != null)
+		.ToDictionary(m => m.GetCustomAttribute<EndpointAttribute>().Name);
+
 	#region Result codes (ObleFen.GameManager.Client.ServerResultCode)
 	const int SESSIONOUTOFDATE = -1, NONE = 0, OPERATEDATAERROR = 32, OPERATEDATADISABLE = 33;
 	#endregion
@@ -55,6 +70,8 @@ internal sealed class GameSide
 			case "serverannounce_": return Announces();
 			case "invitecodecountcheck_": return InviteRewards();
 		}
+		MethodInfo handler;
+		if (s_Endpoints.TryGetValue(endpoint, out handler)) return (JsonObject)handler.Invoke(this, new object[] { account, form });
 		return Failure(NONE, "The stand-in server does not serve " + endpoint + ".php.");
 	}
 
@@ -126,6 +143,8 @@ internal sealed class GameSide
 		reply["datauser"] = account.User.DeepClone();
 		reply["datagamerecord"] = account.Record.DeepClone();
 		reply["datagamerecords"] = new JsonArray(account.ResourceRecord.DeepClone());
+		foreach (JsonNode each in SlotRecords(account)) reply["datagamerecords"].AsArray().Add(each.DeepClone());
+		reply["datagamerecords"].AsArray().Add(QueueRecord(account));
 		reply["datatowns"] = new JsonArray(account.Town.DeepClone());
 		reply["databuildings"] = account.Buildings.DeepClone();
 		reply["datamercenaries"] = account.Mercenaries.DeepClone();

@@ -52,6 +52,7 @@ namespace Player
 			Assembly.Load("Game");
 			EngineLoop.Reset();
 			PluginStandIns.RegisterAll();
+			Prefabs.Register();
 			s_Printed = new Dictionary<string, string>();
 			s_PrintedWindows = new HashSet<string>();
 			s_LastSeen = s_PrintedSeen = s_SceneToPrint = null;
@@ -145,13 +146,13 @@ namespace Player
 			return path;
 		}
 
-		/// <summary>Path and text of every active label with text under the interface roots, topmost layer first.</summary>
+		/// <summary>Path and text of every active, not transparent label with text under the interface roots, topmost layer first.</summary>
 		public static List<KeyValuePair<string, string>> Labels()
 		{
 			var list = new List<KeyValuePair<string, string>>();
 			foreach (var root in Roots())
 				foreach (var label in root.GetComponentsInChildren<UILabel>())
-					if (label.enabled && !string.IsNullOrEmpty(label.text))
+					if (label.enabled && label.alpha > 0f && !string.IsNullOrEmpty(label.text))
 						list.Add(new KeyValuePair<string, string>(PathOf(label.gameObject), label.text));
 			return list;
 		}
@@ -162,7 +163,8 @@ namespace Player
 			return Labels().ConvertAll(p => p.Value);
 		}
 
-		/// <summary>The paths of the active windows: the objects right under each layer's panel.</summary>
+		/// <summary>The paths of the active windows: the objects right under each layer's panel, but for those
+		/// whose widgets have all faded out.</summary>
 		public static List<string> Windows()
 		{
 			var list = new List<string>();
@@ -171,9 +173,15 @@ namespace Player
 				var panel = GameObject.FindGameObjectWithTag(layer + "Panel");
 				if (panel == null) continue;
 				foreach (Transform child in panel.transform)
-					if (child.gameObject.activeSelf) list.Add(PathOf(child.gameObject));
+					if (child.gameObject.activeSelf && !FadedOut(child.gameObject)) list.Add(PathOf(child.gameObject));
 			}
 			return list;
+		}
+
+		static bool FadedOut(GameObject window)
+		{
+			var widgets = window.GetComponentsInChildren<UIWidget>();
+			return widgets.Length > 0 && Array.TrueForAll(widgets, w => w.alpha <= 0f);
 		}
 
 		// Prints the scene loaded and the windows opened and closed at once, with the label texts that
@@ -203,10 +211,11 @@ namespace Player
 			s_PrintedSeen = seen;
 		}
 
-		/// <summary>Prints every active label and every object a click reaches, with their paths.</summary>
+		/// <summary>Prints the open windows, every active label and every object a click reaches, with their paths.</summary>
 		public static void Show()
 		{
 			Print("== scene " + Application.loadedLevelName);
+			foreach (string w in Windows()) Print("  [window] " + w);
 			foreach (var p in Labels()) PrintLabel(p.Key, p.Value);
 			foreach (var root in Roots())
 				foreach (var mb in root.GetComponentsInChildren<MonoBehaviour>())

@@ -1,17 +1,28 @@
 // Stands in for the Unity engine: Resources and AssetBundle. There is no art: a prefab path gives the
 // prefab stand-in (a GameObject named after the last path segment, carrying the script of that name if
 // one exists, with a blank child for each empty serialized Component/GameObject field of that script);
-// any other asset type gives a blank object of that type named after the path.
+// any other asset type gives a blank object of that type named after the path. Where a prefab carries
+// scripts or widgets under other names, the player lists them in prefabParts (the prefab's engine part
+// as data), and those stand in for the script of the prefab's name.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
 	public static class Resources
 	{
 		static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
+
+		/// <summary>Set by the player: a prefab path (as Resources.Load gets it; a '*' matches any text) → its
+		/// parts: "Type" a script or widget on the root, "child/path:Type" one on that child (made where
+		/// missing), "[child/path:]Type.field=value" a field value of it (a GameObject or Component field
+		/// takes the prefab's object at that path, "." the root), "field*n" n blank entries for the array
+		/// or list fields of that name, "-field" leaves those fields empty. The listed scripts' other empty
+		/// fields are filled as the default prefab's are; a field named after a listed child takes it.</summary>
+		public static readonly Dictionary<string, string[]> prefabParts = new Dictionary<string, string[]>();
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
@@ -35,10 +46,10 @@ namespace UnityEngine
 			try
 			{
 				if (type == typeof(Object) || type == typeof(GameObject) || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour))
-					return MakePrefab(name);
+					return MakePrefab(path, name);
 				if (typeof(Component).IsAssignableFrom(type))
 				{
-					var go = MakePrefab(name);
+					var go = MakePrefab(path, name);
 					return go.GetComponent(type) ?? go.AddComponent(type);
 				}
 				var obj = (Object)Activator.CreateInstance(type, true);
@@ -48,39 +59,94 @@ namespace UnityEngine
 			finally { EngineLoop.s_CreatingAssets--; }
 		}
 
-		static GameObject MakePrefab(string name)
+		static GameObject MakePrefab(string path, string name)
 		{
 			var go = new GameObject(name);
-			var script = EngineLoop.FindType(name, typeof(MonoBehaviour));
-			if (script == null) return go;
-			var main = go.AddComponent(script);
-			for (var t = script; t != typeof(MonoBehaviour); t = t.BaseType)
+			var scripts = new List<Component>();
+			var counts = new Dictionary<string, int>();
+			if (prefabParts.TryGetValue(path, out var parts) || (parts = Matching(path)) != null)
+				foreach (string part in parts)
+				{
+					int star = part.IndexOf('*'), eq = part.IndexOf('='), colon = part.LastIndexOf(':', eq < 0 ? part.Length - 1 : eq);
+					if (star >= 0 && eq < 0) { counts[part.Substring(0, star)] = int.Parse(part.Substring(star + 1)); continue; }
+					if (part[0] == '-') { counts[part.Substring(1)] = 0; continue; }
+					var owner = colon < 0 ? go : Child(go, part.Substring(0, colon));
+					string typeName = part.Substring(colon + 1, (eq < 0 ? part.Length : eq) - colon - 1), field = null;
+					if (eq >= 0) { field = typeName.Substring(typeName.IndexOf('.') + 1); typeName = typeName.Substring(0, typeName.IndexOf('.')); }
+					var c = owner.GetComponent(typeName);
+					if (c == null && (c = owner.AddComponent(typeName)) != null) scripts.Add(c);
+					if (c != null && field != null) SetField(go, c, field, part.Substring(eq + 1));
+				}
+			else
+			{
+				var script = EngineLoop.FindType(name, typeof(MonoBehaviour));
+				if (script != null) scripts.Add(go.AddComponent(script));
+			}
+			foreach (var main in scripts) FillFields(main.gameObject, main, counts);
+			return go;
+		}
+		static string[] Matching(string path)
+		{
+			foreach (var p in prefabParts)
+				if (p.Key.IndexOf('*') >= 0 && Regex.IsMatch(path, "^" + Regex.Escape(p.Key).Replace("\\*", ".*") + "$")) return p.Value;
+			return null;
+		}
+		static void SetField(GameObject root, Component c, string name, string value)
+		{
+			var f = c.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			Type ft = f.FieldType;
+			object v;
+			if (ft == typeof(GameObject)) v = value == "." ? root : Child(root, value);
+			else if (typeof(Component).IsAssignableFrom(ft)) v = (value == "." ? root : Child(root, value)).GetComponent(ft);
+			else if (ft.IsEnum) v = Enum.Parse(ft, value);
+			else v = Convert.ChangeType(value, ft, System.Globalization.CultureInfo.InvariantCulture);
+			f.SetValue(c, v);
+		}
+		// The child at a path of names under go, made where missing.
+		static GameObject Child(GameObject go, string path)
+		{
+			var t = go.transform;
+			foreach (string part in path.Split('/'))
+			{
+				var next = t.Find(part);
+				if (next == null) { next = new GameObject(part).transform; next.SetParent(t, false); }
+				t = next;
+			}
+			return t.gameObject;
+		}
+		static void FillFields(GameObject go, Component main, Dictionary<string, int> counts)
+		{
+			for (var t = main.GetType(); t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 				{
 					if (!Cloner.IsSerialized(f)) continue;
 					Type ft = f.FieldType, elem = ft.IsArray ? ft.GetElementType()
 						: ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
 					object cur = f.GetValue(main);
+					if (counts.TryGetValue(f.Name, out int n) && n == 0) continue;
 					if (elem == null)
 					{
 						if (Blankable(ft) && !((Object)cur)) f.SetValue(main, BlankChild(go, f.Name, ft));
 					}
 					else if (Blankable(elem) && (cur == null || ((ICollection)cur).Count == 0))
 					{
-						var one = BlankChild(go, f.Name, elem);
-						if (ft.IsArray) { var a = Array.CreateInstance(elem, 1); a.SetValue(one, 0); f.SetValue(main, a); }
-						else { var l = (IList)Activator.CreateInstance(ft); l.Add(one); f.SetValue(main, l); }
+						if (!counts.ContainsKey(f.Name)) n = 1;
+						var a = Array.CreateInstance(elem, n);
+						for (int i = 0; i < n; i++) a.SetValue(BlankChild(go, n == 1 ? f.Name : f.Name + i, elem), i);
+						if (ft.IsArray) f.SetValue(main, a);
+						else { var l = (IList)Activator.CreateInstance(ft); foreach (var e in a) l.Add(e); f.SetValue(main, l); }
 					}
 				}
-			return go;
 		}
 		static bool Blankable(Type t) { return t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(Component)); }
+		// The child of that name (a listed part, else a new blank one) with a component of that type.
 		static Object BlankChild(GameObject owner, string name, Type type)
 		{
-			var child = new GameObject(name);
-			child.transform.SetParent(owner.transform, false);
+			GameObject child = null;
+			foreach (var t in owner.transform.Walk()) if (t != owner.transform && t.name == name) { child = t.gameObject; break; }
+			if (child == null) { child = new GameObject(name); child.transform.SetParent(owner.transform, false); }
 			if (type == typeof(GameObject)) return child;
-			return child.AddComponent(type);
+			return child.GetComponent(type) ?? child.AddComponent(type);
 		}
 	}
 

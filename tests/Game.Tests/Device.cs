@@ -31,5 +31,33 @@ namespace Game.Tests
         {
             for (int i = 0; i < count; i++) EngineLoop.Frame(1f / 30f);
         }
+
+        /// <summary>Runs the player's frames until done holds (at most a minute of real time).</summary>
+        public static void Until(Func<bool> done, string what)
+        {
+            Assert.True(Player.Game.RunUntil(done, 60f), "Timed out waiting for " + what + " in " + Application.loadedLevelName + ", showing: "
+                + string.Join(" | ", Player.Game.Windows()) + " | " + string.Join(" | ", Player.Game.VisibleTexts()) + "; last error: " + EngineLoop.lastException);
+        }
+
+        /// <summary>A tap on the object at path, once it is on screen.</summary>
+        public static void Click(string path)
+        {
+            Shown(path);
+            Player.Game.Click(path);
+        }
+
+        /// <summary>Typing into the input at path, once it is on screen.</summary>
+        public static void Type(string path, string text)
+        {
+            Shown(path);
+            Player.Game.Type(path, text);
+        }
+
+        // Until the object is there, and a frame more: it is drawn (its scripts started) at the end of the frame that shows it.
+        static void Shown(string path)
+        {
+            Until(() => GameObject.Find(path) != null, path);
+            Player.Game.Step();
+        }
     }
 }
