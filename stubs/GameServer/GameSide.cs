@@ -143,8 +143,6 @@ internal sealed partial class GameSide
 		reply["datauser"] = account.User.DeepClone();
 		reply["datagamerecord"] = account.Record.DeepClone();
 		reply["datagamerecords"] = new JsonArray(account.ResourceRecord.DeepClone());
-		foreach (JsonNode each in SlotRecords(account)) reply["datagamerecords"].AsArray().Add(each.DeepClone());
-		reply["datagamerecords"].AsArray().Add(QueueRecord(account));
 		reply["datatowns"] = new JsonArray(account.Town.DeepClone());
 		reply["databuildings"] = account.Buildings.DeepClone();
 		reply["datamercenaries"] = account.Mercenaries.DeepClone();
