@@ -57,7 +57,7 @@ public class InviteCodeWnd : MonoBehaviour
 		{
 			Unity3DTools.SetGameObjectActive(m_FriendCodeInput, false);
 			Unity3DTools.SetGameObjectActive(m_ConfirmBtn, false);
-			Message.StatusMessage(this, SQLString._STRINGDATA_.GetString(262));
+			Message.StatusMessage(this, SQLString._STRINGDATA_.GetString(19100));
 		}, delegate { m_ConfirmBtn.onClick = onConfirmClick; });
 	}
 

@@ -45,6 +45,7 @@ internal sealed partial class GameSide
 			["title"] = "Welcome, new lords!", ["content"] = "Announce:welcome", ["url"] = "",
 			["endtime"] = Accounts.Now + 30 * 86400, ["type"] = 0,
 		});
+		m_Announces.Add(new JsonObject { ["title"] = "Gold sale in the store", ["content"] = "Announce:sale", ["url"] = "page04", ["endtime"] = Accounts.Now + 7 * 86400, ["type"] = 0 });
 	}
 
 	/// <summary>The reply to one endpoint (file name without ".php") and its form fields.</summary>
@@ -143,6 +144,8 @@ internal sealed partial class GameSide
 		reply["datauser"] = account.User.DeepClone();
 		reply["datagamerecord"] = account.Record.DeepClone();
 		reply["datagamerecords"] = new JsonArray(account.ResourceRecord.DeepClone());
+		foreach (JsonNode each in SlotRecords(account)) reply["datagamerecords"].AsArray().Add(each.DeepClone());
+		reply["datagamerecords"].AsArray().Add(QueueRecord(account));
 		reply["datatowns"] = new JsonArray(account.Town.DeepClone());
 		reply["databuildings"] = account.Buildings.DeepClone();
 		reply["datamercenaries"] = account.Mercenaries.DeepClone();
@@ -151,6 +154,9 @@ internal sealed partial class GameSide
 		reply["dataitems"] = account.Items.DeepClone();
 		foreach (string empty in new[] { "datamercactivities", "dataquests", "dataworlds", "datatechnologies", "datacampaignevents", "datafriends", "datanewrequests" })
 			reply[empty] = new JsonArray();
+		reply["datatechnologies"] = account.Technologies.DeepClone();
+		reply["dataquests"] = account.Quests.DeepClone();
+		reply["datagamerecords"].AsArray().Add(CrusadeRecord(account));
 		reply["friendupdatetime"] = now;
 		// PostsSetParams / PostParams: the post boxes (empty) and their sizes.
 		reply["dataposts"] = new JsonObject

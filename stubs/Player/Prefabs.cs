@@ -22,6 +22,7 @@ namespace Player
 			// the dialogs (Message.Instance: folder Message, prefab named after the WindowsType)
 			{ "NGUI/Message/StatusMessage", new[] { "Message" } },
 			{ "NGUI/Message/ChooseMessage", new[] { "Message" } },
+			{ "NGUI/Message/MessageBigChoose", new[] { "Message" } },
 			// create user: the frame, its buttons and the shared panel (CreateUser_Activity) with the
 			// detail inputs and birthday lists (reporting to the step on the frame), the dialogue,
 			// the chosen card's picture and the card list
@@ -70,6 +71,16 @@ namespace Player
 			{ "NGUI/Bag/BagItemBtn", new[] { "BagItemBtn", "UICheckbox", "BagItemBtn.m_CheckBox=." } },
 			// the town's build list (a row per building type) on an empty plot
 			{ "NGUI/MainControll/MainControll_Building", new[] { "MainControll_Building", "MainControll_Base", "m_DragPanel/Grid:UIGrid" } },
+			// the build queue: its list, a row (a button per building at work), the speed-up dialog
+			{ "NGUI/Queues/QueWND", new[] { "QueWND", "m_Drag/Grid:UIGrid" } },
+			{ "NGUI/BuildQueBtn", new[] { "BuildQueBtn", "UIEventListener" } },
+			{ "NGUI/Message/Quick_CancelMessage", new[] { "Message" } },
+			// a building's info panel: its upgrade / speed-up and demolish / cancel buttons carry their pictures
+			{ "NGUI/MainControll/MainControll_BuildInfo", new[] { "MainControll_BuildInfo", "MainControll_Base", "upORquickBtn/Sprite:UISprite", "brkORcancelBtn/Sprite:UISprite" } },
+			// the market: its keypad (0-9, back) and the three target resources (a radio group)
+			{ "NGUI/Build/MarketWND", new[] { "MarketWND", "NumberBtn*11", "resourcesBtn*3" }.Concat(Numbered("NumberBtn", 11, "UIEventListener")).Concat(Numbered("resourcesBtn", 3, "UICheckbox")).ToArray() },
+			// the forge's research list (a row per research) and its level-up window
+			{ "NGUI/Build/ForgingWND", new[] { "ForgingWND", "FuncBase", "mDrag/Grid:UIGrid" } },
 			// the profile: the towns' list, the captions, the user's name, level, experience, prestige and introduction
 			{ "NGUI/Profile/ProfileWND", new[] { "ProfileWND", "m_TownDragPanel/Grid:UIGrid", "Titles:ProfileTitles", "TownTitles:ProfileTownTitles",
 				"UserName:UILabel", "UserName:ParamsCallBack.m_TargetParams=name", "UserLevel:UILabel", "UserLevel:ParamsCallBack.m_TargetParams=level",
@@ -79,6 +90,63 @@ namespace Player
 			// with its label; a box tab (a checkbox of a radio group)
 			{ "NGUI/Post/PostWND", new[] { "PostWND", "m_PostDrag/Grid:UIGrid", "m_PostTypeDrag/Grid:UIGrid", "allReceive/Label:UILabel" } },
 			{ "NGUI/Post/PostTypeCheckButton", new[] { "PostTypeCheckButton", "UICheckbox" } },
+			// mercenaries: the list (its card panel and sort popup load apart), the card panel with its grid,
+			// the sort popup, the details with their sub-page frame
+			{ "NGUI/MercenaryPrefab/Mercenary", new[] { "Mercenary", "-m_DragPanel", "-m_PopupList" } },
+			{ "NGUI/MercenaryPrefab/MercenaryCardDrag", new[] { "m_DragPanel:UIPanel", "m_DragPanel:UIDraggablePanel", "m_DragPanel/Grid:UIGrid" } },
+			{ "NGUI/MercenaryPrefab/MercenaryCommand", new[] { "UIPopupListEXX" } },
+			{ "NGUI/MercenaryPrefab/MercenaryDetails", new[] { "MercenaryDetails", "MercenaryDetails_Frame", "RankAtlas:UIAtlas",
+				"Force:BoxCollider", "Force/ForceRank:UISprite.spriteName=ForceRank", "Force/ForceRank:UISprite.atlas=RankAtlas" } },
+			// a card (its force-rank bar left out), the details' first page with its conscription and adventure parts
+			{ "NGUI/MercenaryPrefab/MercenaryCard", new[] { "MercenaryCard", "-ForceRank" } },
+			{ "NGUI/MercenaryPrefab/MercenaryDetails_Activits", new[] { "MercenaryDetails_Activits",
+				"m_MercenaryConscription:MercenaryConscription", "m_MercenaryAdventure:MercenaryAdventure", "m_MercenarySkillButtons*3" }
+				.Concat(Numbered("m_MercenarySkillButtons", 3, "MercenarySkillButton")).ToArray() },
+			{ "NGUI/MercenaryPrefab/MercenaryDetails_Combination", new[] { "Combination" } },
+			// a mercenary's equipment: the bag's pages in a draggable panel
+			{ "NGUI/Bag/EquipmentWND", new[] { "EquipmentWND", "m_Darg/Grid:UIGrid" } },
+			// the quests: the list's draggable panel with its grid, a list row, the quest's page
+			{ "NGUI/QuestPrefab/QuestesDrags", new[] { "UIDraggablePanel", "Grid:UIGrid" } },
+			{ "NGUI/QuestPrefab/QuestBtn", new[] { "QuestButton" } },
+			{ "NGUI/QuestPrefab/QuestContent", new[] { "QuestContentWND" } },
+			// the army campaigns: the normal campaigns' draggable panel (grid, scroll bar), the event ones'
+			{ "NGUI/Army/ArmyWND", new[] { "ArmyWND", "m_OrdinaryDrag/Grid:UIGrid", "m_OrdinaryDrag/ScrollBar:UIScrollBar",
+				"m_OrdinaryDrag:UIDraggablePanel.horizontalScrollBar=m_OrdinaryDrag/ScrollBar", "m_ActivityDrag/Grid:UIGrid" } },
+			// the army scene's backdrop holds its command panels (the stage info); a stage on the campaign map
+			{ "NGUI/Army/ArmyBackground", new[] { "MainControll_Frame", "MainControll_Frame.m_CurrentSelect=Command" } },
+			{ "NGUI/Army/Army_MapButton", new[] { "ArmyMapUnit", "UIEventListener" } },
+			// the report pages: a draggable panel with its grid
+			{ "NGUI/Report/Report_AllReport", new[] { "Report_AllReport", "m_DragPanel/Grid:UIGrid" } },
+			{ "NGUI/Report/Report_AtkReport", new[] { "Report_AtkReport", "m_DragPanel/Grid:UIGrid" } },
+			{ "NGUI/Report/Report_ArmyReport", new[] { "Report_ArmyReport", "m_DragPanel/Grid:UIGrid" } },
+			{ "NGUI/Report/Report_AdvReport", new[] { "Report_AdvReport", "m_DragPanel/Grid:UIGrid" } },
+			{ "NGUI/MainControll/MainControll_ArmyInfo", new[] { "MainControll_ArmyInfo", "MainControll_Base", "TargetName*5", "TargetNumber*5" } },
+			// the dialog with a text input (Message.WindowsType.MessageCreat: a guild's name)
+			{ "NGUI/Message/MessageCreat", new[] { "Message" } },
+			// the guild: the detail display's five tabs with their buttons and the frame that loads each tab's page
+			{ "NGUI/Guild/GuildDetailDisplay", new[] { "GuildDetailDisplay", "Guild_Frame:Guild_Frame", "m_Tween*5", "m_Btn*5" } },
+			// the guild's members and join requests: a draggable list with its grid; the accept/refuse dialog
+			{ "NGUI/Guild/Guild_Member", new[] { "Guild_Member", "m_Darg/Grid:UIGrid" } },
+			{ "NGUI/Guild/Guild_Raise", new[] { "Guild_Raise", "m_Darg/Grid:UIGrid" } },
+			// the donation keypad with its four amounts (up to five digits; its page sets Contribute when it opens it)
+			{ "NGUI/Guild/ContributeWND", new[] { "ContributeWND", "NumberBtn*11", "-Contribute", "ResourcesInputFood:UIInput.maxChars=5",
+				"ResourcesInputWater:UIInput.maxChars=5", "ResourcesInputWood:UIInput.maxChars=5", "ResourcesInputaterial:UIInput.maxChars=5" } },
+			{ "NGUI/Guild/Guild_MessageBook", new[] { "Guild_MessageBook", "m_MessageDragPanel/Grid:UIGrid" } },
+			{ "NGUI/Guild/Guild_MessageContent", new[] { "Guild_MessageContent", "m_SelfMessageUnit:Guild_MessageContentUnit", "m_OtherMessageUnit:Guild_MessageContentUnit" } },
+			{ "NGUI/Message/GuildJoinMessage", new[] { "Message" } },
+			// the store's real-money button (its store window comes later, loaded on a click)
+			{ "NGUI/Store/IAPStoreButton", new[] { "IAPStoreButton", "-m_IAPStore" } },
+			// the real-money store's logs: their rows' draggable panels with grids
+			{ "NGUI/Store/PurchasedLog", new[] { "PurchasedLog", "m_PurchasedDrag/Grid:UIGrid" } },
+			{ "NGUI/Store/ItemPurchasedLog", new[] { "ItemPurchasedLog", "m_ItemPurchasedDrag/Grid:UIGrid" } },
+			// the tavern's buy panel: a RecruitActive list of the buy buttons
+			{ "NGUI/Recruit/RecruitMercenariesBuy", new[] { "RecruitActive" } },
+			// the rankings: the frame that loads each ranking's page; the pages' draggable lists with their grids
+			{ "NGUI/Rank/RankWND", new[] { "RankWND", "Ranking_Frame:Ranking_Frame" } },
+			{ "NGUI/Rank/Ranking_Force", new[] { "Ranking_Force", "m_Darg/Grid:UIGrid" } },
+			{ "NGUI/Rank/Ranking_Guild", new[] { "Ranking_Guild", "m_Darg/Grid:UIGrid" } },
+			// a recruited mercenary's picture and details (RecruitedMercenary)
+			{ "NGUI/Recruit/RecruitDisplay", new[] { "RecruitDisplay", "m_Detail:RecruitDetail" } },
 		};
 
 		// Children name0 .. name(n-1), each with the given scripts or widgets.

@@ -128,9 +128,10 @@ namespace UnityEngine
 					{
 						if (Blankable(ft) && !((Object)cur)) f.SetValue(main, BlankChild(go, f.Name, ft));
 					}
-					else if (Blankable(elem) && (cur == null || ((ICollection)cur).Count == 0))
+					else if (Blankable(elem) && (cur == null || AllEmpty((IList)cur)))
 					{
-						if (!counts.ContainsKey(f.Name)) n = 1;
+						// An array the script makes with empty slots keeps its length.
+						if (!counts.ContainsKey(f.Name)) n = cur == null || ((IList)cur).Count == 0 ? 1 : ((IList)cur).Count;
 						var a = Array.CreateInstance(elem, n);
 						for (int i = 0; i < n; i++) a.SetValue(BlankChild(go, n == 1 ? f.Name : f.Name + i, elem), i);
 						if (ft.IsArray) f.SetValue(main, a);
@@ -138,6 +139,7 @@ namespace UnityEngine
 					}
 				}
 		}
+		static bool AllEmpty(IList list) { foreach (var e in list) if ((Object)e) return false; return true; }
 		static bool Blankable(Type t) { return t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(Component)); }
 		// The child of that name (a listed part, else a new blank one) with a component of that type.
 		static Object BlankChild(GameObject owner, string name, Type type)

@@ -40,7 +40,7 @@ namespace ObleFen.GameManager.Build
             JObject o = new JObject();
             o[TOWNPARAMS] = town.uId;
             o[TYPEPARAMS] = (int)data.type;
-            o[LEVELPARAMS] = 0;
+            o[LEVELPARAMS] = data.nLevel;
             o[TILEXPARAMS] = mapData.tileX;
             o[TILEYPARAMS] = mapData.tileY;
             o[QACTIONPARAMS] = (int)ELOPATOWNGRIDACTIVE.Display;

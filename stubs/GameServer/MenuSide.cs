@@ -1,0 +1,46 @@
+// Stands in for the game server's invite codes (InviteCodeWnd, INVITECODE_DEFINE): each user's own
+// code, how many players entered it, and a friend's code entered once.
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+internal sealed partial class Account
+{
+	public bool InviteCodeEntered;   // this player entered a friend's code
+	public int InvitedCount;         // players who entered this player's code
+}
+
+internal sealed partial class GameSide
+{
+	const int INVITEMAX = 5;   // invited players that earn the inviter a reward
+
+	// A user's own code: its user id, in letters and digits.
+	static string InviteCode(Account account) { return "F" + ((int)account.User["id"] * 7919 + 100003).ToString(); }
+
+	/// <summary>The player's code, how many entered it (of INVITEMAX) and whether the player entered one.</summary>
+	[Endpoint("invitecodeget_")]
+	JsonObject InviteCodeGet(Account account, Dictionary<string, string> form)
+	{
+		JsonObject reply = Success();
+		reply["datainvitecode"] = InviteCode(account);
+		reply["beInputCount"] = account.InvitedCount;
+		reply["beInputMax"] = INVITEMAX;
+		reply["inputInviteCodeCheck"] = account.InviteCodeEntered;
+		return reply;
+	}
+
+	/// <summary>friendcode: another user's code, once per player.</summary>
+	[Endpoint("invitecodeinput_")]
+	JsonObject InviteCodeInput(Account account, Dictionary<string, string> form)
+	{
+		if (account.InviteCodeEntered) return Failure(OPERATEDATADISABLE, "An invite code was entered already.");
+		string code = (Field(form, "friendcode") ?? "").Trim().ToUpperInvariant();
+		foreach (Account friend in m_Accounts.All)
+			if (friend != account && friend.User != null && InviteCode(friend) == code)
+			{
+				account.InviteCodeEntered = true;
+				friend.InvitedCount++;
+				return Success();
+			}
+		return Failure(OPERATEDATAERROR, "No such invite code.");
+	}
+}

@@ -1,0 +1,238 @@
+using System;
+using ObleFen.GameManager;
+using ObleFen.GameManager.Item;
+using ObleFen.GameManager.Mercenary;
+using ObleFen.GameManager.Town;
+using ObleFen.GameManager.User;
+using ObleFen.Utilities;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The shop jobs as a player reaches them from the town's command menu: bag (J22), store (J20),
+    /// real-money store (J21: nothing goes through, billing answers unpaid), tavern (J19), post box
+    /// (J23); the game and patch server in-process.
+    /// </summary>
+    public class ShopTests : IDisposable
+    {
+        public ShopTests() { GameServer.Start(80); }
+        public void Dispose() { GameServer.Stop(); }
+
+        const string Menu = "GUI/Camera/Panel/MainControll_Command/m_DragPanel/Grid/";
+        const string Bag = "GUI/Camera/Panel/BagWND/";
+        const string FirstSlot = Bag + "m_PageDarg/m_PageGrid/ItemPage_000/Grid/BagItemBtn_000";
+        const string Post = "GUI/Camera/Panel/PostWND/";
+        const string Store = "GUI/Camera/Panel/Store_Convenient/";
+        const string GoodsTab = "GUI/Camera/Panel/StoreWND/ConverientBtn";
+        const string Age = "SUBGUI/Camera/Panel/CALNERODetail/";
+        const string Iab = "SUBGUI/Camera/Panel/IABStore/";
+        const string MessageOk = "SUBGUI/Camera/Panel/StatusMessage/EnterBtn";
+        const string Yes = "SUBGUI/Camera/Panel/ChooseMessage/EnterBtn";
+
+        static bool Shows(string text) { return Town.Shows(text); }
+
+        /// <summary>J22: the bag from the town's menu; the login gift (a food crate) used adds its food to the town.</summary>
+        [Fact]
+        public void TheBagUsesAFoodCrate()
+        {
+            Enter("Bag1");
+            Device.Click(Menu + "MainPack");
+            Device.Until(() => Shows("Bag 1/50"), "the bag with the login gift");
+            Device.Click(FirstSlot);
+            Device.Until(() => Shows("Food crate") && Shows("Adds 200 food to the town."), "the crate's details");
+            int food = GData.Instance.GetParam<TownParams>().GetDefaultTown().nFood;
+            Device.Click(Bag + "ControllButtons/EquipBtn");
+            Device.Until(() => Shows("Use Food crate?"), "the use question");
+            Device.Click(Yes);
+            Device.Until(() => Shows("Bag 0/50"), "the empty bag");
+            Assert.InRange(GData.Instance.GetParam<TownParams>().GetDefaultTown().nFood - food, 200, 210);
+        }
+
+        /// <summary>J22: an item thrown away is gone from the bag, also at the next start (the server dropped it).</summary>
+        [Fact]
+        public void AnItemThrownAwayStaysGone()
+        {
+            string device = Enter("Bag2");
+            Device.Click(Menu + "MainPack");
+            Device.Click(FirstSlot);
+            Device.Click(Bag + "DeleteEquipBtn");
+            Device.Until(() => Shows("Throw away Food crate?"), "the delete question");
+            Device.Click(Yes);
+            Device.Until(() => Shows("Bag 0/50"), "the empty bag");
+            Town.StartAndLogIn(device);
+            Device.Until(() => Town.InTown("Bag2"), "the town again");
+            Assert.Equal(0, GData.Instance.GetParam<AllItemsParams>().Count);
+        }
+
+        /// <summary>J23: the post box from the town's menu holds the welcome gift; claim all empties it into the bag.</summary>
+        [Fact]
+        public void ThePostBoxClaimsTheWelcomeGift()
+        {
+            string device = Enter("Post1");
+            Device.Click(Menu + "MainPost");
+            Device.Until(() => Shows("Posts 1/100") && GameObject.Find(Post + "allReceive").GetComponent<UIEventListener>().onClick != null, "the welcome gift listed");
+            Device.Click(Post + "allReceive");
+            Device.Until(() => Shows("Posts 0/100"), "the empty post box");
+            Town.StartAndLogIn(device);
+            Device.Until(() => Town.InTown("Post1"), "the town again");
+            CloseNews();
+            Device.Click(Menu + "MainPack");
+            Device.Until(() => Shows("Bag 2/50"), "the bag with the gift");
+            Assert.Equal(3, GData.Instance.GetParam<AllItemsParams>().Find(x => x.ItemData.pName == "Water barrel").nFragment);
+        }
+
+        /// <summary>J20: the store from the town's menu opens on its goods; a food cart bought for gold
+        /// brings its food to the town, and the gold paid stays paid at the next start.</summary>
+        [Fact]
+        public void TheStoreSellsAFoodCartForGold()
+        {
+            string device = Enter("Shop1");
+            Device.Click(Menu + "MainStore");
+            Device.Click(GoodsTab);
+            Device.Until(() => Shows("Food cart") && Shows("Brings 1000 food to the town."), "the store's goods");
+            int food = GData.Instance.GetParam<TownParams>().GetDefaultTown().nFood;
+            Device.Click(Store + "m_Grid/c_1");
+            Device.Until(() => Shows("Buy Food cart for 100 gold?"), "the price question");
+            Device.Click(Yes);
+            Device.Until(() => Shows("Bought."), "the purchase");
+            Assert.InRange(GData.Instance.GetParam<TownParams>().GetDefaultTown().nFood - food, 1000, 1010);
+            Town.StartAndLogIn(device);
+            Device.Until(() => Town.InTown("Shop1") && Shows("900"), "the town with 900 gold");
+        }
+
+        /// <summary>J20 rule: the server sells only for gold the player has: with 1000 gold ten food carts
+        /// are bought, the eleventh is refused with "Not enough gold.".</summary>
+        [Fact]
+        public void TheStoreRefusesAPurchaseWithoutTheGold()
+        {
+            Enter("Shop2");
+            Device.Click(Menu + "MainStore");
+            Device.Click(GoodsTab);
+            for (int i = 0; i < 10; i++)
+            {
+                Device.Click(Store + "m_Grid/c_1");
+                Device.Click(Yes);
+                Device.Until(() => Shows("Bought."), "purchase " + (i + 1));
+                Device.Click(MessageOk);
+                Device.Until(() => !Shows("Bought."), "the purchase message closed");
+            }
+            Assert.Equal(0, GData.Instance.GetParam<UserParams>().nGold);
+            Device.Click(Store + "m_Grid/c_1");
+            Device.Click(Yes);
+            Device.Until(() => Shows("Not enough gold."), "the refusal");
+        }
+
+        /// <summary>J21: the real-money store from the store, past the age question: nothing is sold for
+        /// money (billing answers unpaid), the paid-purchase log is empty, and the terms of sale show.</summary>
+        [Fact]
+        public void TheRealMoneyStoreSellsNothingAndShowsItsLogAndTerms()
+        {
+            Enter("Iap1");
+            Device.Click(Menu + "MainStore");
+            Device.Click(GoodsTab);
+            Device.Click("GUI/Camera/Panel/StoreWND/IAPStoreButton");
+            Device.Until(() => Shows("I am 20 or older"), "the age question");
+            Device.Click(Age + "m_1_TwentyYearsOld");
+            Device.Click(Age + "m_2_Confirm");
+            Device.Until(() => Shows("Nothing is on sale for money now."), "no products");
+            Device.Click(MessageOk);
+            Device.Click(Iab + "m_InAppPurchaseListener");
+            Device.Until(() => GameObject.Find("SUBGUI/Camera/Panel/PurchasedLog/m_ReturnButton")?.GetComponent<UIEventListener>().onClick != null, "the purchase log");
+            Assert.Empty(GameObject.Find("SUBGUI/Camera/Panel/PurchasedLog/m_PurchasedDrag/Grid").GetComponentsInChildren<PurchasedLogButton>());
+            Device.Click("SUBGUI/Camera/Panel/PurchasedLog/m_ReturnButton");
+            Device.Click(Iab + "m_LawListener");
+            Device.Until(() => Player.Game.VisibleTexts().Exists(t => t.StartsWith("Terms of sale: crystals bought with money")), "the terms of sale");
+            Assert.Equal("", IabHelper.getNextProcessPurchase());
+        }
+
+        /// <summary>J21 rule: a player under 20 is asked for a parent's consent; without it the real-money store does not open.</summary>
+        [Fact]
+        public void UnderTwentyWithoutConsentTheRealMoneyStoreStaysShut()
+        {
+            Enter("Iap2");
+            Device.Click(Menu + "MainStore");
+            Device.Click(GoodsTab);
+            Device.Click("GUI/Camera/Panel/StoreWND/IAPStoreButton");
+            Device.Click(Age + "m_1_NotTwentyYearsOld");
+            Device.Until(() => Shows("Ask a parent before you buy.") && Shows("Do you have a parent's consent?"), "the consent question");
+            Device.Click(Age + "m_3_Refusal");
+            Device.Until(() => GameObject.Find("SUBGUI/Camera/Panel/CALNERODetail") == null, "the age question closed");
+            global::Player.Game.Run(1f);
+            Assert.Null(GameObject.Find("SUBGUI/Camera/Panel/IABStore"));
+        }
+
+        /// <summary>J19: the tavern from the town's menu, its gold tab, one recruit for 100 gold: the
+        /// recruited mercenary shows, and at the next start the gold is paid and the mercenary stays.</summary>
+        [Fact]
+        public void TheTavernRecruitsAMercenaryForGold()
+        {
+            string device = Enter("Bar1");
+            Device.Click(Menu + "MainBar");
+            Device.Click("GUI/Camera/Panel/RecruitActive/m_DragPanelGrid/RecruitButton_05");
+            Device.Click("GUI/Camera/Panel/RecruitMercenariesBuy/m_DragPanelGrid/RecruitBuyButton_1");
+            Device.Until(() => Shows("Recruit 1 for 100 gold?"), "the recruit question");
+            Device.Click("SUBGUI/Camera/Panel/MessageBigChoose/EnterBtn");
+            const string Card = "SUBGUI/Camera/Panel/RecruitedBox/m_Grid/MercenaryCardSimple(Clone)/Name";
+            Device.Until(() => !string.IsNullOrEmpty(GameObject.Find(Card)?.GetComponent<UILabel>().text), "the recruited mercenary");
+            string name = GameObject.Find(Card).GetComponent<UILabel>().text;
+            Town.StartAndLogIn(device);
+            Device.Until(() => Town.InTown("Bar1") && Shows("900"), "the town with 900 gold");
+            Assert.Contains(GData.Instance.GetParam<MercenariesParams>().GetAll(), m => m.mercenaryData.pName == name);
+        }
+
+        /// <summary>J19: a recruit let go from the recruited box leaves it, and is gone at the next start.</summary>
+        [Fact]
+        public void ARecruitLetGoIsGone()
+        {
+            string device = Enter("Bar3");
+            Device.Click(Menu + "MainBar");
+            Device.Click("GUI/Camera/Panel/RecruitActive/m_DragPanelGrid/RecruitButton_05");
+            Device.Click("GUI/Camera/Panel/RecruitMercenariesBuy/m_DragPanelGrid/RecruitBuyButton_1");
+            Device.Click("SUBGUI/Camera/Panel/MessageBigChoose/EnterBtn");
+            const string Card = "SUBGUI/Camera/Panel/RecruitedBox/m_Grid/MercenaryCardSimple(Clone)";
+            Device.Click(Card);
+            Device.Click("SUBGUI/Camera/Panel/RecruitedMercenary/m_RecruitFire");
+            Device.Until(() => Shows("Let this mercenary go?"), "the dismiss question");
+            Device.Click(Yes);
+            Device.Until(() => GameObject.Find(Card) == null && GameObject.Find("SUBGUI/Camera/Panel/RecruitedBox") != null, "the empty recruited box");
+            Town.StartAndLogIn(device);
+            Device.Until(() => Town.InTown("Bar3"), "the town again");
+            Assert.Equal(1, GData.Instance.GetParam<MercenariesParams>().Count);
+        }
+
+        /// <summary>J19: "view all" of the gold tab lists every mercenary a gold recruit may bring.</summary>
+        [Fact]
+        public void TheTavernListsWhomAGoldRecruitMayBring()
+        {
+            Enter("Bar2");
+            Device.Click(Menu + "MainBar");
+            Device.Click("GUI/Camera/Panel/RecruitActive/m_DragPanelGrid/RecruitButton_05");
+            Device.Click("GUI/Camera/Panel/RecruitBar/m_ViewAllButton");
+            Device.Until(() => Shows("Dora") && Shows("Ann Beiya") && Shows("Gerald") && Shows("Czech Houston"), "the recruitable mercenaries");
+        }
+
+        // Town.Enter, waiting for the detail step before typing; then the arrival windows closed.
+        static string Enter(string userName)
+        {
+            string device = Device.New();
+            Town.StartAndLogIn(device);
+            Device.Until(() => FrameCreateUser.self?.GetComponent<CreateUser_Detail>() != null, "the detail step");
+            Town.FillDetail(userName, userName + "ton");
+            Town.PickLieutenantAndMercenary();
+            Device.Until(() => Town.InTown(userName), userName + "'s town");
+            global::Player.Game.Run(2f);
+            Device.Click("SUBGUI/Camera/Panel/LoginGiftWnd/ExitBtn");
+            CloseNews();
+            return device;
+        }
+
+        static void CloseNews()
+        {
+            Device.Until(() => Shows("Welcome, new lords!"), "the news");
+            Device.Click("SUBGUI/Camera/Panel/AnnouncementWND/ExitBtn");
+        }
+
+    }
+}

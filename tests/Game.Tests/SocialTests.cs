@@ -1,0 +1,165 @@
+using System;
+using ObleFen.GameData.SQLString;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The social jobs as a player reaches them from the town's command menu: the profile (J31), the
+    /// guild (J26), the rankings (J28); two players on two devices where a job needs them, the game
+    /// server in-process keeping both.
+    /// </summary>
+    public class SocialTests : IDisposable
+    {
+        public SocialTests() { GameServer.Start(80); }
+        public void Dispose() { GameServer.Stop(); }
+
+        const string Menu = "GUI/Camera/Panel/MainControll_Command/m_DragPanel/Grid/";
+        const string Profile = "GUI/Camera/Panel/ProfileWND/";
+
+        /// <summary>J31: the profile, from the command menu, shows the user and its town, saves a new
+        /// introduction, and its town row leads back to the town.</summary>
+        [Fact]
+        public void TheProfileShowsTheUserAndSavesTheIntroduction()
+        {
+            Enter("Prof");
+            Device.Click(Menu + "MainProfile");
+            Device.Until(() => Town.Shows("Prof") && Town.Shows("Profton") && Town.Shows(_STRINGDATA_.GetString(10005)), "the profile");
+            Device.Type(Profile + "introductionInput", "Hello from the hills");
+            Device.Click(Profile + "introductionChangeBtn");
+            Device.Until(() => Introduction() == "Hello from the hills", "the saved introduction");
+            Device.Click(Profile + "m_TownDragPanel/Grid/TownDetails_00");
+            Device.Until(() => Town.InTown("Prof"), "the town again");
+        }
+
+        /// <summary>The introduction is kept by the server: the next start of the device shows it.</summary>
+        [Fact]
+        public void TheIntroductionIsKeptForTheNextStart()
+        {
+            string device = Enter("Intro");
+            Device.Click(Menu + "MainProfile");
+            Device.Type(Profile + "introductionInput", "Trader of salt");
+            Device.Click(Profile + "introductionChangeBtn");
+            Device.Until(() => Introduction() == "Trader of salt", "the saved introduction");
+            Town.StartAndLogIn(device);
+            Device.Until(() => Town.InTown("Intro"), "the town after the second start");
+            CloseNews();
+            Device.Click(Menu + "MainProfile");
+            Device.Until(() => Introduction() == "Trader of salt", "the introduction after the second start");
+        }
+
+        static string Introduction() { return Shown(Profile + "Introduction"); }
+
+        const string Guild = "GUI/Camera/Panel/";
+        const string NameDialog = "SUBGUI/Camera/Panel/MessageCreat/";
+
+        /// <summary>J26: a player founds a guild from the command menu; another, refused its name for a
+        /// guild of their own, asks to join it by name; the president takes them in from the requests tab, the members tab lists both,
+        /// a donation counts for the member and the guild, a message to the guild shows on its board;
+        /// the president disbands it.</summary>
+        [Fact]
+        public void APlayerFoundsAGuildAndTakesInAnotherWhoAskedToJoin()
+        {
+            string president = Enter("Gia");
+            Device.Click(Menu + "MainGuild");
+            Device.Click(Guild + "GuildCreate/Listener_Create");
+            Device.Type(NameDialog + "FilledText", "Wolves");
+            Device.Click(NameDialog + "EnterBtn");
+            Device.Until(() => Shown(Guild + "Guild_Tap/GuildName") == "Wolves" && Shown(Guild + "Guild_Tap/President") == "Gia", "the new guild");
+
+            // A second player may not found a guild of a taken name (in any case).
+            Enter("Gib");
+            Device.Click(Menu + "MainGuild");
+            Device.Click(Guild + "GuildCreate/Listener_Create");
+            Device.Type(NameDialog + "FilledText", "WOLVES");
+            Device.Click(NameDialog + "EnterBtn");
+            Device.Until(() => Town.Shows(_STRINGDATA_.GetString(11042)), "the refusal of a taken name");
+            Device.Click("EVENT/Camera/Panel/StatusMessage/EnterBtn");
+            Device.Click(Guild + "GuildCreate/Listener_Join");
+            Device.Type(NameDialog + "FilledText", "wolves");
+            Device.Click(NameDialog + "EnterBtn");
+            Device.Until(() => Listens(Guild + "GuildCreate/Listener_Join"), "the request sent");
+
+            Town.StartAndLogIn(president);
+            Device.Until(() => Town.InTown("Gia"), "the president's town");
+            CloseNews();
+            Device.Click(Menu + "MainGuild");
+            Device.Click(Guild + "GuildDetailDisplay/m_Btn4");
+            // A row is named after its time (with slashes, so no path reaches it): a tap on the row of Gib's name.
+            Device.Until(() => Player.Game.Labels().Exists(p => p.Key.StartsWith(Guild + "Guild_Raise/") && p.Value == "Gib"), "Gib's request");
+            Array.Find(GameObject.Find(Guild + "Guild_Raise").GetComponentsInChildren<Guild_MemberBtn>(), b => b.Name.text == "Gib").SendMessage("OnClick");
+            Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(11036), "Gib")), "the question");
+            Device.Click("SUBGUI/Camera/Panel/GuildJoinMessage/EnterBtn");
+            Device.Click(Guild + "GuildDetailDisplay/m_Btn1");
+            Device.Until(() => Town.Shows("Gia") && Town.Shows("Gib") && Town.Shows("Member"), "both members");
+
+            // A donation of 120 food from the town, by the keypad.
+            Device.Click(Guild + "GuildDetailDisplay/m_Btn2");
+            Device.Click(Guild + "Guild_Contribute/ContributeBtn");
+            const string Donate = Guild + "Guild_Contribute/ContributeWND/";
+            foreach (string key in new[] { "ResourcesBtn1", "NumberBtn1", "NumberBtn2", "NumberBtn0", "EnterBtn" }) Device.Click(Donate + key);
+            Device.Until(() => Shown(Guild + "Guild_Contribute/m_Food") == "120" && Shown(Guild + "Guild_Contribute/m_NowGuildContribute") == "120", "the donation counted");
+
+            // The message board: a message to the whole guild.
+            Device.Click(Guild + "GuildDetailDisplay/m_Btn3");
+            Device.Until(() => Listens(Guild + "Guild_MessageBook/m_PostNewMessage"), "the board loaded");
+            Device.Click(Guild + "Guild_MessageBook/m_PostNewMessage");
+            Device.Type(Guild + "Guild_MessageEdit/m_MessageContextInput", "Hunt at dawn");
+            Device.Click(Guild + "Guild_MessageEdit/m_SendButton");
+            Device.Until(() => Town.Shows("Hunt at dawn") && Town.Shows(string.Format(_STRINGDATA_.GetString(11039), _STRINGDATA_.GetString(112))), "the message on the board");
+
+            // The president disbands the guild: back in the town, the guild menu offers to found one again.
+            Device.Click(Guild + "GuildDetailDisplay/m_Btn0");
+            Device.Until(() => Listens(Guild + "Guild_Tap/DismissBtn"), "the guild's page");
+            Device.Click(Guild + "Guild_Tap/DismissBtn");
+            Device.Until(() => Town.Shows(_STRINGDATA_.GetString(11005)), "the question");
+            Device.Click("SUBGUI/Camera/Panel/ChooseMessage/EnterBtn");
+            Device.Until(() => Town.InTown("Gia"), "the town");
+            Device.Click(Menu + "MainGuild");
+            Device.Until(() => GameObject.Find(Guild + "GuildCreate") != null, "the guild's founding");
+        }
+
+        static bool Listens(string path) { return GameObject.Find(path)?.GetComponent<UIEventListener>().onClick != null; }
+
+        static string Shown(string path) { return Player.Game.Labels().Find(p => p.Key == path).Value; }
+
+        const string Rank = "GUI/Camera/Panel/Ranking_Force/m_Darg/Grid/UserRankBtn(Clone)/";
+
+        /// <summary>J28: the rankings, from the command menu, open on the players' ranking, every
+        /// player by prestige, then level, then name.</summary>
+        [Fact]
+        public void TheRankingsListEveryPlayer()
+        {
+            Enter("Rob");
+            Enter("Ada");
+            Device.Click(Menu + "MainRank");
+            Device.Until(() => Player.Game.Labels().FindAll(p => p.Key == Rank + "labelPlayName").Count == 2, "both players ranked");
+            var rows = Array.ConvertAll(GameObject.Find("GUI/Camera/Panel/Ranking_Force").GetComponentsInChildren<UserRankBtn>(), r => r.labelPlain.text + " " + r.labelPlayName.text);
+            Array.Sort(rows);
+            Assert.Equal(new[] { "1 Ada", "2 Rob" }, rows);
+        }
+
+        // A new account in its town (Town.Enter, waiting for the detail step), the arrival windows (login gift, news) closed.
+        static string Enter(string name)
+        {
+            string device = Device.New();
+            Town.StartAndLogIn(device);
+            Device.Until(() => FrameCreateUser.self?.GetComponent<CreateUser_Detail>() != null, "the detail step");
+            Town.FillDetail(name, name + "ton");
+            Town.PickLieutenantAndMercenary();
+            Device.Until(() => Town.InTown(name), name + "'s town");
+            Device.Click("SUBGUI/Camera/Panel/LoginGiftWnd/ExitBtn");
+            CloseNews();
+            return device;
+        }
+
+        static void CloseNews()
+        {
+            const string News = "SUBGUI/Camera/Panel/AnnouncementWND";
+            // The news opens after the gift closes and takes its exit button once its pages are up.
+            Device.Until(() => GameObject.Find(News) != null, "the news");
+            Device.Until(() => GameObject.Find(News) == null || !Player.Game.Click(News + "/ExitBtn") && false, "the news closed");
+        }
+    }
+}

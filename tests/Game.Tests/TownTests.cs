@@ -1,0 +1,178 @@
+using System;
+using ObleFen.GameData.SQLString;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The town's jobs: a new building on an empty plot (J5), a building's info panel: upgrade, demolish,
+    /// speed-up, cancel (J6), the build queue (J7), the forge's research (J9), and the rules they rest on. The game server runs in-process.
+    /// </summary>
+    public class TownTests : IDisposable
+    {
+        const string Plot = "MAIN/Camera/Panel/FrameTown/m_TownUnitPanel/Grid/BuildingUnit_";
+        const string Square = "col_3_3&col_2_2";   // the empty plot at (2,3)
+        const string BuildList = "GUI/Camera/Panel/MainControll_Building/m_DragPanel/Grid/";
+        const string BuildWindow = "GUI/Camera/Panel/BuildingActiveWND/";
+        const string QueueButton = "GUI/Camera/Panel/QueOpenBtn";
+        const string Queue = "GUI/Camera/Panel/QueWND/";
+        const string Forge = "GUI/Camera/Panel/ForgingWND/mDrag/Grid/";
+        const string Research = "GUI/Camera/Panel/TechnologyWND/";
+        const string Info = "GUI/Camera/Panel/MainControll_BuildInfo/";
+        const string QuickOk = "SUBGUI/Camera/Panel/Quick_CancelMessage/EnterBtn";
+        const string Farmhouse = "col_3_1&col_2_1";   // the farmhouse at (1,1)
+        const string Castle = "col_3_2&col_2_2";   // the castle at (2,2)
+        const string MessageOk = "SUBGUI/Camera/Panel/StatusMessage/EnterBtn";
+        const string ChooseOk = "SUBGUI/Camera/Panel/ChooseMessage/EnterBtn";
+
+        public TownTests() { GameServer.Start(80); }
+        public void Dispose() { GameServer.Stop(); }
+
+        [Fact]
+        public void AHouseOnAnEmptyPlotShowsItsCostsAndGoesUnderConstruction()
+        {
+            Enter("Ann");
+            PickHouse();
+            Assert.True(Town.Shows("Homes for the town's people.") && Town.Shows("80") && Town.Shows("Build time: 10m "));
+            Device.Click(BuildWindow + "m_ConfirmListener");
+            Device.Until(() => GameObject.Find(QueueButton) != null && Shown(Plot + Square + "/m_CreateBuildName", "House"), "the house under construction");
+        }
+
+        [Fact]
+        public void TheQueueFinishesABuildingAtOnceForCrystals()
+        {
+            Enter("Bea");
+            PickHouse();
+            Device.Click(BuildWindow + "m_ConfirmListener");
+            Device.Click(QueueButton);
+            Device.Until(() => Town.Shows("House") && Town.Shows(_STRINGDATA_.GetString(3311)), "the house in the queue");
+            Device.Click(Queue + "m_Drag/Grid/BuildQueBtn(Clone)");
+            Device.Until(() => Town.Shows(_STRINGDATA_.GetString(3316) + "\n" + string.Format(_STRINGDATA_.GetString(3326), 5)), "the speed-up price");
+            Device.Click(QuickOk);
+            Device.Until(() => Shown(Plot + Square + "/UnitLevel/LvLabel", "1") && GameObject.Find(QueueButton) == null, "the house built");
+        }
+
+        [Fact]
+        public void TheCastleIsUpgradedAndFinishedAtOnceFromItsInfoPanel()
+        {
+            Enter("Cid");
+            Device.Click(Plot + Castle);
+            Device.Until(() => Shown(Info + "buildLv", string.Format(_STRINGDATA_.GetString(3321), 1)), "the castle's info");
+            Device.Click(Info + "upORquickBtn");
+            Device.Until(() => Shown(BuildWindow + "buildTimeLabel", "Upgrade time: 5m ") && Shown(BuildWindow + "m_RequiredFoodLabel", "200"), "the upgrade's costs");
+            Device.Click(BuildWindow + "m_ConfirmListener");
+            Device.Until(() => GameObject.Find(QueueButton) != null, "the upgrade under way");
+            Device.Click(Plot + Castle);
+            Device.Click(Info + "upORquickBtn");
+            Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(3317), 5)), "the speed-up question");
+            Device.Click(ChooseOk);
+            Device.Until(() => Shown(Plot + Castle + "/UnitLevel/LvLabel", "2") && GameObject.Find(QueueButton) == null, "the castle at level 2");
+        }
+
+        [Fact]
+        public void AnUpgradeIsRefusedPastTheCastlesLevelAndWhileTheBuildersAreBusy()
+        {
+            Enter("Dan");
+            Device.Click(Plot + Farmhouse);
+            Device.Click(Info + "upORquickBtn");
+            Device.Until(() => Town.Shows(_STRINGDATA_.GetString(3308)), "the castle's level refusal");
+            Device.Click(MessageOk);
+            Device.Click(Info + "escButton");
+            PickHouse();
+            Device.Click(BuildWindow + "m_ConfirmListener");
+            Device.Until(() => GameObject.Find(QueueButton) != null, "the house under construction");
+            Device.Click(Plot + Castle);
+            Device.Click(Info + "upORquickBtn");
+            Device.Until(() => Town.Shows(_STRINGDATA_.GetString(3307)), "the busy builders' refusal");
+            Assert.True(BuildingActiveWND.self == null);
+        }
+
+        [Fact]
+        public void ADemolitionIsStartedAndCancelledFromTheInfoPanel()
+        {
+            Enter("Fay");
+            Device.Click(Plot + Farmhouse);
+            Device.Click(Info + "brkORcancelBtn");
+            Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(3106), "1m ") + "\n" + _STRINGDATA_.GetString(3319)), "the demolish question");
+            Device.Click(ChooseOk);
+            Device.Until(() => GameObject.Find(QueueButton) != null, "the demolition under way");
+            Device.Click(Plot + Farmhouse);
+            Device.Click(Info + "brkORcancelBtn");
+            Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(3326), 0)), "the cancel question");
+            Device.Click(ChooseOk);
+            Device.Until(() => GameObject.Find(QueueButton) == null && Shown(Plot + Farmhouse + "/UnitLevel/LvLabel", "1"), "the farmhouse standing again");
+        }
+
+        [Fact]
+        public void TheForgeOpenedByTheCastlesSecondLevelStartsAResearchThatHoldsItsDemolition()
+        {
+            string device = Enter("Eve");
+            Device.Click(Plot + Castle);
+            Device.Click(Info + "upORquickBtn");
+            Device.Click(BuildWindow + "m_ConfirmListener");
+            FinishFromQueue();
+            Device.Until(() => Shown(Plot + Castle + "/UnitLevel/LvLabel", "2"), "the castle at level 2");
+            Town.StartAndLogIn(device);
+            PastArrival("Eve");
+            Device.Click(Plot + Square);
+            Device.Click(BuildList + "BuildUnit_12");
+            Device.Click(BuildWindow + "m_ConfirmListener");
+            FinishFromQueue();
+            Device.Until(() => Shown(Plot + Square + "/UnitLevel/LvLabel", "1"), "the forge built");
+            Device.Click(Plot + Square);
+            Device.Click(Info + "funcButton");
+            Device.Click(Forge + "Technology(Clone)");
+            Device.Until(() => Shown(Research + "technologyName", "Sharper blades") && Shown(Research + "foodLabel", "50") && Shown(Research + "timeLabel", "10m "), "the research's costs");
+            Device.Click(Research + "LvUpBtn");
+            // The research runs: the forge cannot be demolished meanwhile.
+            Device.Until(() => GameObject.Find(Research) == null, "the research started");
+            Device.Click("GUI/Camera/Panel/ForgingWND/EseBtn");
+            Device.Click(Info + "brkORcancelBtn");
+            string busy = string.Format(_STRINGDATA_.GetString(3335), "Forging", "Sharper blades", "|").Split('|')[0];
+            Device.Until(() => Player.Game.VisibleTexts().Exists(text => text.StartsWith(busy)), "the forge busy researching");
+        }
+
+        static void FinishFromQueue()
+        {
+            Device.Click(QueueButton);
+            Device.Click(Queue + "m_Drag/Grid/BuildQueBtn(Clone)");
+            Device.Click(QuickOk);
+        }
+
+        // Taps the empty plot, then the house in the build list: the build window opens on it.
+        static void PickHouse()
+        {
+            Device.Click(Plot + Square);
+            Device.Click(BuildList + "BuildUnit_06");
+            Device.Until(() => Shown(BuildWindow + "m_TitleLabel", "House"), "the house's build window");
+        }
+
+        static bool Shown(string path, string text)
+        {
+            var label = GameObject.Find(path)?.GetComponent<UILabel>();
+            return label != null && label.gameObject.activeInHierarchy && label.text == text;
+        }
+
+        // A new account in its town (Town.Enter, waiting for the detail step), past the login gift and the news.
+        static string Enter(string name)
+        {
+            string device = Device.New();
+            Town.StartAndLogIn(device);
+            Device.Until(() => FrameCreateUser.self?.GetComponent<CreateUser_Detail>() != null, "the detail step");
+            Town.FillDetail(name, name + "ton");
+            Town.PickLieutenantAndMercenary();
+            PastArrival(name);
+            return device;
+        }
+
+        static void PastArrival(string name)
+        {
+            Device.Until(() => Town.InTown(name), name + "'s town");
+            // The login gift (while not taken) closes, then the news, which takes its exit button once its pages are up.
+            const string Gift = "SUBGUI/Camera/Panel/LoginGiftWnd", News = "SUBGUI/Camera/Panel/AnnouncementWND";
+            Device.Until(() => GameObject.Find(News) != null || GameObject.Find(Gift) != null && Player.Game.Click(Gift + "/ExitBtn") && false, "the news");
+            Device.Until(() => GameObject.Find(News) == null || !Player.Game.Click(News + "/ExitBtn") && false, "the news closed");
+        }
+    }
+}
