@@ -1,6 +1,6 @@
 // Stands in for the Unity engine: the player loop. Keeps the scene (objects, scripts, coroutines,
 // invokes, pending destroys) and runs one frame per EngineLoop.Frame call:
-// scene loads asked for last frame, Start of new scripts, Update, Invoke, coroutines, LateUpdate,
+// scene loads asked for last frame, Start of new scripts, FixedUpdate, Update, Invoke, coroutines, LateUpdate,
 // end-of-frame coroutines, then the Destroy calls that are due.
 using System;
 using System.Collections;
@@ -32,6 +32,9 @@ namespace UnityEngine
 			s_NextFrame.Clear();
 			foreach (var a in acts) Guard(a);
 			RunStarts();
+			// One fixed step a frame.
+			foreach (var mb in s_Behaviours.ToArray())
+				if (mb.m_IsEnabled && mb.m_Started && !mb.m_Destroyed) CallPlain(mb, "FixedUpdate");
 			foreach (var mb in s_Behaviours.ToArray())
 				if (mb.m_IsEnabled && mb.m_Started && !mb.m_Destroyed) CallPlain(mb, "Update");
 			RunInvokes();
