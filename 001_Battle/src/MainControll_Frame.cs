@@ -405,6 +405,7 @@ public class MainControll_Frame : MonoBehaviour
         {
             case MAINTYPE.Command:
                 MainControll_Command mainControllCommand = m_MainControll.GetComponent<MainControll_Command>();
+                m_MainControll.currentStatus = m_MainStatus;
                 Debug.Log("Reset function in command");
                 // Assigned rather than added, which replaces any handler added above. Menus are
                 // cleared on HIDE or DISAPPEAR and rebuilt on SHOW.
@@ -425,7 +426,6 @@ public class MainControll_Frame : MonoBehaviour
                             break;
                     }
                 };
-                m_MainControll.currentStatus = m_MainStatus;
                 if(Event_SetControllActive.EventFinish)
                 {
                     m_MainControll.SelfOnFinish += onFinish;
@@ -495,6 +495,7 @@ public class MainControll_Frame : MonoBehaviour
                 break;
             case MAINTYPE.CommandSub:
                 MainControll_CommandSub mainControllCommandSub = m_MainControll.GetComponent<MainControll_CommandSub>();
+                m_MainControll.currentStatus = m_MainStatus;
                 Debug.Log("Reset function in CommandSub");
                 m_MainControll.SelfOnFinish = delegate(UITweener tweenerReceiverd)
                 {
@@ -513,7 +514,6 @@ public class MainControll_Frame : MonoBehaviour
                             break;
                     }
                 };
-                m_MainControll.currentStatus = m_MainStatus;
                 if(Event_SetControllActive.EventFinish)
                 {
                     m_MainControll.SelfOnFinish += onFinish;

@@ -161,11 +161,11 @@ public class MainControll_MenuUnit : MonoBehaviour
 					return;
 				}
 				onButtonClickCheckForNew(m_CurrentType);
-				DownLoadManage.LoadUI(MainControll_Frame.self,GLoader.TargetLayer.Command_Content,"VirtualTreasureWnd",typeof(VirtualTreasureWnd).Name, null);
+				DownLoadManage.LoadUI(this,GLoader.TargetLayer.Command_Content,"VirtualTreasureWnd",typeof(VirtualTreasureWnd).Name, null);
 				MainControll_Frame.setStatus(MainControll_Frame.STATUS.DISAPPEAR);
 				break;
 			case MenuButton.InviteCode:
-				DownLoadManage.LoadUI(MainControll_Frame.self,GLoader.TargetLayer.Command_Content,"InviteCodeWnd",typeof(InviteCodeWnd).Name, null);
+				DownLoadManage.LoadUI(this,GLoader.TargetLayer.Command_Content,"InviteCodeWnd",typeof(InviteCodeWnd).Name, null);
 				MainControll_Frame.setStatus(MainControll_Frame.STATUS.DISAPPEAR);
 				break;
 			case MenuButton.CashCharge:
@@ -219,11 +219,11 @@ public class MainControll_MenuUnit : MonoBehaviour
 				break;
 			case MenuButton.System:
 				onButtonClickCheckForNew(m_CurrentType);
-				DownLoadManage.LoadUI(MainControll_Frame.self,GLoader.TargetLayer.Command_Content,"System",typeof(SystemWND).Name, null);
+				DownLoadManage.LoadUI(this,GLoader.TargetLayer.Command_Content,"System",typeof(SystemWND).Name, null);
 				MainControll_Frame.setStatus(MainControll_Frame.STATUS.DISAPPEAR);
 				break;
 			case MenuButton.Announce:
-				DownLoadManage.LoadUI(MainControll_Frame.self,GLoader.TargetLayer.Command_Content,"Announcement",typeof(AnnouncementWND).Name,this.onAnnouncementWNDLoadFinish);
+				DownLoadManage.LoadUI(this,GLoader.TargetLayer.Command_Content,"Announcement",typeof(AnnouncementWND).Name,this.onAnnouncementWNDLoadFinish);
 				MainControll_Frame.setStatus(MainControll_Frame.STATUS.DISAPPEAR);
 				break;
 			case MenuButton.BattlePractice:

@@ -157,6 +157,15 @@ namespace Player
 			return list;
 		}
 
+		/// <summary>Whether a panel under the interface roots is still sliding (a running Once position tween).</summary>
+		public static bool Moving()
+		{
+			foreach (var root in Roots())
+				foreach (var tween in root.GetComponentsInChildren<TweenPosition>())
+					if (tween.enabled && tween.style == UITweener.Style.Once) return true;
+			return false;
+		}
+
 		/// <summary>The texts the screen shows now.</summary>
 		public static List<string> VisibleTexts()
 		{

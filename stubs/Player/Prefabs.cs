@@ -43,6 +43,7 @@ namespace Player
 			// opening on the command panel, the town's name (a StringFramework of the town); its buttons
 			// and queue window come later, loaded by FrameTown
 			{ "NGUI/Town/FrameTown", new[] { "FrameTown", "m_TownUnitPanel/Grid:UIGrid", "MainControll_Frame.m_CurrentSelect=Command",
+				"MainControll_Frame.m_MainControllStartPosion=0 0 0", "MainControll_Frame.m_MainControllEndPosion=0 -120 0", "MainControll_Frame.m_MainControllHidePosion=0 -400 0",
 				"-m_QueOpenBtn", "-m_QueWnd", "-BgBtn", "-LvBtn", "-m_CameraBtn", "-m_UpdateResourceBtn",
 				"TownName:UILabel", "StringFramework.m_Label=TownName", "StringFramework.targetParams=name" } },
 			// the plots' background, the town's buttons

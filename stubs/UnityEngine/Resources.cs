@@ -99,6 +99,7 @@ namespace UnityEngine
 			if (ft == typeof(GameObject)) v = value == "." ? root : Child(root, value);
 			else if (typeof(Component).IsAssignableFrom(ft)) v = (value == "." ? root : Child(root, value)).GetComponent(ft);
 			else if (ft.IsEnum) v = Enum.Parse(ft, value);
+			else if (ft == typeof(Vector3)) { var n = Array.ConvertAll(value.Split(' '), x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)); v = new Vector3(n[0], n[1], n[2]); }
 			else v = Convert.ChangeType(value, ft, System.Globalization.CultureInfo.InvariantCulture);
 			f.SetValue(c, v);
 		}

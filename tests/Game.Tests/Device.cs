@@ -53,10 +53,10 @@ namespace Game.Tests
             Player.Game.Type(path, text);
         }
 
-        // Until the object is there, and a frame more: it is drawn (its scripts started) at the end of the frame that shows it.
+        // Until the object is there and no panel slides, and a frame more: it is drawn (its scripts started) at the end of the frame that shows it.
         static void Shown(string path)
         {
-            Until(() => GameObject.Find(path) != null, path);
+            Until(() => GameObject.Find(path) != null && !Player.Game.Moving(), path);
             Player.Game.Step();
         }
     }

@@ -97,7 +97,8 @@ namespace Game.Tests
             Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(3106), "1m ") + "\n" + _STRINGDATA_.GetString(3319)), "the demolish question");
             Device.Click(ChooseOk);
             Device.Until(() => GameObject.Find(QueueButton) != null, "the demolition under way");
-            Device.Click(Plot + Farmhouse);
+            // The farmhouse stays picked: its info panel slides back by itself (another tap would unpick it).
+            Device.Until(() => MainControll_Frame.currentStatus == MainControll_Frame.STATUS.SHOW, "the info panel back");
             Device.Click(Info + "brkORcancelBtn");
             Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(3326), 0)), "the cancel question");
             Device.Click(ChooseOk);
