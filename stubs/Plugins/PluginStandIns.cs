@@ -1,5 +1,6 @@
 // Not a stand-in itself: registers the Android plug-in stand-ins (AndroidPlugins namespace) with the
-// engine stand-in's AndroidJavaObject registry, under the Java class names the game's constants give.
+// engine stand-in's AndroidJavaObject registry, under the Java class names the game's constants give
+// (the game's own Java classes by their class name alone).
 using AndroidPlugins;
 using UnityEngine;
 
@@ -15,7 +16,7 @@ public static class PluginStandIns
         NotifySend.sent.Clear();
         AndroidJavaObject.Register("com.unity3d.player.UnityPlayer", args => new UnityPlayer());
         AndroidJavaObject.Register("com.garnorex.GarnorexAuthPlugin.GarnorexAuthForUnity", args => new GarnorexAuthForUnity());
-        AndroidJavaObject.Register("com.oblefen.eldorad.NotifyRegistration", args => new NotifyRegistration());
-        AndroidJavaObject.Register("com.oblefen.eldorad.NotifySend", args => new NotifySend());
+        AndroidJavaObject.Register("NotifyRegistration", args => new NotifyRegistration());
+        AndroidJavaObject.Register("NotifySend", args => new NotifySend());
     }
 }

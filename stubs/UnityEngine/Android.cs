@@ -1,6 +1,7 @@
 // Stands in for the Unity engine: AndroidJavaObject and AndroidJavaClass. There is no Java: each Java
 // class name is bound to a C# stand-in registered with AndroidJavaObject.Register, and every call,
 // field or property access goes by reflection to the public member of that name on the bound object.
+// A stand-in may be registered under the class's own name alone (the part after the package's last dot).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -27,7 +28,7 @@ namespace UnityEngine
 
 		static Func<object[], object> Factory(string className)
 		{
-			if (!s_Factories.TryGetValue(className, out var f))
+			if (!s_Factories.TryGetValue(className, out var f) && !s_Factories.TryGetValue(className.Substring(className.LastIndexOf('.') + 1), out f))
 				throw new Exception("java.lang.ClassNotFoundException: " + className);
 			return f;
 		}

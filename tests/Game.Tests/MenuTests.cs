@@ -13,20 +13,6 @@ namespace Game.Tests
     /// </summary>
     public class MenuTests : IDisposable
     {
-        // ---- The command menu, for every test that goes somewhere from the town (see ToMenu).
-        // The command panel's grid: one button per scene the account has, named after its MenuButton
-        // (a new account's are those of Accounts.STARTMENU, e.g. MainTown, MainMercenary, MainPack; a
-        // click loads the scene of that name), e.g. Menu + "MainMercenary". Each button takes one click; the panel
-        // builds its buttons anew each time it comes back.
-        public const string Menu = "GUI/Camera/Panel/MainControll_Command/m_DragPanel/Grid/";
-        // The button that swaps the command panel for the sub panel (system functions).
-        public const string SubMenuButton = "GUI/Camera/Panel/MainControll_Command/m_ButtonEx/CommandSub";
-        // The sub panel's grid: Serial, Announce, InviteCode, e.g. SubMenu + "InviteCode".
-        public const string SubMenu = "GUI/Camera/Panel/MainControll_CommandSub/m_DragPanel/Grid/";
-        // On the sub panel: the system settings, and back to the command panel.
-        public const string SystemButton = "GUI/Camera/Panel/MainControll_CommandSub/m_ButtonSystemSetting/System";
-        public const string BackToMenu = "GUI/Camera/Panel/MainControll_CommandSub/m_ButtonCommand/Command";
-
         const string Gift = "SUBGUI/Camera/Panel/LoginGiftWnd/";
         const string News = "SUBGUI/Camera/Panel/AnnouncementWND/";
         const string Invite = "GUI/Camera/Panel/InviteCodeWnd/";
@@ -36,21 +22,6 @@ namespace Game.Tests
 
         public MenuTests() { GameServer.Start(80); }
         public void Dispose() { GameServer.Stop(); }
-
-        /// <summary>A new account in its town with the arrival windows closed and the command menu built.</summary>
-        public static string ToMenu(string userName)
-        {
-            string device = Town.Enter(userName);
-            CloseArrivalWindows();
-            return device;
-        }
-
-        static void CloseArrivalWindows()
-        {
-            Device.Click(Gift + "ExitBtn");
-            CloseNews();
-            Device.Until(() => GameObject.Find(Menu + "MainMercenary") != null, "the command menu");
-        }
 
         // The news window, once it shows the running announcement, closed.
         static void CloseNews(string news = News)
@@ -66,12 +37,12 @@ namespace Game.Tests
             Device.Until(() => GameObject.Find(Gift + "ExitBtn") != null, "the login gift");
             Player.Game.Run(1f);
             Assert.Null(GameObject.Find(News + "ExitBtn"));
-            Assert.Null(GameObject.Find(Menu + "MainMercenary"));
+            Assert.Null(GameObject.Find(Town.Menu + "MainMercenary"));
             Device.Click(Gift + "ExitBtn");
             Device.Until(() => Town.Shows(Title), "the news");
-            Assert.Null(GameObject.Find(Menu + "MainMercenary"));
+            Assert.Null(GameObject.Find(Town.Menu + "MainMercenary"));
             CloseNews();
-            Device.Until(() => GameObject.Find(Menu + "MainMercenary") != null, "the command menu");
+            Device.Until(() => GameObject.Find(Town.Menu + "MainMercenary") != null, "the command menu");
         }
 
         [Fact]
@@ -92,14 +63,14 @@ namespace Game.Tests
         [Fact]
         public void TheNewsOpensFromTheMenuAndItsLinkLeadsToTheStore()
         {
-            ToMenu("Newa");
-            Device.Click(SubMenuButton);
-            Device.Click(SubMenu + "Announce");
+            Town.ToMenu("Newa");
+            Device.Click(Town.SubMenuButton);
+            Device.Click(Town.SubMenu + "Announce");
             CloseNews(MenuNews);
             Device.Until(() => GameObject.Find(MenuNews + "ExitBtn") == null, "the news closed");
 
             // Back on the sub panel: the second page links to the store's gold counter.
-            Device.Click(SubMenu + "Announce");
+            Device.Click(Town.SubMenu + "Announce");
             Device.Until(() => Town.Shows(Title), "the news again");
             Device.Click(MenuNews + "m_ListBtn1");
             Device.Until(() => Town.Shows("Gold sale in the store"), "the second page");
@@ -111,32 +82,31 @@ namespace Game.Tests
         [Fact]
         public void TheMenuButtonsTakeThePlayerToTheirScenes()
         {
-            ToMenu("Mena");
-            Device.Click(Menu + "MainMercenary");
+            Town.ToMenu("Mena");
+            Device.Click(Town.Menu + "MainMercenary");
             Device.Until(() => Application.loadedLevelName == "MainMercenary", "the mercenary scene");
 
-            ToMenu("Menb");
-            Device.Click(SubMenuButton);
-            Device.Click(BackToMenu);
-            Device.Click(Menu + "MainPack");
+            Town.ToMenu("Menb");
+            Device.Click(Town.SubMenuButton);
+            Device.Click(Town.BackToMenu);
+            Device.Click(Town.Menu + "MainPack");
             Device.Until(() => Application.loadedLevelName == "MainPack", "the bag scene");
         }
 
         [Fact]
         public void SystemSettingsAreKeptOnTheDevice()
         {
-            string device = ToMenu("Sysa");
-            Device.Click(SubMenuButton);
-            Device.Click(SystemButton);
+            string device = Town.ToMenu("Sysa");
+            Device.Click(Town.SubMenuButton);
+            Device.Click(Town.SystemButton);
             Device.Until(() => GameObject.Find(SystemWnd + "btnState_BGM")?.GetComponent<UISprite>().spriteName == "on", "the system settings, BGM on");
             Device.Click(SystemWnd + "turnBtn_BGM");
             Device.Click(SystemWnd + "turnBtn_SE");
             Assert.Equal("off", GameObject.Find(SystemWnd + "btnState_BGM").GetComponent<UISprite>().spriteName);
 
-            Town.StartAndLogIn(device);
-            CloseNews();
-            Device.Click(SubMenuButton);
-            Device.Click(SystemButton);
+            Town.Again(device, "Sysa");
+            Device.Click(Town.SubMenuButton);
+            Device.Click(Town.SystemButton);
             Device.Until(() => GameObject.Find(SystemWnd + "btnState_BGM")?.GetComponent<UISprite>().spriteName == "off", "BGM still off");
             Assert.Equal("off", GameObject.Find(SystemWnd + "btnState_SE").GetComponent<UISprite>().spriteName);
             // The lieutenant's voice stays as the player chose at create user (no voices).
@@ -146,10 +116,10 @@ namespace Game.Tests
         [Fact]
         public void AFriendsInviteCodeIsEnteredOnceAndCounted()
         {
-            string inviter = ToMenu("Inva");
+            string inviter = Town.ToMenu("Inva");
             string code = OpenInvite("0/5");
 
-            ToMenu("Invb");
+            Town.ToMenu("Invb");
             string own = OpenInvite("0/5");
             Assert.NotEqual(code, own);
             // The player's own code is refused: the window stays open for another code.
@@ -163,17 +133,16 @@ namespace Game.Tests
             Device.Until(() => Town.Shows(ObleFen.GameData.SQLString._STRINGDATA_.GetString(19100)), "the code taken");
             Assert.Null(GameObject.Find(Invite + "m_ConfirmBtn"));
 
-            Town.StartAndLogIn(inviter);
-            CloseNews();
+            Town.Again(inviter, "Inva");
             OpenInvite("1/5");
         }
 
         [Fact]
         public void SerialCodesWaitForTheirQuest()
         {
-            ToMenu("Sera");
-            Device.Click(SubMenuButton);
-            Device.Click(SubMenu + "Serial");
+            Town.ToMenu("Sera");
+            Device.Click(Town.SubMenuButton);
+            Device.Click(Town.SubMenu + "Serial");
             string text = string.Format(ObleFen.GameData.SQLString._STRINGDATA_.GetString(13057), ObleFen.GameData.SQLQuest._QUESTDATA_.GetData(53U).pName);
             Device.Until(() => Town.Shows(text), "the serial code refused");
             Assert.Contains("A trusted lord", text);
@@ -183,8 +152,8 @@ namespace Game.Tests
         // The invite window from the sub menu, once it shows the count; returns the player's own code.
         static string OpenInvite(string count)
         {
-            Device.Click(SubMenuButton);
-            Device.Click(SubMenu + "InviteCode");
+            Device.Click(Town.SubMenuButton);
+            Device.Click(Town.SubMenu + "InviteCode");
             Device.Until(() => GameObject.Find(Invite + "m_InputCountLabel")?.GetComponent<UILabel>().text == count, "the invite count " + count);
             return GameObject.Find(Invite + "m_MyCodeLabel").GetComponent<UILabel>().text;
         }

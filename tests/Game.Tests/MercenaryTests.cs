@@ -23,7 +23,7 @@ namespace Game.Tests
         [Fact]
         public void TheListShowsTheMercenaryItsDetailsTalkEquipmentAndLock()
         {
-            string device = MenuTests.ToMenu("Ann");
+            string device = Town.ToMenu("Ann");
             OpenList();
             string name = Label(Card + "/Name");
             Assert.Equal("1/10", Label("GUI/Camera/Panel/Mercenary/MercCount"));
@@ -49,7 +49,7 @@ namespace Game.Tests
             Device.Until(() => GameObject.Find(Details + "LockState").GetComponent<UISprite>().spriteName == "on", "the lock shown");
 
             // The server keeps it: after a new start the details show it locked.
-            LogInAgain(device);
+            Town.Again(device, "Ann");
             OpenDetails();
             Device.Until(() => GameObject.Find(Details + "LockState").GetComponent<UISprite>().spriteName == "on", "the lock kept");
             Assert.Null(EngineLoop.lastException);
@@ -58,7 +58,7 @@ namespace Game.Tests
         [Fact]
         public void TheSortChosenIsKeptForTheNextVisit()
         {
-            string device = MenuTests.ToMenu("Ann");
+            string device = Town.ToMenu("Ann");
             OpenList();
             Assert.Equal(_STRINGDATA_.GetString(4003), Label(Sort + "/textLabel"));
             Device.Click(Sort);
@@ -66,7 +66,7 @@ namespace Game.Tests
             Assert.Equal(_STRINGDATA_.GetString(4008), Label(Sort + "/textLabel"));
             Assert.Equal((int)Mercenary.SORTTYPE.MercLV, PlayerPrefs.GetInt("MercenarySortType"));
 
-            LogInAgain(device);
+            Town.Again(device, "Ann");
             OpenList();
             Device.Until(() => Label(Sort + "/textLabel") == _STRINGDATA_.GetString(4008), "the sort kept");
         }
@@ -74,7 +74,7 @@ namespace Game.Tests
         [Fact]
         public void ASkillCannotBeLearnedWithoutAnotherMercenaryToTeachIt()
         {
-            MenuTests.ToMenu("Ann");
+            Town.ToMenu("Ann");
             OpenDetails();
             Assert.Equal("Eagle Eye Lv1", Label(Activits + "m_MercenarySkillButtons0/m_DetailLabel"));
             Device.Click(Activits + "CombinBtn");
@@ -86,7 +86,7 @@ namespace Game.Tests
         [Fact]
         public void ConscriptionShowsTheTroopAndTownAndOffersNoEnterForAFullTroop()
         {
-            MenuTests.ToMenu("Ann");
+            Town.ToMenu("Ann");
             OpenDetails();
             Device.Click(Activits + "m_MercenaryConscription/AcitvityEventListener");
             const string Detail = "GUI/Camera/Panel/ConscriptionDetail/";
@@ -98,17 +98,9 @@ namespace Game.Tests
             Assert.Null(EngineLoop.lastException);
         }
 
-        // A second start on the device: the town, its news closed, the command menu.
-        static void LogInAgain(string device)
-        {
-            Town.StartAndLogIn(device);
-            Device.Until(() => Town.Shows("Welcome, new lords!"), "the news");
-            Device.Click("SUBGUI/Camera/Panel/AnnouncementWND/ExitBtn");
-        }
-
         static void OpenList()
         {
-            Device.Click(MenuTests.Menu + "MainMercenary");
+            Device.Click(Town.Menu + "MainMercenary");
             Device.Until(() => Application.loadedLevelName == "MainMercenary" && GameObject.Find(Card) != null, "the mercenary list");
         }
 

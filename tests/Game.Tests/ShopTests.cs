@@ -20,7 +20,6 @@ namespace Game.Tests
         public ShopTests() { GameServer.Start(80); }
         public void Dispose() { GameServer.Stop(); }
 
-        const string Menu = "GUI/Camera/Panel/MainControll_Command/m_DragPanel/Grid/";
         const string Bag = "GUI/Camera/Panel/BagWND/";
         const string FirstSlot = Bag + "m_PageDarg/m_PageGrid/ItemPage_000/Grid/BagItemBtn_000";
         const string Post = "GUI/Camera/Panel/PostWND/";
@@ -37,8 +36,8 @@ namespace Game.Tests
         [Fact]
         public void TheBagUsesAFoodCrate()
         {
-            Enter("Bag1");
-            Device.Click(Menu + "MainPack");
+            Town.ToMenu("Bag1");
+            Device.Click(Town.Menu + "MainPack");
             Device.Until(() => Shows("Bag 1/50"), "the bag with the login gift");
             Device.Click(FirstSlot);
             Device.Until(() => Shows("Food crate") && Shows("Adds 200 food to the town."), "the crate's details");
@@ -54,8 +53,8 @@ namespace Game.Tests
         [Fact]
         public void AnItemThrownAwayStaysGone()
         {
-            string device = Enter("Bag2");
-            Device.Click(Menu + "MainPack");
+            string device = Town.ToMenu("Bag2");
+            Device.Click(Town.Menu + "MainPack");
             Device.Click(FirstSlot);
             Device.Click(Bag + "DeleteEquipBtn");
             Device.Until(() => Shows("Throw away Food crate?"), "the delete question");
@@ -70,15 +69,13 @@ namespace Game.Tests
         [Fact]
         public void ThePostBoxClaimsTheWelcomeGift()
         {
-            string device = Enter("Post1");
-            Device.Click(Menu + "MainPost");
+            string device = Town.ToMenu("Post1");
+            Device.Click(Town.Menu + "MainPost");
             Device.Until(() => Shows("Posts 1/100") && GameObject.Find(Post + "allReceive").GetComponent<UIEventListener>().onClick != null, "the welcome gift listed");
             Device.Click(Post + "allReceive");
             Device.Until(() => Shows("Posts 0/100"), "the empty post box");
-            Town.StartAndLogIn(device);
-            Device.Until(() => Town.InTown("Post1"), "the town again");
-            CloseNews();
-            Device.Click(Menu + "MainPack");
+            Town.Again(device, "Post1");
+            Device.Click(Town.Menu + "MainPack");
             Device.Until(() => Shows("Bag 2/50"), "the bag with the gift");
             Assert.Equal(3, GData.Instance.GetParam<AllItemsParams>().Find(x => x.ItemData.pName == "Water barrel").nFragment);
         }
@@ -88,8 +85,8 @@ namespace Game.Tests
         [Fact]
         public void TheStoreSellsAFoodCartForGold()
         {
-            string device = Enter("Shop1");
-            Device.Click(Menu + "MainStore");
+            string device = Town.ToMenu("Shop1");
+            Device.Click(Town.Menu + "MainStore");
             Device.Click(GoodsTab);
             Device.Until(() => Shows("Food cart") && Shows("Brings 1000 food to the town."), "the store's goods");
             int food = GData.Instance.GetParam<TownParams>().GetDefaultTown().nFood;
@@ -107,8 +104,8 @@ namespace Game.Tests
         [Fact]
         public void TheStoreRefusesAPurchaseWithoutTheGold()
         {
-            Enter("Shop2");
-            Device.Click(Menu + "MainStore");
+            Town.ToMenu("Shop2");
+            Device.Click(Town.Menu + "MainStore");
             Device.Click(GoodsTab);
             for (int i = 0; i < 10; i++)
             {
@@ -129,8 +126,8 @@ namespace Game.Tests
         [Fact]
         public void TheRealMoneyStoreSellsNothingAndShowsItsLogAndTerms()
         {
-            Enter("Iap1");
-            Device.Click(Menu + "MainStore");
+            Town.ToMenu("Iap1");
+            Device.Click(Town.Menu + "MainStore");
             Device.Click(GoodsTab);
             Device.Click("GUI/Camera/Panel/StoreWND/IAPStoreButton");
             Device.Until(() => Shows("I am 20 or older"), "the age question");
@@ -151,8 +148,8 @@ namespace Game.Tests
         [Fact]
         public void UnderTwentyWithoutConsentTheRealMoneyStoreStaysShut()
         {
-            Enter("Iap2");
-            Device.Click(Menu + "MainStore");
+            Town.ToMenu("Iap2");
+            Device.Click(Town.Menu + "MainStore");
             Device.Click(GoodsTab);
             Device.Click("GUI/Camera/Panel/StoreWND/IAPStoreButton");
             Device.Click(Age + "m_1_NotTwentyYearsOld");
@@ -168,8 +165,8 @@ namespace Game.Tests
         [Fact]
         public void TheTavernRecruitsAMercenaryForGold()
         {
-            string device = Enter("Bar1");
-            Device.Click(Menu + "MainBar");
+            string device = Town.ToMenu("Bar1");
+            Device.Click(Town.Menu + "MainBar");
             Device.Click("GUI/Camera/Panel/RecruitActive/m_DragPanelGrid/RecruitButton_05");
             Device.Click("GUI/Camera/Panel/RecruitMercenariesBuy/m_DragPanelGrid/RecruitBuyButton_1");
             Device.Until(() => Shows("Recruit 1 for 100 gold?"), "the recruit question");
@@ -186,8 +183,8 @@ namespace Game.Tests
         [Fact]
         public void ARecruitLetGoIsGone()
         {
-            string device = Enter("Bar3");
-            Device.Click(Menu + "MainBar");
+            string device = Town.ToMenu("Bar3");
+            Device.Click(Town.Menu + "MainBar");
             Device.Click("GUI/Camera/Panel/RecruitActive/m_DragPanelGrid/RecruitButton_05");
             Device.Click("GUI/Camera/Panel/RecruitMercenariesBuy/m_DragPanelGrid/RecruitBuyButton_1");
             Device.Click("SUBGUI/Camera/Panel/MessageBigChoose/EnterBtn");
@@ -206,32 +203,11 @@ namespace Game.Tests
         [Fact]
         public void TheTavernListsWhomAGoldRecruitMayBring()
         {
-            Enter("Bar2");
-            Device.Click(Menu + "MainBar");
+            Town.ToMenu("Bar2");
+            Device.Click(Town.Menu + "MainBar");
             Device.Click("GUI/Camera/Panel/RecruitActive/m_DragPanelGrid/RecruitButton_05");
             Device.Click("GUI/Camera/Panel/RecruitBar/m_ViewAllButton");
             Device.Until(() => Shows("Dora") && Shows("Ann Beiya") && Shows("Gerald") && Shows("Czech Houston"), "the recruitable mercenaries");
-        }
-
-        // Town.Enter, waiting for the detail step before typing; then the arrival windows closed.
-        static string Enter(string userName)
-        {
-            string device = Device.New();
-            Town.StartAndLogIn(device);
-            Device.Until(() => FrameCreateUser.self?.GetComponent<CreateUser_Detail>() != null, "the detail step");
-            Town.FillDetail(userName, userName + "ton");
-            Town.PickLieutenantAndMercenary();
-            Device.Until(() => Town.InTown(userName), userName + "'s town");
-            global::Player.Game.Run(2f);
-            Device.Click("SUBGUI/Camera/Panel/LoginGiftWnd/ExitBtn");
-            CloseNews();
-            return device;
-        }
-
-        static void CloseNews()
-        {
-            Device.Until(() => Shows("Welcome, new lords!"), "the news");
-            Device.Click("SUBGUI/Camera/Panel/AnnouncementWND/ExitBtn");
         }
 
     }

@@ -15,7 +15,6 @@ namespace Game.Tests
         public SocialTests() { GameServer.Start(80); }
         public void Dispose() { GameServer.Stop(); }
 
-        const string Menu = "GUI/Camera/Panel/MainControll_Command/m_DragPanel/Grid/";
         const string Profile = "GUI/Camera/Panel/ProfileWND/";
 
         /// <summary>J31: the profile, from the command menu, shows the user and its town, saves a new
@@ -23,8 +22,8 @@ namespace Game.Tests
         [Fact]
         public void TheProfileShowsTheUserAndSavesTheIntroduction()
         {
-            Enter("Prof");
-            Device.Click(Menu + "MainProfile");
+            Town.ToMenu("Prof");
+            Device.Click(Town.Menu + "MainProfile");
             Device.Until(() => Town.Shows("Prof") && Town.Shows("Profton") && Town.Shows(_STRINGDATA_.GetString(10005)), "the profile");
             Device.Type(Profile + "introductionInput", "Hello from the hills");
             Device.Click(Profile + "introductionChangeBtn");
@@ -37,15 +36,13 @@ namespace Game.Tests
         [Fact]
         public void TheIntroductionIsKeptForTheNextStart()
         {
-            string device = Enter("Intro");
-            Device.Click(Menu + "MainProfile");
+            string device = Town.ToMenu("Intro");
+            Device.Click(Town.Menu + "MainProfile");
             Device.Type(Profile + "introductionInput", "Trader of salt");
             Device.Click(Profile + "introductionChangeBtn");
             Device.Until(() => Introduction() == "Trader of salt", "the saved introduction");
-            Town.StartAndLogIn(device);
-            Device.Until(() => Town.InTown("Intro"), "the town after the second start");
-            CloseNews();
-            Device.Click(Menu + "MainProfile");
+            Town.Again(device, "Intro");
+            Device.Click(Town.Menu + "MainProfile");
             Device.Until(() => Introduction() == "Trader of salt", "the introduction after the second start");
         }
 
@@ -61,16 +58,16 @@ namespace Game.Tests
         [Fact]
         public void APlayerFoundsAGuildAndTakesInAnotherWhoAskedToJoin()
         {
-            string president = Enter("Gia");
-            Device.Click(Menu + "MainGuild");
+            string president = Town.ToMenu("Gia");
+            Device.Click(Town.Menu + "MainGuild");
             Device.Click(Guild + "GuildCreate/Listener_Create");
             Device.Type(NameDialog + "FilledText", "Wolves");
             Device.Click(NameDialog + "EnterBtn");
             Device.Until(() => Shown(Guild + "Guild_Tap/GuildName") == "Wolves" && Shown(Guild + "Guild_Tap/President") == "Gia", "the new guild");
 
             // A second player may not found a guild of a taken name (in any case).
-            Enter("Gib");
-            Device.Click(Menu + "MainGuild");
+            Town.ToMenu("Gib");
+            Device.Click(Town.Menu + "MainGuild");
             Device.Click(Guild + "GuildCreate/Listener_Create");
             Device.Type(NameDialog + "FilledText", "WOLVES");
             Device.Click(NameDialog + "EnterBtn");
@@ -81,10 +78,8 @@ namespace Game.Tests
             Device.Click(NameDialog + "EnterBtn");
             Device.Until(() => Listens(Guild + "GuildCreate/Listener_Join"), "the request sent");
 
-            Town.StartAndLogIn(president);
-            Device.Until(() => Town.InTown("Gia"), "the president's town");
-            CloseNews();
-            Device.Click(Menu + "MainGuild");
+            Town.Again(president, "Gia");
+            Device.Click(Town.Menu + "MainGuild");
             Device.Click(Guild + "GuildDetailDisplay/m_Btn4");
             // A row is named after its time (with slashes, so no path reaches it): a tap on the row of Gib's name.
             Device.Until(() => Player.Game.Labels().Exists(p => p.Key.StartsWith(Guild + "Guild_Raise/") && p.Value == "Gib"), "Gib's request");
@@ -116,7 +111,7 @@ namespace Game.Tests
             Device.Until(() => Town.Shows(_STRINGDATA_.GetString(11005)), "the question");
             Device.Click("SUBGUI/Camera/Panel/ChooseMessage/EnterBtn");
             Device.Until(() => Town.InTown("Gia"), "the town");
-            Device.Click(Menu + "MainGuild");
+            Device.Click(Town.Menu + "MainGuild");
             Device.Until(() => GameObject.Find(Guild + "GuildCreate") != null, "the guild's founding");
         }
 
@@ -131,35 +126,14 @@ namespace Game.Tests
         [Fact]
         public void TheRankingsListEveryPlayer()
         {
-            Enter("Rob");
-            Enter("Ada");
-            Device.Click(Menu + "MainRank");
+            Town.ToMenu("Rob");
+            Town.ToMenu("Ada");
+            Device.Click(Town.Menu + "MainRank");
             Device.Until(() => Player.Game.Labels().FindAll(p => p.Key == Rank + "labelPlayName").Count == 2, "both players ranked");
             var rows = Array.ConvertAll(GameObject.Find("GUI/Camera/Panel/Ranking_Force").GetComponentsInChildren<UserRankBtn>(), r => r.labelPlain.text + " " + r.labelPlayName.text);
             Array.Sort(rows);
             Assert.Equal(new[] { "1 Ada", "2 Rob" }, rows);
         }
 
-        // A new account in its town (Town.Enter, waiting for the detail step), the arrival windows (login gift, news) closed.
-        static string Enter(string name)
-        {
-            string device = Device.New();
-            Town.StartAndLogIn(device);
-            Device.Until(() => FrameCreateUser.self?.GetComponent<CreateUser_Detail>() != null, "the detail step");
-            Town.FillDetail(name, name + "ton");
-            Town.PickLieutenantAndMercenary();
-            Device.Until(() => Town.InTown(name), name + "'s town");
-            Device.Click("SUBGUI/Camera/Panel/LoginGiftWnd/ExitBtn");
-            CloseNews();
-            return device;
-        }
-
-        static void CloseNews()
-        {
-            const string News = "SUBGUI/Camera/Panel/AnnouncementWND";
-            // The news opens after the gift closes and takes its exit button once its pages are up.
-            Device.Until(() => GameObject.Find(News) != null, "the news");
-            Device.Until(() => GameObject.Find(News) == null || !Player.Game.Click(News + "/ExitBtn") && false, "the news closed");
-        }
     }
 }

@@ -11,6 +11,20 @@ namespace Game.Tests
         const string Detail = CreateUser + "m_ActivityWnd/m_DetailRoot/";
         const string Cards = CreateUser + "m_ActivityWnd/m_ActivityDragPanel/m_ActivityGrid/CreateUser_Card_";
         const string NoVoiceDownload = "MASK/Camera/Panel/ChooseMessage/CancelBtn";
+        const string Gift = "SUBGUI/Camera/Panel/LoginGiftWnd", News = "SUBGUI/Camera/Panel/AnnouncementWND";
+
+        // ---- The command menu, for every test that goes somewhere from the town (see ToMenu).
+        // The command panel's grid: one button per scene the account has, named after its MenuButton
+        // (a click loads the scene of that name), e.g. Menu + "MainMercenary". Each button takes one click;
+        // the panel builds its buttons anew each time it comes back.
+        public const string Menu = "GUI/Camera/Panel/MainControll_Command/m_DragPanel/Grid/";
+        // The button that swaps the command panel for the sub panel (system functions).
+        public const string SubMenuButton = "GUI/Camera/Panel/MainControll_Command/m_ButtonEx/CommandSub";
+        // The sub panel's grid: Serial, Announce, InviteCode, e.g. SubMenu + "InviteCode".
+        public const string SubMenu = "GUI/Camera/Panel/MainControll_CommandSub/m_DragPanel/Grid/";
+        // On the sub panel: the system settings, and back to the command panel.
+        public const string SystemButton = "GUI/Camera/Panel/MainControll_CommandSub/m_ButtonSystemSetting/System";
+        public const string BackToMenu = "GUI/Camera/Panel/MainControll_CommandSub/m_ButtonCommand/Command";
 
         /// <summary>A new account on a new device named userName (its town userName + "ton"), in its town.</summary>
         public static string Enter(string userName)
@@ -21,6 +35,41 @@ namespace Game.Tests
             PickLieutenantAndMercenary();
             Device.Until(() => InTown(userName, userName + "ton"), userName + "'s town");
             return device;
+        }
+
+        /// <summary>A new account in its town, past the arrival windows, with the command menu built: the one way
+        /// in for every test.</summary>
+        public static string ToMenu(string userName)
+        {
+            string device = Enter(userName);
+            PastArrival(userName);
+            return device;
+        }
+
+        /// <summary>ToMenu, then the menu button of scene (e.g. "MainMercenary"), until that scene is loaded.</summary>
+        public static string ToScene(string userName, string scene)
+        {
+            string device = ToMenu(userName);
+            Device.Click(Menu + scene);
+            Device.Until(() => Application.loadedLevelName == scene, scene);
+            return device;
+        }
+
+        /// <summary>A second start of the device: the town of userName, past the arrival windows.</summary>
+        public static void Again(string device, string userName)
+        {
+            StartAndLogIn(device);
+            PastArrival(userName);
+        }
+
+        /// <summary>In the town: the login gift (while not taken) closed, then the news, which takes its exit
+        /// button once its pages are up; then the command menu.</summary>
+        public static void PastArrival(string userName)
+        {
+            Device.Until(() => InTown(userName), userName + "'s town");
+            Device.Until(() => GameObject.Find(News) != null || GameObject.Find(Gift) != null && Player.Game.Click(Gift + "/ExitBtn") && false, "the news");
+            Device.Until(() => GameObject.Find(News) == null || !Player.Game.Click(News + "/ExitBtn") && false, "the news closed");
+            Device.Until(() => GameObject.Find(Menu + "MainMercenary") != null, "the command menu");
         }
 
         public static void StartAndLogIn(string device)

@@ -32,7 +32,7 @@ namespace Game.Tests
         [Fact]
         public void AHouseOnAnEmptyPlotShowsItsCostsAndGoesUnderConstruction()
         {
-            Enter("Ann");
+            Town.ToMenu("Ann");
             PickHouse();
             Assert.True(Town.Shows("Homes for the town's people.") && Town.Shows("80") && Town.Shows("Build time: 10m "));
             Device.Click(BuildWindow + "m_ConfirmListener");
@@ -42,7 +42,7 @@ namespace Game.Tests
         [Fact]
         public void TheQueueFinishesABuildingAtOnceForCrystals()
         {
-            Enter("Bea");
+            Town.ToMenu("Bea");
             PickHouse();
             Device.Click(BuildWindow + "m_ConfirmListener");
             Device.Click(QueueButton);
@@ -56,7 +56,7 @@ namespace Game.Tests
         [Fact]
         public void TheCastleIsUpgradedAndFinishedAtOnceFromItsInfoPanel()
         {
-            Enter("Cid");
+            Town.ToMenu("Cid");
             Device.Click(Plot + Castle);
             Device.Until(() => Shown(Info + "buildLv", string.Format(_STRINGDATA_.GetString(3321), 1)), "the castle's info");
             Device.Click(Info + "upORquickBtn");
@@ -73,7 +73,7 @@ namespace Game.Tests
         [Fact]
         public void AnUpgradeIsRefusedPastTheCastlesLevelAndWhileTheBuildersAreBusy()
         {
-            Enter("Dan");
+            Town.ToMenu("Dan");
             Device.Click(Plot + Farmhouse);
             Device.Click(Info + "upORquickBtn");
             Device.Until(() => Town.Shows(_STRINGDATA_.GetString(3308)), "the castle's level refusal");
@@ -91,7 +91,7 @@ namespace Game.Tests
         [Fact]
         public void ADemolitionIsStartedAndCancelledFromTheInfoPanel()
         {
-            Enter("Fay");
+            Town.ToMenu("Fay");
             Device.Click(Plot + Farmhouse);
             Device.Click(Info + "brkORcancelBtn");
             Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(3106), "1m ") + "\n" + _STRINGDATA_.GetString(3319)), "the demolish question");
@@ -108,14 +108,13 @@ namespace Game.Tests
         [Fact]
         public void TheForgeOpenedByTheCastlesSecondLevelStartsAResearchThatHoldsItsDemolition()
         {
-            string device = Enter("Eve");
+            string device = Town.ToMenu("Eve");
             Device.Click(Plot + Castle);
             Device.Click(Info + "upORquickBtn");
             Device.Click(BuildWindow + "m_ConfirmListener");
             FinishFromQueue();
             Device.Until(() => Shown(Plot + Castle + "/UnitLevel/LvLabel", "2"), "the castle at level 2");
-            Town.StartAndLogIn(device);
-            PastArrival("Eve");
+            Town.Again(device, "Eve");
             Device.Click(Plot + Square);
             Device.Click(BuildList + "BuildUnit_12");
             Device.Click(BuildWindow + "m_ConfirmListener");
@@ -155,25 +154,5 @@ namespace Game.Tests
             return label != null && label.gameObject.activeInHierarchy && label.text == text;
         }
 
-        // A new account in its town (Town.Enter, waiting for the detail step), past the login gift and the news.
-        static string Enter(string name)
-        {
-            string device = Device.New();
-            Town.StartAndLogIn(device);
-            Device.Until(() => FrameCreateUser.self?.GetComponent<CreateUser_Detail>() != null, "the detail step");
-            Town.FillDetail(name, name + "ton");
-            Town.PickLieutenantAndMercenary();
-            PastArrival(name);
-            return device;
-        }
-
-        static void PastArrival(string name)
-        {
-            Device.Until(() => Town.InTown(name), name + "'s town");
-            // The login gift (while not taken) closes, then the news, which takes its exit button once its pages are up.
-            const string Gift = "SUBGUI/Camera/Panel/LoginGiftWnd", News = "SUBGUI/Camera/Panel/AnnouncementWND";
-            Device.Until(() => GameObject.Find(News) != null || GameObject.Find(Gift) != null && Player.Game.Click(Gift + "/ExitBtn") && false, "the news");
-            Device.Until(() => GameObject.Find(News) == null || !Player.Game.Click(News + "/ExitBtn") && false, "the news closed");
-        }
     }
 }

@@ -1,4 +1,4 @@
-// Stands in for the game's Java class com.oblefen.eldorad.NotifyRegistration (push registration):
+// Stands in for the game's Java class NotifyRegistration (push registration):
 // createID answers this device's registration id, made once and kept in the device folder.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Stands in for the game's Java class com.oblefen.eldorad.NotifySend (local notifications): records
+// Stands in for the game's Java class NotifySend (local notifications): records
 // each notification it was asked to raise.
 using System.Collections.Generic;
 
