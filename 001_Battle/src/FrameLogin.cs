@@ -76,6 +76,7 @@ public class FrameLogin : MonoBehaviour
 
 
         Unity3DTools.SetGameObjectActive(m_CutoverButton, false);
+        m_CutoverButton.onClick = delegate(GameObject x) { this.gameObject.AddComponent<ObleFen.GameManager.ValidCutover.ValidCutoverActivty>(); };
     }
 
     private void onClickWebAnnounce(GameObject receivedActive)
@@ -199,6 +200,7 @@ public class FrameLogin : MonoBehaviour
         }
 
         ClientParams.IsGM = pClientParams.account.ISGM;
+        NotifyRegistration.chkRegistrationID();
 
         // An account with no user record has no character yet, so the flow goes to character
         // creation and skips loading state and settling purchases.

@@ -80,8 +80,8 @@ public partial class MainControll_CommandSub : MonoBehaviour {
     }
     /// <summary>
     /// One menu button per system function whose bit is set in the control mask (MenuButtonControll
-    /// bit n is MenuButton n + 1), the system setting button and the button back to the command
-    /// menu. The loaded button is the template and is destroyed.
+    /// bit n is MenuButton n + 1), the web top-up and monthly payment (no bit: always), the system
+    /// setting button and the button back to the command menu. The loaded button is the template and is destroyed.
     /// </summary>
     private void onMenuUnitLoadFinish( GameObject receivedActive ) {
         Unity3DTools.SetGameObjectActive( receivedActive, false );
@@ -91,6 +91,9 @@ public partial class MainControll_CommandSub : MonoBehaviour {
             var shown = this.allReadyBuildTypeList;
             foreach ( var type in new MenuButton[] { MenuButton.Serial, MenuButton.Announce, MenuButton.InviteCode, MenuButton.Repost, MenuButton.Quit } ) {
                 if ( ( controllButtons & ( 1 << ( (int)type - 1 ) ) ) != 0 && !shown.Contains( type ) ) this.addMenuUnit( receivedActive, gridOfBase.transform, type, true );
+            }
+            foreach ( var type in new MenuButton[] { MenuButton.CashCharge, MenuButton.MonthlyPayment } ) {
+                if ( !shown.Contains( type ) ) this.addMenuUnit( receivedActive, gridOfBase.transform, type, true );
             }
             if ( this.m_ButtonSystemSetting.GetComponentInChildren<MainControll_MenuUnit>( true ) == null )
                 this.addMenuUnit( receivedActive, this.m_ButtonSystemSetting.transform, MenuButton.System, false );

@@ -244,4 +244,29 @@ internal sealed class Accounts
 		return unit;
 	}
 	#endregion
+
+	#region Transfer
+	/// <summary>The account of a sign-in id, or null.</summary>
+	public Account Find(string accId)
+	{
+		Account account;
+		return accId != null && m_ByAccId.TryGetValue(accId, out account) ? account : null;
+	}
+
+	/// <summary>
+	/// Moves the account to the sign-in id accId (the device it was transferred to): that id's own
+	/// account goes, the old id signs in to a new account, and both sessions end.
+	/// </summary>
+	public void MoveTo(Account account, string accId)
+	{
+		Account old = Find(accId);
+		if (old != null && old.Sid != null) m_BySid.Remove(old.Sid);
+		if (account.Sid != null) m_BySid.Remove(account.Sid);
+		account.Sid = null;
+		m_ByAccId.Remove(account.AccId);
+		account.AccId = accId;
+		if (account.User != null) account.User["aid"] = accId;
+		m_ByAccId[accId] = account;
+	}
+	#endregion
 }

@@ -39,6 +39,7 @@ internal sealed partial class GameSide
 	public GameSide(DataFile data)
 	{
 		m_Accounts = new Accounts(data);
+		ServerAccounts.Live = m_Accounts;
 		// The news this server runs (AnnounceUnit; content is "<atlas>:<sprite>" of its picture).
 		m_Announces.Add(new JsonObject
 		{
@@ -56,12 +57,15 @@ internal sealed partial class GameSide
 			case "server_check_login_": return CheckLogin(host, form);
 			case "serverlogin_": return Login(form);
 			case "createuserchk_": return CheckNames(form, null);
+			case "cutoverinput_": return CutoverInput(form);
+			case "cutoveruse_": return CutoverUse(form);
 		}
 
 		Account account = m_Accounts.BySession(Field(form, "sid"));
 		if (account == null) return Failure(SESSIONOUTOFDATE, "Session expired.");
 		if (endpoint.StartsWith("itemiabpurchaseget_", StringComparison.Ordinal)) return Purchases();
 		if (endpoint == "createuser_") return CreateUser(account, form);
+		if (endpoint == "androidnotifytokenchk_") return NotifyToken(account, form);
 		if (account.User == null) return Failure(OPERATEDATADISABLE, "No character yet.");
 		switch (endpoint)
 		{

@@ -148,6 +148,11 @@ namespace Player
 			{ "NGUI/Rank/Ranking_Guild", new[] { "Ranking_Guild", "m_Darg/Grid:UIGrid" } },
 			// a recruited mercenary's picture and details (RecruitedMercenary)
 			{ "NGUI/Recruit/RecruitDisplay", new[] { "RecruitDisplay", "m_Detail:RecruitDetail" } },
+			// the account transfer's dialogs (MessageValidCutover.Instance: folder MessageValidCutover, prefab
+			// named after the TYPE); its panel FrameValidCutover is the engine's default
+			{ "NGUI/MessageValidCutover/MessageRequestCutover", new[] { "MessageValidCutover" } },
+			{ "NGUI/MessageValidCutover/MessageDisplayCutover", new[] { "MessageValidCutover" } },
+			{ "NGUI/MessageValidCutover/MessageUseCutover", new[] { "MessageValidCutover" } },
 		};
 
 		// Children name0 .. name(n-1), each with the given scripts or widgets.

@@ -1,5 +1,5 @@
 // Stands in for the web view plug-in's component (Valtatra.WebView.WebViewBehavior): shows no page,
-// records what it was asked to show and where.
+// records what it was asked to show and where (and logs each page).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -25,6 +25,7 @@ namespace Valtatra.WebView
         {
             this.url = url;
             loadedUrls.Add(url);
+            Debug.Log("WebView: asked to show " + url);
         }
 
         public void SetVisibility(bool visibility) { visible = visibility; }

@@ -12,8 +12,9 @@ namespace ObleFen.GameManager.ValidCutover
 		ErrorPassWordOrAccount = 2,
 		HadNoAccount = 3,
 		EmptyPassword,
-		// Other names the cutover windows use.
-		VALID_CUTOVER = AllreadyHadAccount, NO_ERROR = Success, FIELD_EMPTY = EmptyWords,
+		// Other names the cutover windows use. VALID_CUTOVER: the device may take a transfer (it has
+		// no account of its own), so the panel offers to enter a code.
+		VALID_CUTOVER = HadNoAccount, NO_ERROR = Success, FIELD_EMPTY = EmptyWords,
 		PASSWORD_EMPTY = EmptyPassword,
 	}
 }
