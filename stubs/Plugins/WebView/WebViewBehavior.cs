@@ -1,5 +1,6 @@
 // Stands in for the web view plug-in's component (Valtatra.WebView.WebViewBehavior): shows no page,
-// records what it was asked to show and where (and logs each page).
+// records what it was asked to show and where (and logs each page); closing it tells the object the
+// game gave it (loadWebView's close target and method).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,7 +11,7 @@ namespace Valtatra.WebView
         /// <summary>Every URL any web view was asked to load, oldest first.</summary>
         public static readonly List<string> loadedUrls = new List<string>();
 
-        /// <summary>Object and method a page's message to the game would go to.</summary>
+        /// <summary>Object and method told when the web view closes.</summary>
         public GameObject m_Target;
         public string m_TargetMethod;
 
@@ -33,5 +34,11 @@ namespace Valtatra.WebView
         public void SetMargins(int left, int bottom, int right, int top) { margins = new[] { left, bottom, right, top }; }
 
         public void setCallback(object callback) { this.callback = callback; }
+
+        /// <summary>Closing the web view (its object goes) tells the target, as the plug-in does when its page is closed.</summary>
+        void OnDestroy()
+        {
+            if (m_Target != null && !string.IsNullOrEmpty(m_TargetMethod)) m_Target.SendMessage(m_TargetMethod, SendMessageOptions.DontRequireReceiver);
+        }
     }
 }
