@@ -81,7 +81,8 @@ public partial class MainControll_CommandSub : MonoBehaviour {
     /// <summary>
     /// One menu button per system function whose bit is set in the control mask (MenuButtonControll
     /// bit n is MenuButton n + 1), the web top-up and monthly payment (no bit: always), the system
-    /// setting button and the button back to the command menu. The loaded button is the template and is destroyed.
+    /// setting button and the button back to the command menu. The loaded button is the template
+    /// and is destroyed.
     /// </summary>
     private void onMenuUnitLoadFinish( GameObject receivedActive ) {
         Unity3DTools.SetGameObjectActive( receivedActive, false );

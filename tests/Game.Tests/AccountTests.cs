@@ -33,8 +33,8 @@ namespace Game.Tests
         }
 
         /// <summary>J2: device A, back on the title screen, issues a transfer code with a password (an
-        /// empty one refused) and is shown it; device B enters it (an empty field and a wrong password
-        /// refused), starts, and is in A's town; A starts anew.</summary>
+        /// empty one refused) and is shown it; device B enters it (an empty field and a wrong code
+        /// refused; the case typed does not matter), starts, and is in A's town; A starts anew.</summary>
         [Fact]
         public void AnAccountMovesToAnotherDeviceWithItsTransferCode()
         {
@@ -59,9 +59,11 @@ namespace Game.Tests
             Device.Type(Use + "m_SystemAccount", code);
             Device.Click(Use + "m_ConfirmButton");
             Refused(347, "the refusal of an empty field");
-            Device.Type(Use + "m_UserPassword", "salt8");
+            Device.Type(Use + "m_SystemAccount", "x" + code);
+            Device.Type(Use + "m_UserPassword", "salt9");
             Device.Click(Use + "m_ConfirmButton");
-            Refused(348, "the refusal of a wrong password");
+            Refused(348, "the refusal of a wrong code");
+            Device.Type(Use + "m_SystemAccount", code.ToUpperInvariant());
             Device.Type(Use + "m_UserPassword", "SALT9");
             Device.Click(Use + "m_ConfirmButton");
             Refused(345, "the account moved");
@@ -70,6 +72,24 @@ namespace Game.Tests
 
             Town.StartAndLogIn(a);
             Device.Until(() => Application.loadedLevelName == "MainCreate", "a new account on device A");
+        }
+
+        /// <summary>A device that signed in but has no character is offered to issue a code, refused for
+        /// having no account, and then offered to enter one.</summary>
+        [Fact]
+        public void ADeviceWithoutACharacterIsSentToEnterACode()
+        {
+            string device = Device.New();
+            Town.StartAndLogIn(device);
+            Device.Until(() => Application.loadedLevelName == "MainCreate", "the login");
+            Player.Game.Start(device);
+            Device.Click(Cutover);
+            Device.Until(() => Shown(Panel + "m_ValidCutoverLabel") == _STRINGDATA_.GetString(312), "the offer to issue a code");
+            Device.Click(Panel + "m_ValidCutover");
+            Device.Type(Request + "m_UserPassword", "salt9");
+            Device.Click(Request + "m_ConfirmButton");
+            Refused(349, "the refusal of a device without an account");
+            Device.Until(() => Shown(Panel + "m_ValidCutoverLabel") == _STRINGDATA_.GetString(313), "the offer to enter a code");
         }
 
         /// <summary>J40: the sub menu's top-up and monthly payment buttons open the web view on strings
