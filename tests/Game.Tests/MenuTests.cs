@@ -113,6 +113,16 @@ namespace Game.Tests
             Assert.Equal("off", GameObject.Find(SystemWnd + "btnState_LIEUTENANT").GetComponent<UISprite>().spriteName);
         }
 
+        /// <summary>J37: the system window names itself and each of its switches.</summary>
+        [Fact]
+        public void TheSystemWindowNamesItsSwitches()
+        {
+            Town.ToMenu("Sysb");
+            Device.Click(Town.SubMenuButton);
+            Device.Click(Town.SystemButton);
+            Device.Until(() => Town.Shows("Settings") && Town.Shows("Music") && Town.Shows("Sound effects") && Town.Shows("Lieutenant voice"), "the settings' labels");
+        }
+
         [Fact]
         public void AFriendsInviteCodeIsEnteredOnceAndCounted()
         {
