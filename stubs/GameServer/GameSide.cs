@@ -142,6 +142,7 @@ internal sealed partial class GameSide
 		foreach (int[] price in CONVENIENCEPRICES) prices[price[0].ToString()] = price[1];
 
 		reply["datauser"] = account.User.DeepClone();
+		reply["dataaccount"]["points"] = account.User["gold"].DeepClone();   // AccountParams.POINTS: the gold the gold and rent stores check
 		reply["datagamerecord"] = account.Record.DeepClone();
 		reply["datagamerecords"] = new JsonArray(account.ResourceRecord.DeepClone());
 		foreach (JsonNode each in SlotRecords(account)) reply["datagamerecords"].AsArray().Add(each.DeepClone());

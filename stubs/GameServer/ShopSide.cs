@@ -1,5 +1,6 @@
-// Stands in for the game server's shop side: the bag (itemuse_, itemdel_), the convenience store
-// (storepruchaseable_, itemstorebuy_), the tavern (mercenariesrecruitable_, merccomplexrecruit_), the
+// Stands in for the game server's shop side: the bag (itemuse_, itemdel_), the store's tabs
+// (storepruchaseable_; convenience itemstorebuy_, equipment itempurchase_, gold itempurchase_GoldStore_,
+// VIP itempurchase_VIP_, war points itempurchase_WorldBattle, rent mercenaryrentstore_), the tavern (mercenariesrecruitable_, merccomplexrecruit_), the
 // real-money store's logs (itemiabpurchaselog_Android, itemiabpurchaseitemlog: billing never pays, so
 // they stay empty) and the post box (postdataget_, postobjectgetone_, postobjectgetall_, postdatadel_),
 // from the request and the account's items, gold, mercenaries, posts and slot records.
@@ -20,8 +21,11 @@ internal sealed partial class GameSide
 	const int PACKAGESLOT = 1, MERCENARIESSLOT = 4, BAGSLOTS = 50, MERCENARYSLOTS = 10;
 	// _ITEMDATA_.ITEMTYPE.RESOURCES: adds V1 (col_13) of the resource its use target (col_12) names.
 	const string RESOURCEITEM = "3";
-	// ServerResultCode: gold short (kFailureCode_PointShort), no free mercenary slot (kFailureCode_MercenariesSpaceShort).
-	const int POINTSHORT = 2, MERCENARIESSPACESHORT = 6;
+	// ServerResultCode: gold short (kFailureCode_PointShort), no free mercenary slot (kFailureCode_MercenariesSpaceShort);
+	// crystals, VIP points, bag slots, war points short (kFailureCode_CrystalShort, _VippointShort, _ItemSpaceShort, WorldBattlePointNotEnough).
+	const int POINTSHORT = 2, MERCENARIESSPACESHORT = 6, CRYSTALSHORT = 1, VIPPOINTSHORT = 4, ITEMSPACESHORT = 5, WARPOINTSHORT = 116;
+	// _ITEMDATA_.SellType of the items the equipment tab sells (CurrencyType.Crystal).
+	const string CRYSTALCURRENCY = "8";
 	static readonly string[] RESOURCENAMES = { "food", "water", "wood", "material" };
 
 	/// <summary>The slot records of the account (made on first use), sent with the login's datagamerecords.</summary>
@@ -91,22 +95,175 @@ internal sealed partial class GameSide
 	#endregion
 
 	#region Store
-	// StoreType flags of the stores this server runs (storeopened): the convenience store (gold).
-	const int STOREOPENED = 4;
+	// StoreType flags of the stores this server runs (storeopened): VIP, equipment, convenience,
+	// rent-a-mercenary, war points, gold store.
+	const int STOREOPENED = 1 | 2 | 4 | 32 | 64 | 128;
 	// _STOREDATA_.EffectCode of the store rows this server sells: TownFoodGet..TownMaterialGet.
 	static readonly string[] TOWNGETCODES = { "TownFoodGet", "TownWaterGet", "TownWoodGet", "TownMaterialGet" };
+	// How long the listed rows stay on sale (starttime..endtime, unix seconds), and a rented mercenary stays (continuetime).
+	const int SALEDAYS = 30, RENTSECONDS = 7 * 86400;
 
-	/// <summary>PurchaseableResponse: the stores open, no discounts or server-listed goods; the town's rates.</summary>
+	/// <summary>PurchaseableResponse: the stores open with the rows on sale (col_onsale 1) of the gold-store,
+	/// war-point and rent-a-mercenary tables (GoldStoreItemUnit, WorldBattleItemUnit, RentMercDataUnit), no
+	/// discounts; the town's rates. The rent store runs while the world map is open (allowedWorldMap).</summary>
 	[Endpoint("storepruchaseable_")]
 	JsonObject StoreOpen(Account account, Dictionary<string, string> form)
 	{
 		JsonObject reply = Success();
 		reply["storeopened"] = STOREOPENED;
-		foreach (string empty in new[] { "datadiscounts", "datarecruitable", "datarentmerc", "dataworldbattlestore", "datagoldstore" })
-			reply[empty] = new JsonArray();
+		reply["allowedWorldMap"] = true;
+		reply["datadiscounts"] = new JsonArray();
+		reply["datarecruitable"] = new JsonArray();
+		reply["datagoldstore"] = OnSale("store_gold", "col_8", null);
+		reply["dataworldbattlestore"] = OnSale("WorldBattleStore", "col_5", null);
+		reply["datarentmerc"] = OnSale("mercenary_rent_store", "col_6", "col_4");
 		var rates = new JsonObject();
 		foreach (string each in RESOURCENAMES) rates[each + "rate"] = Accounts.PRODUCTIONRATE;
 		reply["datagameactivityrecord"] = rates;
+		return reply;
+	}
+
+	// The rows of table marked on sale (onSale column 1), as the store's list units; priceColumn adds price, level and continuetime (rent).
+	JsonArray OnSale(string table, string onSale, string priceColumn)
+	{
+		var list = new JsonArray();
+		long now = Accounts.Now;
+		foreach (Dictionary<string, string> row in m_Accounts.Data.Rows(table))
+		{
+			if (Cell(row, onSale) != "1") continue;
+			var unit = new JsonObject
+			{
+				["id"] = int.Parse(row["col_1"]), ["datanumber"] = int.Parse(row["col_1"]), ["sort"] = list.Count + 1,
+				["starttime"] = now - 86400, ["endtime"] = now + SALEDAYS * 86400,
+			};
+			if (priceColumn != null)
+			{
+				unit["price"] = int.Parse(Cell(row, priceColumn));
+				unit["level"] = 1;
+				unit["continuetime"] = RENTSECONDS;
+			}
+			list.Add(unit);
+		}
+		return list;
+	}
+
+	// A row of table by its id (col_1) when its onSale column is 1; null otherwise.
+	Dictionary<string, string> RowOnSale(string table, string id, string onSale)
+	{
+		var rows = m_Accounts.Data.Rows(table, "col_1", id ?? "");
+		return rows.Count > 0 && Cell(rows[0], onSale) == "1" ? rows[0] : null;
+	}
+
+	// count of item dataNumber into the bag (one slot per kind); the changed units. Null when the bag has no slot for a new kind.
+	JsonArray GiveItems(Account account, int dataNumber, int count)
+	{
+		bool stacked = false;
+		foreach (JsonNode each in account.Items) stacked |= (int)each["datanumber"] == dataNumber;
+		if (!stacked && account.Items.Count >= BAGSLOTS) return null;
+		JsonObject unit = null;
+		for (int i = 0; i < count; i++) unit = m_Accounts.AddItem(account, dataNumber);
+		return new JsonArray(unit.DeepClone());
+	}
+
+	// Pays price from the account part (User or Info) key; false when short.
+	static bool Pay(JsonObject part, string key, int price)
+	{
+		if ((int)part[key] < price) return false;
+		part[key] = (int)part[key] - price;
+		return true;
+	}
+
+	/// <summary>ComplexPointResponseWithItemParams for the equipment tab: an item row with a sell title (col_6)
+	/// sold for crystals (col_7 CurrencyType.Crystal) at its price (col_8), into the bag (dataitem), the crystals
+	/// paid (datauser). Refused when not on sale, crystals short, or the bag full.</summary>
+	[Endpoint("itempurchase_")]
+	JsonObject BuyEquipment(Account account, Dictionary<string, string> form)
+	{
+		string id = Field(form, "datanumber") ?? "";
+		int price;
+		if (string.IsNullOrEmpty(m_Accounts.Data.Cell("item", "col_1", id, "col_6")) || m_Accounts.Data.Cell("item", "col_1", id, "col_7") != CRYSTALCURRENCY
+			|| !int.TryParse(m_Accounts.Data.Cell("item", "col_1", id, "col_8"), out price))
+			return Failure(OPERATEDATADISABLE, "This is not on sale.");
+		if ((int)account.User["crystal"] < price) return Failure(CRYSTALSHORT, "Not enough crystals.");
+		JsonArray items = GiveItems(account, int.Parse(id), 1);
+		if (items == null) return Failure(ITEMSPACESHORT, "The bag is full.");
+		Pay(account.User, "crystal", price);
+		JsonObject reply = Success();
+		reply["dataitem"] = items[0].DeepClone();
+		reply["datauser"] = new JsonObject { ["crystal"] = account.User["crystal"].DeepClone() };
+		return reply;
+	}
+
+	/// <summary>The gold tab: a store_gold row on sale (goldstoreid) for its price (col_6) in gold gives col_5 of
+	/// item col_4; the whole bag (dataallitem) and the gold (datauser). Refused when not on sale, gold short, bag full.</summary>
+	[Endpoint("itempurchase_GoldStore_")]
+	JsonObject BuyInGoldStore(Account account, Dictionary<string, string> form)
+	{
+		var row = RowOnSale("store_gold", Field(form, "goldstoreid"), "col_8");
+		if (row == null || Field(form, "currencytype") != RECRUITCURRENCY.ToString()) return Failure(OPERATEDATADISABLE, "This is not on sale.");
+		int price = int.Parse(Cell(row, "col_6"));
+		if ((int)account.User["gold"] < price) return Failure(POINTSHORT, "Not enough gold.");
+		if (GiveItems(account, int.Parse(Cell(row, "col_4")), int.Parse(Cell(row, "col_5"))) == null) return Failure(ITEMSPACESHORT, "The bag is full.");
+		Pay(account.User, "gold", price);
+		JsonObject reply = Success();
+		reply["dataallitem"] = account.Items.DeepClone();
+		reply["datauser"] = new JsonObject { ["gold"] = account.User["gold"].DeepClone() };
+		return reply;
+	}
+
+	/// <summary>The VIP tab: a VIP_Shop row on sale (vipDataIndex) for its price (col_4) in VIP points gives col_3
+	/// of item col_2 (dataitems) and names the row bought (vipdata). Refused when not on sale, VIP points short, bag full.</summary>
+	[Endpoint("itempurchase_VIP_")]
+	JsonObject BuyInVipStore(Account account, Dictionary<string, string> form)
+	{
+		var row = RowOnSale("VIP_Shop", Field(form, "vipDataIndex"), "col_5");
+		if (row == null) return Failure(OPERATEDATADISABLE, "This is not on sale.");
+		int price = int.Parse(Cell(row, "col_4"));
+		if ((int)account.Info["vippoints"] < price) return Failure(VIPPOINTSHORT, "Not enough VIP points.");
+		JsonArray items = GiveItems(account, int.Parse(Cell(row, "col_2")), int.Parse(Cell(row, "col_3")));
+		if (items == null) return Failure(ITEMSPACESHORT, "The bag is full.");
+		Pay(account.Info, "vippoints", price);
+		JsonObject reply = Success();
+		reply["dataitems"] = items;
+		reply["vipdata"] = int.Parse(row["col_1"]);
+		return reply;
+	}
+
+	/// <summary>The war-points tab: a WorldBattleStore row on sale (worldbattlestoreid) for its price (col_4) in war
+	/// points gives col_3 of item col_2 (dataitems). Refused when not on sale, war points short, bag full.</summary>
+	[Endpoint("itempurchase_WorldBattle")]
+	JsonObject BuyInWarPointStore(Account account, Dictionary<string, string> form)
+	{
+		var row = RowOnSale("WorldBattleStore", Field(form, "worldbattlestoreid"), "col_5");
+		if (row == null) return Failure(OPERATEDATADISABLE, "This is not on sale.");
+		int price = int.Parse(Cell(row, "col_4"));
+		if ((int)account.Info["worldmappoints"] < price) return Failure(WARPOINTSHORT, "Not enough war points.");
+		JsonArray items = GiveItems(account, int.Parse(Cell(row, "col_2")), int.Parse(Cell(row, "col_3")));
+		if (items == null) return Failure(ITEMSPACESHORT, "The bag is full.");
+		Pay(account.Info, "worldmappoints", price);
+		JsonObject reply = Success();
+		reply["dataitems"] = items;
+		return reply;
+	}
+
+	/// <summary>RecruitComplexMercenary for the rent tab: a mercenary_rent_store row on sale (rentmercstoreid) for its
+	/// price (col_4) in gold: the mercenary of col_3 joins (datarecruits), the gold is paid (datauser). Refused when not
+	/// on sale, gold short, or no free mercenary slot.</summary>
+	[Endpoint("mercenaryrentstore_")]
+	JsonObject RentMercenary(Account account, Dictionary<string, string> form)
+	{
+		var row = RowOnSale("mercenary_rent_store", Field(form, "rentmercstoreid"), "col_6");
+		var mercenaryRows = row == null ? null : m_Accounts.Data.Rows("mercenary", "col_1", Cell(row, "col_3"));
+		if (mercenaryRows == null || mercenaryRows.Count == 0) return Failure(OPERATEDATADISABLE, "This is not on sale.");
+		int price = int.Parse(Cell(row, "col_4"));
+		if ((int)account.User["gold"] < price) return Failure(POINTSHORT, "Not enough gold.");
+		if (account.Mercenaries.Count >= MERCENARYSLOTS) return Failure(MERCENARIESSPACESHORT, "No free mercenary slot.");
+		Pay(account.User, "gold", price);
+		JsonObject reply = Success();
+		reply["datarecruits"] = new JsonArray(Join(account, mercenaryRows[0]));
+		reply["datauser"] = new JsonObject { ["gold"] = account.User["gold"].DeepClone() };
+		reply["datanewrequests"] = new JsonArray();
+		reply["allowedWorldMap"] = true;
 		return reply;
 	}
 
@@ -173,7 +330,16 @@ internal sealed partial class GameSide
 		var rows = m_Accounts.Data.Rows("mercenary");
 		if (rows.Count == 0) return Failure(OPERATEDATADISABLE, "No mercenary to recruit.");
 
-		Dictionary<string, string> row = rows[s_Recruits.Next(rows.Count)];
+		account.User["gold"] = (int)account.User["gold"] - RECRUITPRICE;
+		JsonObject reply = Success();
+		reply["datarecruits"] = new JsonArray(Join(account, rows[s_Recruits.Next(rows.Count)]));
+		reply["datauser"] = new JsonObject { ["gold"] = account.User["gold"].DeepClone() };
+		return reply;
+	}
+
+	// The mercenary of a mercenary row joins with the skills its row gives: a RecruitUnit (datamercenary, datamercskills).
+	static JsonObject Join(Account account, Dictionary<string, string> row)
+	{
 		int id = 1, skillId = 1;
 		foreach (JsonNode each in account.Mercenaries) id = Math.Max(id, (int)each["id"] + 1);
 		foreach (JsonNode each in account.Skills) skillId = Math.Max(skillId, (int)each["msid"] + 1);
@@ -190,14 +356,9 @@ internal sealed partial class GameSide
 		string[] skillRows = Cell(row, "col_25").Split(',', StringSplitOptions.RemoveEmptyEntries), ranks = Cell(row, "col_26").Split(',', StringSplitOptions.RemoveEmptyEntries);
 		for (int i = 0; i < skillRows.Length; i++)
 			skills.Add(new JsonObject { ["msid"] = skillId + i, ["mid"] = id, ["skilldatanum"] = int.Parse(skillRows[i]), ["skillrank"] = i < ranks.Length ? int.Parse(ranks[i]) : 1 });
-
-		account.User["gold"] = (int)account.User["gold"] - RECRUITPRICE;
 		account.Mercenaries.Add(mercenary.DeepClone());
 		foreach (JsonNode each in skills) account.Skills.Add(each.DeepClone());
-		JsonObject reply = Success();
-		reply["datarecruits"] = new JsonArray(new JsonObject { ["datamercenary"] = mercenary, ["datamercskills"] = skills });
-		reply["datauser"] = new JsonObject { ["gold"] = account.User["gold"].DeepClone() };
-		return reply;
+		return new JsonObject { ["datamercenary"] = mercenary, ["datamercskills"] = skills };
 	}
 
 	static string Cell(Dictionary<string, string> row, string column) { string value; return row.TryGetValue(column, out value) && value != null ? value : ""; }

@@ -137,6 +137,9 @@ namespace Player
 			{ "NGUI/Message/GuildJoinMessage", new[] { "Message" } },
 			// the store's real-money button (its store window comes later, loaded on a click)
 			{ "NGUI/Store/IAPStoreButton", new[] { "IAPStoreButton", "-m_IAPStore" } },
+			// the equipment and VIP tabs' rows: a button (their tabs take its listener from the root)
+			{ "NGUI/Store/StoreItemBtn", new[] { "StoreItemBtn", "UIEventListener" } },
+			{ "NGUI/Store/VIPItemBtn", new[] { "VIPItemBtn", "UIEventListener" } },
 			// the real-money store's logs: their rows' draggable panels with grids
 			{ "NGUI/Store/PurchasedLog", new[] { "PurchasedLog", "m_PurchasedDrag/Grid:UIGrid" } },
 			{ "NGUI/Store/ItemPurchasedLog", new[] { "ItemPurchasedLog", "m_ItemPurchasedDrag/Grid:UIGrid" } },

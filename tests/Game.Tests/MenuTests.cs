@@ -77,6 +77,14 @@ namespace Game.Tests
             Device.Click(MenuNews + "m_ListPage1");
             Device.Until(() => Application.loadedLevelName == "MainStore", "the store");
             Assert.Equal(Store_Frame.MAINTYPE.Gold, GameStore.g_RecordStoreFrame);
+
+            // The gold store sells: five timber bundles for 50 gold.
+            Device.Click("GUI/Camera/Panel/Store_Gold/m_Grid/c_1");
+            Device.Until(() => Town.Shows("Buy Timber bundle(x5) for 50 gold?"), "the gold store's price");
+            Device.Click("SUBGUI/Camera/Panel/ChooseMessage/EnterBtn");
+            Device.Until(() => Town.Shows("Bought."), "the timber bought");
+            Assert.Equal(950, GData.Instance.GetParam<ObleFen.GameManager.User.UserParams>().nGold);
+            Assert.Equal(5, GData.Instance.GetParam<AllItemsParams>().Find(x => x.ItemData.pName == "Timber bundle").nFragment);
         }
 
         [Fact]

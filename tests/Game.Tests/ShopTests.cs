@@ -28,6 +28,7 @@ namespace Game.Tests
         const string Age = "SUBGUI/Camera/Panel/CALNERODetail/";
         const string Iab = "SUBGUI/Camera/Panel/IABStore/";
         const string MessageOk = "SUBGUI/Camera/Panel/StatusMessage/EnterBtn";
+        const string EventOk = "EVENT/Camera/Panel/StatusMessage/EnterBtn";   // a server refusal's message
         const string Yes = "SUBGUI/Camera/Panel/ChooseMessage/EnterBtn";
 
         static bool Shows(string text) { return Town.Shows(text); }
@@ -119,6 +120,43 @@ namespace Game.Tests
             Device.Click(Store + "m_Grid/c_1");
             Device.Click(Yes);
             Device.Until(() => Shows("Not enough gold."), "the refusal");
+        }
+
+        /// <summary>J20: every tab of the store lists the rows of its own table and posts its purchase: a mercenary
+        /// rented for gold joins, a sword bought for crystals goes into the bag; the VIP and war-point tabs refuse
+        /// a player without those points, each with its message.</summary>
+        [Fact]
+        public void EveryStoreTabSellsItsOwnRows()
+        {
+            Town.ToMenu("Shop3");
+            Device.Click(Town.Menu + "MainStore");
+            Device.Click("GUI/Camera/Panel/StoreWND/RentMercBtn");
+            Device.Click("GUI/Camera/Panel/Store_RentMerc/m_Grid/c_1");
+            Device.Until(() => Shows("Rent Gerald for a week for 300 gold?"), "the rent question");
+            Device.Click(Yes);
+            Device.Until(() => Shows("Gerald has joined for a week."), "the rented mercenary");
+            Assert.Equal(2, GData.Instance.GetParam<MercenariesParams>().Count);
+            Assert.Equal(700, GData.Instance.GetParam<UserParams>().nGold);
+            Device.Click(MessageOk);
+
+            Device.Click("GUI/Camera/Panel/StoreWND/EquipBtn");
+            Device.Click("GUI/Camera/Panel/Store_Equip/m_Grid/c_1601");
+            Device.Until(() => Shows("Buy Bronze sword for 20 crystals?"), "the sword's price");
+            Device.Click(Yes);
+            Device.Until(() => Shows("Bought."), "the sword bought");
+            Device.Click(MessageOk);
+            Device.Until(() => GData.Instance.GetParam<AllItemsParams>().Find(x => x.ItemData.pName == "Bronze sword") != null, "the sword in the bag");
+            Assert.Equal(30, GData.Instance.GetParam<UserParams>().nCrystal);
+
+            Device.Click("GUI/Camera/Panel/StoreWND/VIPPointBtn");
+            Device.Click("GUI/Camera/Panel/Store_VIP/m_Grid/c_1");
+            Device.Click(Yes);
+            Device.Until(() => Shows("Not enough VIP points."), "the VIP refusal");
+            Device.Click(EventOk);
+            Device.Click("GUI/Camera/Panel/StoreWND/m_WorldBattleStoreBtn");
+            Device.Click("GUI/Camera/Panel/Store_WorldBattle/m_Grid/c_1");
+            Device.Until(() => Shows("Not enough war points."), "the war-point refusal");
+            Assert.True(Shows("Water barrelx2"));
         }
 
         /// <summary>J21: the real-money store from the store, past the age question: nothing is sold for
