@@ -12,6 +12,9 @@ internal sealed partial class Account
 internal sealed partial class GameSide
 {
 	const int INVITEMAX = 5;   // invited players that earn the inviter a reward
+	// ServerResultCode the client shows for a code entered already or not valid (VItemCodeHasBeenInputed 73,
+	// VItemCodeInValid 74: strings 13043, 13044); DisabledInviteCode (57) has no message in BaseFlow.
+	const int CODEUSED = 73, CODEINVALID = 74;
 
 	// A user's own code: its user id, in letters and digits.
 	static string InviteCode(Account account) { return "F" + ((int)account.User["id"] * 7919 + 100003).ToString(); }
@@ -32,7 +35,7 @@ internal sealed partial class GameSide
 	[Endpoint("invitecodeinput_")]
 	JsonObject InviteCodeInput(Account account, Dictionary<string, string> form)
 	{
-		if (account.InviteCodeEntered) return Failure(OPERATEDATADISABLE, "An invite code was entered already.");
+		if (account.InviteCodeEntered) return Failure(CODEUSED, "An invite code was entered already.");
 		string code = (Field(form, "friendcode") ?? "").Trim().ToUpperInvariant();
 		foreach (Account friend in m_Accounts.All)
 			if (friend != account && friend.User != null && InviteCode(friend) == code)
@@ -41,6 +44,6 @@ internal sealed partial class GameSide
 				friend.InvitedCount++;
 				return Success();
 			}
-		return Failure(OPERATEDATAERROR, "No such invite code.");
+		return Failure(CODEINVALID, "No such invite code.");
 	}
 }

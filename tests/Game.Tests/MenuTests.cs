@@ -19,6 +19,7 @@ namespace Game.Tests
         const string MenuNews = "GUI/Camera/Panel/AnnouncementWND/";   // the news opened from the menu
         const string Title = "Welcome, new lords!";   // the announcement the server runs
         const string SystemWnd = "GUI/Camera/Panel/SystemWND/";
+        const string RefusalOk = "EVENT/Camera/Panel/StatusMessage/EnterBtn";   // a server refusal's message
 
         public MenuTests() { GameServer.Start(80); }
         public void Dispose() { GameServer.Stop(); }
@@ -140,11 +141,12 @@ namespace Game.Tests
             Town.ToMenu("Invb");
             string own = OpenInvite("0/5");
             Assert.NotEqual(code, own);
-            // The player's own code is refused: the window stays open for another code.
+            // The player's own code is refused with its message: the window stays open for another code.
             Device.Type(Invite + "m_FriendCodeInput", own);
             Device.Click(Invite + "m_ConfirmBtn");
-            Player.Game.Run(0.5f);
-            Device.Until(() => GameObject.Find(Invite + "m_ConfirmBtn").GetComponent<UIEventListener>().onClick != null, "the own code refused");
+            Device.Until(() => Town.Shows("This code is not valid."), "the own code refused");
+            Device.Click(RefusalOk);
+            Device.Until(() => GameObject.Find(Invite + "m_ConfirmBtn").GetComponent<UIEventListener>().onClick != null, "the window open again");
             Assert.False(Town.Shows(ObleFen.GameData.SQLString._STRINGDATA_.GetString(19100)));
             Device.Type(Invite + "m_FriendCodeInput", code);
             Device.Click(Invite + "m_ConfirmBtn");
@@ -153,6 +155,17 @@ namespace Game.Tests
 
             Town.Again(inviter, "Inva");
             OpenInvite("1/5");
+        }
+
+        /// <summary>J39: a code no player has is refused with the client's message for a code not valid.</summary>
+        [Fact]
+        public void AnUnknownInviteCodeIsRefusedWithItsMessage()
+        {
+            Town.ToMenu("Invc");
+            OpenInvite("0/5");
+            Device.Type(Invite + "m_FriendCodeInput", "F000000");
+            Device.Click(Invite + "m_ConfirmBtn");
+            Device.Until(() => Town.Shows("This code is not valid."), "the unknown code refused");
         }
 
         [Fact]
