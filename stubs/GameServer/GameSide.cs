@@ -214,16 +214,6 @@ internal sealed partial class GameSide
 	}
 	#endregion
 
-	#region Login settlement
-	/// <summary>IabHalperParams: the purchases waiting to be settled; billing is unpaid, so none.</summary>
-	static JsonObject Purchases()
-	{
-		JsonObject reply = Success();
-		reply["dataiabitems"] = new JsonArray();
-		return reply;
-	}
-	#endregion
-
 	#region Town arrival
 	/// <summary>BattleResultParams as FrameTown reads it: the changed records (datagamerecords) and town (datatown).</summary>
 	JsonObject UpdateResource(Account account)

@@ -1,11 +1,16 @@
 // Stands in for the game server's shop side: the bag (itemuse_, itemdel_), the store's tabs
 // (storepruchaseable_; convenience itemstorebuy_, equipment itempurchase_, gold itempurchase_GoldStore_,
-// VIP itempurchase_VIP_, war points itempurchase_WorldBattle, rent mercenaryrentstore_), the tavern (mercenariesrecruitable_, merccomplexrecruit_), the
-// real-money store's logs (itemiabpurchaselog_Android, itemiabpurchaseitemlog: billing never pays, so
-// they stay empty) and the post box (postdataget_, postobjectgetone_, postobjectgetall_, postdatadel_),
-// from the request and the account's items, gold, mercenaries, posts and slot records.
+// VIP itempurchase_VIP_, war points itempurchase_WorldBattle, rent mercenaryrentstore_), the tavern
+// (mercenariesrecruitable_, merccomplexrecruit_), the real-money store (itemiabpurchaseget_ products,
+// itemiabpurchase_Android settling a purchase billing made, itemiabpurchaselog_Android,
+// itemiabpurchaseitemlog) and the post box (postdataget_, postobjectgetone_, postobjectgetall_,
+// postdatadel_), from the request and the account's items, gold, crystals, points, mercenaries, posts
+// and slot records.
 using System;
 using System.Collections.Generic;
+using System.Net;
+using System.Security.Cryptography;
+using System.Text;
 using System.Text.Json.Nodes;
 
 internal sealed partial class Account
@@ -13,6 +18,7 @@ internal sealed partial class Account
 	public JsonArray SlotRecords;  // the bag's and the mercenaries' slot counts (GameRecordUnit)
 	public JsonArray Posts;        // the post box (PostUnit), a welcome gift in it at first
 	public int LastPostId;
+	public JsonArray PaidLog = new JsonArray();   // the purchases settled (IabPurchasedUnit)
 }
 
 internal sealed partial class GameSide
@@ -364,13 +370,63 @@ internal sealed partial class GameSide
 	static string Cell(Dictionary<string, string> row, string column) { string value; return row.TryGetValue(column, out value) && value != null ? value : ""; }
 	#endregion
 
-	#region Real-money purchase logs
-	/// <summary>IabPruchasedLogResponse: the account's paid purchases; billing never pays, so none go through.</summary>
+	#region Real-money purchases
+	// The products sold for money (IabHalperUnit): id, store product id (numeral), name, kind, price in
+	// money, crystals and VIP points it brings.
+	static readonly object[][] PRODUCTS = { new object[] { 1, "crystals_100", "100 crystals", "inapp", 120, 100, 10 } };
+	// Orders settled (purchase orderId), over all accounts: a receipt counts once.
+	readonly HashSet<string> m_SettledOrders = new HashSet<string>();
+
+	/// <summary>IabHalperParams: the products sold for money (dataiabitems); the real-money store lists them and
+	/// the login settles the purchases waiting in billing against them.</summary>
+	static JsonObject Purchases()
+	{
+		var list = new JsonArray();
+		foreach (object[] each in PRODUCTS)
+			list.Add(new JsonObject
+			{
+				["id"] = (int)each[0], ["numeral"] = (string)each[1], ["name"] = (string)each[2], ["soldtype"] = (string)each[3],
+				["price"] = (int)each[4], ["firsteffect"] = 0, ["foldername"] = "Store", ["iconname"] = (string)each[1],
+			});
+		JsonObject reply = Success();
+		reply["dataiabitems"] = list;
+		return reply;
+	}
+
+	/// <summary>IabHalperResponse: a purchase billing made (encodejson, signed by encodesignature; each URL-escaped
+	/// by the client) is settled: its product's crystals and VIP points (datauser), process true and the product
+	/// (numeral), so the client consumes it. An order settled before is answered alike without a second payout;
+	/// a receipt whose signature does not hold, or an unknown product, is refused.</summary>
+	[Endpoint("itemiabpurchase_Android")]
+	JsonObject SettlePurchase(Account account, Dictionary<string, string> form)
+	{
+		string receipt = WebUtility.UrlDecode(Field(form, "encodejson") ?? ""), signature = WebUtility.UrlDecode(Field(form, "encodesignature") ?? "");
+		if (receipt.Length == 0 || signature != Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(receipt))))
+			return Failure(OPERATEDATAERROR, "The receipt does not hold.");
+		JsonObject purchase;
+		try { purchase = JsonNode.Parse(receipt) as JsonObject; } catch (System.Text.Json.JsonException) { purchase = null; }
+		string order = purchase?["orderId"]?.ToString(), sku = purchase?["productId"]?.ToString();
+		object[] product = Array.Find(PRODUCTS, x => (string)x[1] == sku);
+		if (order == null || product == null) return Failure(OPERATEDATAERROR, "No such product.");
+		if (m_SettledOrders.Add(order))
+		{
+			account.User["crystal"] = (int)account.User["crystal"] + (int)product[5];
+			account.Info["vippoints"] = (int)account.Info["vippoints"] + (int)product[6];
+			account.PaidLog.Add(new JsonObject { ["time"] = Accounts.Now, ["addpoints"] = (int)product[5], ["costcashs"] = (int)product[4] });
+		}
+		JsonObject reply = Success();
+		reply["process"] = true;
+		reply["numeral"] = sku;
+		reply["datauser"] = new JsonObject { ["crystal"] = account.User["crystal"].DeepClone() };
+		return reply;
+	}
+
+	/// <summary>IabPruchasedLogResponse: the account's settled purchases (IabPurchasedUnit: time, crystals added, money paid).</summary>
 	[Endpoint("itemiabpurchaselog_Android")]
 	JsonObject PaidLog(Account account, Dictionary<string, string> form)
 	{
 		JsonObject reply = Success();
-		reply["dataiablog"] = new JsonArray();
+		reply["dataiablog"] = account.PaidLog.DeepClone();
 		reply["dataiabmonthlog"] = new JsonArray();
 		return reply;
 	}

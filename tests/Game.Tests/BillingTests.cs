@@ -22,6 +22,7 @@ namespace Game.Tests
             BillingReceiver store = new GameObject("IABStore").AddComponent<BillingReceiver>();
 
             Assert.False(IabHelper.tryToStartPurchaseFlow("gold_100", "inapp", store.gameObject, "bought", "failed"));
+            Device.Frames(2);
             Assert.Equal("failed", store.answer);
             Assert.False(IabHelper.hasProduct("gold_100"));
             Assert.Equal(string.Empty, IabHelper.getNextProcessPurchase());

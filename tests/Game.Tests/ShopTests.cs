@@ -30,6 +30,7 @@ namespace Game.Tests
         const string MessageOk = "SUBGUI/Camera/Panel/StatusMessage/EnterBtn";
         const string EventOk = "EVENT/Camera/Panel/StatusMessage/EnterBtn";   // a server refusal's message
         const string Yes = "SUBGUI/Camera/Panel/ChooseMessage/EnterBtn";
+        const string Crystals = Iab + "m_PurchaseableGrid/BuyGoldBtn_01";   // the crystal pack's button
 
         static bool Shows(string text) { return Town.Shows(text); }
 
@@ -159,26 +160,68 @@ namespace Game.Tests
             Assert.True(Shows("Water barrelx2"));
         }
 
-        /// <summary>J21: the real-money store from the store, past the age question: nothing is sold for
-        /// money (billing answers unpaid), the paid-purchase log is empty, and the terms of sale show.</summary>
-        [Fact]
-        public void TheRealMoneyStoreSellsNothingAndShowsItsLogAndTerms()
+        // The real-money store from the store's goods tab, past the age question, once its product is listed.
+        static void OpenRealMoneyStore()
         {
-            Town.ToMenu("Iap1");
             Device.Click(Town.Menu + "MainStore");
             Device.Click(GoodsTab);
             Device.Click("GUI/Camera/Panel/StoreWND/IAPStoreButton");
             Device.Until(() => Shows("I am 20 or older"), "the age question");
             Device.Click(Age + "m_1_TwentyYearsOld");
             Device.Click(Age + "m_2_Confirm");
-            Device.Until(() => Shows("Nothing is on sale for money now."), "no products");
+            Device.Until(() => Shows("100 crystals") && GameObject.Find(Crystals)?.GetComponent<UIEventListener>()?.enabled == true, "the crystal pack");
+        }
+
+        /// <summary>J21: the real-money store lists its product, but unpaid (billing's default) the purchase does
+        /// not go through: no crystals, an empty paid-purchase log; the terms of sale show.</summary>
+        [Fact]
+        public void UnpaidTheRealMoneyStoreSellsNothingAndShowsItsLogAndTerms()
+        {
+            Town.ToMenu("Iap1");
+            OpenRealMoneyStore();
+            Device.Click(Crystals);
+            Device.Until(() => Shows("The purchase did not go through."), "the purchase refused");
             Device.Click(MessageOk);
+            Assert.Equal(50, GData.Instance.GetParam<UserParams>().nCrystal);
             Device.Click(Iab + "m_InAppPurchaseListener");
             Device.Until(() => GameObject.Find("SUBGUI/Camera/Panel/PurchasedLog/m_ReturnButton")?.GetComponent<UIEventListener>().onClick != null, "the purchase log");
             Assert.Empty(GameObject.Find("SUBGUI/Camera/Panel/PurchasedLog/m_PurchasedDrag/Grid").GetComponentsInChildren<PurchasedLogButton>());
             Device.Click("SUBGUI/Camera/Panel/PurchasedLog/m_ReturnButton");
             Device.Click(Iab + "m_LawListener");
             Device.Until(() => Player.Game.VisibleTexts().Exists(t => t.StartsWith("Terms of sale: crystals bought with money")), "the terms of sale");
+            Assert.Equal("", IabHelper.getNextProcessPurchase());
+        }
+
+        /// <summary>J21: with billing let through by the test, the crystal pack bought is settled by the server:
+        /// the crystals arrive, the purchase is consumed and shows in the paid-purchase log.</summary>
+        [Fact]
+        public void APaidCrystalPackIsSettledAndItsCrystalsArrive()
+        {
+            Town.ToMenu("Iap3");
+            AndroidPlugins.UnityPlayerActivity.purchasesGoThrough = true;
+            OpenRealMoneyStore();
+            Device.Click(Crystals);
+            Device.Until(() => Shows("Bought."), "the purchase settled");
+            Assert.Equal(150, GData.Instance.GetParam<UserParams>().nCrystal);
+            Assert.Equal("", IabHelper.getNextProcessPurchase());
+            Device.Click(MessageOk);
+            Device.Click(Iab + "m_InAppPurchaseListener");
+            Device.Until(() => GameObject.Find("SUBGUI/Camera/Panel/PurchasedLog/m_PurchasedDrag/Grid")?.GetComponentsInChildren<PurchasedLogButton>().Length == 1, "the purchase in the log");
+        }
+
+        /// <summary>J21: a paid purchase the game did not settle before it was closed is settled at the next login,
+        /// once: the crystals arrive and nothing waits in billing.</summary>
+        [Fact]
+        public void APurchaseLeftUnsettledIsSettledAtTheNextLogin()
+        {
+            string device = Town.ToMenu("Iap4");
+            AndroidPlugins.UnityPlayerActivity.purchasesGoThrough = true;
+            OpenRealMoneyStore();
+            Device.Click(Crystals);
+            Device.Until(() => IabHelper.getNextProcessPurchase() == "crystals_100", "the purchase paid");
+            Town.StartAndLogIn(device);
+            Device.Until(() => Town.InTown("Iap4"), "the town again");
+            Assert.Equal(150, GData.Instance.GetParam<UserParams>().nCrystal);
             Assert.Equal("", IabHelper.getNextProcessPurchase());
         }
 

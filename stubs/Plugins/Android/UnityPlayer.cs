@@ -21,5 +21,25 @@ namespace AndroidPlugins
             }
             target.SendMessage(methodName, message ?? string.Empty);
         }
+
+        /// <summary>As UnitySendMessage, a frame later: what a Java activity answers once its own screen is done
+        /// (the store's purchase screen), after the script that started it has gone on.</summary>
+        internal static void UnitySendMessageLater(string gameObjectName, string methodName, string message)
+        {
+            GameObject target = string.IsNullOrEmpty(gameObjectName) ? null : GameObject.Find(gameObjectName);
+            MonoBehaviour script = target == null ? null : target.GetComponent<MonoBehaviour>();
+            if (script == null)
+            {
+                UnitySendMessage(gameObjectName, methodName, message);
+                return;
+            }
+            script.StartCoroutine(Later(gameObjectName, methodName, message));
+        }
+
+        static System.Collections.IEnumerator Later(string gameObjectName, string methodName, string message)
+        {
+            yield return null;
+            UnitySendMessage(gameObjectName, methodName, message);
+        }
     }
 }

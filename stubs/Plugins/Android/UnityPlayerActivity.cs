@@ -1,7 +1,8 @@
 // Stands in for the game's Android activity (UnityPlayer.currentActivity) and the Google Play billing
 // plug-in whose methods it carries, reached by IabHelper through JAVABase under IabHelper's
-// method-name constants. Billing answers unpaid: nothing is owned and no purchase goes through, unless
-// a test sets purchasesGoThrough.
+// method-name constants. Billing answers unpaid: no purchase goes through, unless a test sets
+// purchasesGoThrough (back to unpaid at each start). What a device bought and has not consumed stays
+// with that device (its folder) across starts, as the store keeps it for the next login to settle.
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
@@ -17,18 +18,23 @@ namespace AndroidPlugins
 
         /// <summary>Product type ("inapp"/"subs") of each product the game pushed, by product id.</summary>
         static readonly Dictionary<string, string> g_ProductTypes = new Dictionary<string, string>();
-        /// <summary>Products bought and not consumed yet.</summary>
-        static readonly List<string> g_Owned = new List<string>();
+        /// <summary>Products bought and not consumed yet, of the current device.</summary>
+        static List<string> g_Owned = new List<string>();
         /// <summary>Purchases the game has not settled yet, oldest first: { product id, purchase JSON, signature }.</summary>
-        static readonly List<string[]> g_WaitFor = new List<string[]>();
+        static List<string[]> g_WaitFor = new List<string[]>();
+        /// <summary>Each device folder's owned and waiting purchases.</summary>
+        static readonly Dictionary<string, Tuple<List<string>, List<string[]>>> g_Devices = new Dictionary<string, Tuple<List<string>, List<string[]>>>();
 
-        /// <summary>Back to unpaid with nothing known, owned or waiting.</summary>
+        /// <summary>Back to unpaid with no product known; the purchases of the device started (GAME_DEVICE_DIR) are its own.</summary>
         public static void Reset()
         {
             purchasesGoThrough = false;
             g_ProductTypes.Clear();
-            g_Owned.Clear();
-            g_WaitFor.Clear();
+            string device = Environment.GetEnvironmentVariable("GAME_DEVICE_DIR") ?? string.Empty;
+            Tuple<List<string>, List<string[]>> kept;
+            if (!g_Devices.TryGetValue(device, out kept)) g_Devices[device] = kept = Tuple.Create(new List<string>(), new List<string[]>());
+            g_Owned = kept.Item1;
+            g_WaitFor = kept.Item2;
         }
 
         readonly object m_ApplicationContext = new object();
@@ -67,13 +73,13 @@ namespace AndroidPlugins
         {
             if (!purchasesGoThrough || string.IsNullOrEmpty(sku) || g_Owned.Contains(sku))
             {
-                UnityPlayer.UnitySendMessage(target, failedMethod, string.Empty);
+                UnityPlayer.UnitySendMessageLater(target, failedMethod, string.Empty);
                 return false;
             }
             g_ProductTypes[sku] = itemType;
             g_Owned.Add(sku);
             g_WaitFor.Add(MakePurchase(sku));
-            UnityPlayer.UnitySendMessage(target, successMethod, sku);
+            UnityPlayer.UnitySendMessageLater(target, successMethod, sku);
             return true;
         }
 
