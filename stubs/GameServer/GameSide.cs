@@ -46,6 +46,7 @@ internal sealed partial class GameSide
 			["endtime"] = Accounts.Now + 30 * 86400, ["type"] = 0,
 		});
 		m_Announces.Add(new JsonObject { ["title"] = "Gold sale in the store", ["content"] = "Announce:sale", ["url"] = "page04", ["endtime"] = Accounts.Now + 7 * 86400, ["type"] = 0 });
+		m_Announces.Add(CodeNews());
 	}
 
 	/// <summary>The reply to one endpoint (file name without ".php") and its form fields.</summary>

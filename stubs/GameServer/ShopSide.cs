@@ -19,6 +19,8 @@ internal sealed partial class Account
 	public JsonArray Posts;        // the post box (PostUnit), a welcome gift in it at first
 	public int LastPostId;
 	public JsonArray PaidLog = new JsonArray();   // the purchases settled (IabPurchasedUnit)
+	public HashSet<string> CodesUsed = new HashSet<string>();   // treasure codes this player used
+	public bool SerialEntered, EventGiftTaken;
 }
 
 internal sealed partial class GameSide
@@ -29,7 +31,7 @@ internal sealed partial class GameSide
 	const string RESOURCEITEM = "3";
 	// ServerResultCode: gold short (kFailureCode_PointShort), no free mercenary slot (kFailureCode_MercenariesSpaceShort);
 	// crystals, VIP points, bag slots, war points short (kFailureCode_CrystalShort, _VippointShort, _ItemSpaceShort, WorldBattlePointNotEnough).
-	const int POINTSHORT = 2, MERCENARIESSPACESHORT = 6, CRYSTALSHORT = 1, VIPPOINTSHORT = 4, ITEMSPACESHORT = 5, WARPOINTSHORT = 116;
+	const int POINTSHORT = 2, MERCENARIESSPACESHORT = 6, CRYSTALSHORT = 1, VIPPOINTSHORT = 4, ITEMSPACESHORT = 5, WARPOINTSHORT = 116, EVENTPOSTFULL = 77;
 	// _ITEMDATA_.SellType of the items the equipment tab sells (CurrencyType.Crystal).
 	const string CRYSTALCURRENCY = "8";
 	static readonly string[] RESOURCENAMES = { "food", "water", "wood", "material" };
@@ -441,6 +443,87 @@ internal sealed partial class GameSide
 	}
 	#endregion
 
+	#region Treasure, serial and event codes
+	// The codes this server issues at its start, told in the news (CodeNews): a treasure code (VirtualTreasureWnd's
+	// item code, once per player) and a serial code (once in all); what each gives; the event's gift, once per player.
+	readonly string m_TreasureCode = NewCode("T"), m_SerialCode = NewCode("S");
+	readonly HashSet<string> m_SerialsUsed = new HashSet<string>();
+	const int TREASUREITEM = 1005, SERIALITEM = 1001, SERIALCOUNT = 2, EVENTITEM = 1003;
+
+	static string NewCode(string kind) { return kind + s_Recruits.Next(100000, 1000000); }
+
+	/// <summary>The news that tells the codes (AnnounceUnit).</summary>
+	JsonObject CodeNews()
+	{
+		return new JsonObject
+		{
+			["title"] = "Treasure code " + m_TreasureCode + ", serial code " + m_SerialCode, ["content"] = "Announce:codes", ["url"] = "",
+			["endtime"] = Accounts.Now + 30 * 86400, ["type"] = 0,
+		};
+	}
+
+	/// <summary>The treasure code (inputcode) gives its item into the bag once per player (dataitems, datauser).
+	/// Refused with the client's messages: an unknown code (74), a code this player used (73), a full bag (5).</summary>
+	[Endpoint("getvirtualitembycode_")]
+	JsonObject TreasureCode(Account account, Dictionary<string, string> form)
+	{
+		string code = (Field(form, "inputcode") ?? "").Trim().ToUpperInvariant();
+		if (code != m_TreasureCode) return Failure(CODEINVALID, "No such code.");
+		if (!account.CodesUsed.Add(code)) return Failure(CODEUSED, "This code was used.");
+		JsonArray items = GiveItems(account, TREASUREITEM, 1);
+		if (items == null) { account.CodesUsed.Remove(code); return Failure(ITEMSPACESHORT, "The bag is full."); }
+		JsonObject reply = Success();
+		reply["dataitems"] = items;
+		reply["datauser"] = new JsonObject();
+		return reply;
+	}
+
+	/// <summary>SerialCodeResponseParams: a serial code (serialcode) the server issued and nobody used gives its gift
+	/// into the post box (dataposts); isvalid false for an unknown code, isunused false for a used one (the client's
+	/// messages 13025, 13024); inputserial once this player redeemed one (one serial per player).</summary>
+	[Endpoint("serialcodeinput_")]
+	JsonObject SerialCode(Account account, Dictionary<string, string> form)
+	{
+		string code = (Field(form, "serialcode") ?? "").Trim().ToUpperInvariant();
+		bool valid = code == m_SerialCode, unused = valid && !account.SerialEntered && m_SerialsUsed.Add(code);
+		JsonObject reply = Success();
+		if (unused)
+		{
+			account.SerialEntered = true;
+			Posts(account).Add(new JsonObject
+			{
+				["postid"] = ++account.LastPostId, ["posttype"] = 0, ["gettype"] = POSTITEM, ["datanumber"] = SERIALITEM,
+				["count"] = SERIALCOUNT, ["description"] = "Serial code gift", ["lastupdate"] = Accounts.Now,
+			});
+			reply["dataposts"] = PostBox(account);
+			reply["postupdatetime"] = Accounts.Now;
+		}
+		reply["isvalid"] = valid;
+		reply["isunused"] = unused;
+		reply["inputserial"] = account.SerialEntered;
+		return reply;
+	}
+
+	/// <summary>ComplexPointResponseWithItemParams: the event's gift into the post box (dataposts), once per player;
+	/// again refused as used (73); a full post box refused with NotEnoughPostGetEventVItem (77).</summary>
+	[Endpoint("geteventvirtualitem_")]
+	JsonObject EventGift(Account account, Dictionary<string, string> form)
+	{
+		if (account.EventGiftTaken) return Failure(CODEUSED, "The event's gift was taken.");
+		if (PostCount(account, 0) >= POSTBOX) return Failure(EVENTPOSTFULL, "The post box is full.");
+		account.EventGiftTaken = true;
+		Posts(account).Add(new JsonObject
+		{
+			["postid"] = ++account.LastPostId, ["posttype"] = 0, ["gettype"] = POSTITEM, ["datanumber"] = EVENTITEM,
+			["count"] = 1, ["description"] = "Event gift", ["lastupdate"] = Accounts.Now,
+		});
+		JsonObject reply = Success();
+		reply["dataposts"] = PostBox(account);
+		reply["postupdatetime"] = Accounts.Now;
+		return reply;
+	}
+	#endregion
+
 	#region Post box
 	// PostUnit.gettype GETTYPE.item, PostParams box size; the welcome gift every new player finds in the box.
 	const int POSTITEM = 2, WELCOMEITEM = 1002, WELCOMECOUNT = 3;
@@ -468,13 +551,19 @@ internal sealed partial class GameSide
 	JsonObject PostData(Account account, Dictionary<string, string> form)
 	{
 		JsonObject reply = Success();
-		reply["dataposts"] = new JsonObject
+		reply["dataposts"] = PostBox(account);
+		reply["postupdatetime"] = Accounts.Now;
+		return reply;
+	}
+
+	// PostParams: the box with its counts and sizes.
+	static JsonObject PostBox(Account account)
+	{
+		return new JsonObject
 		{
 			["posts"] = Posts(account).DeepClone(), ["normalcount"] = PostCount(account, 0), ["specialcount"] = PostCount(account, 1),
 			["maxnormal"] = POSTBOX, ["warningnormal"] = POSTBOX - 10, ["maxspecial"] = POSTBOX, ["warningspecial"] = POSTBOX - 10,
 		};
-		reply["postupdatetime"] = Accounts.Now;
-		return reply;
 	}
 
 	JsonObject PostById(Account account, Dictionary<string, string> form)

@@ -137,6 +137,10 @@ namespace Player
 			{ "NGUI/Message/GuildJoinMessage", new[] { "Message" } },
 			// the store's real-money button (its store window comes later, loaded on a click)
 			{ "NGUI/Store/IAPStoreButton", new[] { "IAPStoreButton", "-m_IAPStore" } },
+			// the treasure window: its menu (code, serial, event gift) and its input panel (code, redeem, back)
+			{ "NGUI/VirtualTreasureWnd/VirtualTreasureWnd", new[] { "VirtualTreasureWnd", "m_Menu/m_InputMenuBtn:UIEventListener",
+				"m_Menu/m_SerialMenuBtn:UIEventListener", "m_Menu/m_GetEventVitemBtn:UIEventListener", "m_InputMenu/m_InputMessage:UIInput",
+				"m_InputMenu/m_ConfirmInputBtn:UIEventListener", "m_InputMenu/m_CancelInputBtn:UIEventListener" } },
 			// the equipment and VIP tabs' rows: a button (their tabs take its listener from the root)
 			{ "NGUI/Store/StoreItemBtn", new[] { "StoreItemBtn", "UIEventListener" } },
 			{ "NGUI/Store/VIPItemBtn", new[] { "VIPItemBtn", "UIEventListener" } },

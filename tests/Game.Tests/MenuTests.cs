@@ -180,6 +180,65 @@ namespace Game.Tests
             Assert.Null(GameObject.Find("GUI/Camera/Panel/VirtualTreasureWnd"));
         }
 
+        /// <summary>J38: quest 53 turned in opens the treasure window; the codes the news tells give their gifts: the
+        /// treasure code its item once (used again, refused with its message), an unknown serial refused, the serial
+        /// its gift into the post box; the event's gift once.</summary>
+        [Fact]
+        public void TheNewsCodesGiveTheirGiftsOnceAfterQuest53()
+        {
+            const string Quests = "GUI/Camera/Panel/QuestesDrags/Grid/", TurnIn = "GUI/Camera/Panel/QuestContent/QuestBtn";
+            const string Treasure = "GUI/Camera/Panel/VirtualTreasureWnd/", Input = Treasure + "m_InputMenu/m_InputMessage";
+            Town.ToMenu("Serb");
+            Device.Click(Town.Menu + "MainQuest");
+            Device.Click(Quests + "QuestBtn_0000");
+            Device.Click(TurnIn);
+            Device.Until(() => Town.Shows("A trusted lord") && GameObject.Find(Quests + "QuestBtn_0001") != null, "quest 53 listed");
+            Device.Click(Quests + "QuestBtn_0001");
+            Device.Click(TurnIn);
+            Device.Until(() => GData.Instance.GetParam<ObleFen.GameManager.Quest.QuestsParams>().IsAllowToInputSerialCode()
+                && Town.Shows("A growing lord") && !Town.Shows("A trusted lord"), "quest 53 turned in");
+            Device.Click("GUI/Camera/Panel/QuestWND/ExitBtn");
+            Device.Until(() => Town.InTown("Serb"), "the town");
+
+            Device.Click(Town.SubMenuButton);
+            Device.Click(Town.SubMenu + "Announce");
+            Device.Click(MenuNews + "m_ListBtn2");
+            var codes = System.Text.RegularExpressions.Regex.Match("", "x");
+            Device.Until(() => (codes = System.Text.RegularExpressions.Regex.Match(string.Join("|", Player.Game.VisibleTexts()), @"Treasure code (T\d+), serial code (S\d+)")).Success, "the codes in the news");
+            Device.Click(MenuNews + "ExitBtn");
+            Device.Click(Town.SubMenu + "Serial");
+
+            Device.Click(Treasure + "m_Menu/m_InputMenuBtn");
+            Device.Type(Input, codes.Groups[1].Value);
+            Device.Click(Treasure + "m_InputMenu/m_ConfirmInputBtn");
+            Device.Until(() => Town.Shows("The treasure is in your bag."), "the treasure");
+            Assert.NotNull(GData.Instance.GetParam<AllItemsParams>().Find(x => x.ItemData.pName == "Crystal shard"));
+            Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
+            Device.Click(Treasure + "m_Menu/m_InputMenuBtn");
+            Device.Type(Input, codes.Groups[1].Value);
+            Device.Click(Treasure + "m_InputMenu/m_ConfirmInputBtn");
+            Device.Until(() => Town.Shows("This was used already."), "the used code refused");
+            Device.Click(RefusalOk);
+            Device.Click(RefusalOk);
+
+            Device.Click(Treasure + "m_Menu/m_SerialMenuBtn");
+            Device.Type(Input, "S000000");
+            Device.Click(Treasure + "m_InputMenu/m_ConfirmInputBtn");
+            Device.Until(() => Town.Shows("This code is not valid."), "the unknown serial refused");
+            Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
+            Device.Click(Treasure + "m_Menu/m_SerialMenuBtn");
+            Device.Type(Input, codes.Groups[2].Value);
+            Device.Click(Treasure + "m_InputMenu/m_ConfirmInputBtn");
+            Device.Until(() => Town.Shows("The gift is in your post box."), "the serial's gift");
+            Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
+
+            int posts = GData.Instance.GetParam<ObleFen.GameManager.Post.PostParams>().allPosts.Count;
+            Device.Click(Treasure + "m_Menu/m_GetEventVitemBtn");
+            Device.Until(() => GData.Instance.GetParam<ObleFen.GameManager.Post.PostParams>().allPosts.Count == posts + 1, "the event's gift posted");
+            Device.Click(Treasure + "m_Menu/m_GetEventVitemBtn");
+            Device.Until(() => Town.Shows("This was used already."), "the event's gift taken once");
+        }
+
         // The invite window from the sub menu, once it shows the count; returns the player's own code.
         static string OpenInvite(string count)
         {
