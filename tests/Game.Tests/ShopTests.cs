@@ -193,7 +193,8 @@ namespace Game.Tests
         }
 
         /// <summary>J21: with billing let through by the test, the crystal pack bought is settled by the server:
-        /// the crystals arrive, the purchase is consumed and shows in the paid-purchase log.</summary>
+        /// the crystals arrive, the purchase is consumed and shows in the paid-purchase log; its VIP points buy
+        /// in the store's VIP tab.</summary>
         [Fact]
         public void APaidCrystalPackIsSettledAndItsCrystalsArrive()
         {
@@ -207,6 +208,17 @@ namespace Game.Tests
             Device.Click(MessageOk);
             Device.Click(Iab + "m_InAppPurchaseListener");
             Device.Until(() => GameObject.Find("SUBGUI/Camera/Panel/PurchasedLog/m_PurchasedDrag/Grid")?.GetComponentsInChildren<PurchasedLogButton>().Length == 1, "the purchase in the log");
+
+            // The pack's VIP points buy in the VIP tab.
+            Device.Click("SUBGUI/Camera/Panel/PurchasedLog/m_ReturnButton");
+            Device.Click(Iab + "m_ExitListener");
+            Device.Until(() => GameObject.Find("SUBGUI/Camera/Panel/IABStore") == null, "the real-money store closed");
+            Device.Click("GUI/Camera/Panel/StoreWND/VIPPointBtn");
+            Device.Click("GUI/Camera/Panel/Store_VIP/m_Grid/c_1");
+            Device.Until(() => Shows("Buy Ore sack(x3) for 10 VIP points?"), "the VIP price");
+            Device.Click(Yes);
+            Device.Until(() => Shows("Got Ore sack(x3)."), "the VIP purchase");
+            Assert.Equal(3, GData.Instance.GetParam<AllItemsParams>().Find(x => x.ItemData.pName == "Ore sack").nFragment);
         }
 
         /// <summary>J21: a paid purchase the game did not settle before it was closed is settled at the next login,
