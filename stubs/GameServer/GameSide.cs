@@ -47,6 +47,7 @@ internal sealed partial class GameSide
 			["endtime"] = Accounts.Now + 30 * 86400, ["type"] = 0,
 		});
 		m_Announces.Add(new JsonObject { ["title"] = "Gold sale in the store", ["content"] = "Announce:sale", ["url"] = "page04", ["endtime"] = Accounts.Now + 7 * 86400, ["type"] = 0 });
+		m_Announces.Add(CodeNews());
 	}
 
 	/// <summary>The reply to one endpoint (file name without ".php") and its form fields.</summary>
@@ -146,6 +147,7 @@ internal sealed partial class GameSide
 		foreach (int[] price in CONVENIENCEPRICES) prices[price[0].ToString()] = price[1];
 
 		reply["datauser"] = account.User.DeepClone();
+		reply["dataaccount"]["points"] = account.User["gold"].DeepClone();   // AccountParams.POINTS: the gold the gold and rent stores check
 		reply["datagamerecord"] = account.Record.DeepClone();
 		reply["datagamerecords"] = new JsonArray(account.ResourceRecord.DeepClone());
 		foreach (JsonNode each in SlotRecords(account)) reply["datagamerecords"].AsArray().Add(each.DeepClone());
@@ -214,16 +216,6 @@ internal sealed partial class GameSide
 
 		m_Accounts.Create(account, Field(form, "username"), Field(form, "townname"), race, lieutenant, mercenary, month, day);
 		return ClientReply(account);
-	}
-	#endregion
-
-	#region Login settlement
-	/// <summary>IabHalperParams: the purchases waiting to be settled; billing is unpaid, so none.</summary>
-	static JsonObject Purchases()
-	{
-		JsonObject reply = Success();
-		reply["dataiabitems"] = new JsonArray();
-		return reply;
 	}
 	#endregion
 

@@ -19,6 +19,7 @@ namespace Game.Tests
         const string MenuNews = "GUI/Camera/Panel/AnnouncementWND/";   // the news opened from the menu
         const string Title = "Welcome, new lords!";   // the announcement the server runs
         const string SystemWnd = "GUI/Camera/Panel/SystemWND/";
+        const string RefusalOk = "EVENT/Camera/Panel/StatusMessage/EnterBtn";   // a server refusal's message
 
         public MenuTests() { GameServer.Start(80); }
         public void Dispose() { GameServer.Stop(); }
@@ -77,6 +78,14 @@ namespace Game.Tests
             Device.Click(MenuNews + "m_ListPage1");
             Device.Until(() => Application.loadedLevelName == "MainStore", "the store");
             Assert.Equal(Store_Frame.MAINTYPE.Gold, GameStore.g_RecordStoreFrame);
+
+            // The gold store sells: five timber bundles for 50 gold.
+            Device.Click("GUI/Camera/Panel/Store_Gold/m_Grid/c_1");
+            Device.Until(() => Town.Shows("Buy Timber bundle(x5) for 50 gold?"), "the gold store's price");
+            Device.Click("SUBGUI/Camera/Panel/ChooseMessage/EnterBtn");
+            Device.Until(() => Town.Shows("Bought."), "the timber bought");
+            Assert.Equal(950, GData.Instance.GetParam<ObleFen.GameManager.User.UserParams>().nGold);
+            Assert.Equal(5, GData.Instance.GetParam<AllItemsParams>().Find(x => x.ItemData.pName == "Timber bundle").nFragment);
         }
 
         [Fact]
@@ -113,6 +122,16 @@ namespace Game.Tests
             Assert.Equal("off", GameObject.Find(SystemWnd + "btnState_LIEUTENANT").GetComponent<UISprite>().spriteName);
         }
 
+        /// <summary>J37: the system window names itself and each of its switches.</summary>
+        [Fact]
+        public void TheSystemWindowNamesItsSwitches()
+        {
+            Town.ToMenu("Sysb");
+            Device.Click(Town.SubMenuButton);
+            Device.Click(Town.SystemButton);
+            Device.Until(() => Town.Shows("Settings") && Town.Shows("Music") && Town.Shows("Sound effects") && Town.Shows("Lieutenant voice"), "the settings' labels");
+        }
+
         [Fact]
         public void AFriendsInviteCodeIsEnteredOnceAndCounted()
         {
@@ -122,11 +141,12 @@ namespace Game.Tests
             Town.ToMenu("Invb");
             string own = OpenInvite("0/5");
             Assert.NotEqual(code, own);
-            // The player's own code is refused: the window stays open for another code.
+            // The player's own code is refused with its message: the window stays open for another code.
             Device.Type(Invite + "m_FriendCodeInput", own);
             Device.Click(Invite + "m_ConfirmBtn");
-            Player.Game.Run(0.5f);
-            Device.Until(() => GameObject.Find(Invite + "m_ConfirmBtn").GetComponent<UIEventListener>().onClick != null, "the own code refused");
+            Device.Until(() => Town.Shows("This code is not valid."), "the own code refused");
+            Device.Click(RefusalOk);
+            Device.Until(() => GameObject.Find(Invite + "m_ConfirmBtn").GetComponent<UIEventListener>().onClick != null, "the window open again");
             Assert.False(Town.Shows(ObleFen.GameData.SQLString._STRINGDATA_.GetString(19100)));
             Device.Type(Invite + "m_FriendCodeInput", code);
             Device.Click(Invite + "m_ConfirmBtn");
@@ -135,6 +155,17 @@ namespace Game.Tests
 
             Town.Again(inviter, "Inva");
             OpenInvite("1/5");
+        }
+
+        /// <summary>J39: a code no player has is refused with the client's message for a code not valid.</summary>
+        [Fact]
+        public void AnUnknownInviteCodeIsRefusedWithItsMessage()
+        {
+            Town.ToMenu("Invc");
+            OpenInvite("0/5");
+            Device.Type(Invite + "m_FriendCodeInput", "F000000");
+            Device.Click(Invite + "m_ConfirmBtn");
+            Device.Until(() => Town.Shows("This code is not valid."), "the unknown code refused");
         }
 
         [Fact]
@@ -147,6 +178,65 @@ namespace Game.Tests
             Device.Until(() => Town.Shows(text), "the serial code refused");
             Assert.Contains("A trusted lord", text);
             Assert.Null(GameObject.Find("GUI/Camera/Panel/VirtualTreasureWnd"));
+        }
+
+        /// <summary>J38: quest 53 turned in opens the treasure window; the codes the news tells give their gifts: the
+        /// treasure code its item once (used again, refused with its message), an unknown serial refused, the serial
+        /// its gift into the post box; the event's gift once.</summary>
+        [Fact]
+        public void TheNewsCodesGiveTheirGiftsOnceAfterQuest53()
+        {
+            const string Quests = "GUI/Camera/Panel/QuestesDrags/Grid/", TurnIn = "GUI/Camera/Panel/QuestContent/QuestBtn";
+            const string Treasure = "GUI/Camera/Panel/VirtualTreasureWnd/", Input = Treasure + "m_InputMenu/m_InputMessage";
+            Town.ToMenu("Serb");
+            Device.Click(Town.Menu + "MainQuest");
+            Device.Click(Quests + "QuestBtn_0000");
+            Device.Click(TurnIn);
+            Device.Until(() => Town.Shows("A trusted lord") && GameObject.Find(Quests + "QuestBtn_0001") != null, "quest 53 listed");
+            Device.Click(Quests + "QuestBtn_0001");
+            Device.Click(TurnIn);
+            Device.Until(() => GData.Instance.GetParam<ObleFen.GameManager.Quest.QuestsParams>().IsAllowToInputSerialCode()
+                && Town.Shows("A growing lord") && !Town.Shows("A trusted lord"), "quest 53 turned in");
+            Device.Click("GUI/Camera/Panel/QuestWND/ExitBtn");
+            Device.Until(() => Town.InTown("Serb"), "the town");
+
+            Device.Click(Town.SubMenuButton);
+            Device.Click(Town.SubMenu + "Announce");
+            Device.Click(MenuNews + "m_ListBtn2");
+            var codes = System.Text.RegularExpressions.Regex.Match("", "x");
+            Device.Until(() => (codes = System.Text.RegularExpressions.Regex.Match(string.Join("|", Player.Game.VisibleTexts()), @"Treasure code (T\d+), serial code (S\d+)")).Success, "the codes in the news");
+            Device.Click(MenuNews + "ExitBtn");
+            Device.Click(Town.SubMenu + "Serial");
+
+            Device.Click(Treasure + "m_Menu/m_InputMenuBtn");
+            Device.Type(Input, codes.Groups[1].Value);
+            Device.Click(Treasure + "m_InputMenu/m_ConfirmInputBtn");
+            Device.Until(() => Town.Shows("The treasure is in your bag."), "the treasure");
+            Assert.NotNull(GData.Instance.GetParam<AllItemsParams>().Find(x => x.ItemData.pName == "Crystal shard"));
+            Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
+            Device.Click(Treasure + "m_Menu/m_InputMenuBtn");
+            Device.Type(Input, codes.Groups[1].Value);
+            Device.Click(Treasure + "m_InputMenu/m_ConfirmInputBtn");
+            Device.Until(() => Town.Shows("This was used already."), "the used code refused");
+            Device.Click(RefusalOk);
+            Device.Click(RefusalOk);
+
+            Device.Click(Treasure + "m_Menu/m_SerialMenuBtn");
+            Device.Type(Input, "S000000");
+            Device.Click(Treasure + "m_InputMenu/m_ConfirmInputBtn");
+            Device.Until(() => Town.Shows("This code is not valid."), "the unknown serial refused");
+            Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
+            Device.Click(Treasure + "m_Menu/m_SerialMenuBtn");
+            Device.Type(Input, codes.Groups[2].Value);
+            Device.Click(Treasure + "m_InputMenu/m_ConfirmInputBtn");
+            Device.Until(() => Town.Shows("The gift is in your post box."), "the serial's gift");
+            Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
+
+            int posts = GData.Instance.GetParam<ObleFen.GameManager.Post.PostParams>().allPosts.Count;
+            Device.Click(Treasure + "m_Menu/m_GetEventVitemBtn");
+            Device.Until(() => GData.Instance.GetParam<ObleFen.GameManager.Post.PostParams>().allPosts.Count == posts + 1, "the event's gift posted");
+            Device.Click(Treasure + "m_Menu/m_GetEventVitemBtn");
+            Device.Until(() => Town.Shows("This was used already."), "the event's gift taken once");
         }
 
         // The invite window from the sub menu, once it shows the count; returns the player's own code.
