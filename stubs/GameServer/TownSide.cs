@@ -15,7 +15,7 @@ internal sealed partial class Account
 internal sealed partial class GameSide
 {
 	// ELOPATOWNGRIDACTIVE (qaction) and GAMERECORDTYPEPARAMS.builgingqueuesbasecount.
-	const int NOACTIVE = -1, LEVELUP = 0, CREATE = 1, DESTROY = 2, DESTROYED = 4;
+	const int NOACTIVE = -1, LEVELUP = 0, CREATE = 1, DESTROY = 2, CANCEL = 3, DESTROYED = 4;
 	const int QUEUERECORDTYPE = 218, BUILDQUEUES = 1, CASTLE2UNLOCKS = 1 << 12 | 1 << 14;
 	const int TECHNOLOGYMERC = 2;   // TECHNOLOGYTYPE.Merc: the forge's research (Technology_Merc rows: col_2 level, col_3 type)
 	static readonly string[] TOWNRESOURCES = { "food", "water", "wood", "material" };   // RESOURCE 1..4, building row col_7..col_10
@@ -184,7 +184,9 @@ internal sealed partial class GameSide
 		if (building == null || (int)building["qaction"] == NOACTIVE) return Failure(OPERATEDATADISABLE, "Nothing is being built there.");
 		int action = (int)building["qaction"];
 		if (action != DESTROY) Pay(account, BuildingRow((int)building["type"], (int)building["qlevel"]), -1);
-		building["fromaction"] = action;
+		// fromaction names the work that ended (BuildingUnit plays its end once): a cancelled build's plot is
+		// cleared as a failed entry (CANCEL); a cancelled upgrade or demolition ended nothing, the building stands.
+		building["fromaction"] = action == CREATE ? CANCEL : NOACTIVE;
 		building["qlevel"] = building["level"].DeepClone();
 		building["qaction"] = action == CREATE ? DESTROYED : NOACTIVE;
 		if (action == CREATE) account.Buildings.Remove(building);

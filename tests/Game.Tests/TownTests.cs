@@ -102,7 +102,9 @@ namespace Game.Tests
             Device.Click(Info + "brkORcancelBtn");
             Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(3326), 0)), "the cancel question");
             Device.Click(ChooseOk);
-            Device.Until(() => GameObject.Find(QueueButton) == null && Shown(Plot + Farmhouse + "/UnitLevel/LvLabel", "1"), "the farmhouse standing again");
+            // The reply: the panel offers the demolition again, or closes when the farmhouse is gone.
+            Device.Until(() => GameObject.Find(Info) == null || GameObject.Find(Info + "brkORcancelBtn")?.GetComponentInChildren<UISprite>().spriteName == "Dynamite", "the cancel answered");
+            Assert.True(GameObject.Find(QueueButton) == null && Shown(Plot + Farmhouse + "/UnitLevel/LvLabel", "1"), "the farmhouse standing again");
         }
 
         [Fact]
