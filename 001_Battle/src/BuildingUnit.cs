@@ -275,8 +275,8 @@ public class BuildingUnit : MonoBehaviour
     }
 
 	/// <summary>
-	/// Only a plot whose demolition has completed loses its record; the refresh after that hides
-	/// the sprite. recordBuildUnit must not be null here.
+	/// Only a plot's preview record (a build not confirmed) is dropped when the build window closes;
+	/// the refresh after that hides the sprite. recordBuildUnit must not be null here.
 	/// </summary>
 	public void clearData()
 	{

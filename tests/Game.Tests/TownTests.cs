@@ -40,6 +40,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ACancelledBuildLeavesThePlotEmpty()
+        {
+            Town.ToMenu("Gil");
+            PickHouse();
+            Device.Click(BuildWindow + "m_CancelListener");
+            Device.Until(() => GameObject.Find(BuildWindow) == null, "the build window closed");
+            Device.Click(Plot + Square);
+            Device.Until(() => GameObject.Find(Info) != null || GameObject.Find(BuildList + "BuildUnit_06") != null, "the plot's panel");
+            Assert.True(GameObject.Find(BuildList + "BuildUnit_06") != null && !Shown(Plot + Square + "/UnitLevel/LvLabel", "1"), "the plot empty, its build list open");
+        }
+
+        [Fact]
         public void TheQueueFinishesABuildingAtOnceForCrystals()
         {
             Town.ToMenu("Bea");

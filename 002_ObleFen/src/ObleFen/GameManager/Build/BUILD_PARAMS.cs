@@ -77,7 +77,7 @@ namespace ObleFen.GameManager.Build
         BUILD_INTERIM = Create, CREATE = Create, QACTION_SUDOWAIT = Create, CONFIRM = Create,
         DESTROY = Destroy, QACTION_DESTROYWAIT = Destroy,
         CANCEL = Cancel, FAIL_QETC = Cancel, CONFIRM_BF = Cancel,
-        QACTION_COMPLETE_DESTROYWAIT = Destroyed,
+        QACTION_COMPLETE_DESTROYWAIT = Display,   // a plot's preview before its build is confirmed (BuildingUnit.clearData drops it)
         INFINITE_BUILDWAIT = Display, CONFIRM_MANUAL = Display
     }
 }
