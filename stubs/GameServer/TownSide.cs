@@ -150,6 +150,8 @@ internal sealed partial class GameSide
 	{
 		JsonObject reply = TownReply(account);
 		reply["databuilds"] = new JsonArray(building.DeepClone());
+		// The build types the record opens (a castle's second level opens more), read as the login's record.
+		reply["datagamerecord"] = new JsonObject { ["buildingPanel"] = account.Record["buildingPanel"].DeepClone() };
 		return reply;
 	}
 

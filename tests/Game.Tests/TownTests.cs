@@ -122,13 +122,13 @@ namespace Game.Tests
         [Fact]
         public void TheForgeOpenedByTheCastlesSecondLevelStartsAResearchThatHoldsItsDemolition()
         {
-            string device = Town.ToMenu("Eve");
+            Town.ToMenu("Eve");
             Device.Click(Plot + Castle);
             Device.Click(Info + "upORquickBtn");
             Device.Click(BuildWindow + "m_ConfirmListener");
             FinishFromQueue();
             Device.Until(() => Shown(Plot + Castle + "/UnitLevel/LvLabel", "2"), "the castle at level 2");
-            Town.Again(device, "Eve");
+            // The finished upgrade's reply opens the forge in the build list at once (no new login).
             Device.Click(Plot + Square);
             Device.Click(BuildList + "BuildUnit_12");
             Device.Click(BuildWindow + "m_ConfirmListener");

@@ -14,9 +14,12 @@ namespace ObleFen.GameManager.User
         public ComplexUserResponseParams(string receivedJSONCode) : base(receivedJSONCode) { }
         public ComplexUserResponseParams(JObject receivedJSONObject) : base(receivedJSONObject) { }
 
+        public const string DATAGAMERECORD = nameof(Client.ClientParams.CLIENT_PARAM.datagamerecord);
+
         /// <summary>
-        /// Writes the reply's user fields into the stored user.
+        /// Writes the reply's user fields into the stored user, and the fields of the user's record it
+        /// carries (the panels a finished work opens, as the login's record names them) into the stored record.
         /// </summary>
-        public void updateAboutUserParams(UserParams target) { mergeInto(target, DATAUSER); }
+        public void updateAboutUserParams(UserParams target) { mergeInto(target, DATAUSER); mergeInto(GData.Instance.GetParam<GameRecord.GameRecordParams>(), DATAGAMERECORD); }
     }
 }
