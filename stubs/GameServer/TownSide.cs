@@ -197,6 +197,9 @@ internal sealed partial class GameSide
 		return reply;
 	}
 
+	// ServerResultCode.kFailureCode_ItemNotPurchaseAble: the refusal BaseFlow shows for a trade not made (its string 257 with the code).
+	const int NOTEXCHANGED = 13;
+
 	/// <summary>MarketExchangeResponseParams: exchangevalue of one resource (exchangetype 1..4) for another
 	/// at the market's rate (its row's col_15), no more than the target's storage takes.</summary>
 	[Endpoint("marketexchange_")]
@@ -204,14 +207,14 @@ internal sealed partial class GameSide
 	{
 		JsonObject market = BuildingOn(account, form);
 		int from, to, value;
-		if (market == null || (int)market["type"] != 9 || (int)market["level"] < 1) return Failure(OPERATEDATADISABLE, "No market there.");
+		if (market == null || (int)market["type"] != 9 || (int)market["level"] < 1) return Failure(NOTEXCHANGED, "No market there.");
 		if (!Number(form, "exchangetype", 1, 4, out from) || !Number(form, "exchangetargettype", 1, 4, out to) || from == to || !Number(form, "exchangevalue", 1, int.MaxValue, out value))
-			return Failure(OPERATEDATAERROR, "Bad exchange.");
+			return Failure(NOTEXCHANGED, "Bad exchange.");
 		m_Accounts.Produce(account, Accounts.Now);
 		string fromKey = TOWNRESOURCES[from - 1] + "Current", toKey = TOWNRESOURCES[to - 1] + "Current";
 		double rate = double.Parse(BuildingRow(9, (int)market["level"])["col_15"], System.Globalization.CultureInfo.InvariantCulture);
 		int room = (int)account.Town["maxResource"] - (int)account.Town[toKey];
-		if (value > (int)account.Town[fromKey] || room <= 0) return Failure(OPERATEDATADISABLE, "Not enough to exchange.");
+		if (value > (int)account.Town[fromKey] || room <= 0) return Failure(NOTEXCHANGED, "Not enough to exchange.");
 		account.Town[fromKey] = (int)account.Town[fromKey] - value;
 		account.Town[toKey] = (int)account.Town[toKey] + Math.Min(room, (int)Math.Floor(value * rate));
 		return TownReply(account);

@@ -78,8 +78,10 @@ namespace Player
 			{ "NGUI/Message/Quick_CancelMessage", new[] { "Message" } },
 			// a building's info panel: its upgrade / speed-up and demolish / cancel buttons carry their pictures
 			{ "NGUI/MainControll/MainControll_BuildInfo", new[] { "MainControll_BuildInfo", "MainControll_Base", "upORquickBtn/Sprite:UISprite", "brkORcancelBtn/Sprite:UISprite" } },
-			// the market: its keypad (0-9, back) and the three target resources (a radio group)
-			{ "NGUI/Build/MarketWND", new[] { "MarketWND", "NumberBtn*11", "resourcesBtn*3" }.Concat(Numbered("NumberBtn", 11, "UIEventListener")).Concat(Numbered("resourcesBtn", 3, "UICheckbox")).ToArray() },
+			// the market: its keypad (0-9, back), the three target resources (a radio group), each with its picture
+			// (ResourcesBtnManager.mask), and the town's resources (labels MarketWND binds to the town)
+			{ "NGUI/Build/MarketWND", new[] { "MarketWND", "NumberBtn*11", "resourcesBtn*3" }.Concat(Numbered("NumberBtn", 11, "UIEventListener")).Concat(Numbered("resourcesBtn", 3, "UICheckbox", "ResourcesBtnManager"))
+				.Concat(new[] { "foodCurrent", "waterCurrent", "woodCurrent", "materialCurrent" }.SelectMany(key => new[] { key + ":UILabel", key + ":ParamsCallBack.m_TargetParams=" + key })).ToArray() },
 			// the forge's research list (a row per research) and its level-up window
 			{ "NGUI/Build/ForgingWND", new[] { "ForgingWND", "FuncBase", "mDrag/Grid:UIGrid" } },
 			// the profile: the towns' list, the captions, the user's name, level, experience, prestige and introduction

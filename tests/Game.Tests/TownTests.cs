@@ -25,6 +25,7 @@ namespace Game.Tests
         const string Castle = "col_3_2&col_2_2";   // the castle at (2,2)
         const string MessageOk = "SUBGUI/Camera/Panel/StatusMessage/EnterBtn";
         const string ChooseOk = "SUBGUI/Camera/Panel/ChooseMessage/EnterBtn";
+        const string Market = "GUI/Camera/Panel/MarketWND/";
 
         public TownTests() { GameServer.Start(80); }
         public void Dispose() { GameServer.Stop(); }
@@ -146,6 +147,38 @@ namespace Game.Tests
             string busy = string.Format(_STRINGDATA_.GetString(3335), "Forging", "Sharper blades", "|").Split('|')[0];
             Device.Until(() => Player.Game.VisibleTexts().Exists(text => text.StartsWith(busy)), "the forge busy researching");
         }
+
+        [Fact]
+        public void TheMarketTradesFoodForWaterAtItsRateAndShowsItsRefusal()
+        {
+            Town.ToMenu("Hal");
+            Device.Click(Plot + Castle);
+            Device.Click(Info + "upORquickBtn");
+            Device.Click(BuildWindow + "m_ConfirmListener");
+            FinishFromQueue();
+            Device.Until(() => Shown(Plot + Castle + "/UnitLevel/LvLabel", "2"), "the castle at level 2");
+            Device.Click(Plot + Square);
+            Device.Click(BuildList + "BuildUnit_09");
+            Device.Click(BuildWindow + "m_ConfirmListener");
+            FinishFromQueue();
+            Device.Until(() => Shown(Plot + Square + "/UnitLevel/LvLabel", "1"), "the market built");
+            Device.Click(Plot + Square);
+            Device.Click(Info + "funcButton");
+            // Nothing offered: the server refuses, and the refusal is on screen.
+            Device.Click(Market + "EnterBtn");
+            Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(257), 13)), "the market's refusal");
+            Device.Click(MessageOk);
+            int food = Amount("foodCurrent"), water = Amount("waterCurrent");
+            foreach (string key in new[] { "1", "0", "0" }) Device.Click(Market + "NumberBtn" + key);
+            Device.Until(() => Shown(Market + "fromResLabel", "100") && Shown(Market + "toResLabel", "50"), "100 food offered for 50 water");
+            Device.Click(Market + "EnterBtn");
+            Device.Until(() => Amount("waterCurrent") != water, "the trade");
+            // The town may have made a step of its hourly output (2) meanwhile.
+            Assert.InRange(food - Amount("foodCurrent"), 98, 100);
+            Assert.InRange(Amount("waterCurrent") - water, 50, 52);
+        }
+
+        static int Amount(string resource) { return int.Parse(GameObject.Find(Market + resource).GetComponent<UILabel>().text); }
 
         static void FinishFromQueue()
         {
