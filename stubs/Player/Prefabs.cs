@@ -56,11 +56,11 @@ namespace Player
 			{ "NGUI/MainControll/MainControll_None", new[] { "MainControll_Base" } },
 			// the command sub panel (system functions): its menu grid
 			{ "NGUI/MainControll/MainControll_CommandSub", new[] { "MainControll_CommandSub", "MainControll_Base", "m_DragPanel/Grid:UIGrid" } },
-			// the command panel: the menu grid, the lieutenant button, the user's name, level and gold
+			// the command panel: the menu grid, the lieutenant button, the user's name, level, gold and crystals
 			{ "NGUI/MainControll/MainControll_Command", new[] { "MainControll_Command", "MainControll_Base", "m_DragPanel/Grid:UIGrid",
 				"m_LieutenantImageButton:UIEventListener",
 				"UserName:UILabel", "UserName:ParamsCallBack.m_TargetParams=name", "UserLevel:UILabel", "UserLevel:ParamsCallBack.m_TargetParams=level",
-				"UserGold:UILabel", "UserGold:ParamsCallBack.m_TargetParams=gold" } },
+				"UserGold:UILabel", "UserGold:ParamsCallBack.m_TargetParams=gold", "UserCrystal:UILabel", "UserCrystal:ParamsCallBack.m_TargetParams=crystal" } },
 			// the town's arrival windows: the login gift with its nine days
 			{ "NGUI/LoginGift/LoginGiftWnd", new[] { "LoginGiftWnd", "m_ItemList*9" }.Concat(Numbered("m_ItemList", 9, "LoginGiftItemBtn", "UIEventListener")).ToArray() },
 			// the news: five pages, each with its list button, page button and picture

@@ -6,8 +6,9 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The town's jobs: a new building on an empty plot (J5), a building's info panel: upgrade, demolish,
-    /// speed-up, cancel (J6), the build queue (J7), the forge's research (J9), and the rules they rest on. The game server runs in-process.
+    /// The town's jobs: a new building on an empty plot, or its build window cancelled (J5), a building's info panel: upgrade, demolish,
+    /// speed-up, cancel (J6), the build queue and the crystals it costs (J7), the market's trade (J8), the forge's research (J9),
+    /// and the rules they rest on. The game server runs in-process.
     /// </summary>
     public class TownTests : IDisposable
     {
@@ -26,6 +27,7 @@ namespace Game.Tests
         const string MessageOk = "SUBGUI/Camera/Panel/StatusMessage/EnterBtn";
         const string ChooseOk = "SUBGUI/Camera/Panel/ChooseMessage/EnterBtn";
         const string Market = "GUI/Camera/Panel/MarketWND/";
+        const string Crystals = "GUI/Camera/Panel/MainControll_Command/UserCrystal";
 
         public TownTests() { GameServer.Start(80); }
         public void Dispose() { GameServer.Stop(); }
@@ -56,6 +58,7 @@ namespace Game.Tests
         public void TheQueueFinishesABuildingAtOnceForCrystals()
         {
             Town.ToMenu("Bea");
+            Assert.True(Shown(Crystals, "50"), "the account's crystals in the command panel");
             PickHouse();
             Device.Click(BuildWindow + "m_ConfirmListener");
             Device.Click(QueueButton);
@@ -64,6 +67,7 @@ namespace Game.Tests
             Device.Until(() => Town.Shows(_STRINGDATA_.GetString(3316) + "\n" + string.Format(_STRINGDATA_.GetString(3326), 5)), "the speed-up price");
             Device.Click(QuickOk);
             Device.Until(() => Shown(Plot + Square + "/UnitLevel/LvLabel", "1") && GameObject.Find(QueueButton) == null, "the house built");
+            Device.Until(() => Shown(Crystals, "45"), "the speed-up's price paid");
         }
 
         [Fact]
