@@ -187,9 +187,10 @@ internal sealed partial class GameSide
 		int action = (int)building["qaction"];
 		if (action != DESTROY) Pay(account, BuildingRow((int)building["type"], (int)building["qlevel"]), -1);
 		// fromaction names the work that ended (BuildingUnit plays its end once): a cancelled build's plot is
-		// cleared as a failed entry (CANCEL); a cancelled upgrade or demolition ended nothing, the building stands.
+		// cleared as a failed entry (CANCEL), keeping the queued level the plot is drawn with (BuildUnit.buildingDataWithQAction);
+		// a cancelled upgrade or demolition ended nothing, the building stands.
 		building["fromaction"] = action == CREATE ? CANCEL : NOACTIVE;
-		building["qlevel"] = building["level"].DeepClone();
+		if (action != CREATE) building["qlevel"] = building["level"].DeepClone();
 		building["qaction"] = action == CREATE ? DESTROYED : NOACTIVE;
 		if (action == CREATE) account.Buildings.Remove(building);
 		JsonObject reply = TownReply(account);

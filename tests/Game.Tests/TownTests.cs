@@ -55,6 +55,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ABuildUnderWayIsCancelledFromTheInfoPanelAndLeavesThePlotEmpty()
+        {
+            Town.ToMenu("Ida");
+            PickHouse();
+            Device.Click(BuildWindow + "m_ConfirmListener");
+            Device.Until(() => GameObject.Find(QueueButton) != null, "the house under construction");
+            Device.Click(Plot + Square);
+            Device.Click(Info + "brkORcancelBtn");
+            Device.Click(ChooseOk);
+            // The reply clears the plot, still picked: the build list takes the info panel's place.
+            Device.Until(() => GameObject.Find(BuildList + "BuildUnit_06") != null, "the plot's build list");
+            Assert.False(Shown(Plot + Square + "/m_CreateBuildName", "House"));
+        }
+
+        [Fact]
         public void TheQueueFinishesABuildingAtOnceForCrystals()
         {
             Town.ToMenu("Bea");
