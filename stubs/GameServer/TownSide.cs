@@ -15,7 +15,7 @@ internal sealed partial class Account
 internal sealed partial class GameSide
 {
 	// ELOPATOWNGRIDACTIVE (qaction) and GAMERECORDTYPEPARAMS.builgingqueuesbasecount.
-	const int NOACTIVE = -1, LEVELUP = 0, CREATE = 1, DESTROY = 2, DESTROYED = 4;
+	const int NOACTIVE = -1, LEVELUP = 0, CREATE = 1, DESTROY = 2, CANCEL = 3, DESTROYED = 4;
 	const int QUEUERECORDTYPE = 218, BUILDQUEUES = 1, CASTLE2UNLOCKS = 1 << 12 | 1 << 14;
 	const int TECHNOLOGYMERC = 2;   // TECHNOLOGYTYPE.Merc: the forge's research (Technology_Merc rows: col_2 level, col_3 type)
 	static readonly string[] TOWNRESOURCES = { "food", "water", "wood", "material" };   // RESOURCE 1..4, building row col_7..col_10
@@ -150,6 +150,8 @@ internal sealed partial class GameSide
 	{
 		JsonObject reply = TownReply(account);
 		reply["databuilds"] = new JsonArray(building.DeepClone());
+		// The build types the record opens (a castle's second level opens more), read as the login's record.
+		reply["datagamerecord"] = new JsonObject { ["buildingPanel"] = account.Record["buildingPanel"].DeepClone() };
 		return reply;
 	}
 
@@ -184,14 +186,20 @@ internal sealed partial class GameSide
 		if (building == null || (int)building["qaction"] == NOACTIVE) return Failure(OPERATEDATADISABLE, "Nothing is being built there.");
 		int action = (int)building["qaction"];
 		if (action != DESTROY) Pay(account, BuildingRow((int)building["type"], (int)building["qlevel"]), -1);
-		building["fromaction"] = action;
-		building["qlevel"] = building["level"].DeepClone();
+		// fromaction names the work that ended (BuildingUnit plays its end once): a cancelled build's plot is
+		// cleared as a failed entry (CANCEL), keeping the queued level the plot is drawn with (BuildUnit.buildingDataWithQAction);
+		// a cancelled upgrade or demolition ended nothing, the building stands.
+		building["fromaction"] = action == CREATE ? CANCEL : NOACTIVE;
+		if (action != CREATE) building["qlevel"] = building["level"].DeepClone();
 		building["qaction"] = action == CREATE ? DESTROYED : NOACTIVE;
 		if (action == CREATE) account.Buildings.Remove(building);
 		JsonObject reply = TownReply(account);
 		reply["databuild"] = building.DeepClone();
 		return reply;
 	}
+
+	// ServerResultCode.kFailureCode_ItemNotPurchaseAble: the refusal BaseFlow shows for a trade not made (its string 257 with the code).
+	const int NOTEXCHANGED = 13;
 
 	/// <summary>MarketExchangeResponseParams: exchangevalue of one resource (exchangetype 1..4) for another
 	/// at the market's rate (its row's col_15), no more than the target's storage takes.</summary>
@@ -200,14 +208,14 @@ internal sealed partial class GameSide
 	{
 		JsonObject market = BuildingOn(account, form);
 		int from, to, value;
-		if (market == null || (int)market["type"] != 9 || (int)market["level"] < 1) return Failure(OPERATEDATADISABLE, "No market there.");
+		if (market == null || (int)market["type"] != 9 || (int)market["level"] < 1) return Failure(NOTEXCHANGED, "No market there.");
 		if (!Number(form, "exchangetype", 1, 4, out from) || !Number(form, "exchangetargettype", 1, 4, out to) || from == to || !Number(form, "exchangevalue", 1, int.MaxValue, out value))
-			return Failure(OPERATEDATAERROR, "Bad exchange.");
+			return Failure(NOTEXCHANGED, "Bad exchange.");
 		m_Accounts.Produce(account, Accounts.Now);
 		string fromKey = TOWNRESOURCES[from - 1] + "Current", toKey = TOWNRESOURCES[to - 1] + "Current";
 		double rate = double.Parse(BuildingRow(9, (int)market["level"])["col_15"], System.Globalization.CultureInfo.InvariantCulture);
 		int room = (int)account.Town["maxResource"] - (int)account.Town[toKey];
-		if (value > (int)account.Town[fromKey] || room <= 0) return Failure(OPERATEDATADISABLE, "Not enough to exchange.");
+		if (value > (int)account.Town[fromKey] || room <= 0) return Failure(NOTEXCHANGED, "Not enough to exchange.");
 		account.Town[fromKey] = (int)account.Town[fromKey] - value;
 		account.Town[toKey] = (int)account.Town[toKey] + Math.Min(room, (int)Math.Floor(value * rate));
 		return TownReply(account);

@@ -56,11 +56,11 @@ namespace Player
 			{ "NGUI/MainControll/MainControll_None", new[] { "MainControll_Base" } },
 			// the command sub panel (system functions): its menu grid
 			{ "NGUI/MainControll/MainControll_CommandSub", new[] { "MainControll_CommandSub", "MainControll_Base", "m_DragPanel/Grid:UIGrid" } },
-			// the command panel: the menu grid, the lieutenant button, the user's name, level and gold
+			// the command panel: the menu grid, the lieutenant button, the user's name, level, gold and crystals
 			{ "NGUI/MainControll/MainControll_Command", new[] { "MainControll_Command", "MainControll_Base", "m_DragPanel/Grid:UIGrid",
 				"m_LieutenantImageButton:UIEventListener",
 				"UserName:UILabel", "UserName:ParamsCallBack.m_TargetParams=name", "UserLevel:UILabel", "UserLevel:ParamsCallBack.m_TargetParams=level",
-				"UserGold:UILabel", "UserGold:ParamsCallBack.m_TargetParams=gold" } },
+				"UserGold:UILabel", "UserGold:ParamsCallBack.m_TargetParams=gold", "UserCrystal:UILabel", "UserCrystal:ParamsCallBack.m_TargetParams=crystal" } },
 			// the town's arrival windows: the login gift with its nine days
 			{ "NGUI/LoginGift/LoginGiftWnd", new[] { "LoginGiftWnd", "m_ItemList*9" }.Concat(Numbered("m_ItemList", 9, "LoginGiftItemBtn", "UIEventListener")).ToArray() },
 			// the news: five pages, each with its list button, page button and picture
@@ -78,8 +78,10 @@ namespace Player
 			{ "NGUI/Message/Quick_CancelMessage", new[] { "Message" } },
 			// a building's info panel: its upgrade / speed-up and demolish / cancel buttons carry their pictures
 			{ "NGUI/MainControll/MainControll_BuildInfo", new[] { "MainControll_BuildInfo", "MainControll_Base", "upORquickBtn/Sprite:UISprite", "brkORcancelBtn/Sprite:UISprite" } },
-			// the market: its keypad (0-9, back) and the three target resources (a radio group)
-			{ "NGUI/Build/MarketWND", new[] { "MarketWND", "NumberBtn*11", "resourcesBtn*3" }.Concat(Numbered("NumberBtn", 11, "UIEventListener")).Concat(Numbered("resourcesBtn", 3, "UICheckbox")).ToArray() },
+			// the market: its keypad (0-9, back), the three target resources (a radio group), each with its picture
+			// (ResourcesBtnManager.mask), and the town's resources (labels MarketWND binds to the town)
+			{ "NGUI/Build/MarketWND", new[] { "MarketWND", "NumberBtn*11", "resourcesBtn*3" }.Concat(Numbered("NumberBtn", 11, "UIEventListener")).Concat(Numbered("resourcesBtn", 3, "UICheckbox", "ResourcesBtnManager"))
+				.Concat(new[] { "foodCurrent", "waterCurrent", "woodCurrent", "materialCurrent" }.SelectMany(key => new[] { key + ":UILabel", key + ":ParamsCallBack.m_TargetParams=" + key })).ToArray() },
 			// the forge's research list (a row per research) and its level-up window
 			{ "NGUI/Build/ForgingWND", new[] { "ForgingWND", "FuncBase", "mDrag/Grid:UIGrid" } },
 			// the profile: the towns' list, the captions, the user's name, level, experience, prestige and introduction

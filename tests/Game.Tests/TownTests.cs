@@ -6,8 +6,9 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The town's jobs: a new building on an empty plot (J5), a building's info panel: upgrade, demolish,
-    /// speed-up, cancel (J6), the build queue (J7), the forge's research (J9), and the rules they rest on. The game server runs in-process.
+    /// The town's jobs: a new building on an empty plot, or its build window cancelled (J5), a building's info panel: upgrade, demolish,
+    /// speed-up, cancel (J6), the build queue and the crystals it costs (J7), the market's trade (J8), the forge's research (J9),
+    /// and the rules they rest on. The game server runs in-process.
     /// </summary>
     public class TownTests : IDisposable
     {
@@ -25,6 +26,8 @@ namespace Game.Tests
         const string Castle = "col_3_2&col_2_2";   // the castle at (2,2)
         const string MessageOk = "SUBGUI/Camera/Panel/StatusMessage/EnterBtn";
         const string ChooseOk = "SUBGUI/Camera/Panel/ChooseMessage/EnterBtn";
+        const string Market = "GUI/Camera/Panel/MarketWND/";
+        const string Crystals = "GUI/Camera/Panel/MainControll_Command/UserCrystal";
 
         public TownTests() { GameServer.Start(80); }
         public void Dispose() { GameServer.Stop(); }
@@ -40,9 +43,37 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ACancelledBuildLeavesThePlotEmpty()
+        {
+            Town.ToMenu("Gil");
+            PickHouse();
+            Device.Click(BuildWindow + "m_CancelListener");
+            Device.Until(() => GameObject.Find(BuildWindow) == null, "the build window closed");
+            Device.Click(Plot + Square);
+            Device.Until(() => GameObject.Find(Info) != null || GameObject.Find(BuildList + "BuildUnit_06") != null, "the plot's panel");
+            Assert.True(GameObject.Find(BuildList + "BuildUnit_06") != null && !Shown(Plot + Square + "/UnitLevel/LvLabel", "1"), "the plot empty, its build list open");
+        }
+
+        [Fact]
+        public void ABuildUnderWayIsCancelledFromTheInfoPanelAndLeavesThePlotEmpty()
+        {
+            Town.ToMenu("Ida");
+            PickHouse();
+            Device.Click(BuildWindow + "m_ConfirmListener");
+            Device.Until(() => GameObject.Find(QueueButton) != null, "the house under construction");
+            Device.Click(Plot + Square);
+            Device.Click(Info + "brkORcancelBtn");
+            Device.Click(ChooseOk);
+            // The reply clears the plot, still picked: the build list takes the info panel's place.
+            Device.Until(() => GameObject.Find(BuildList + "BuildUnit_06") != null, "the plot's build list");
+            Assert.False(Shown(Plot + Square + "/m_CreateBuildName", "House"));
+        }
+
+        [Fact]
         public void TheQueueFinishesABuildingAtOnceForCrystals()
         {
             Town.ToMenu("Bea");
+            Assert.True(Shown(Crystals, "50"), "the account's crystals in the command panel");
             PickHouse();
             Device.Click(BuildWindow + "m_ConfirmListener");
             Device.Click(QueueButton);
@@ -51,6 +82,7 @@ namespace Game.Tests
             Device.Until(() => Town.Shows(_STRINGDATA_.GetString(3316) + "\n" + string.Format(_STRINGDATA_.GetString(3326), 5)), "the speed-up price");
             Device.Click(QuickOk);
             Device.Until(() => Shown(Plot + Square + "/UnitLevel/LvLabel", "1") && GameObject.Find(QueueButton) == null, "the house built");
+            Device.Until(() => Shown(Crystals, "45"), "the speed-up's price paid");
         }
 
         [Fact]
@@ -102,19 +134,21 @@ namespace Game.Tests
             Device.Click(Info + "brkORcancelBtn");
             Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(3326), 0)), "the cancel question");
             Device.Click(ChooseOk);
-            Device.Until(() => GameObject.Find(QueueButton) == null && Shown(Plot + Farmhouse + "/UnitLevel/LvLabel", "1"), "the farmhouse standing again");
+            // The reply: the panel offers the demolition again, or closes when the farmhouse is gone.
+            Device.Until(() => GameObject.Find(Info) == null || GameObject.Find(Info + "brkORcancelBtn")?.GetComponentInChildren<UISprite>().spriteName == "Dynamite", "the cancel answered");
+            Assert.True(GameObject.Find(QueueButton) == null && Shown(Plot + Farmhouse + "/UnitLevel/LvLabel", "1"), "the farmhouse standing again");
         }
 
         [Fact]
         public void TheForgeOpenedByTheCastlesSecondLevelStartsAResearchThatHoldsItsDemolition()
         {
-            string device = Town.ToMenu("Eve");
+            Town.ToMenu("Eve");
             Device.Click(Plot + Castle);
             Device.Click(Info + "upORquickBtn");
             Device.Click(BuildWindow + "m_ConfirmListener");
             FinishFromQueue();
             Device.Until(() => Shown(Plot + Castle + "/UnitLevel/LvLabel", "2"), "the castle at level 2");
-            Town.Again(device, "Eve");
+            // The finished upgrade's reply opens the forge in the build list at once (no new login).
             Device.Click(Plot + Square);
             Device.Click(BuildList + "BuildUnit_12");
             Device.Click(BuildWindow + "m_ConfirmListener");
@@ -132,6 +166,38 @@ namespace Game.Tests
             string busy = string.Format(_STRINGDATA_.GetString(3335), "Forging", "Sharper blades", "|").Split('|')[0];
             Device.Until(() => Player.Game.VisibleTexts().Exists(text => text.StartsWith(busy)), "the forge busy researching");
         }
+
+        [Fact]
+        public void TheMarketTradesFoodForWaterAtItsRateAndShowsItsRefusal()
+        {
+            Town.ToMenu("Hal");
+            Device.Click(Plot + Castle);
+            Device.Click(Info + "upORquickBtn");
+            Device.Click(BuildWindow + "m_ConfirmListener");
+            FinishFromQueue();
+            Device.Until(() => Shown(Plot + Castle + "/UnitLevel/LvLabel", "2"), "the castle at level 2");
+            Device.Click(Plot + Square);
+            Device.Click(BuildList + "BuildUnit_09");
+            Device.Click(BuildWindow + "m_ConfirmListener");
+            FinishFromQueue();
+            Device.Until(() => Shown(Plot + Square + "/UnitLevel/LvLabel", "1"), "the market built");
+            Device.Click(Plot + Square);
+            Device.Click(Info + "funcButton");
+            // Nothing offered: the server refuses, and the refusal is on screen.
+            Device.Click(Market + "EnterBtn");
+            Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(257), 13)), "the market's refusal");
+            Device.Click(MessageOk);
+            int food = Amount("foodCurrent"), water = Amount("waterCurrent");
+            foreach (string key in new[] { "1", "0", "0" }) Device.Click(Market + "NumberBtn" + key);
+            Device.Until(() => Shown(Market + "fromResLabel", "100") && Shown(Market + "toResLabel", "50"), "100 food offered for 50 water");
+            Device.Click(Market + "EnterBtn");
+            Device.Until(() => Amount("waterCurrent") != water, "the trade");
+            // The town may have made a step of its hourly output (2) meanwhile.
+            Assert.InRange(food - Amount("foodCurrent"), 98, 100);
+            Assert.InRange(Amount("waterCurrent") - water, 50, 52);
+        }
+
+        static int Amount(string resource) { return int.Parse(GameObject.Find(Market + resource).GetComponent<UILabel>().text); }
 
         static void FinishFromQueue()
         {
