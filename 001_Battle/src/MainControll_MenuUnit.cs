@@ -238,6 +238,7 @@ public class MainControll_MenuUnit : MonoBehaviour
 			case MenuButton.Mission:
 			case MenuButton.KingAndWife:
 			case MenuButton.MainQuest:
+			case MenuButton.MainTown:
 			case MenuButton.MainMercenary:
 			case MenuButton.MainMap:
 			case MenuButton.MainStore:
@@ -269,6 +270,15 @@ public class MainControll_MenuUnit : MonoBehaviour
 				MainControll_Frame.setStatus(MainControll_Frame.STATUS.DISAPPEAR);
 				break;
 			}
+			case MenuButton.Repost:
+				// The reports button: its scene is MainReport, not the button's own name.
+				onButtonClickCheckForNew(m_CurrentType);
+				GLoader.startBeforeLoadLevel(LevelFlows.MainReport);
+				MainControll_Frame.setStatus(MainControll_Frame.STATUS.DISAPPEAR);
+				break;
+			case MenuButton.Quit:
+				BaseFlow.BackToStartScenes();
+				break;
 			case MenuButton.CommandSub:
 				onFinishShowCommandSubActive();
 				break;

@@ -58,7 +58,7 @@ namespace Player
 			{ "NGUI/MainControll/MainControll_CommandSub", new[] { "MainControll_CommandSub", "MainControll_Base", "m_DragPanel/Grid:UIGrid" } },
 			// the command panel: the menu grid, the lieutenant button, the user's name, level and gold
 			{ "NGUI/MainControll/MainControll_Command", new[] { "MainControll_Command", "MainControll_Base", "m_DragPanel/Grid:UIGrid",
-				"m_LieutenantImageButton:UIEventListener",
+				"m_LieutenantImageButton:UIEventListener", "m_LieutenantImageButton:UISprite",
 				"UserName:UILabel", "UserName:ParamsCallBack.m_TargetParams=name", "UserLevel:UILabel", "UserLevel:ParamsCallBack.m_TargetParams=level",
 				"UserGold:UILabel", "UserGold:ParamsCallBack.m_TargetParams=gold" } },
 			// the town's arrival windows: the login gift with its nine days
@@ -146,6 +146,12 @@ namespace Player
 			{ "NGUI/Rank/RankWND", new[] { "RankWND", "Ranking_Frame:Ranking_Frame" } },
 			{ "NGUI/Rank/Ranking_Force", new[] { "Ranking_Force", "m_Darg/Grid:UIGrid" } },
 			{ "NGUI/Rank/Ranking_Guild", new[] { "Ranking_Guild", "m_Darg/Grid:UIGrid" } },
+			// the backdrops of the mercenary, bag, post and profile scenes hold their command panels
+			// (GameProfile sets their status), whose town button leads back
+			{ "NGUI/MercenaryPrefab/MercenaryBackground", new[] { "MainControll_Frame", "MainControll_Frame.m_CurrentSelect=Command" } },
+			{ "NGUI/Bag/BagBackground", new[] { "MainControll_Frame", "MainControll_Frame.m_CurrentSelect=Command" } },
+			{ "NGUI/Post/PostBackground", new[] { "MainControll_Frame", "MainControll_Frame.m_CurrentSelect=Command" } },
+			{ "NGUI/Profile/ProfileBackground", new[] { "MainControll_Frame", "MainControll_Frame.m_CurrentSelect=Command" } },
 			// a recruited mercenary's picture and details (RecruitedMercenary)
 			{ "NGUI/Recruit/RecruitDisplay", new[] { "RecruitDisplay", "m_Detail:RecruitDetail" } },
 		};

@@ -18,10 +18,17 @@ namespace Game.Tests
         public CampaignTests() { GameServer.Start(80); }
         public void Dispose() { GameServer.Stop(); }
 
-        static void Open(string scene)
+        [Fact]
+        public void TheMercenaryBagPostAndProfileScenesLeadBackToTheTownByTheirCommandPanel()
         {
-            GLoader.startBeforeLoadLevel(scene);
-            Device.Until(() => Application.loadedLevelName == scene, scene);
+            Town.ToMenu("Wanda");
+            foreach (string scene in new[] { "MainMercenary", "MainPack", "MainPost", "MainProfile" })
+            {
+                Device.Click(Town.Menu + scene);
+                Device.Until(() => Application.loadedLevelName == scene && GameObject.Find(Town.Menu + "MainTown") != null, scene + " with its command panel");
+                Device.Click(Town.Menu + "MainTown");
+                Device.Until(() => Town.InTown("Wanda") && GameObject.Find(Town.Menu + scene) != null, "the town again");
+            }
         }
 
         static bool Shows(string path, string text) { return GameObject.Find(path)?.GetComponent<UILabel>()?.text == text; }
@@ -29,8 +36,7 @@ namespace Game.Tests
         [Fact]
         public void AFinishedQuestIsTurnedInForItsRewardAndTheNextOneOpens()
         {
-            Town.Enter("Quinn");
-            Open("MainQuest");
+            Town.ToScene("Quinn", "MainQuest");
             Device.Until(() => Shows(FirstRow + "/QuestName", "A farm of our own") && Shows(FirstRow + "/QuestStateLabel", "Complete"), "the first quest, complete");
             Device.Click(FirstRow);
             Device.Until(() => Shows(Panel + "QuestContent/m_QuestRewardGrid/Reward1/m_RewardContext", "Experience 10"), "the quest's rewards");
@@ -57,8 +63,9 @@ namespace Game.Tests
         public void TheLieutenantTalksLineByLineAndTheScreenLeavesForTheTown()
         {
             const string Talk = "EVENT/Camera/Panel/LieutenantTalkWND/";
-            Town.Enter("Lena");
-            Open("MainLieutenant");
+            // The lieutenant's picture on the command panel.
+            Town.ToMenu("Lena");
+            Device.Click("GUI/Camera/Panel/MainControll_Command/m_LieutenantImageButton");
             Device.Click(Panel + "LieutenantWND/m_TalkBtn");
             // Lena chose Gerald (the third lieutenant): his talk group, in order.
             Device.Until(() => Shows(Talk + "TalkerName", "Gerald") && Shows(Talk + "TalkLabel", "The walls hold. The men are ready."), "Gerald's first line");
@@ -74,8 +81,7 @@ namespace Game.Tests
         public void TheCampaignListOpensACampaignMapWithTheStagesReachedSoFar()
         {
             const string Map = Panel + "ArmyMap/";
-            Town.Enter("Arno");
-            Open("MainArmy");
+            Town.ToScene("Arno", "MainArmy");
             Device.Until(() => Shows(Panel + "ArmyWND/m_OrdinaryDrag/Grid/00001_00001/battleName", "The Border Woods\n Normal "), "the campaign's card");
             Device.Click(Panel + "ArmyWND/m_OrdinaryDrag/Grid/00001_00001");
             Device.Until(() => Shows(Map + "mapName", "The Border Woods") && Shows(Map + "m_CrusadeCountLable", "10 / 10"), "the campaign map with all attempts");
@@ -89,8 +95,10 @@ namespace Game.Tests
         [Fact]
         public void TheReportsOpenOnAllReportsTurnToArmyReportsAndLeaveForTheTown()
         {
-            Town.Enter("Rita");
-            Open("MainReport");
+            // The reports button of the sub menu.
+            Town.ToMenu("Rita");
+            Device.Click(Town.SubMenuButton);
+            Device.Click(Town.SubMenu + "Repost");
             Device.Until(() => Player.Game.Windows().Contains(Panel + "Report_AllReport"), "the page of all reports");
             Device.Click(Panel + "ReportWND/m_ArmyReportBtn");
             Device.Until(() => Player.Game.Windows().Contains(Panel + "Report_ArmyReport") && !Player.Game.Windows().Contains(Panel + "Report_AllReport"), "the army reports page");
