@@ -29,13 +29,23 @@ internal sealed class Accounts
 	public const double PRODUCTIONRATE = 1.0;  // GameActivityRecordParams rate of each resource
 	const int STARTRESOURCE = 500, MAXRESOURCE = 5000, MAXPEOPLE = 50;
 	const int STARTGOLD = 1000, STARTCRYSTAL = 50, STARTCRUSADE = 10;
-	// MenuButtonControll: MainTown, MainMercenary, MainPack, MainPost, System, MainProfile.
-	const int STARTMENU = 1 | 1 << 2 | 1 << 6 | 1 << 7 | 1 << 9 | 1 << 10 | 1 << 12 | 1 << 13 | 1 << 16 | 1 << 8 | 1 << 11 | 1 << 5 | 1 << 15   // + Serial, Announce, InviteCode, MainGuild, MainRank, MainStore, MainBar
-		| 1 << 1 | 1 << 3 | 1 << 4 | 1 << 14 | 1 << 17 | 1 << 18;   // + MainQuest, MainMap (the world map), MainArmy, MainLieutenant, Repost, Quit
+	// MenuButtonControll of a new account, before the tutorial: MainTown, MainMercenary, System, Announce.
+	const int STARTMENU = 1 | 1 << 2 | 1 << 9 | 1 << 13;
+	// The tutorial (lieutenantTalk_): the step the code treats as done, and the buttons each step
+	// reached opens: from 1 MainStore, MainPack, MainPost, MainProfile, MainBar; from 30 MainQuest,
+	// MainArmy, MainGuild, MainRank, Serial, MainLieutenant, InviteCode, Repost; at 59 every button
+	// the menu knows (MainTown .. Quit, with MainMap the world map).
+	public const int TUTORIALDONE = 59;
+	static readonly int[][] TUTORIALMENU =
+	{
+		new[] { 1, 1 << 5 | 1 << 6 | 1 << 7 | 1 << 10 | 1 << 15 },
+		new[] { 30, 1 << 1 | 1 << 4 | 1 << 8 | 1 << 11 | 1 << 12 | 1 << 14 | 1 << 16 | 1 << 17 },
+		new[] { TUTORIALDONE, (1 << 19) - 1 },
+	};
 	// BuildTypeControll: Farmhouse, Well, Sawmill, Mine, House, Storehouse may be built.
 	const int STARTBUILDTYPES = 1 << 27 | 1 << 5 | 1 << 6 | 1 << 7 | 1 << 8 | 1 << 9 | 1 << 10 | 1 << 1 | 1;
 	// SystemControll flags of the town's arrival windows: ShowAnnouncement, ShowDailyReward.
-	public const int SHOWNEWS = 1 << 1, SHOWLOGINGIFT = 1 << 2;
+	public const int SHOWTUTORIAL = 1, SHOWNEWS = 1 << 1, SHOWLOGINGIFT = 1 << 2;   // + ShowTutorials: the tutorial's talks
 	public const int GIFTDAYS = 9;             // loginGift rows 1..9, one per day of a streak
 	// The starting buildings: BuildType and plot (the mapUnit rows of that type), level 1.
 	static readonly int[][] STARTBUILDINGS = { new[] { 1, 2, 2 }, new[] { 2, 1, 1 }, new[] { 3, 1, 2 }, new[] { 4, 1, 3 }, new[] { 5, 2, 1 } };
@@ -173,6 +183,18 @@ internal sealed class Accounts
 		{
 			["id"] = 1, ["uid"] = id, ["type"] = RESOURCERECORDTYPE, ["param1"] = RESOURCEPERIOD, ["param2"] = townId, ["group"] = 0, ["time"] = now,
 		};
+	}
+	#endregion
+
+	#region Tutorial
+	/// <summary>Moves the tutorial on to step and opens the buttons of the steps reached.</summary>
+	public void TutorialStep(Account account, int step)
+	{
+		account.Record["tutorialsSteps"] = step;
+		int menu = (int)account.Record["controlPanel"];
+		foreach (int[] opens in TUTORIALMENU)
+			if (step >= opens[0]) menu |= opens[1];
+		account.Record["controlPanel"] = menu;
 	}
 	#endregion
 

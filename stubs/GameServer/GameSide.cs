@@ -133,10 +133,11 @@ internal sealed partial class GameSide
 		reply["dataaccount"] = account.Info.DeepClone();
 		if (account.User == null) return reply;
 
-		// The arrival windows the town opens: today's login gift while not taken, the news while any runs.
+		// The arrival windows the town opens: the tutorial until done, today's login gift while not taken, the news while any runs.
 		m_Accounts.UpdateGift(account, now);
 		account.Record["systemPanel"] = ((int)account.Record["isGetLoginGift"] < 2 ? Accounts.SHOWLOGINGIFT : 0)
-			| (Announces()["dataannounce"].AsArray().Count > 0 ? Accounts.SHOWNEWS : 0);
+			| (Announces()["dataannounce"].AsArray().Count > 0 ? Accounts.SHOWNEWS : 0)
+			| ((int)account.Record["tutorialsSteps"] < Accounts.TUTORIALDONE ? Accounts.SHOWTUTORIAL : 0);
 
 		var prices = new JsonObject();
 		foreach (int[] price in CONVENIENCEPRICES) prices[price[0].ToString()] = price[1];

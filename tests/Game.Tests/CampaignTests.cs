@@ -25,6 +25,12 @@ namespace Game.Tests
             foreach (string scene in new[] { "MainMercenary", "MainPack", "MainPost", "MainProfile" })
             {
                 Device.Click(Town.Menu + scene);
+                if (scene == "MainPost")
+                {
+                    // Past the tutorial, the post box's first visit offers its video first: not now.
+                    Device.Until(() => Town.Shows("Watch the short video about the post box?"), "the post box's video offer");
+                    Town.NoVideo();
+                }
                 Device.Until(() => Application.loadedLevelName == scene && GameObject.Find(Town.Menu + "MainTown") != null, scene + " with its command panel");
                 Device.Click(Town.Menu + "MainTown");
                 Device.Until(() => Town.InTown("Wanda") && GameObject.Find(Town.Menu + scene) != null, "the town again");

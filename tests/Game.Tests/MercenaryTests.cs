@@ -88,12 +88,12 @@ namespace Game.Tests
         {
             Town.ToMenu("Ann");
             OpenDetails();
+            // Past the tutorial (step 59) a full troop is offered no conscription: the button says so and opens nothing.
+            Device.Until(() => Town.Shows("The troop is full."), "the full troop");
             Device.Click(Activits + "m_MercenaryConscription/AcitvityEventListener");
             const string Detail = "GUI/Camera/Panel/ConscriptionDetail/";
-            Device.Until(() => GameObject.Find(Detail + "ArmyPeople") != null, "the conscription window");
-            Assert.Equal("90/90", Label(Detail + "ArmyPeople"));
-            Assert.Equal("0/50", Label(Detail + "AllPeople"));
-            Assert.Equal("500", Label(Detail + "Resources_Food"));
+            Player.Game.Run(1f);
+            Assert.Null(GameObject.Find(Detail + "ArmyPeople"));
             Assert.Null(GameObject.Find(Detail + "EnterBtn"));
             Assert.Null(EngineLoop.lastException);
         }

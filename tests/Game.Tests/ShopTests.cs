@@ -71,6 +71,7 @@ namespace Game.Tests
         {
             string device = Town.ToMenu("Post1");
             Device.Click(Town.Menu + "MainPost");
+            Town.NoVideo();
             Device.Until(() => Shows("Posts 1/100") && GameObject.Find(Post + "allReceive").GetComponent<UIEventListener>().onClick != null, "the welcome gift listed");
             Device.Click(Post + "allReceive");
             Device.Until(() => Shows("Posts 0/100"), "the empty post box");
@@ -171,6 +172,9 @@ namespace Game.Tests
             Device.Click("GUI/Camera/Panel/RecruitMercenariesBuy/m_DragPanelGrid/RecruitBuyButton_1");
             Device.Until(() => Shows("Recruit 1 for 100 gold?"), "the recruit question");
             Device.Click("SUBGUI/Camera/Panel/MessageBigChoose/EnterBtn");
+            // Past the tutorial the recruit shows in the tavern's animation: the reel, then out to the recruited box.
+            Device.Click("GUI/Camera/Panel/RecruitAnimeWnd/m_TouchButton");
+            Device.Click("GUI/Camera/Panel/RecruitAnimeWnd/m_Exit");
             const string Card = "SUBGUI/Camera/Panel/RecruitedBox/m_Grid/MercenaryCardSimple(Clone)/Name";
             Device.Until(() => !string.IsNullOrEmpty(GameObject.Find(Card)?.GetComponent<UILabel>().text), "the recruited mercenary");
             string name = GameObject.Find(Card).GetComponent<UILabel>().text;
@@ -188,6 +192,9 @@ namespace Game.Tests
             Device.Click("GUI/Camera/Panel/RecruitActive/m_DragPanelGrid/RecruitButton_05");
             Device.Click("GUI/Camera/Panel/RecruitMercenariesBuy/m_DragPanelGrid/RecruitBuyButton_1");
             Device.Click("SUBGUI/Camera/Panel/MessageBigChoose/EnterBtn");
+            // Past the tutorial the recruit shows in the tavern's animation: the reel, then out to the recruited box.
+            Device.Click("GUI/Camera/Panel/RecruitAnimeWnd/m_TouchButton");
+            Device.Click("GUI/Camera/Panel/RecruitAnimeWnd/m_Exit");
             const string Card = "SUBGUI/Camera/Panel/RecruitedBox/m_Grid/MercenaryCardSimple(Clone)";
             Device.Click(Card);
             Device.Click("SUBGUI/Camera/Panel/RecruitedMercenary/m_RecruitFire");

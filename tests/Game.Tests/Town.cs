@@ -1,3 +1,6 @@
+using System;
+using ObleFen.GameManager;
+using ObleFen.GameManager.GameRecord;
 using UnityEngine;
 
 namespace Game.Tests
@@ -12,6 +15,10 @@ namespace Game.Tests
         const string Cards = CreateUser + "m_ActivityWnd/m_ActivityDragPanel/m_ActivityGrid/CreateUser_Card_";
         const string NoVoiceDownload = "MASK/Camera/Panel/ChooseMessage/CancelBtn";
         const string Gift = "SUBGUI/Camera/Panel/LoginGiftWnd", News = "SUBGUI/Camera/Panel/AnnouncementWND";
+        // The lieutenant's talk: its line, and the button that goes on to the next line.
+        public const string Talk = "EVENT/Camera/Panel/LieutenantTalkWND", TalkLine = Talk + "/TalkLabel", NextLine = Talk + "/ExitBtn";
+        // The tutorial step the game treats as done (skip button, quest tip, every menu button).
+        public const int TutorialDone = 59;
 
         // ---- The command menu, for every test that goes somewhere from the town (see ToMenu).
         // The command panel's grid: one button per scene the account has, named after its MenuButton
@@ -26,25 +33,57 @@ namespace Game.Tests
         public const string SystemButton = "GUI/Camera/Panel/MainControll_CommandSub/m_ButtonSystemSetting/System";
         public const string BackToMenu = "GUI/Camera/Panel/MainControll_CommandSub/m_ButtonCommand/Command";
 
-        /// <summary>A new account on a new device named userName (its town userName + "ton"), in its town.</summary>
-        public static string Enter(string userName)
+        /// <summary>A new account on a new device named userName (its town userName + "ton"), in its town, its
+        /// tutorial played to the end (unless tutorial is false: then at the tutorial's first talk), before the
+        /// arrival windows.</summary>
+        public static string Enter(string userName, bool tutorial = true)
         {
             string device = Device.New();
             StartAndLogIn(device);
             FillDetail(userName, userName + "ton");
             PickLieutenantAndMercenary();
             Device.Until(() => InTown(userName, userName + "ton"), userName + "'s town");
+            if (tutorial) PlayTutorial();
             return device;
         }
 
-        /// <summary>A new account in its town, past the arrival windows, with the command menu built: the one way
-        /// in for every test.</summary>
+        /// <summary>A new account in its town, its tutorial played to the end, past the arrival windows, with the
+        /// command menu built (every button): the one way in for every test.</summary>
         public static string ToMenu(string userName)
         {
             string device = Enter(userName);
             PastArrival(userName);
             return device;
         }
+
+        /// <summary>The tutorial step the client holds (the server's reply to each talk line that reports one).</summary>
+        public static int TutorialStep { get { return GData.Instance.GetParam<GameRecordParams>().theTutorialsSteps; } }
+
+        /// <summary>The lieutenant's tutorial talks in the town, as a player reads them: each line, then its button,
+        /// until the talks end at the step the game treats as done.</summary>
+        public static void PlayTutorial()
+        {
+            Func<bool> done = () => TutorialStep >= TutorialDone && GameObject.Find(Talk) == null;
+            while (!done())
+            {
+                Device.Until(() => done() || GameObject.Find(TalkLine) != null, "the tutorial's talk");
+                if (done()) break;
+                string line = Line();
+                Device.Click(NextLine);
+                Device.Until(() => GameObject.Find(Talk) == null || Line() != line, "the tutorial's next line after " + line);
+            }
+        }
+
+        /// <summary>Past the tutorial, the first visit of the post box (and of the world map) offers a video first:
+        /// not now, and the note that it waits for another time.</summary>
+        public static void NoVideo()
+        {
+            Device.Click("SUBGUI/Camera/Panel/ChooseMessage/CancelBtn");
+            Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
+        }
+
+        /// <summary>The talk's line on screen (null without one).</summary>
+        public static string Line() { return GameObject.Find(TalkLine)?.GetComponent<UILabel>().text; }
 
         /// <summary>ToMenu, then the menu button of scene (e.g. "MainMercenary"), until that scene is loaded.</summary>
         public static string ToScene(string userName, string scene)
