@@ -23,7 +23,7 @@ internal sealed class Accounts
 	#region Rules of a new player
 	// The client reads times as unix seconds in its region's zone (Localize, TW = +8 h); days
 	// (login gifts) turn over at that zone's midnight.
-	const int REGIONHOURS = 8;
+	public const int REGIONHOURS = 8;
 	const int RESOURCEPERIOD = 60;             // seconds per production step (resourcelastupdatetime.param1)
 	const int RESOURCERECORDTYPE = 217;        // GAMERECORDTYPEPARAMS.resourcelastupdatetime
 	public const double PRODUCTIONRATE = 1.0;  // GameActivityRecordParams rate of each resource

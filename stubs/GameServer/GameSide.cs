@@ -79,12 +79,12 @@ internal sealed partial class GameSide
 	#region Envelope
 	static JsonObject Success()
 	{
-		return new JsonObject { ["result"] = true, ["resultcode"] = NONE, ["resultMessage"] = "", ["error"] = "", ["allowedWorldMap"] = false };
+		return WorldMapHours.Tell(new JsonObject { ["result"] = true, ["resultcode"] = NONE, ["resultMessage"] = "", ["error"] = "" });
 	}
 
 	static JsonObject Failure(int code, string message)
 	{
-		return new JsonObject { ["result"] = false, ["resultcode"] = code, ["resultMessage"] = message, ["error"] = "", ["allowedWorldMap"] = false };
+		return WorldMapHours.Tell(new JsonObject { ["result"] = false, ["resultcode"] = code, ["resultMessage"] = message, ["error"] = "" });
 	}
 
 	static string Field(Dictionary<string, string> form, string key)

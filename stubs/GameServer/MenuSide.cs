@@ -1,7 +1,28 @@
-// Stands in for the game server's invite codes (InviteCodeWnd, INVITECODE_DEFINE): each user's own
-// code, how many players entered it, and a friend's code entered once.
+// Stands in for the game server's menu services: the world map's open hours that every reply tells
+// (allowedWorldMap, worldmapstarttime, worldmapclosetime: the menu's world map button opens only
+// between them), and the invite codes (InviteCodeWnd, INVITECODE_DEFINE): each user's own code, how
+// many players entered it, and a friend's code entered once.
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
+
+/// <summary>The world map's open hours of each day in the region's zone (Accounts.Day): from Opens to Closes
+/// o'clock, all day unless a test's own call sets them.</summary>
+public static class WorldMapHours
+{
+	public static int Opens = 0, Closes = 24;
+
+	/// <summary>Today's open window (unix seconds, as the client reads times) and whether it is open now.</summary>
+	internal static JsonObject Tell(JsonObject reply)
+	{
+		long now = Accounts.Now;
+		long dayStart = Accounts.Day(now) * 86400 - Accounts.REGIONHOURS * 3600;
+		long opens = dayStart + Opens * 3600L, closes = dayStart + Closes * 3600L;
+		reply["allowedWorldMap"] = opens <= now && now < closes;
+		reply["worldmapstarttime"] = opens;
+		reply["worldmapclosetime"] = closes;
+		return reply;
+	}
+}
 
 internal sealed partial class Account
 {

@@ -19,6 +19,39 @@ namespace Game.Tests
         public void Dispose() { GameServer.Stop(); }
 
         [Fact]
+        public void TheWorldMapOpensInItsHoursAndLeadsBackToATownWithTheQuestTip()
+        {
+            const string Tip = "GUI/Camera/Panel/QuestSimpleTipWnd/";
+            Town.ToMenu("Wolf");
+            // Past the tutorial: no quest tip in the town it arrived in yet; the world map offers its video first.
+            Assert.Null(GameObject.Find(Tip + "m_QuestName"));
+            Device.Click(Town.Menu + "MainWorldBattle");
+            Device.Until(() => Town.Shows("Watch the short video about the world map?"), "the world map's video offer");
+            Town.NoVideo();
+            Device.Until(() => Application.loadedLevelName == "MainWorldBattle" && GameObject.Find(Panel + "UserTownPos/m_BtnBackTown") != null, "the world map");
+            Device.Click(Panel + "UserTownPos/m_BtnBackTown");
+            // The town loaded past the tutorial shows the quest tip, which leads to the quests.
+            Device.Until(() => Town.InTown("Wolf") && Shows(Tip + "m_QuestName", "Stone walls"), "the town with the quest tip");
+            Device.Click(Tip + "m_QuestWndBtn");
+            Device.Until(() => Application.loadedLevelName == "MainQuest", "the quests");
+        }
+
+        [Fact]
+        public void OutsideItsHoursTheWorldMapButtonSaysItIsClosed()
+        {
+            WorldMapHours.Opens = WorldMapHours.Closes = 0;
+            try
+            {
+                Town.ToMenu("Shut");
+                Device.Click(Town.Menu + "MainWorldBattle");
+                Device.Until(() => Town.Shows("The world map is closed now. Come back in its open hours."), "the closed message");
+                Player.Game.Run(1f);
+                Assert.Equal("MainTown", Application.loadedLevelName);
+            }
+            finally { WorldMapHours.Opens = 0; WorldMapHours.Closes = 24; }
+        }
+
+        [Fact]
         public void TheMercenaryBagPostAndProfileScenesLeadBackToTheTownByTheirCommandPanel()
         {
             Town.ToMenu("Wanda");
