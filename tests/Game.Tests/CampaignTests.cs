@@ -52,6 +52,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheSubMenusQuitLeavesForTheStartScreen()
+        {
+            Town.ToMenu("Quint");
+            Device.Click(Town.SubMenuButton);
+            Device.Click(Town.SubMenu + "Quit");
+            Device.Until(() => Application.loadedLevelName == "MainStart" && GameObject.Find("GUI/Camera/Panel/FrameLogin/m_CallForStartEvent") != null, "the start screen");
+        }
+
+        [Fact]
         public void TheMercenaryBagPostAndProfileScenesLeadBackToTheTownByTheirCommandPanel()
         {
             Town.ToMenu("Wanda");
