@@ -18,10 +18,65 @@ namespace Game.Tests
         public CampaignTests() { GameServer.Start(80); }
         public void Dispose() { GameServer.Stop(); }
 
-        static void Open(string scene)
+        [Fact]
+        public void TheWorldMapOpensInItsHoursAndLeadsBackToATownWithTheQuestTip()
         {
-            GLoader.startBeforeLoadLevel(scene);
-            Device.Until(() => Application.loadedLevelName == scene, scene);
+            const string Tip = "GUI/Camera/Panel/QuestSimpleTipWnd/";
+            Town.ToMenu("Wolf");
+            // Past the tutorial: no quest tip in the town it arrived in yet; the world map offers its video first.
+            Assert.Null(GameObject.Find(Tip + "m_QuestName"));
+            Device.Click(Town.Menu + "MainWorldBattle");
+            Device.Until(() => Town.Shows("Watch the short video about the world map?"), "the world map's video offer");
+            Town.NoVideo();
+            Device.Until(() => Application.loadedLevelName == "MainWorldBattle" && GameObject.Find(Panel + "UserTownPos/m_BtnBackTown") != null, "the world map");
+            Device.Click(Panel + "UserTownPos/m_BtnBackTown");
+            // The town loaded past the tutorial shows the quest tip, which leads to the quests.
+            Device.Until(() => Town.InTown("Wolf") && Shows(Tip + "m_QuestName", "Stone walls"), "the town with the quest tip");
+            Device.Click(Tip + "m_QuestWndBtn");
+            Device.Until(() => Application.loadedLevelName == "MainQuest", "the quests");
+        }
+
+        [Fact]
+        public void OutsideItsHoursTheWorldMapButtonSaysItIsClosed()
+        {
+            WorldMapHours.Opens = WorldMapHours.Closes = 0;
+            try
+            {
+                Town.ToMenu("Shut");
+                Device.Click(Town.Menu + "MainWorldBattle");
+                Device.Until(() => Town.Shows("The world map is closed now. Come back in its open hours."), "the closed message");
+                Player.Game.Run(1f);
+                Assert.Equal("MainTown", Application.loadedLevelName);
+            }
+            finally { WorldMapHours.Opens = 0; WorldMapHours.Closes = 24; }
+        }
+
+        [Fact]
+        public void TheSubMenusQuitLeavesForTheStartScreen()
+        {
+            Town.ToMenu("Quint");
+            Device.Click(Town.SubMenuButton);
+            Device.Click(Town.SubMenu + "Quit");
+            Device.Until(() => Application.loadedLevelName == "MainStart" && GameObject.Find("GUI/Camera/Panel/FrameLogin/m_CallForStartEvent") != null, "the start screen");
+        }
+
+        [Fact]
+        public void TheMercenaryBagPostAndProfileScenesLeadBackToTheTownByTheirCommandPanel()
+        {
+            Town.ToMenu("Wanda");
+            foreach (string scene in new[] { "MainMercenary", "MainPack", "MainPost", "MainProfile" })
+            {
+                Device.Click(Town.Menu + scene);
+                if (scene == "MainPost")
+                {
+                    // Past the tutorial, the post box's first visit offers its video first: not now.
+                    Device.Until(() => Town.Shows("Watch the short video about the post box?"), "the post box's video offer");
+                    Town.NoVideo();
+                }
+                Device.Until(() => Application.loadedLevelName == scene && GameObject.Find(Town.Menu + "MainTown") != null, scene + " with its command panel");
+                Device.Click(Town.Menu + "MainTown");
+                Device.Until(() => Town.InTown("Wanda") && GameObject.Find(Town.Menu + scene) != null, "the town again");
+            }
         }
 
         static bool Shows(string path, string text) { return GameObject.Find(path)?.GetComponent<UILabel>()?.text == text; }
@@ -29,8 +84,7 @@ namespace Game.Tests
         [Fact]
         public void AFinishedQuestIsTurnedInForItsRewardAndTheNextOneOpens()
         {
-            Town.Enter("Quinn");
-            Open("MainQuest");
+            Town.ToScene("Quinn", "MainQuest");
             Device.Until(() => Shows(FirstRow + "/QuestName", "A farm of our own") && Shows(FirstRow + "/QuestStateLabel", "Complete"), "the first quest, complete");
             Device.Click(FirstRow);
             Device.Until(() => Shows(Panel + "QuestContent/m_QuestRewardGrid/Reward1/m_RewardContext", "Experience 10"), "the quest's rewards");
@@ -57,8 +111,9 @@ namespace Game.Tests
         public void TheLieutenantTalksLineByLineAndTheScreenLeavesForTheTown()
         {
             const string Talk = "EVENT/Camera/Panel/LieutenantTalkWND/";
-            Town.Enter("Lena");
-            Open("MainLieutenant");
+            // The lieutenant's picture on the command panel.
+            Town.ToMenu("Lena");
+            Device.Click("GUI/Camera/Panel/MainControll_Command/m_LieutenantImageButton");
             Device.Click(Panel + "LieutenantWND/m_TalkBtn");
             // Lena chose Gerald (the third lieutenant): his talk group, in order.
             Device.Until(() => Shows(Talk + "TalkerName", "Gerald") && Shows(Talk + "TalkLabel", "The walls hold. The men are ready."), "Gerald's first line");
@@ -74,8 +129,7 @@ namespace Game.Tests
         public void TheCampaignListOpensACampaignMapWithTheStagesReachedSoFar()
         {
             const string Map = Panel + "ArmyMap/";
-            Town.Enter("Arno");
-            Open("MainArmy");
+            Town.ToScene("Arno", "MainArmy");
             Device.Until(() => Shows(Panel + "ArmyWND/m_OrdinaryDrag/Grid/00001_00001/battleName", "The Border Woods\n Normal "), "the campaign's card");
             Device.Click(Panel + "ArmyWND/m_OrdinaryDrag/Grid/00001_00001");
             Device.Until(() => Shows(Map + "mapName", "The Border Woods") && Shows(Map + "m_CrusadeCountLable", "10 / 10"), "the campaign map with all attempts");
@@ -89,8 +143,10 @@ namespace Game.Tests
         [Fact]
         public void TheReportsOpenOnAllReportsTurnToArmyReportsAndLeaveForTheTown()
         {
-            Town.Enter("Rita");
-            Open("MainReport");
+            // The reports button of the sub menu.
+            Town.ToMenu("Rita");
+            Device.Click(Town.SubMenuButton);
+            Device.Click(Town.SubMenu + "Repost");
             Device.Until(() => Player.Game.Windows().Contains(Panel + "Report_AllReport"), "the page of all reports");
             Device.Click(Panel + "ReportWND/m_ArmyReportBtn");
             Device.Until(() => Player.Game.Windows().Contains(Panel + "Report_ArmyReport") && !Player.Game.Windows().Contains(Panel + "Report_AllReport"), "the army reports page");
