@@ -113,13 +113,12 @@ internal sealed partial class GameSide
 
 	/// <summary>PurchaseableResponse: the stores open with the rows on sale (col_onsale 1) of the gold-store,
 	/// war-point and rent-a-mercenary tables (GoldStoreItemUnit, WorldBattleItemUnit, RentMercDataUnit), no
-	/// discounts; the town's rates. The rent store runs while the world map is open (allowedWorldMap).</summary>
+	/// discounts; the town's rates. The rent store runs while the world map is open (allowedWorldMap, WorldMapHours).</summary>
 	[Endpoint("storepruchaseable_")]
 	JsonObject StoreOpen(Account account, Dictionary<string, string> form)
 	{
 		JsonObject reply = Success();
 		reply["storeopened"] = STOREOPENED;
-		reply["allowedWorldMap"] = true;
 		reply["datadiscounts"] = new JsonArray();
 		reply["datarecruitable"] = new JsonArray();
 		reply["datagoldstore"] = OnSale("store_gold", "col_8", null);
@@ -271,7 +270,6 @@ internal sealed partial class GameSide
 		reply["datarecruits"] = new JsonArray(Join(account, mercenaryRows[0]));
 		reply["datauser"] = new JsonObject { ["gold"] = account.User["gold"].DeepClone() };
 		reply["datanewrequests"] = new JsonArray();
-		reply["allowedWorldMap"] = true;
 		return reply;
 	}
 
