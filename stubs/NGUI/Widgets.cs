@@ -172,7 +172,8 @@ public class UIAtlas : MonoBehaviour
 }
 
 // Plays the atlas sprites whose names start with namePrefix, in name order, on the UISprite of its
-// object, framesPerSecond frames a second times SpeedTime, looping.
+// object (which it brings along, as NGUI's does), framesPerSecond frames a second times SpeedTime, looping.
+[RequireComponent(typeof(UISprite))]
 public class UISpriteAnimation : MonoBehaviour
 {
 	public int framesPerSecond = 30;
