@@ -388,6 +388,10 @@ public class BaseFlow : MonoBehaviour ,BaseFlowsInterface
                 case 6:
                     displayText = SQLString._STRINGDATA_.GetString(9010U);
                     break;
+                // kFailureCode_TargetMercenaryIsDefault: the first mercenary is not dismissed.
+                case 65:
+                    displayText = SQLString._STRINGDATA_.GetString(4018U);
+                    break;
                 default:
                     if (confirmActive != null)
                         confirmActive();

@@ -71,15 +71,12 @@ public class SelectAddSkill : MonoBehaviour
 	{
 		CompoundSkillResult result = new CompoundSkillResult(receivedParams.jsonObject);
 		MercenarySkillsParams skills = GData.Instance.GetParam<MercenarySkillsParams>();
-		if (result.addSkill != null)
-		{
-			skills.Remove(result.addSkill.uMsid);
-			skills.Add(result.addSkill);
-		}
+		skills.Add(result.addSkill);
 		skills.removeWithMercenaryID(operateFromMercenary.uId);
 		GData.Instance.GetParam<MercenariesParams>().Remove(operateFromMercenary.uId);
 		GData.Instance.GetParam<GameRecordsParams>().replace(result.effectGameRecords);
 		SoundManage.LoadSE(result.addSkill != null ? DownLoadManage.SoundEffect.skillmergesuccess : DownLoadManage.SoundEffect.skillmergefailed, gameObject, null);
+		Message.destroyCurrent();
 		Unity3DTools.DestroyGameObject(gameObject);
 	}
 

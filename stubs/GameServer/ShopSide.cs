@@ -51,6 +51,7 @@ internal sealed partial class GameSide
 		JsonObject item = ItemById(account, form);
 		if (item == null) return Failure(OPERATEDATAERROR, "No such item.");
 		string number = item["datanumber"].ToString();
+		if (m_Accounts.Data.Cell("item", "col_1", number, "col_5") == EQUIPITEM) return Equip(account, item, form);
 		int target, amount;
 		if (m_Accounts.Data.Cell("item", "col_1", number, "col_5") != RESOURCEITEM
 			|| !int.TryParse(m_Accounts.Data.Cell("item", "col_1", number, "col_12"), out target) || target < 1 || target > RESOURCENAMES.Length

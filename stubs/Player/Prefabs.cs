@@ -94,7 +94,7 @@ namespace Player
 			// mercenaries: the list (its card panel and sort popup load apart), the card panel with its grid,
 			// the sort popup, the details with their sub-page frame
 			{ "NGUI/MercenaryPrefab/Mercenary", new[] { "Mercenary", "-m_DragPanel", "-m_PopupList" } },
-			{ "NGUI/MercenaryPrefab/MercenaryCardDrag", new[] { "m_DragPanel:UIPanel", "m_DragPanel:UIDraggablePanel", "m_DragPanel/Grid:UIGrid" } },
+			{ "NGUI/MercenaryPrefab/MercenaryCardDrag", new[] { "UIPanel", "UIDraggablePanel", "Grid:UIGrid" } },
 			{ "NGUI/MercenaryPrefab/MercenaryCommand", new[] { "UIPopupListEXX" } },
 			{ "NGUI/MercenaryPrefab/MercenaryDetails", new[] { "MercenaryDetails", "MercenaryDetails_Frame", "RankAtlas:UIAtlas",
 				"Force:BoxCollider", "Force/ForceRank:UISprite.spriteName=ForceRank", "Force/ForceRank:UISprite.atlas=RankAtlas" } },
@@ -104,6 +104,9 @@ namespace Player
 				"m_MercenaryConscription:MercenaryConscription", "m_MercenaryAdventure:MercenaryAdventure", "m_MercenarySkillButtons*3" }
 				.Concat(Numbered("m_MercenarySkillButtons", 3, "MercenarySkillButton")).ToArray() },
 			{ "NGUI/MercenaryPrefab/MercenaryDetails_Combination", new[] { "Combination" } },
+			// a skill's teacher or rank-up: the rows' draggable panel with its grid
+			{ "NGUI/MercenaryPrefab/SelectAddSkill", new[] { "SelectAddSkill", "m_Drag/Grid:UIGrid" } },
+			{ "NGUI/MercenaryPrefab/SelectUpLvSkill", new[] { "SelectUpLvSkill", "m_Drag/Grid:UIGrid" } },
 			// a mercenary's equipment: the bag's pages in a draggable panel
 			{ "NGUI/Bag/EquipmentWND", new[] { "EquipmentWND", "m_Darg/Grid:UIGrid" } },
 			// the quests: the list's draggable panel with its grid, a list row, the quest's page

@@ -1,4 +1,8 @@
 using System;
+using System.Linq;
+using ObleFen.GameManager;
+using ObleFen.GameManager.Mercenary;
+using ObleFen.GameManager.MercenarySkills;
 using ObleFen.GameData.SQLString;
 using UnityEngine;
 using Xunit;
@@ -11,7 +15,7 @@ namespace Game.Tests
     /// </summary>
     public class MercenaryTests : IDisposable
     {
-        const string Card = "GUI/Camera/Panel/MercenaryCardDrag_Mercenary/m_DragPanel/Grid/MercenaryCard_00000";
+        const string Card = "GUI/Camera/Panel/MercenaryCardDrag_Mercenary/Grid/MercenaryCard_00000";
         const string Sort = "SUBGUI/Camera/Panel/MercenaryCommand";
         const string Details = "GUI/Camera/Panel/MercenaryDetails/";
         const string Activits = "GUI/Camera/Panel/MercenaryDetails_Activits/";
@@ -97,6 +101,90 @@ namespace Game.Tests
             Assert.Null(GameObject.Find(Detail + "EnterBtn"));
             Assert.Null(EngineLoop.lastException);
         }
+
+        [Fact]
+        public void TheFirstMercenaryIsNotDismissedAndTheRefusalShows()
+        {
+            Town.ToMenu("Mer1");
+            OpenDetails();
+            Device.Click(Details + "FireBtn");
+            Device.Click(Message + "EnterBtn");
+            Device.Until(() => Town.Shows(_STRINGDATA_.GetString(4018)), "the refusal");
+            Assert.Single(GData.Instance.GetParam<MercenariesParams>().GetAll());
+        }
+
+        [Fact]
+        public void ASkillIsLearnedFromOneRecruitRaisedWithAnotherAndForgotten()
+        {
+            string device = Town.ToMenu("Mer2");
+            Recruit(device, "Mer2");
+            Recruit(device, "Mer2");
+            OpenDetails(m => m.bIsDefault);
+            Device.Click(Activits + "CombinBtn");
+
+            // Learn a teacher's skill: the teacher is spent, the skill is the mercenary's second.
+            Device.Click(Combination + "SelectBtn");
+            Device.Click(TeacherCard());
+            Device.Click(Combination + "AddSkillBtn");
+            Device.Click(Row("SelectAddSkill"));
+            Device.Click(Message + "EnterBtn");
+            Device.Until(() => GData.Instance.GetParam<MercenariesParams>().Count == 2, "the teacher spent");
+            // Raise the first skill with the other recruit.
+            Device.Click(Combination + "SelectBtn");
+            Device.Click(TeacherCard());
+            Device.Click(Combination + "UpSkillLVBtn");
+            Device.Click(Row("SelectUpLvSkill"));
+            Device.Click(Message + "EnterBtn");
+            Device.Until(() => GData.Instance.GetParam<MercenariesParams>().Count == 1, "the second teacher spent");
+            Device.Click(Combination + "BackBtn");
+            Device.Until(() => GameObject.Find(Activits + "m_MercenarySkillButtons0/m_DetailLabel")?.GetComponent<UILabel>().text == "Eagle Eye Lv2", "the raised skill");
+            Assert.EndsWith("Lv1", Label(Activits + "m_MercenarySkillButtons1/m_DetailLabel"));
+
+            // Forget the learnt one; the server keeps one skill.
+            Device.Click(Activits + "m_MercenarySkillButtons1/m_DeleteActiveListener");
+            Device.Click(Message + "EnterBtn");
+            Device.Until(() => GameObject.Find(Activits + "m_MercenarySkillButtons1") == null, "the skill forgotten");
+            Town.Again(device, "Mer2");
+            Assert.Single(GData.Instance.GetParam<MercenarySkillsParams>().GetLinkedListAll());
+            Assert.Null(EngineLoop.lastException);
+        }
+
+        const string Combination = "GUI/Camera/Panel/MercenaryDetails_Combination/";
+
+        // A mercenary from the tavern (gold), then a new start of the device.
+        static void Recruit(string device, string name)
+        {
+            Device.Click(Town.Menu + "MainBar");
+            Device.Click("GUI/Camera/Panel/RecruitActive/m_DragPanelGrid/RecruitButton_05");
+            Device.Click("GUI/Camera/Panel/RecruitMercenariesBuy/m_DragPanelGrid/RecruitBuyButton_1");
+            Device.Click("SUBGUI/Camera/Panel/MessageBigChoose/EnterBtn");
+            Device.Until(() => GameObject.Find("SUBGUI/Camera/Panel/RecruitedBox/m_Grid/MercenaryCardSimple(Clone)") != null || GameObject.Find("GUI/Camera/Panel/RecruitAnimeWnd") != null, "the recruit");
+            Town.Again(device, name);
+        }
+
+        // The first row of a skill window (SelectAddSkill, SelectUpLvSkill).
+        static string Row(string window)
+        {
+            Device.Until(() => GameObject.Find(window)?.GetComponentInChildren<UIGrid>()?.transform.childCount > 0, "the rows of " + window);
+            return Player.Game.PathOf(GameObject.Find(window).GetComponentInChildren<UIGrid>().transform.GetChild(0).gameObject);
+        }
+
+        // The first card of the teacher picker.
+        static string TeacherCard()
+        {
+            Device.Until(() => GameObject.Find("SUBGUI/Camera/Panel/MercenaryCardDrag_SelectCompoundMerc")?.GetComponentInChildren<MercenaryCard>() != null, "the teachers");
+            return Player.Game.PathOf(GameObject.Find("SUBGUI/Camera/Panel/MercenaryCardDrag_SelectCompoundMerc").GetComponentInChildren<MercenaryCard>().gameObject);
+        }
+
+        static void OpenDetails(Func<MercenaryUnit, bool> which)
+        {
+            OpenList();
+            Device.Until(() => Cards().Any(c => c.currentMercUnit != null && which(c.currentMercUnit)), "the mercenary's card");
+            Device.Click(Player.Game.PathOf(Cards().First(c => c.currentMercUnit != null && which(c.currentMercUnit)).gameObject));
+            Device.Until(() => GameObject.Find(Activits + "StoryLabel") != null, "the mercenary's details");
+        }
+
+        static MercenaryCard[] Cards() { return GameObject.Find("GUI/Camera/Panel/MercenaryCardDrag_Mercenary").GetComponentsInChildren<MercenaryCard>(); }
 
         static void OpenList()
         {

@@ -17,8 +17,10 @@ namespace ObleFen.GameManager.MercenarySkills
         public new MercenarySkill Add(MercenarySkill target)
         {
             if (target == null) return null;
-            Remove(target.uMsid);
-            return base.Add(target);
+            int index = m_Units.FindIndex(x => x.uMsid == target.uMsid);
+            if (index < 0) return base.Add(target);
+            m_Units[index] = target;
+            return target;
         }
 
         public void addArray(IEnumerable<MercenarySkill> targets)
