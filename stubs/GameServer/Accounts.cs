@@ -148,12 +148,12 @@ internal sealed class Accounts
 
 		string mercenaryRow = mercenary.ToString();
 		string leader = m_Data.Cell("mercenary", "col_1", mercenaryRow, "col_16");
-		// Its troop: the first unit of its rank path (col_22); its soldiers: its leadership (col_16).
+		// Its troop: the first unit of its rank path (col_22); its soldiers: half its leadership (col_16), room to conscript.
 		string[] units = (m_Data.Cell("mercenary", "col_1", mercenaryRow, "col_22") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries);
 		account.Mercenaries.Add(new JsonObject
 		{
 			["id"] = 1, ["did"] = mercenary, ["level"] = 1, ["exp"] = 0, ["hp"] = 100, ["unitnumber"] = units.Length > 0 ? int.Parse(units[0]) : 0,
-			["military"] = leader == null ? 0 : int.Parse(leader), ["atkpoints"] = 0, ["defpoints"] = 0, ["nice"] = 0,
+			["military"] = leader == null ? 0 : int.Parse(leader) / 2, ["atkpoints"] = 0, ["defpoints"] = 0, ["nice"] = 0,
 			["lock"] = false, ["systemlock"] = false, ["isdefault"] = true, ["createtime"] = now,
 		});
 		// The mercenary's skills at the levels its row gives (col_25 ids, col_26 levels).

@@ -157,6 +157,8 @@ internal sealed partial class GameSide
 		reply["datatechnologies"] = account.Technologies.DeepClone();
 		reply["dataquests"] = account.Quests.DeepClone();
 		reply["datagamerecords"].AsArray().Add(CrusadeRecord(account));
+		foreach (JsonNode each in AdventureRecords(account)) reply["datagamerecords"].AsArray().Add(each);
+		foreach (JsonNode each in account.MercenaryActivities) reply["datamercactivities"].AsArray().Add(each.DeepClone());
 		reply["friendupdatetime"] = now;
 		// PostsSetParams / PostParams: the post boxes (empty) and their sizes.
 		reply["dataposts"] = new JsonObject

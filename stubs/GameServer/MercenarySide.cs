@@ -5,6 +5,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 
+internal sealed partial class Account
+{
+	public JsonArray MercenaryActivities = new JsonArray();   // MercenaryActivityParams: adventures, rank-ups
+	public long AdventureDay = -1;                            // the server day of Adventures
+	public int Adventures;                                    // outings taken that day
+}
+
 internal sealed partial class GameSide
 {
 	// The odds (0..1) of a skill level-up by its rank (SkillReinforceUnit: skillrank, odds).
@@ -191,6 +198,303 @@ internal sealed partial class GameSide
 	{
 		JsonObject reply = Success();
 		reply["datareinforces"] = new JsonArray(SKILLODDS.Select((odds, i) => (JsonNode)new JsonObject { ["skillrank"] = i + 1, ["odds"] = odds }).ToArray());
+		return reply;
+	}
+	#endregion
+
+	#region Activities (MercenaryActivityParams: mid, type, target, starttime, finishtime, param1)
+	// MERCENARYSTATE.Adventure, UnitRankUp; ServerResultCode: busy, no outing left, not finished, no next rank.
+	const int ADVENTURE = 1, UNITRANKUP = 10;
+	const int INACTIVITY = 17, NOTINACTIVITY = 16, ADVENTURECOUNTSHORT = 61, ADVENTURENOTFINISHED = 63, FORCEUNITLEVELMAX = 68, RESOURCESHORT = 45;
+
+	static JsonObject ActivityOf(Account account, int mercenaryId) { return (JsonObject)account.MercenaryActivities.FirstOrDefault(a => (int)a["mid"] == mercenaryId); }
+
+	static JsonObject StartActivity(Account account, JsonObject mercenary, int type, int target, int seconds)
+	{
+		long now = Accounts.Now;
+		var activity = new JsonObject { ["mid"] = mercenary["id"].DeepClone(), ["type"] = type, ["target"] = target.ToString(), ["starttime"] = now, ["finishtime"] = now + seconds, ["param1"] = 0 };
+		account.MercenaryActivities.Add(activity);
+		return activity;
+	}
+
+	// The mercenary of activitymercid and its activity of that type, or a refusal.
+	JsonObject Activity(Account account, Dictionary<string, string> form, int type, out JsonObject mercenary, out JsonObject activity)
+	{
+		mercenary = MercenaryOf(account, form, "activitymercid");
+		activity = mercenary == null ? null : ActivityOf(account, (int)mercenary["id"]);
+		if (mercenary == null) return Failure(OPERATEDATAERROR, "No such mercenary.");
+		if (activity == null || (int)activity["type"] != type) return Failure(NOTINACTIVITY, "The mercenary is not on this activity.");
+		return null;
+	}
+
+	static bool Finished(JsonObject activity) { return (long)activity["finishtime"] <= Accounts.Now; }
+
+	static JsonObject PayConvenience(Account account, int type, JsonObject reply)
+	{
+		int price = CONVENIENCEPRICES.Where(p => p[0] == type).Select(p => p[1]).FirstOrDefault();
+		if ((int)account.User["crystal"] < price) return Failure(CRYSTALSHORT, "Not enough crystals.");
+		account.User["crystal"] = (int)account.User["crystal"] - price;
+		reply["datauser"] = new JsonObject { ["crystal"] = account.User["crystal"].DeepClone() };
+		return null;
+	}
+	#endregion
+
+	#region Conscription and rank-up (ConscriptionDetail, UnitRankWND)
+	// The unit rows' cost of one soldier (col_10 food, col_11 water, col_12 wood, col_13 material).
+	static readonly string[][] UNITCOSTS = { new[] { "food", "col_10" }, new[] { "water", "col_11" }, new[] { "wood", "col_12" }, new[] { "material", "col_13" } };
+
+	int Cell(string table, string key, string column) { int value; int.TryParse(m_Accounts.Data.Cell(table, "col_1", key, column), out value); return value; }
+
+	// MercenaryUnit.uMaxMilitaryCount: the row's leadership (col_16) and 2 % more a level.
+	int Leadership(JsonObject mercenary)
+	{
+		int lead = Cell("mercenary", mercenary["did"].ToString(), "col_16"), level = (int)mercenary["level"];
+		return lead + lead * (level - 1) * 2 / 100;
+	}
+
+	/// <summary>
+	/// MercenaryConscriptionResponse: conscriptcount soldiers of the troop's unit join the mercenary
+	/// conscriptmercid for the unit row's cost each, from the town's free people (datamercenary, datatown).
+	/// Refused past the troop's leadership, the town's people, or its resources.
+	/// </summary>
+	[Endpoint("mercconscript_")]
+	JsonObject Conscript(Account account, Dictionary<string, string> form)
+	{
+		JsonObject mercenary = MercenaryOf(account, form, "conscriptmercid");
+		int count;
+		if (mercenary == null || !Number(form, "conscriptcount", 1, 100000, out count) || Field(form, "conscripttype") != null) return Failure(OPERATEDATAERROR, "No such conscription.");
+		if (ActivityOf(account, (int)mercenary["id"]) != null) return Failure(INACTIVITY, "The mercenary is busy.");
+		if ((int)mercenary["military"] + count > Leadership(mercenary) || (int)account.Town["allPeople"] + count > (int)account.Town["maxPeople"])
+			return Failure(MERCCONSCRIPTFULL, "No room for so many soldiers.");
+		string unit = mercenary["unitnumber"].ToString();
+		m_Accounts.Produce(account, Accounts.Now);
+		if (UNITCOSTS.Any(c => (int)account.Town[c[0] + "Current"] < Cell("unit", unit, c[1]) * count)) return Failure(RESOURCESHORT, "Not enough resources.");
+
+		var town = new JsonObject();
+		foreach (string[] cost in UNITCOSTS)
+		{
+			account.Town[cost[0] + "Current"] = (int)account.Town[cost[0] + "Current"] - Cell("unit", unit, cost[1]) * count;
+			town[cost[0] + "Current"] = account.Town[cost[0] + "Current"].DeepClone();
+		}
+		account.Town["allPeople"] = (int)account.Town["allPeople"] + count;
+		town["allPeople"] = account.Town["allPeople"].DeepClone();
+		mercenary["military"] = (int)mercenary["military"] + count;
+		JsonObject reply = Success();
+		reply["datamercenary"] = mercenary.DeepClone();
+		reply["datatown"] = town;
+		return reply;
+	}
+
+	// The next unit on the mercenary's path (col_22) and the level it needs (col_21 at the same place), or null.
+	string[] NextRank(JsonObject mercenary)
+	{
+		string did = mercenary["did"].ToString();
+		string[] units = (m_Accounts.Data.Cell("mercenary", "col_1", did, "col_22") ?? "").Split(','), levels = (m_Accounts.Data.Cell("mercenary", "col_1", did, "col_21") ?? "").Split(',');
+		int at = System.Array.IndexOf(units, mercenary["unitnumber"].ToString());
+		return at < 0 || at + 1 >= units.Length || at + 1 >= levels.Length ? null : new[] { units[at + 1], levels[at + 1] };
+	}
+
+	/// <summary>
+	/// ConscriptionResponse: the troop of mercenid starts training to its next unit (UnitRankUp in the
+	/// queue for the unitRankUp row's time by the mercenary's rarity), paying the row's cost and the
+	/// dearer soldiers' difference; refused without a next rank, below its level, or short of the cost.
+	/// </summary>
+	[Endpoint("mercunitrankup_")]
+	JsonObject UnitRankUp(Account account, Dictionary<string, string> form)
+	{
+		JsonObject mercenary = MercenaryOf(account, form, "mercid");
+		if (mercenary == null) return Failure(OPERATEDATAERROR, "No such mercenary.");
+		if (ActivityOf(account, (int)mercenary["id"]) != null) return Failure(INACTIVITY, "The mercenary is busy.");
+		string[] next = NextRank(mercenary);
+		var row = next == null ? null : m_Accounts.Data.Rows("unitRankUp", "col_4", next[0]).FirstOrDefault();
+		if (row == null || (int)mercenary["level"] < int.Parse(next[1])) return Failure(FORCEUNITLEVELMAX, "No next rank now.");
+
+		m_Accounts.Produce(account, Accounts.Now);
+		string unit = mercenary["unitnumber"].ToString();
+		int soldiers = (int)mercenary["military"];
+		string[] rowColumns = { "col_5", "col_6", "col_7", "col_8" };
+		var costs = new int[4];
+		for (int i = 0; i < 4; i++) costs[i] = int.Parse(row[rowColumns[i]]) + (Cell("unit", next[0], UNITCOSTS[i][1]) - Cell("unit", unit, UNITCOSTS[i][1])) * soldiers;
+		int crystal = int.Parse(row["col_9"]), gold = int.Parse(row["col_10"]);
+		if (Enumerable.Range(0, 4).Any(i => (int)account.Town[UNITCOSTS[i][0] + "Current"] < costs[i]) || (int)account.User["crystal"] < crystal || (int)account.User["gold"] < gold)
+			return Failure(RESOURCESHORT, "Not enough to rank up.");
+
+		var town = new JsonObject();
+		for (int i = 0; i < 4; i++)
+		{
+			string key = UNITCOSTS[i][0] + "Current";
+			account.Town[key] = (int)account.Town[key] - costs[i];
+			town[key] = account.Town[key].DeepClone();
+		}
+		account.User["crystal"] = (int)account.User["crystal"] - crystal;
+		account.User["gold"] = (int)account.User["gold"] - gold;
+		// _UNITRANKUPDATA_.uNeedTime: col_11..col_16 for rarity SS, S, A, B, C, D.
+		int rarity = System.Array.IndexOf(new[] { "SS", "S", "A", "B", "C", "D" }, m_Accounts.Data.Cell("mercenary", "col_1", mercenary["did"].ToString(), "col_4"));
+		JsonObject activity = StartActivity(account, mercenary, UNITRANKUP, int.Parse(next[0]), int.Parse(row["col_" + (11 + System.Math.Max(0, rarity))]));
+		JsonObject reply = Success();
+		reply["datamercactivity"] = activity.DeepClone();
+		reply["datatown"] = town;
+		reply["datauser"] = new JsonObject { ["crystal"] = account.User["crystal"].DeepClone(), ["gold"] = account.User["gold"].DeepClone() };
+		return reply;
+	}
+
+	// ActivityResponseParams: the trained troop's new unit (datamercenary); the activity is over.
+	JsonObject RankUpDone(Account account, JsonObject mercenary, JsonObject activity, JsonObject reply)
+	{
+		account.MercenaryActivities.Remove(activity);
+		mercenary["unitnumber"] = int.Parse(activity["target"].ToString());
+		reply["datamercenary"] = mercenary.DeepClone();
+		return reply;
+	}
+
+	/// <summary>The finished training: the troop takes its new unit.</summary>
+	[Endpoint("mercunitrankupchk_")]
+	JsonObject UnitRankUpCheck(Account account, Dictionary<string, string> form)
+	{
+		JsonObject mercenary, activity;
+		JsonObject refused = Activity(account, form, UNITRANKUP, out mercenary, out activity);
+		if (refused != null) return refused;
+		if (!Finished(activity)) return Failure(ADVENTURENOTFINISHED, "The training is not finished yet.");
+		return RankUpDone(account, mercenary, activity, Success());
+	}
+
+	/// <summary>The training finished at once for the convenience price (ConvenienceType.RANKUP).</summary>
+	[Endpoint("mercunitrankupdone_")]
+	JsonObject UnitRankUpNow(Account account, Dictionary<string, string> form)
+	{
+		JsonObject mercenary, activity;
+		JsonObject refused = Activity(account, form, UNITRANKUP, out mercenary, out activity);
+		if (refused != null) return refused;
+		JsonObject reply = Success();
+		return PayConvenience(account, RANKUPSPEEDUP, reply) ?? RankUpDone(account, mercenary, activity, reply);
+	}
+
+	/// <summary>The training called off: the troop keeps its unit; what was paid is not returned.</summary>
+	[Endpoint("mercunitrankupcancel_")]
+	JsonObject UnitRankUpCancel(Account account, Dictionary<string, string> form)
+	{
+		JsonObject mercenary, activity;
+		JsonObject refused = Activity(account, form, UNITRANKUP, out mercenary, out activity);
+		if (refused != null) return refused;
+		account.MercenaryActivities.Remove(activity);
+		JsonObject reply = Success();
+		reply["datamercenary"] = mercenary.DeepClone();
+		return reply;
+	}
+	#endregion
+
+	#region Adventure (MercenaryAdventure; adventure and adventureClient rows)
+	// GAMERECORDTYPEPARAMS adventurecount (today's outings), maxadventurecount; outings a day, seconds
+	// an outing takes, the mercenary's health it costs, and what it brings home.
+	const int ADVENTURECOUNTRECORD = 9, MAXADVENTURERECORD = 11, ADVENTURESADAY = 3, ADVENTURESECONDS = 5, ADVENTUREHP = 10, ADVENTURENICE = 1;
+	const int ADVENTURESPEEDUP = 11, RANKUPSPEEDUP = 12, MERCCONSCRIPTFULL = 108;   // ConvenienceType; ServerResultCode
+	static readonly string[] ADVENTUREGAINS = { "food", "water", "wood", "material" };
+	const int ADVENTUREGAIN = 100, ADVENTURECRYSTAL = 1;
+
+	/// <summary>The adventure records (GameRecordUnit): the outings a day, and today's (made on first use).</summary>
+	public static IEnumerable<JsonNode> AdventureRecords(Account account)
+	{
+		long today = Accounts.Day(Accounts.Now);
+		if (account.AdventureDay != today) { account.AdventureDay = today; account.Adventures = 0; }
+		int uid = (int)account.User["id"];
+		yield return new JsonObject { ["id"] = 200 + MAXADVENTURERECORD, ["uid"] = uid, ["type"] = MAXADVENTURERECORD, ["param1"] = ADVENTURESADAY, ["param2"] = 0, ["group"] = 0, ["time"] = Accounts.Now };
+		yield return new JsonObject { ["id"] = 200 + ADVENTURECOUNTRECORD, ["uid"] = uid, ["type"] = ADVENTURECOUNTRECORD, ["param1"] = account.Adventures, ["param2"] = 0, ["group"] = 0, ["time"] = Accounts.Now };
+	}
+
+	/// <summary>
+	/// AdventureResponse: the mercenary activitymercid sets out on an adventure of its level's group
+	/// (adventuregroup: the adventure rows of that group, col_2), back after ADVENTURESECONDS; one of
+	/// today's outings is used (datagamerecords). Refused when busy, too weak, or no outing is left.
+	/// </summary>
+	[Endpoint("mercadventure_")]
+	JsonObject Adventure(Account account, Dictionary<string, string> form)
+	{
+		JsonObject mercenary = MercenaryOf(account, form, "activitymercid");
+		if (mercenary == null) return Failure(OPERATEDATAERROR, "No such mercenary.");
+		if (ActivityOf(account, (int)mercenary["id"]) != null) return Failure(INACTIVITY, "The mercenary is busy.");
+		AdventureRecords(account).ToList();
+		if (account.Adventures >= ADVENTURESADAY) return Failure(ADVENTURECOUNTSHORT, "No adventure left today.");
+		if ((int)mercenary["hp"] <= MINIACTIVEHP) return Failure(HPSHORT, "The mercenary is too weak.");
+		var adventures = m_Accounts.Data.Rows("adventure", "col_2", Field(form, "adventuregroup") ?? "");
+		if (adventures.Count == 0) return Failure(ADVENTUREDATANOTEXIST, "No such adventure.");
+
+		account.Adventures++;
+		JsonObject activity = StartActivity(account, mercenary, ADVENTURE, int.Parse(adventures[s_Odds.Next(adventures.Count)]["col_1"]), ADVENTURESECONDS);
+		JsonObject reply = Success();
+		reply["datamercactivity"] = activity.DeepClone();
+		reply["datagamerecords"] = new JsonArray(AdventureRecords(account).ToArray());
+		return reply;
+	}
+	const int MINIACTIVEHP = 30, HPSHORT = 60, ADVENTUREDATANOTEXIST = 62;   // _MERCENARYDATA_.MINIACTIVEHP; ServerResultCode
+
+	// ActivityResponseParams of a finished adventure: the town gains, a crystal, the mercenary's health
+	// spent and its friendship grown (datamercenary, datatown, datauser), and its report (dataadventurereport).
+	JsonObject AdventureDone(Account account, JsonObject mercenary, JsonObject activity, JsonObject reply)
+	{
+		account.MercenaryActivities.Remove(activity);
+		m_Accounts.Produce(account, Accounts.Now);
+		int max = (int)account.Town["maxResource"];
+		var town = new JsonObject();
+		var report = new JsonObject
+		{
+			["id"] = account.AdventureReports.Count + 1, ["reporttitle"] = (string)m_Accounts.Data.Cell("mercenary", "col_1", mercenary["did"].ToString(), "col_2") + ": " + m_Accounts.Data.Cell("adventure", "col_1", activity["target"].ToString(), "col_3"),
+			["time"] = Accounts.Now, ["isread"] = false, ["adventureid"] = int.Parse(activity["target"].ToString()), ["did"] = mercenary["did"].DeepClone(),
+			["crystalgain"] = ADVENTURECRYSTAL, ["mercfromhp"] = mercenary["hp"].DeepClone(), ["mercfromnice"] = mercenary["nice"].DeepClone(),
+		};
+		foreach (string each in ADVENTUREGAINS)
+		{
+			string key = each + "Current";
+			int gain = System.Math.Max(0, System.Math.Min(max, (int)account.Town[key] + ADVENTUREGAIN) - (int)account.Town[key]);
+			account.Town[key] = (int)account.Town[key] + gain;
+			town[key] = account.Town[key].DeepClone();
+			report[each + "gain"] = gain;
+		}
+		account.User["crystal"] = (int)account.User["crystal"] + ADVENTURECRYSTAL;
+		mercenary["hp"] = System.Math.Max(0, (int)mercenary["hp"] - ADVENTUREHP);
+		mercenary["nice"] = (int)mercenary["nice"] + ADVENTURENICE;
+		report["merctohp"] = mercenary["hp"].DeepClone();
+		report["merctonice"] = mercenary["nice"].DeepClone();
+		account.AdventureReports.Add(report.DeepClone());
+
+		reply["datamercenary"] = mercenary.DeepClone();
+		reply["datatown"] = town;
+		reply["datauser"] = new JsonObject { ["crystal"] = account.User["crystal"].DeepClone() };
+		reply["dataadventurereport"] = report;
+		return reply;
+	}
+
+	/// <summary>The adventure back home: its gains and report.</summary>
+	[Endpoint("mercadventurechk_")]
+	JsonObject AdventureCheck(Account account, Dictionary<string, string> form)
+	{
+		JsonObject mercenary, activity;
+		JsonObject refused = Activity(account, form, ADVENTURE, out mercenary, out activity);
+		if (refused != null) return refused;
+		if (!Finished(activity)) return Failure(ADVENTURENOTFINISHED, "The adventure is not over yet.");
+		return AdventureDone(account, mercenary, activity, Success());
+	}
+
+	/// <summary>The adventure over at once for the convenience price (ConvenienceType.ADVENTUREMONEYMAKING).</summary>
+	[Endpoint("mercadventuredone_")]
+	JsonObject AdventureNow(Account account, Dictionary<string, string> form)
+	{
+		JsonObject mercenary, activity;
+		JsonObject refused = Activity(account, form, ADVENTURE, out mercenary, out activity);
+		if (refused != null) return refused;
+		JsonObject reply = Success();
+		return PayConvenience(account, ADVENTURESPEEDUP, reply) ?? AdventureDone(account, mercenary, activity, reply);
+	}
+
+	/// <summary>The adventure called off: the mercenary comes back with nothing; the outing stays used.</summary>
+	[Endpoint("mercadventurecancel_")]
+	JsonObject AdventureCancel(Account account, Dictionary<string, string> form)
+	{
+		JsonObject mercenary, activity;
+		JsonObject refused = Activity(account, form, ADVENTURE, out mercenary, out activity);
+		if (refused != null) return refused;
+		account.MercenaryActivities.Remove(activity);
+		JsonObject reply = Success();
+		reply["datamercenary"] = mercenary.DeepClone();
 		return reply;
 	}
 	#endregion

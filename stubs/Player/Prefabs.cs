@@ -107,6 +107,8 @@ namespace Player
 			// a skill's teacher or rank-up: the rows' draggable panel with its grid
 			{ "NGUI/MercenaryPrefab/SelectAddSkill", new[] { "SelectAddSkill", "m_Drag/Grid:UIGrid" } },
 			{ "NGUI/MercenaryPrefab/SelectUpLvSkill", new[] { "SelectUpLvSkill", "m_Drag/Grid:UIGrid" } },
+			// a troop's rank-up: the town's stock of each cost (food, water, wood, material, crystal, gold)
+			{ "NGUI/MercenaryPrefab/UnitRankWND", new[] { "UnitRankWND", "m_ParamCallText*6" } },
 			// a mercenary's equipment: the bag's pages in a draggable panel
 			{ "NGUI/Bag/EquipmentWND", new[] { "EquipmentWND", "m_Darg/Grid:UIGrid" } },
 			// the quests: the list's draggable panel with its grid, a list row, the quest's page

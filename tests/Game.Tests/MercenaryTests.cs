@@ -3,6 +3,7 @@ using System.Linq;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Mercenary;
 using ObleFen.GameManager.MercenarySkills;
+using ObleFen.GameManager.Town;
 using ObleFen.GameData.SQLString;
 using UnityEngine;
 using Xunit;
@@ -88,18 +89,105 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ConscriptionShowsTheTroopAndTownAndOffersNoEnterForAFullTroop()
+        public void ATroopBelowItsLeadershipIsRefilledForResources()
         {
-            Town.ToMenu("Ann");
+            string device = Town.ToMenu("Mer3");
             OpenDetails();
-            Device.Click(Activits + "m_MercenaryConscription/AcitvityEventListener");
-            const string Detail = "GUI/Camera/Panel/ConscriptionDetail/";
+            Device.Click(Conscription);
             Device.Until(() => GameObject.Find(Detail + "ArmyPeople") != null, "the conscription window");
-            Assert.Equal("90/90", Label(Detail + "ArmyPeople"));
+            Assert.Equal("45/90", Label(Detail + "ArmyPeople"));
             Assert.Equal("0/50", Label(Detail + "AllPeople"));
             Assert.Equal("500", Label(Detail + "Resources_Food"));
-            Assert.Null(GameObject.Find(Detail + "EnterBtn"));
+            Device.Click(Detail + "MaxBtn");
+            Device.Until(() => Text(Detail + "needResources_Food") == "450", "the cost of 45 soldiers");
+            Device.Click(Detail + "EnterBtn");
+            Device.Until(() => GameObject.Find(Detail + "ArmyPeople") == null && Text(Details + "m_ForceCountLabel") == "90", "the full troop");
+            // A full troop offers its rank-up instead; the server kept the soldiers and took the cost.
+            Device.Until(() => Text(Activits + "m_MercenaryConscription/ActivityStatusLabels") == _STRINGDATA_.GetString(4108), "the troop full");
+            Town.Again(device, "Mer3");
+            Assert.Equal(90u, GData.Instance.GetParam<MercenariesParams>().GetAll()[0].uMilitaryCount);
+            Assert.True(GData.Instance.GetParam<TownParams>().GetDefaultTown().nFood < 100);
             Assert.Null(EngineLoop.lastException);
+        }
+
+        [Fact]
+        public void ATroopRanksUpInTheQueue()
+        {
+            Town.ToMenu("Mer4");
+            OpenDetails();
+            Device.Click(Conscription);
+            Device.Click(Detail + "rankUpBtn");
+            Device.Until(() => Town.Shows("Longbowmen"), "the next unit");
+            Device.Click("SUBGUI/Camera/Panel/UnitRankWND/rankUpBtn");
+            Device.Click(Message + "EnterBtn");
+            // Training: in the queue until its time is up, then collected with a tap.
+            Device.Until(() => GameObject.Find("GUI/Camera/Panel/MercenariesQueues") != null && ActivitiesManager.getActivityPackageWithMercenaryID(1) != null, "the training in the queue");
+            Over();
+            Device.Click(Conscription);
+            Device.Until(() => ActivitiesManager.getActivityPackageWithMercenaryID(1) == null, "the training collected");
+            Device.Click(Conscription);
+            Device.Until(() => GameObject.Find(Detail + "unitName") != null, "the conscription window");
+            Assert.Equal("Longbowmen", Label(Detail + "unitName"));
+            Assert.Null(EngineLoop.lastException);
+        }
+
+        [Fact]
+        public void AnAdventureRunsInTheQueueAndEndsWithItsReportAndGains()
+        {
+            Town.ToMenu("Mer5");
+            OpenDetails();
+            StartAdventure();
+            Over();
+            Device.Click(Adventure);
+            Device.Click(Message + "EnterBtn");
+            Device.Until(() => GameObject.Find(Report + "foodLabel") != null, "the adventure's report");
+            Assert.Equal("100", Label(Report + "foodLabel"));
+            Assert.Equal("90", Label(Report + "toHpLabel"));
+            Assert.True(GData.Instance.GetParam<TownParams>().GetDefaultTown().nFood >= 600);
+            Device.Click(Report + "ExitBtn");
+            Device.Until(() => GameObject.Find(Activits + "StoryLabel") != null, "the details again");
+            Assert.Null(EngineLoop.lastException);
+        }
+
+        [Fact]
+        public void WithNoOutingLeftTheAdventureSaysSo()
+        {
+            Town.ToMenu("Mer6");
+            OpenDetails();
+            for (int outing = 0; outing < 3; outing++)
+            {
+                // Each outing finished at once (the convenience, free here), its report closed.
+                StartAdventure();
+                Device.Click(Adventure);
+                Device.Click("SUBGUI/Camera/Panel/Quick_CancelMessage/EnterBtn");
+                Device.Click(Message + "EnterBtn");
+                Device.Click(Report + "ExitBtn");
+                Device.Until(() => GameObject.Find(Activits + "StoryLabel") != null && ActivitiesManager.getActivityPackageWithMercenaryID(1) == null, "the details again");
+            }
+            Device.Until(() => Text(Activits + "m_MercenaryAdventure/ActivityStatusLabels") == _STRINGDATA_.GetString(4201), "no outing left");
+            Device.Click(Adventure);
+            Device.Until(() => Player.Game.Windows().Contains("SUBGUI/Camera/Panel/StatusMessage") && Town.Shows(_STRINGDATA_.GetString(4201)), "the message");
+            Assert.Null(EngineLoop.lastException);
+        }
+
+        const string Conscription = Activits + "m_MercenaryConscription/AcitvityEventListener";
+        const string Adventure = Activits + "m_MercenaryAdventure/AcitvityEventListener";
+        const string Detail = "GUI/Camera/Panel/ConscriptionDetail/";
+        const string Report = "SUBGUI/Camera/Panel/ReportAdventure/";
+
+        // Until the first mercenary's activity is over on the client and, in real time, on the server (5 s).
+        static void Over()
+        {
+            DateTime over = DateTime.UtcNow.AddSeconds(6);
+            Device.Until(() => ActivitiesManager.getActivityPackageWithMercenaryID(1)?.finished == true && DateTime.UtcNow > over, "the activity over");
+        }
+
+        // The mercenary sets out: the question, then the adventure in the queue.
+        static void StartAdventure()
+        {
+            Device.Click(Adventure);
+            Device.Click(Message + "EnterBtn");
+            Device.Until(() => ActivitiesManager.getActivityPackageWithMercenaryID(1) != null, "the adventure in the queue");
         }
 
         [Fact]
@@ -200,5 +288,7 @@ namespace Game.Tests
         }
 
         static string Label(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
+
+        static string Text(string path) { return GameObject.Find(path)?.GetComponent<UILabel>().text; }
     }
 }
