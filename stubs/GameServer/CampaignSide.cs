@@ -30,6 +30,7 @@ internal sealed partial class GameSide
 	[Endpoint("questcomplete_")]
 	JsonObject CompleteQuest(Account account, Dictionary<string, string> form)
 	{
+		if (Field(form, "questmercuid") != null) return CompleteMercenaryQuest(account, form);
 		string number = Field(form, "completenumber");
 		var row = m_Accounts.Data.Rows("quest", "col_1", number);
 		if (row.Count == 0) return Failure(OPERATEDATAERROR, "No such quest.");

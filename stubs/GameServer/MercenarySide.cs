@@ -498,4 +498,76 @@ internal sealed partial class GameSide
 		return reply;
 	}
 	#endregion
+
+	#region Personal quests (MercenaryDetails_Quest; quest rows of type 4, col_12 the mercenary's row)
+	// QuestType.Mercenaries; QuestAccomplishType None, MercenaryLevel, MercenaryImpression; ServerResultCode.
+	const string MERCENARYQUEST = "4";
+	const int QUESTNOTEXIST = 84, FRONTQUESTNOTCOMPLETE = 85, QUESTNOTCOMPLETEABLE = 86;
+
+	static bool MercenaryQuestDone(Account account, JsonObject mercenary, string number)
+	{
+		return account.Quests.Any(q => q["datanumber"].ToString() == number && q["questmercuid"].ToString() == mercenary["id"].ToString());
+	}
+
+	static bool MercenaryGoalMet(JsonObject mercenary, int type, int count)
+	{
+		switch (type)
+		{
+			case 0: return true;
+			case 17: return (int)mercenary["level"] >= count;
+			case 18: return (int)mercenary["nice"] >= count;
+			default: return false;
+		}
+	}
+
+	/// <summary>
+	/// CompleteQuest for the personal quest completenumber of the mercenary questmercuid: its row is that
+	/// mercenary's, its earlier quest done for it, its goals met (col_16/col_19, ...); gives the row's
+	/// resources (capped), crystals, experience, prestige and item (col_42, dataitem).
+	/// </summary>
+	JsonObject CompleteMercenaryQuest(Account account, Dictionary<string, string> form)
+	{
+		JsonObject mercenary = MercenaryOf(account, form, "questmercuid");
+		string number = Field(form, "completenumber");
+		var quest = m_Accounts.Data.Rows("quest", "col_1", number ?? "").FirstOrDefault();
+		if (mercenary == null || quest == null || quest.GetValueOrDefault("col_4") != MERCENARYQUEST || quest.GetValueOrDefault("col_12") != mercenary["did"].ToString())
+			return Failure(QUESTNOTEXIST, "No such quest for this mercenary.");
+		string before = quest.GetValueOrDefault("col_6");
+		if (MercenaryQuestDone(account, mercenary, number) || (!string.IsNullOrEmpty(before) && before != "0" && !MercenaryQuestDone(account, mercenary, before)))
+			return Failure(FRONTQUESTNOTCOMPLETE, "This quest cannot be turned in now.");
+		for (int goal = 0; goal < 4; goal++)
+			if (!MercenaryGoalMet(mercenary, CampaignInt(quest, "col_" + (16 + goal * 5)), CampaignInt(quest, "col_" + (19 + goal * 5))))
+				return Failure(QUESTNOTCOMPLETEABLE, "The quest's goals are not met.");
+
+		m_Accounts.Produce(account, Accounts.Now);
+		int max = (int)account.Town["maxResource"];
+		var town = new JsonObject();
+		string[] resources = { "food", "water", "wood", "material" };
+		for (int i = 0; i < resources.Length; i++)
+		{
+			string key = resources[i] + "Current";
+			account.Town[key] = System.Math.Min(max, (int)account.Town[key] + CampaignInt(quest, "col_" + (35 + i)));
+			town[key] = account.Town[key].DeepClone();
+		}
+		var user = new JsonObject();
+		foreach (string[] gain in new[] { new[] { "crystal", "col_39" }, new[] { "exp", "col_40" }, new[] { "prestige", "col_41" } })
+		{
+			account.User[gain[0]] = (int)account.User[gain[0]] + CampaignInt(quest, gain[1]);
+			user[gain[0]] = account.User[gain[0]].DeepClone();
+		}
+		var unit = new JsonObject
+		{
+			["id"] = account.Quests.Count + 1, ["datanumber"] = int.Parse(number), ["mercnumber"] = mercenary["did"].DeepClone(), ["questmercuid"] = mercenary["id"].DeepClone(), ["updatetime"] = Accounts.Now,
+		};
+		account.Quests.Add(unit);
+
+		JsonObject reply = Success();
+		reply["dataquest"] = unit.DeepClone();
+		reply["datauser"] = user;
+		reply["datatown"] = town;
+		int item = CampaignInt(quest, "col_42");
+		if (item != 0) reply["dataitem"] = m_Accounts.AddItem(account, item).DeepClone();
+		return reply;
+	}
+	#endregion
 }

@@ -104,6 +104,9 @@ namespace Player
 				"m_MercenaryConscription:MercenaryConscription", "m_MercenaryAdventure:MercenaryAdventure", "m_MercenarySkillButtons*3" }
 				.Concat(Numbered("m_MercenarySkillButtons", 3, "MercenarySkillButton")).ToArray() },
 			{ "NGUI/MercenaryPrefab/MercenaryDetails_Combination", new[] { "Combination" } },
+			// a mercenary's personal quest: its rewards' draggable panel with its grid, a reward's line
+			{ "NGUI/MercenaryPrefab/MercenaryDetails_Quest", new[] { "MercenaryDetails_Quest", "m_Darg/Grid:UIGrid" } },
+			{ "NGUI/QuestPrefab/QuestRewardLabel", new[] { "UILabel" } },
 			// a skill's teacher or rank-up: the rows' draggable panel with its grid
 			{ "NGUI/MercenaryPrefab/SelectAddSkill", new[] { "SelectAddSkill", "m_Drag/Grid:UIGrid" } },
 			{ "NGUI/MercenaryPrefab/SelectUpLvSkill", new[] { "SelectUpLvSkill", "m_Drag/Grid:UIGrid" } },

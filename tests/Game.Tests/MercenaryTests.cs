@@ -4,6 +4,7 @@ using ObleFen.GameManager;
 using ObleFen.GameManager.Mercenary;
 using ObleFen.GameManager.MercenarySkills;
 using ObleFen.GameManager.Town;
+using ObleFen.GameManager.Quest;
 using ObleFen.GameData.SQLString;
 using UnityEngine;
 using Xunit;
@@ -170,6 +171,35 @@ namespace Game.Tests
             Assert.Null(EngineLoop.lastException);
         }
 
+        [Fact]
+        public void APersonalQuestDoneAfterAnAdventureGivesASwordToEquip()
+        {
+            string device = Town.ToMenu("Mer7");
+            OpenDetails();
+            // Friendship 1 (the quest's goal) from one adventure, finished at once.
+            StartAdventure();
+            Device.Click(Adventure);
+            Device.Click("SUBGUI/Camera/Panel/Quick_CancelMessage/EnterBtn");
+            Device.Click(Message + "EnterBtn");
+            Device.Click(Report + "ExitBtn");
+            Device.Click(Activits + "QuestBtn");
+            Device.Until(() => Text(Quest + "QuestNameLabel") == "A walk with Ann" && Town.Shows("Item: Iron sword"), "the personal quest");
+            Device.Click(Quest + "QuestBtn");
+            Device.Until(() => Town.Shows("The forest was kind to us. Take this sword, commander."), "her thanks");
+            Device.Click("SUBGUI/Camera/Panel/MercenaryTalkWND/EscBtn");
+
+            Device.Click(Details + "EquipBtn");
+            Device.Click("SUBGUI/Camera/Panel/EquipmentWND/m_Darg/Grid/ItemPage_000/Grid/BagItemBtn_000");
+            Device.Click("SUBGUI/Camera/Panel/EquipmentWND/EquipBtn");
+            Device.Until(() => Text(Details + "AttackLabel") == "33", "the sword's attack");
+            // The server keeps the quest done for her and the sword on her.
+            Town.Again(device, "Mer7");
+            Assert.Contains(402u, GData.Instance.GetParam<QuestsParams>().GetDataIDWithMercenaryUID(1));
+            Assert.Equal("Iron sword", GData.Instance.GetParam<MercenariesParams>().GetMercenary(1).EquipItemUnit.ItemData.pName);
+            Assert.Null(EngineLoop.lastException);
+        }
+
+        const string Quest = "GUI/Camera/Panel/MercenaryDetails_Quest/";
         const string Conscription = Activits + "m_MercenaryConscription/AcitvityEventListener";
         const string Adventure = Activits + "m_MercenaryAdventure/AcitvityEventListener";
         const string Detail = "GUI/Camera/Panel/ConscriptionDetail/";
