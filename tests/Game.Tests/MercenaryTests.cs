@@ -13,7 +13,8 @@ namespace Game.Tests
 {
     /// <summary>
     /// The mercenaries (scene MainMercenary, from the town's command menu): the list and its sort, a
-    /// mercenary's details and lock, its skills, conscription. The server runs in-process.
+    /// mercenary's details, lock and dismissal, its skills, conscription and rank-up, adventures, its
+    /// personal quest and equipment. The server runs in-process.
     /// </summary>
     public class MercenaryTests : IDisposable
     {
@@ -130,6 +131,22 @@ namespace Game.Tests
             Device.Until(() => GameObject.Find(Detail + "unitName") != null, "the conscription window");
             Assert.Equal("Longbowmen", Label(Detail + "unitName"));
             Assert.Null(EngineLoop.lastException);
+        }
+
+        [Fact]
+        public void ARankUpShortOfResourcesSaysWhatIsMissing()
+        {
+            Town.ToMenu("Mer8");
+            OpenDetails();
+            Device.Click(Conscription);
+            Device.Click(Detail + "MaxBtn");
+            Device.Click(Detail + "EnterBtn");
+            // The full troop's button offers the rank-up; about 50 of each resource is left, 280 needed.
+            Device.Until(() => Text(Activits + "m_MercenaryConscription/ActivityEventListenerTitle") == _STRINGDATA_.GetString(4010), "the rank-up offered");
+            Device.Click(Conscription);
+            Device.Click("GUI/Camera/Panel/UnitRankWND/rankUpBtn");
+            Device.Until(() => Player.Game.VisibleTexts().Any(t => t.StartsWith(_STRINGDATA_.GetString(3301)) && t.Contains(_STRINGDATA_.GetString(3303).Split('{')[0] + "[FF0000]")), "what is missing");
+            Assert.Null(ActivitiesManager.getActivityPackageWithMercenaryID(1));
         }
 
         [Fact]
@@ -277,6 +294,7 @@ namespace Game.Tests
             Device.Click("GUI/Camera/Panel/RecruitMercenariesBuy/m_DragPanelGrid/RecruitBuyButton_1");
             Device.Click("SUBGUI/Camera/Panel/MessageBigChoose/EnterBtn");
             Device.Until(() => GameObject.Find("SUBGUI/Camera/Panel/RecruitedBox/m_Grid/MercenaryCardSimple(Clone)") != null || GameObject.Find("GUI/Camera/Panel/RecruitAnimeWnd") != null, "the recruit");
+            Assert.Null(EngineLoop.lastException);   // the tavern's banner (RecruitBar) included
             Town.Again(device, name);
         }
 
