@@ -1,6 +1,9 @@
 // Stands in for the game server's mercenary endpoints (scene MainMercenary: the list, a mercenary's
-// details, its skills, conscription, adventure and personal quests), computed from the request and
-// the account's mercenaries (MercenaryUnit), skills (MercenarySkill) and records.
+// details, lock, dismissal and equipment, its skills, conscription and rank-up, adventures and personal
+// quests), computed from the request and the account's mercenaries (MercenaryUnit), skills
+// (MercenarySkill), activities (MercenaryActivityParams), quests and records. Refusals the client
+// guards against itself (busy, short of resources, no outing left, not finished) answer the game's own
+// code for them even where BaseFlow shows none; the others answer codes the client shows.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -206,6 +209,8 @@ internal sealed partial class GameSide
 	// MERCENARYSTATE.Adventure, UnitRankUp; ServerResultCode: busy, no outing left, not finished, no next rank.
 	const int ADVENTURE = 1, UNITRANKUP = 10;
 	const int INACTIVITY = 17, NOTINACTIVITY = 16, ADVENTURECOUNTSHORT = 61, ADVENTURENOTFINISHED = 63, FORCEUNITLEVELMAX = 68, RESOURCESHORT = 45;
+	const int HPSHORT = 60, ADVENTUREDATANOTEXIST = 62, MERCCONSCRIPTFULL = 108, REWARDSHORT = 3;
+	const int MINIACTIVEHP = 30;   // _MERCENARYDATA_.MINIACTIVEHP: at or below it a mercenary rests
 
 	static JsonObject ActivityOf(Account account, int mercenaryId) { return (JsonObject)account.MercenaryActivities.FirstOrDefault(a => (int)a["mid"] == mercenaryId); }
 
@@ -254,24 +259,34 @@ internal sealed partial class GameSide
 
 	/// <summary>
 	/// MercenaryConscriptionResponse: conscriptcount soldiers of the troop's unit join the mercenary
-	/// conscriptmercid for the unit row's cost each, from the town's free people (datamercenary, datatown).
-	/// Refused past the troop's leadership, the town's people, or its resources.
+	/// conscriptmercid for the unit row's cost each (with conscripttype 1: its class, col_3, in reward
+	/// points), from the town's free people (datamercenary, datatown, datauser). Refused past the troop's
+	/// leadership, the town's people, or the cost.
 	/// </summary>
 	[Endpoint("mercconscript_")]
 	JsonObject Conscript(Account account, Dictionary<string, string> form)
 	{
 		JsonObject mercenary = MercenaryOf(account, form, "conscriptmercid");
 		int count;
-		if (mercenary == null || !Number(form, "conscriptcount", 1, 100000, out count) || Field(form, "conscripttype") != null) return Failure(OPERATEDATAERROR, "No such conscription.");
+		bool reward = Field(form, "conscripttype") == "1";
+		if (mercenary == null || !Number(form, "conscriptcount", 1, 100000, out count) || !reward && Field(form, "conscripttype") != null) return Failure(OPERATEDATAERROR, "No such conscription.");
 		if (ActivityOf(account, (int)mercenary["id"]) != null) return Failure(INACTIVITY, "The mercenary is busy.");
 		if ((int)mercenary["military"] + count > Leadership(mercenary) || (int)account.Town["allPeople"] + count > (int)account.Town["maxPeople"])
 			return Failure(MERCCONSCRIPTFULL, "No room for so many soldiers.");
 		string unit = mercenary["unitnumber"].ToString();
 		m_Accounts.Produce(account, Accounts.Now);
-		if (UNITCOSTS.Any(c => (int)account.Town[c[0] + "Current"] < Cell("unit", unit, c[1]) * count)) return Failure(RESOURCESHORT, "Not enough resources.");
+		int points = Cell("unit", unit, "col_3") * count;
+		if (reward && (int)account.User["reward"] < points) return Failure(REWARDSHORT, "Not enough reward points.");
+		if (!reward && UNITCOSTS.Any(c => (int)account.Town[c[0] + "Current"] < Cell("unit", unit, c[1]) * count)) return Failure(RESOURCESHORT, "Not enough resources.");
 
+		JsonObject reply = Success();
 		var town = new JsonObject();
-		foreach (string[] cost in UNITCOSTS)
+		if (reward)
+		{
+			account.User["reward"] = (int)account.User["reward"] - points;
+			reply["datauser"] = new JsonObject { ["reward"] = account.User["reward"].DeepClone() };
+		}
+		else foreach (string[] cost in UNITCOSTS)
 		{
 			account.Town[cost[0] + "Current"] = (int)account.Town[cost[0] + "Current"] - Cell("unit", unit, cost[1]) * count;
 			town[cost[0] + "Current"] = account.Town[cost[0] + "Current"].DeepClone();
@@ -279,7 +294,6 @@ internal sealed partial class GameSide
 		account.Town["allPeople"] = (int)account.Town["allPeople"] + count;
 		town["allPeople"] = account.Town["allPeople"].DeepClone();
 		mercenary["military"] = (int)mercenary["military"] + count;
-		JsonObject reply = Success();
 		reply["datamercenary"] = mercenary.DeepClone();
 		reply["datatown"] = town;
 		return reply;
@@ -387,7 +401,7 @@ internal sealed partial class GameSide
 	// GAMERECORDTYPEPARAMS adventurecount (today's outings), maxadventurecount; outings a day, seconds
 	// an outing takes, the mercenary's health it costs, and what it brings home.
 	const int ADVENTURECOUNTRECORD = 9, MAXADVENTURERECORD = 11, ADVENTURESADAY = 3, ADVENTURESECONDS = 5, ADVENTUREHP = 10, ADVENTURENICE = 1;
-	const int ADVENTURESPEEDUP = 11, RANKUPSPEEDUP = 12, MERCCONSCRIPTFULL = 108;   // ConvenienceType; ServerResultCode
+	const int ADVENTURESPEEDUP = 11, RANKUPSPEEDUP = 12;   // ConvenienceType (no price set: free)
 	static readonly string[] ADVENTUREGAINS = { "food", "water", "wood", "material" };
 	const int ADVENTUREGAIN = 100, ADVENTURECRYSTAL = 1;
 
@@ -425,7 +439,6 @@ internal sealed partial class GameSide
 		reply["datagamerecords"] = new JsonArray(AdventureRecords(account).ToArray());
 		return reply;
 	}
-	const int MINIACTIVEHP = 30, HPSHORT = 60, ADVENTUREDATANOTEXIST = 62;   // _MERCENARYDATA_.MINIACTIVEHP; ServerResultCode
 
 	// ActivityResponseParams of a finished adventure: the town gains, a crystal, the mercenary's health
 	// spent and its friendship grown (datamercenary, datatown, datauser), and its report (dataadventurereport).
