@@ -18,7 +18,8 @@ namespace Game.Tests
     /// </summary>
     public class MercenaryTests : IDisposable
     {
-        const string Card = "GUI/Camera/Panel/MercenaryCardDrag_Mercenary/Grid/MercenaryCard_00000";
+        // The first card of the list (MercenaryCardDrag's panel holds the cards' grid).
+        static string Card { get { return Player.Game.PathOf(Cards().First(c => c.name == "MercenaryCard_00000").gameObject); } }
         const string Sort = "SUBGUI/Camera/Panel/MercenaryCommand";
         const string Details = "GUI/Camera/Panel/MercenaryDetails/";
         const string Activits = "GUI/Camera/Panel/MercenaryDetails_Activits/";
@@ -320,12 +321,12 @@ namespace Game.Tests
             Device.Until(() => GameObject.Find(Activits + "StoryLabel") != null, "the mercenary's details");
         }
 
-        static MercenaryCard[] Cards() { return GameObject.Find("GUI/Camera/Panel/MercenaryCardDrag_Mercenary").GetComponentsInChildren<MercenaryCard>(); }
+        static MercenaryCard[] Cards() { return GameObject.Find("GUI/Camera/Panel/MercenaryCardDrag_Mercenary")?.GetComponentsInChildren<MercenaryCard>() ?? new MercenaryCard[0]; }
 
         static void OpenList()
         {
             Device.Click(Town.Menu + "MainMercenary");
-            Device.Until(() => Application.loadedLevelName == "MainMercenary" && GameObject.Find(Card) != null, "the mercenary list");
+            Device.Until(() => Application.loadedLevelName == "MainMercenary" && Cards().Any(c => c.name == "MercenaryCard_00000"), "the mercenary list");
         }
 
         static void OpenDetails()
