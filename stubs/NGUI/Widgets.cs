@@ -172,7 +172,7 @@ public class UIAtlas : MonoBehaviour
 }
 
 // Plays the atlas sprites whose names start with namePrefix, in name order, on the UISprite of its
-// object (added with it, as NGUI requires), framesPerSecond frames a second times SpeedTime, looping.
+// object (which it brings along, as NGUI's does), framesPerSecond frames a second times SpeedTime, looping.
 [RequireComponent(typeof(UISprite))]
 public class UISpriteAnimation : MonoBehaviour
 {

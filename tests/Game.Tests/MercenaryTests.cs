@@ -1,4 +1,10 @@
 using System;
+using System.Linq;
+using ObleFen.GameManager;
+using ObleFen.GameManager.Mercenary;
+using ObleFen.GameManager.MercenarySkills;
+using ObleFen.GameManager.Town;
+using ObleFen.GameManager.Quest;
 using ObleFen.GameData.SQLString;
 using UnityEngine;
 using Xunit;
@@ -7,11 +13,13 @@ namespace Game.Tests
 {
     /// <summary>
     /// The mercenaries (scene MainMercenary, from the town's command menu): the list and its sort, a
-    /// mercenary's details and lock, its skills, conscription. The server runs in-process.
+    /// mercenary's details, lock and dismissal, its skills, conscription and rank-up, adventures, its
+    /// personal quest and equipment. The server runs in-process.
     /// </summary>
     public class MercenaryTests : IDisposable
     {
-        const string Card = "GUI/Camera/Panel/MercenaryCardDrag_Mercenary/m_DragPanel/Grid/MercenaryCard_00000";
+        // The first card of the list (MercenaryCardDrag's panel holds the cards' grid).
+        static string Card { get { return Player.Game.PathOf(Cards().First(c => c.name == "MercenaryCard_00000").gameObject); } }
         const string Sort = "SUBGUI/Camera/Panel/MercenaryCommand";
         const string Details = "GUI/Camera/Panel/MercenaryDetails/";
         const string Activits = "GUI/Camera/Panel/MercenaryDetails_Activits/";
@@ -84,24 +92,241 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ConscriptionShowsTheTroopAndTownAndOffersNoEnterForAFullTroop()
+        public void ATroopBelowItsLeadershipIsRefilledForResources()
         {
-            Town.ToMenu("Ann");
+            string device = Town.ToMenu("Mer3");
             OpenDetails();
-            // Past the tutorial (step 59) a full troop is offered no conscription: the button says so and opens nothing.
-            Device.Until(() => Town.Shows("The troop is full."), "the full troop");
-            Device.Click(Activits + "m_MercenaryConscription/AcitvityEventListener");
-            const string Detail = "GUI/Camera/Panel/ConscriptionDetail/";
-            Player.Game.Run(1f);
-            Assert.Null(GameObject.Find(Detail + "ArmyPeople"));
-            Assert.Null(GameObject.Find(Detail + "EnterBtn"));
+            Device.Click(Conscription);
+            Device.Until(() => GameObject.Find(Detail + "ArmyPeople") != null, "the conscription window");
+            Assert.Equal("45/90", Label(Detail + "ArmyPeople"));
+            Assert.Equal("0/50", Label(Detail + "AllPeople"));
+            Assert.Equal("500", Label(Detail + "Resources_Food"));
+            Device.Click(Detail + "MaxBtn");
+            Device.Until(() => Text(Detail + "needResources_Food") == "450", "the cost of 45 soldiers");
+            Device.Click(Detail + "EnterBtn");
+            Device.Until(() => GameObject.Find(Detail + "ArmyPeople") == null && Text(Details + "m_ForceCountLabel") == "90", "the full troop");
+            // A full troop offers its rank-up instead; the server kept the soldiers and took the cost.
+            Device.Until(() => Text(Activits + "m_MercenaryConscription/ActivityStatusLabels") == _STRINGDATA_.GetString(4108), "the troop full");
+            Town.Again(device, "Mer3");
+            Assert.Equal(90u, GData.Instance.GetParam<MercenariesParams>().GetAll()[0].uMilitaryCount);
+            Assert.True(GData.Instance.GetParam<TownParams>().GetDefaultTown().nFood < 100);
             Assert.Null(EngineLoop.lastException);
         }
+
+        [Fact]
+        public void ATroopRanksUpInTheQueue()
+        {
+            Town.ToMenu("Mer4");
+            OpenDetails();
+            Device.Click(Conscription);
+            Device.Click(Detail + "rankUpBtn");
+            Device.Until(() => Town.Shows("Longbowmen"), "the next unit");
+            Device.Click("SUBGUI/Camera/Panel/UnitRankWND/rankUpBtn");
+            Device.Click(Message + "EnterBtn");
+            // Training: in the queue until its time is up, then collected with a tap.
+            Device.Until(() => GameObject.Find("GUI/Camera/Panel/MercenariesQueues") != null && ActivitiesManager.getActivityPackageWithMercenaryID(1) != null, "the training in the queue");
+            Over();
+            Device.Click(Conscription);
+            Device.Until(() => ActivitiesManager.getActivityPackageWithMercenaryID(1) == null, "the training collected");
+            Device.Click(Conscription);
+            Device.Until(() => GameObject.Find(Detail + "unitName") != null, "the conscription window");
+            Assert.Equal("Longbowmen", Label(Detail + "unitName"));
+            Assert.Null(EngineLoop.lastException);
+        }
+
+        [Fact]
+        public void ARankUpShortOfResourcesSaysWhatIsMissing()
+        {
+            Town.ToMenu("Mer8");
+            OpenDetails();
+            Device.Click(Conscription);
+            Device.Click(Detail + "MaxBtn");
+            Device.Click(Detail + "EnterBtn");
+            // The full troop's button offers the rank-up; about 50 of each resource is left, 280 needed.
+            Device.Until(() => Text(Activits + "m_MercenaryConscription/ActivityEventListenerTitle") == _STRINGDATA_.GetString(4010), "the rank-up offered");
+            Device.Click(Conscription);
+            Device.Click("GUI/Camera/Panel/UnitRankWND/rankUpBtn");
+            Device.Until(() => Player.Game.VisibleTexts().Any(t => t.StartsWith(_STRINGDATA_.GetString(3301)) && t.Contains(_STRINGDATA_.GetString(3303).Split('{')[0] + "[FF0000]")), "what is missing");
+            Assert.Null(ActivitiesManager.getActivityPackageWithMercenaryID(1));
+        }
+
+        [Fact]
+        public void AnAdventureRunsInTheQueueAndEndsWithItsReportAndGains()
+        {
+            Town.ToMenu("Mer5");
+            OpenDetails();
+            StartAdventure();
+            Over();
+            Device.Click(Adventure);
+            Device.Click(Message + "EnterBtn");
+            Device.Until(() => GameObject.Find(Report + "foodLabel") != null, "the adventure's report");
+            Assert.Equal("100", Label(Report + "foodLabel"));
+            Assert.Equal("90", Label(Report + "toHpLabel"));
+            Assert.True(GData.Instance.GetParam<TownParams>().GetDefaultTown().nFood >= 600);
+            Device.Click(Report + "ExitBtn");
+            Device.Until(() => GameObject.Find(Activits + "StoryLabel") != null, "the details again");
+            Assert.Null(EngineLoop.lastException);
+        }
+
+        [Fact]
+        public void WithNoOutingLeftTheAdventureSaysSo()
+        {
+            Town.ToMenu("Mer6");
+            OpenDetails();
+            for (int outing = 0; outing < 3; outing++)
+            {
+                // Each outing finished at once (the convenience, free here), its report closed.
+                StartAdventure();
+                Device.Click(Adventure);
+                Device.Click("SUBGUI/Camera/Panel/Quick_CancelMessage/EnterBtn");
+                Device.Click(Message + "EnterBtn");
+                Device.Click(Report + "ExitBtn");
+                Device.Until(() => GameObject.Find(Activits + "StoryLabel") != null && ActivitiesManager.getActivityPackageWithMercenaryID(1) == null, "the details again");
+            }
+            Device.Until(() => Text(Activits + "m_MercenaryAdventure/ActivityStatusLabels") == _STRINGDATA_.GetString(4201), "no outing left");
+            Device.Click(Adventure);
+            Device.Until(() => Player.Game.Windows().Contains("SUBGUI/Camera/Panel/StatusMessage") && Town.Shows(_STRINGDATA_.GetString(4201)), "the message");
+            Assert.Null(EngineLoop.lastException);
+        }
+
+        [Fact]
+        public void APersonalQuestDoneAfterAnAdventureGivesASwordToEquip()
+        {
+            string device = Town.ToMenu("Mer7");
+            OpenDetails();
+            // Friendship 1 (the quest's goal) from one adventure, finished at once.
+            StartAdventure();
+            Device.Click(Adventure);
+            Device.Click("SUBGUI/Camera/Panel/Quick_CancelMessage/EnterBtn");
+            Device.Click(Message + "EnterBtn");
+            Device.Click(Report + "ExitBtn");
+            Device.Click(Activits + "QuestBtn");
+            Device.Until(() => Text(Quest + "QuestNameLabel") == "A walk with Ann" && Town.Shows("Item: Iron sword"), "the personal quest");
+            Device.Click(Quest + "QuestBtn");
+            Device.Until(() => Town.Shows("The forest was kind to us. Take this sword, commander."), "her thanks");
+            Device.Click("SUBGUI/Camera/Panel/MercenaryTalkWND/EscBtn");
+
+            Device.Click(Details + "EquipBtn");
+            Device.Click("SUBGUI/Camera/Panel/EquipmentWND/m_Darg/Grid/ItemPage_000/Grid/BagItemBtn_000");
+            Device.Click("SUBGUI/Camera/Panel/EquipmentWND/EquipBtn");
+            Device.Until(() => Text(Details + "AttackLabel") == "33", "the sword's attack");
+            // The server keeps the quest done for her and the sword on her.
+            Town.Again(device, "Mer7");
+            Assert.Contains(402u, GData.Instance.GetParam<QuestsParams>().GetDataIDWithMercenaryUID(1));
+            Assert.Equal("Iron sword", GData.Instance.GetParam<MercenariesParams>().GetMercenary(1).EquipItemUnit.ItemData.pName);
+            Assert.Null(EngineLoop.lastException);
+        }
+
+        const string Quest = "GUI/Camera/Panel/MercenaryDetails_Quest/";
+        const string Conscription = Activits + "m_MercenaryConscription/AcitvityEventListener";
+        const string Adventure = Activits + "m_MercenaryAdventure/AcitvityEventListener";
+        const string Detail = "GUI/Camera/Panel/ConscriptionDetail/";
+        const string Report = "SUBGUI/Camera/Panel/ReportAdventure/";
+
+        // Until the first mercenary's activity is over on the client and, in real time, on the server (5 s).
+        static void Over()
+        {
+            DateTime over = DateTime.UtcNow.AddSeconds(6);
+            Device.Until(() => ActivitiesManager.getActivityPackageWithMercenaryID(1)?.finished == true && DateTime.UtcNow > over, "the activity over");
+        }
+
+        // The mercenary sets out: the question, then the adventure in the queue.
+        static void StartAdventure()
+        {
+            Device.Click(Adventure);
+            Device.Click(Message + "EnterBtn");
+            Device.Until(() => ActivitiesManager.getActivityPackageWithMercenaryID(1) != null, "the adventure in the queue");
+        }
+
+        [Fact]
+        public void TheFirstMercenaryIsNotDismissedAndTheRefusalShows()
+        {
+            Town.ToMenu("Mer1");
+            OpenDetails();
+            Device.Click(Details + "FireBtn");
+            Device.Click(Message + "EnterBtn");
+            Device.Until(() => Town.Shows(_STRINGDATA_.GetString(4018)), "the refusal");
+            Assert.Single(GData.Instance.GetParam<MercenariesParams>().GetAll());
+        }
+
+        [Fact]
+        public void ASkillIsLearnedFromOneRecruitRaisedWithAnotherAndForgotten()
+        {
+            string device = Town.ToMenu("Mer2");
+            Recruit(device, "Mer2");
+            Recruit(device, "Mer2");
+            OpenDetails(m => m.bIsDefault);
+            Device.Click(Activits + "CombinBtn");
+
+            // Learn a teacher's skill: the teacher is spent, the skill is the mercenary's second.
+            Device.Click(Combination + "SelectBtn");
+            Device.Click(TeacherCard());
+            Device.Click(Combination + "AddSkillBtn");
+            Device.Click(Row("SelectAddSkill"));
+            Device.Click(Message + "EnterBtn");
+            Device.Until(() => GData.Instance.GetParam<MercenariesParams>().Count == 2, "the teacher spent");
+            // Raise the first skill with the other recruit.
+            Device.Click(Combination + "SelectBtn");
+            Device.Click(TeacherCard());
+            Device.Click(Combination + "UpSkillLVBtn");
+            Device.Click(Row("SelectUpLvSkill"));
+            Device.Click(Message + "EnterBtn");
+            Device.Until(() => GData.Instance.GetParam<MercenariesParams>().Count == 1, "the second teacher spent");
+            Device.Click(Combination + "BackBtn");
+            Device.Until(() => GameObject.Find(Activits + "m_MercenarySkillButtons0/m_DetailLabel")?.GetComponent<UILabel>().text == "Eagle Eye Lv2", "the raised skill");
+            Assert.EndsWith("Lv1", Label(Activits + "m_MercenarySkillButtons1/m_DetailLabel"));
+
+            // Forget the learnt one; the server keeps one skill.
+            Device.Click(Activits + "m_MercenarySkillButtons1/m_DeleteActiveListener");
+            Device.Click(Message + "EnterBtn");
+            Device.Until(() => GameObject.Find(Activits + "m_MercenarySkillButtons1") == null, "the skill forgotten");
+            Town.Again(device, "Mer2");
+            Assert.Single(GData.Instance.GetParam<MercenarySkillsParams>().GetLinkedListAll());
+            Assert.Null(EngineLoop.lastException);
+        }
+
+        const string Combination = "GUI/Camera/Panel/MercenaryDetails_Combination/";
+
+        // A mercenary from the tavern (gold), then a new start of the device.
+        static void Recruit(string device, string name)
+        {
+            Device.Click(Town.Menu + "MainBar");
+            Device.Click("GUI/Camera/Panel/RecruitActive/m_DragPanelGrid/RecruitButton_05");
+            Device.Click("GUI/Camera/Panel/RecruitMercenariesBuy/m_DragPanelGrid/RecruitBuyButton_1");
+            Device.Click("SUBGUI/Camera/Panel/MessageBigChoose/EnterBtn");
+            Device.Until(() => GameObject.Find("SUBGUI/Camera/Panel/RecruitedBox/m_Grid/MercenaryCardSimple(Clone)") != null || GameObject.Find("GUI/Camera/Panel/RecruitAnimeWnd") != null, "the recruit");
+            Assert.Null(EngineLoop.lastException);   // the tavern's banner (RecruitBar) included
+            Town.Again(device, name);
+        }
+
+        // The first row of a skill window (SelectAddSkill, SelectUpLvSkill).
+        static string Row(string window)
+        {
+            Device.Until(() => GameObject.Find(window)?.GetComponentInChildren<UIGrid>()?.transform.childCount > 0, "the rows of " + window);
+            return Player.Game.PathOf(GameObject.Find(window).GetComponentInChildren<UIGrid>().transform.GetChild(0).gameObject);
+        }
+
+        // The first card of the teacher picker.
+        static string TeacherCard()
+        {
+            Device.Until(() => GameObject.Find("SUBGUI/Camera/Panel/MercenaryCardDrag_SelectCompoundMerc")?.GetComponentInChildren<MercenaryCard>() != null, "the teachers");
+            return Player.Game.PathOf(GameObject.Find("SUBGUI/Camera/Panel/MercenaryCardDrag_SelectCompoundMerc").GetComponentInChildren<MercenaryCard>().gameObject);
+        }
+
+        static void OpenDetails(Func<MercenaryUnit, bool> which)
+        {
+            OpenList();
+            Device.Until(() => Cards().Any(c => c.currentMercUnit != null && which(c.currentMercUnit)), "the mercenary's card");
+            Device.Click(Player.Game.PathOf(Cards().First(c => c.currentMercUnit != null && which(c.currentMercUnit)).gameObject));
+            Device.Until(() => GameObject.Find(Activits + "StoryLabel") != null, "the mercenary's details");
+        }
+
+        static MercenaryCard[] Cards() { return GameObject.Find("GUI/Camera/Panel/MercenaryCardDrag_Mercenary")?.GetComponentsInChildren<MercenaryCard>() ?? new MercenaryCard[0]; }
 
         static void OpenList()
         {
             Device.Click(Town.Menu + "MainMercenary");
-            Device.Until(() => Application.loadedLevelName == "MainMercenary" && GameObject.Find(Card) != null, "the mercenary list");
+            Device.Until(() => Application.loadedLevelName == "MainMercenary" && Cards().Any(c => c.name == "MercenaryCard_00000"), "the mercenary list");
         }
 
         static void OpenDetails()
@@ -112,5 +337,7 @@ namespace Game.Tests
         }
 
         static string Label(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
+
+        static string Text(string path) { return GameObject.Find(path)?.GetComponent<UILabel>().text; }
     }
 }
