@@ -20,7 +20,7 @@ internal sealed partial class GameSide
 	// The odds (0..1) of a skill level-up by its rank (SkillReinforceUnit: skillrank, odds).
 	static readonly double[] SKILLODDS = { 1.0, 0.8, 0.6, 0.4, 0.2 };
 	// ServerResultCode: kFailureCode_TargetMercenaryIsDefault.
-	const int TARGETMERCENARYISDEFAULT = 65, CRYSTALSHORT = 1;
+	const int TARGETMERCENARYISDEFAULT = 65;   // CRYSTALSHORT: ShopSide
 
 	/// <summary>
 	/// MercenaryCountCheckResponse on opening the list: needupdate when the client's count
