@@ -79,12 +79,12 @@ internal sealed partial class GameSide
 	#region Envelope
 	static JsonObject Success()
 	{
-		return new JsonObject { ["result"] = true, ["resultcode"] = NONE, ["resultMessage"] = "", ["error"] = "", ["allowedWorldMap"] = false };
+		return new JsonObject { ["result"] = true, ["resultcode"] = NONE, ["resultMessage"] = "", ["error"] = "", ["allowedWorldMap"] = true, ["worldmapstarttime"] = Accounts.Now - 3600, ["worldmapclosetime"] = Accounts.Now + 86400 };
 	}
 
 	static JsonObject Failure(int code, string message)
 	{
-		return new JsonObject { ["result"] = false, ["resultcode"] = code, ["resultMessage"] = message, ["error"] = "", ["allowedWorldMap"] = false };
+		return new JsonObject { ["result"] = false, ["resultcode"] = code, ["resultMessage"] = message, ["error"] = "", ["allowedWorldMap"] = true, ["worldmapstarttime"] = Accounts.Now - 3600, ["worldmapclosetime"] = Accounts.Now + 86400 };
 	}
 
 	static string Field(Dictionary<string, string> form, string key)
