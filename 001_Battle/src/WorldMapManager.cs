@@ -1,8 +1,12 @@
 using UnityEngine;
 using System.Collections.Generic;
+using ObleFen.Common.WORLDMAP_DEFINE;
 using ObleFen.GameManager;
+using ObleFen.GameManager.Client;
+using ObleFen.GameManager.RefreshWorld;
 using ObleFen.GameManager.GameRecord;
 using ObleFen.GameManager.User;
+using ObleFen.GameManager.UserBattle;
 using ObleFen.Utilities.Common;
 
 /// <summary>
@@ -81,7 +85,8 @@ public class WorldMapManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Loads the tile atlas, the tile prefab and the user-info bar, then builds the tiles.
+	/// Loads the tile atlas, the tile prefab and the user-info bar, then the world's tiles
+	/// (worldmapdataget_) and builds them.
 	/// </summary>
 	public void InitializeData()
 	{
@@ -92,7 +97,15 @@ public class WorldMapManager : MonoBehaviour
 			{
 				m_UnitTemplate = template;
 				Unity3DTools.SetGameObjectActive(m_UnitTemplate, false);
-				getWorldMap();
+				// The world's tiles come from the server (a new account's login carries none).
+				Dictionary<string, string> fields = ClientParams.pushSID();
+				fields.Add(WorldMapPostKey.UPDATETIME, "0");
+				RequestFlowManager.postRequest(WorldMapPostDomain.WORLDMAPDATAGETSERVICE, fields, delegate(BaseParams reply)
+				{
+					new RefreshWorldParams(reply.jsonObject).UpdateAllWorldMapInformation();
+					GData.Instance.SetParam<StigmataParams>(new WorldParamsData(reply.jsonObject).DATASTIGMATA);
+					getWorldMap();
+				});
 			}, null);
 		});
 		DownLoadManage.LoadUI(this, GLoader.TargetLayer.UI, FOLDER, typeof(UserTownPos).Name, delegate(GameObject received)
@@ -140,6 +153,9 @@ public class WorldMapManager : MonoBehaviour
 			Unity3DTools.SetGameObjectActive(m_UserInfoUI, true);
 			m_UserInfoUI.UpdateUI();
 		}
+		// The map is up: the loading screen goes (MainControll_AssaultForce calls this to enter the map).
+		if (m_UnitTemplate != null)
+			Unity3DTools.DestroyGameObject(BaseFlow.interLudeObject);
 	}
 
 	/// <summary>

@@ -146,6 +146,7 @@ internal sealed partial class GameSide
 		reply["datagamerecords"] = new JsonArray(account.ResourceRecord.DeepClone());
 		foreach (JsonNode each in SlotRecords(account)) reply["datagamerecords"].AsArray().Add(each.DeepClone());
 		reply["datagamerecords"].AsArray().Add(QueueRecord(account));
+		JsonArray worlds = WorldTiles(account);   // places the town on the world map first
 		reply["datatowns"] = new JsonArray(account.Town.DeepClone());
 		reply["databuildings"] = account.Buildings.DeepClone();
 		reply["datamercenaries"] = account.Mercenaries.DeepClone();
@@ -157,6 +158,8 @@ internal sealed partial class GameSide
 		reply["datatechnologies"] = account.Technologies.DeepClone();
 		reply["dataquests"] = account.Quests.DeepClone();
 		reply["datagamerecords"].AsArray().Add(CrusadeRecord(account));
+		reply["datagamerecords"].AsArray().Add(CountryRecord(account));
+		reply["dataworlds"] = worlds;
 		reply["friendupdatetime"] = now;
 		// PostsSetParams / PostParams: the post boxes (empty) and their sizes.
 		reply["dataposts"] = new JsonObject

@@ -148,6 +148,8 @@ namespace Player
 			{ "NGUI/Rank/Ranking_Guild", new[] { "Ranking_Guild", "m_Darg/Grid:UIGrid" } },
 			// a recruited mercenary's picture and details (RecruitedMercenary)
 			{ "NGUI/Recruit/RecruitDisplay", new[] { "RecruitDisplay", "m_Detail:RecruitDetail" } },
+			// the world map: a tile (a checkbox of the tiles' radio group, none chosen at first)
+			{ "NGUI/WorldMap/WorldMapUnit", new[] { "WorldMapUnit", "UICheckbox", "UICheckbox.startsChecked=False", "UICheckbox.optionCanBeNone=True" } },
 		};
 
 		// Children name0 .. name(n-1), each with the given scripts or widgets.

@@ -1,0 +1,54 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The world map (J34): territories and towns, a territory's info, occupation, garrison, broadcasts.</summary>
+    public class WorldMapTests : IDisposable
+    {
+        const string MapButton = "MainWorldBattle";
+
+        public WorldMapTests() { GameServer.Start(80); }
+        public void Dispose() { GameServer.Stop(); }
+
+        static bool Shows(string path, string text) { return GameObject.Find(path)?.GetComponent<UILabel>()?.text == text; }
+
+        const string Map = "MAIN/Camera/Panel/WorldMapManager/m_Grid/WorldMapUnit_";
+        const string Bar = "GUI/Camera/Panel/UserTownPos/";
+        const string Info = "GUI/Camera/Panel/WorldMapUnitUI/";
+
+        /// <summary>The world map by its menu button, once its tiles are up and the loading screen is gone.</summary>
+        static string ToMap(string userName)
+        {
+            string device = Town.ToScene(userName, MapButton);
+            Device.Until(() => GameObject.Find(Map + "1") != null && GameObject.Find("MASK/Camera/Panel/Loading") == null, "the world map's tiles");
+            return device;
+        }
+
+        [Fact]
+        public void TheMapShowsTheTerritoriesTheOwnTownAndATerritorysInfo()
+        {
+            ToMap("Wanda");
+            // Three territories and Wanda's town (the first account's, at 8,8); the bar names her and her town's place.
+            Assert.NotNull(GameObject.Find(Map + "2"));
+            Assert.NotNull(GameObject.Find(Map + "3"));
+            Assert.NotNull(GameObject.Find(Map + "101"));
+            Device.Until(() => Shows(Bar + "m_UserName", "Wanda") && Shows(Bar + "m_TownPos", "( 8, 8 )") && Shows(Bar + "m_AreaCount", "0"), "the user bar");
+
+            // The farm: wild land, level 1, its place and the march there; its detail lists its defenders.
+            Device.Click(Map + "1");
+            Device.Until(() => Shows(Info + "m_MapInformation", "FarmLv1") && Shows(Info + "m_SimpleTerritoryPoision", "(9,9)")
+                && Shows(Info + "m_SimpleUITerritoryName", "Wild land") && Shows(Info + "m_Country", "Wild land") && Shows(Info + "m_MoveTime", ":00:00:42"), "the farm's info");
+            Device.Click(Info + "m_BtnDetail");
+            Device.Until(() => GameObject.Find(Info + "m_GarrisonGrid/Czech Houston_1") != null, "the farm's defenders");
+
+            // Wanda's own town: hers, her country's, with her garrison button.
+            Device.Click(Info + "m_BtnExit");
+            Device.Until(() => GameObject.Find(Info + "m_BtnExit") == null, "the info closed");
+            Device.Click(Map + "101");
+            Device.Until(() => Shows(Info + "m_UserName", "Wanda") && Shows(Info + "m_MapInformation", "TownLv1") && Shows(Info + "m_Country", "Beast")
+                && GameObject.Find(Info + "m_BtnGarrison") != null, "the town's info");
+        }
+    }
+}
