@@ -9,6 +9,7 @@ using System.Text.Json.Nodes;
 internal sealed partial class Account
 {
 	public JsonObject TownTile;   // the WorldUnit of the account's town on the world map
+	public List<int> Garrison = new List<int>();   // the mercenaries (ids) that guard the town
 }
 
 internal sealed partial class GameSide
@@ -101,6 +102,80 @@ internal sealed partial class GameSide
 		reply["dataworlds"] = WorldTiles(account);
 		reply["worldupdatetime"] = Accounts.Now;
 		reply["datastigmata"] = new JsonArray();
+		return reply;
+	}
+	#endregion
+
+	#region Garrison (MERCENARYSTATE.Garrison)
+	const int GARRISONSTATE = 18;
+	const int GARRISONNONE = 101, GARRISONFAILED = 99;   // ServerResultCode: no mercenary chosen; not the player's own
+
+	/// <summary>A MercenaryActivityParams: mid, type, target (a world tile id), start and finish, param1.</summary>
+	static JsonObject Activity(int mercenary, int state, int target, long start, long finish)
+	{
+		return new JsonObject { ["mid"] = mercenary, ["type"] = state, ["target"] = target.ToString(), ["starttime"] = start, ["finishtime"] = finish, ["param1"] = 0 };
+	}
+
+	static JsonObject Mercenary(Account account, int id)
+	{
+		foreach (JsonNode each in account.Mercenaries)
+			if ((int)each["id"] == id) return (JsonObject)each;
+		return null;
+	}
+
+	JsonArray GarrisonActivities(Account account)
+	{
+		var activities = new JsonArray();
+		foreach (int id in account.Garrison) activities.Add(Activity(id, GARRISONSTATE, (int)PlaceTown(account)["id"], Accounts.Now, 0));
+		return activities;
+	}
+
+	/// <summary>
+	/// BattleReadiness (ArmyGarrison) → MainControll_AssaultForce: the chosen mercenaries (mercid1.., only those
+	/// picked) guard the town from now on; the others leave it. WorldActivitysResponseParams: their activities.
+	/// </summary>
+	[Endpoint("garrisonselect_")]
+	JsonObject GarrisonSelect(Account account, Dictionary<string, string> form)
+	{
+		var chosen = new List<int>();
+		foreach (var field in form)
+		{
+			int id;
+			if (!field.Key.StartsWith("mercid", StringComparison.Ordinal) || !int.TryParse(field.Value, out id)) continue;
+			if (Mercenary(account, id) == null) return Failure(GARRISONFAILED, "Not your mercenary.");
+			chosen.Add(id);
+		}
+		if (chosen.Count == 0) return Failure(GARRISONNONE, "No mercenary chosen.");
+		account.Garrison = chosen;
+		JsonObject reply = Success();
+		reply["datamercactivities"] = GarrisonActivities(account);
+		return reply;
+	}
+
+	/// <summary>BattleResultParams + datamerc: who guards the player's own town (worldtargetparams).</summary>
+	[Endpoint("getselfgarrison_")]
+	JsonObject SelfGarrison(Account account, Dictionary<string, string> form)
+	{
+		JsonObject reply = Success();
+		var guards = new JsonArray();
+		if (Field(form, "worldtargetparams") == PlaceTown(account)["id"].ToString())
+			foreach (int id in account.Garrison) guards.Add(Mercenary(account, id).DeepClone());
+		reply["datamerc"] = guards;
+		reply["datamercactivities"] = GarrisonActivities(account);
+		return reply;
+	}
+
+	/// <summary>RentEnemyMercenarisParams + EnemyGarrisonParams + datamerc: who guards another player's town; no buffs.</summary>
+	[Endpoint("getenemygarrison_")]
+	JsonObject EnemyGarrison(Account account, Dictionary<string, string> form)
+	{
+		JsonObject reply = Success();
+		var guards = new JsonArray();
+		foreach (Account other in m_Accounts.All)
+			if (other.User != null && Field(form, "worldtargetparams") == PlaceTown(other)["id"].ToString())
+				foreach (int id in other.Garrison) guards.Add(Mercenary(other, id).DeepClone());
+		reply["datamerc"] = guards;
+		foreach (string buff in new[] { "territorydefbuff", "stigmataprotectcount", "stigmatacount" }) reply[buff] = 0;
 		return reply;
 	}
 	#endregion

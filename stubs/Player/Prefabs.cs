@@ -149,6 +149,9 @@ namespace Player
 			{ "NGUI/Rank/Ranking_Guild", new[] { "Ranking_Guild", "m_Darg/Grid:UIGrid" } },
 			// a recruited mercenary's picture and details (RecruitedMercenary)
 			{ "NGUI/Recruit/RecruitDisplay", new[] { "RecruitDisplay", "m_Detail:RecruitDetail" } },
+			// the world map: the map holds its command panels (the assault force), none open at first
+			{ "NGUI/WorldMap/WorldMapManager", new[] { "WorldMapManager", "MainControll_Frame", "MainControll_Frame.m_CurrentSelect=None",
+				"MainControll_Frame.m_MainControllStartPosion=0 0 0", "MainControll_Frame.m_MainControllEndPosion=0 -120 0", "MainControll_Frame.m_MainControllHidePosion=0 -400 0" } },
 			// the world map: a tile (a checkbox of the tiles' radio group, none chosen at first)
 			{ "NGUI/WorldMap/WorldMapUnit", new[] { "WorldMapUnit", "UICheckbox", "UICheckbox.startsChecked=False", "UICheckbox.optionCanBeNone=True" } },
 		};

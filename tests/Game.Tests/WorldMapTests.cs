@@ -50,5 +50,23 @@ namespace Game.Tests
             Device.Until(() => Shows(Info + "m_UserName", "Wanda") && Shows(Info + "m_MapInformation", "TownLv1") && Shows(Info + "m_Country", "Beast")
                 && GameObject.Find(Info + "m_BtnGarrison") != null, "the town's info");
         }
+
+        [Fact]
+        public void AMercenarySetToGuardTheTownIsListedAsItsGarrison()
+        {
+            const string Force = "GUI/Camera/Panel/MainControll_AssaultForce/";
+            ToMap("Gary");
+            Device.Click(Map + "101");
+            Device.Click(Info + "m_BtnGarrison");
+            // The garrison's picker: Gary's one mercenary, and the force's five slots.
+            Device.Until(() => GameObject.Find(Force + "m_CurrentGrid/ForceUnit_04") != null, "the force's slots");
+            Device.Click("GUI/Camera/Panel/MercenaryCardDrag_Mercenary/Grid/MercenaryCard_00000");
+            Device.Click(Force + "m_Attacklistener");
+
+            // Back on the map: the town's detail lists her as its guard.
+            Device.Until(() => GameObject.Find("GUI/Camera/Panel/BattleReadiness") == null && GameObject.Find(Info + "m_BtnDetail") != null, "the map again");
+            Device.Click(Info + "m_BtnDetail");
+            Device.Until(() => Shows(Info + "m_GarrisonGrid/Ann Beiya_1/m_Attack", "28"), "the town's garrison");
+        }
     }
 }
