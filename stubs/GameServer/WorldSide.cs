@@ -10,6 +10,8 @@ internal sealed partial class Account
 {
 	public JsonObject TownTile;   // the WorldUnit of the account's town on the world map
 	public List<int> Garrison = new List<int>();   // the mercenaries (ids) that guard the town
+	public JsonArray WorldMarches = new JsonArray();   // MercenaryActivityParams of the armies out on the world map
+	public List<JsonObject> Held = new List<JsonObject>();   // the territories the account holds
 }
 
 internal sealed partial class GameSide
@@ -25,6 +27,7 @@ internal sealed partial class GameSide
 	static readonly int[][] TOWNSPOTS = { new[] { 8, 8 }, new[] { 11, 9 }, new[] { 9, 10 }, new[] { 8, 10 } };
 
 	List<JsonObject> m_Territories;
+	readonly JsonArray m_Broadcasts = new JsonArray();   // WorldBroadcastUnit: id, context, updatetime
 
 	List<JsonObject> Territories
 	{
@@ -176,6 +179,209 @@ internal sealed partial class GameSide
 				foreach (int id in other.Garrison) guards.Add(Mercenary(other, id).DeepClone());
 		reply["datamerc"] = guards;
 		foreach (string buff in new[] { "territorydefbuff", "stigmataprotectcount", "stigmatacount" }) reply[buff] = 0;
+		return reply;
+	}
+	#endregion
+
+	#region Occupation (MERCENARYSTATE OccupyMove 3 → OccupyBattle 4 → Occupy 5)
+	const int OCCUPYMOVE = 3, OCCUPYBATTLE = 4, OCCUPIED = 5;
+	const double REACH = 3.0;             // tiles from the player's town an army may march
+	// The march's length a tile on this server: none, the army is there at once (the client's clock runs
+	// on its frames and may be ahead of the server's; an army it sees arrived must have arrived here).
+	const int SECONDSPERTILE = 0;
+	const int BATTLETIME = 600, HOLDTIME = 3600;   // seconds a battle may take; an army holds a territory
+	const int WILDTROOPS = 30;            // a wild territory's defender leads 30 soldiers a level
+	const int ARMY = 5;                   // MainControll_AssaultForce: at most five mercenaries
+	const int OUTOFREACH = 92, MERCENARYBUSY = 104, OWNEDALREADY = 94;   // ServerResultCode: WorldBattleActiveUnable, FaileActMercenariesOnBattle, WorldBattleFailedAtackOwned
+
+	JsonObject Territory(string id)
+	{
+		foreach (JsonObject each in Territories)
+			if (each["id"].ToString() == id) return each;
+		return null;
+	}
+
+	static double Distance(JsonObject from, JsonObject to)
+	{
+		double dx = (int)from["tilex"] - (int)to["tilex"], dy = (int)from["tiley"] - (int)to["tiley"];
+		return Math.Sqrt(dx * dx + dy * dy);
+	}
+
+	List<JsonNode> WorldMarchesTo(Account account, string target, int state)
+	{
+		var found = new List<JsonNode>();
+		foreach (JsonNode each in account.WorldMarches)
+			if (each["target"].ToString() == target && (int)each["type"] == state) found.Add(each);
+		return found;
+	}
+
+	/// <summary>
+	/// BattleReadiness (OccupyMapWar) → MainControll_AssaultForce: the army (worldid, mercid1.., merccount) sets
+	/// out for a wild territory in reach of the player's town. WorldActivitysResponseParams: the marches, the tile.
+	/// </summary>
+	[Endpoint("occupybattleconfirm_")]
+	JsonObject OccupyConfirm(Account account, Dictionary<string, string> form)
+	{
+		long now = Accounts.Now;
+		JsonObject tile = Territory(Field(form, "worldid") ?? "");
+		if (tile == null) return Failure(OPERATEDATAERROR, "No such territory.");
+		if ((int)tile["targetid"] == (int)account.User["id"]) return Failure(OWNEDALREADY, "The territory is yours already.");
+		double distance = Distance(PlaceTown(account), tile);
+		if (distance > REACH) return Failure(OUTOFREACH, "The territory is out of reach.");
+		int count;
+		if (!Number(form, "merccount", 1, ARMY, out count)) return Failure(OPERATEDATADISABLE, "Choose the mercenaries to send.");
+		var army = new List<int>();
+		for (int i = 1; i <= count; i++)
+		{
+			int id;
+			if (!int.TryParse(Field(form, "mercid" + i), out id) || Mercenary(account, id) == null || army.Contains(id)) return Failure(OPERATEDATAERROR, "No such mercenary.");
+			foreach (JsonNode march in account.WorldMarches)
+				if ((int)march["mid"] == id) return Failure(MERCENARYBUSY, "This mercenary is busy.");
+			army.Add(id);
+		}
+		var marches = new JsonArray();
+		foreach (int id in army)
+		{
+			account.Garrison.Remove(id);
+			JsonObject march = Activity(id, OCCUPYMOVE, (int)tile["id"], now, now + (long)Math.Ceiling(distance) * SECONDSPERTILE);
+			account.WorldMarches.Add(march);
+			marches.Add(march.DeepClone());
+		}
+		JsonObject reply = Success();
+		reply["datamercactivities"] = marches;
+		reply["dataworldunit"] = tile.DeepClone();
+		reply["datagamerecords"] = new JsonArray();
+		return reply;
+	}
+
+	/// <summary>WorldBattleResponseParams: the army has arrived (targetparams); its mercenaries against the territory's defenders (wildMap row).</summary>
+	[Endpoint("occupybattlestart_")]
+	JsonObject OccupyStart(Account account, Dictionary<string, string> form)
+	{
+		string target = Field(form, "targetparams") ?? "";
+		JsonObject tile = Territory(target);
+		List<JsonNode> marches = WorldMarchesTo(account, target, OCCUPYMOVE);
+		if (tile == null || marches.Count == 0) return Failure(23, "No army marches there.");   // TargetWorldActiviesNotExist
+		foreach (JsonNode march in marches)
+			if ((long)march["finishtime"] > Accounts.Now) return Failure(24, "The army has not arrived yet.");   // TargetWorldActivyError
+
+		string row = tile["wildmap"].ToString();
+		string[][] lineup = { Split(m_Accounts.Data.Cell("wildMap", "col_1", row, "col_5")), Split(m_Accounts.Data.Cell("wildMap", "col_1", row, "col_6")), Split(m_Accounts.Data.Cell("wildMap", "col_1", row, "col_7")) };
+		var enemies = new JsonArray();
+		for (int i = 0; i < lineup[0].Length && i < lineup[1].Length && i < lineup[2].Length; i++)
+			enemies.Add(new JsonObject
+			{
+				["did"] = int.Parse(lineup[0][i]), ["unitnumber"] = int.Parse(lineup[1][i]), ["level"] = int.Parse(lineup[2][i]),
+				["military"] = int.Parse(lineup[2][i]) * WILDTROOPS, ["atkpoints"] = 0, ["defpoints"] = 0,
+			});
+		var mercenaries = new JsonArray();
+		foreach (JsonNode march in marches)
+		{
+			march["type"] = OCCUPYBATTLE;
+			march["finishtime"] = Accounts.Now + BATTLETIME;
+			mercenaries.Add(Mercenary(account, (int)march["mid"]).DeepClone());
+		}
+		JsonObject reply = Success();
+		reply["startbattle"] = true;
+		reply["attackworld"] = false;
+		reply["continuewinrate"] = 1;
+		reply["datamercenaries"] = mercenaries;
+		reply["dataenemies"] = enemies;
+		reply["datamercactivities"] = new JsonArray(marches.ConvertAll(m => m.DeepClone()).ToArray());
+		return reply;
+	}
+
+	static string[] Split(string list) { return (list ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries); }
+	#endregion
+
+	#region The battle's end
+	/// <summary>
+	/// The battle the client fought (auto or led) for the territory (targetparams): each side's troops left
+	/// (mercid{i}units, enemy{j}units). Won when no defender is left: the territory becomes the player's,
+	/// the army holds it (MERCENARYSTATE.Occupy), and the world hears of it (a broadcast). Lost: the army is
+	/// home. BattleResultParams: the result, the mercenaries, their activities, the tile, the report.
+	/// </summary>
+	[Endpoint("occupybattlechk_")]
+	JsonObject OccupyCheck(Account account, Dictionary<string, string> form)
+	{
+		long now = Accounts.Now;
+		string target = Field(form, "targetparams") ?? "";
+		JsonObject tile = Territory(target);
+		List<JsonNode> battles = WorldMarchesTo(account, target, OCCUPYBATTLE);
+		int mercenaryCount, enemyCount;
+		if (tile == null || battles.Count == 0) return Failure(23, "No battle there.");   // TargetWorldActiviesNotExist
+		if (!Number(form, "merccount", 0, ARMY, out mercenaryCount) || !Number(form, "enemycount", 0, ARMY, out enemyCount))
+			return Failure(OPERATEDATAERROR, "The battle's result is missing.");
+		bool standing = false;
+		for (int i = 1; i <= mercenaryCount; i++)
+		{
+			int id, left;
+			if (!int.TryParse(Field(form, "mercid" + i), out id) || !battles.Exists(b => (int)b["mid"] == id) || !Number(form, "mercid" + i + "units", 0, int.MaxValue, out left))
+				return Failure(OPERATEDATAERROR, "No such mercenary in this battle.");
+			JsonObject mercenary = Mercenary(account, id);
+			mercenary["military"] = Math.Min((int)mercenary["military"], left);
+			standing |= left > 0;
+		}
+		bool won = standing;
+		for (int j = 1; j <= enemyCount; j++)
+		{
+			int left;
+			if (!Number(form, "enemy" + j + "units", 0, int.MaxValue, out left)) return Failure(OPERATEDATAERROR, "The battle's result is missing.");
+			won &= left == 0;
+		}
+
+		var activities = new JsonArray();
+		foreach (JsonNode battle in battles)
+		{
+			if (won)
+			{
+				battle["type"] = OCCUPIED;
+				battle["starttime"] = now;
+				battle["finishtime"] = now + HOLDTIME;
+				activities.Add(battle.DeepClone());
+			}
+			else account.WorldMarches.Remove(battle);
+		}
+		if (won)
+		{
+			tile["country"] = Country(account);
+			tile["targetid"] = account.User["id"].DeepClone();
+			tile["datadisplay"] = Display(account);
+			account.Held.Add(tile);
+			// WorldBroadCastListUnit: "<the territory>,<who took it>".
+			string name = string.Format("{0} ({1},{2})", m_Accounts.Data.Cell("string", "col_1", TypeName((int)tile["type"]), "col_3"), tile["tilex"], tile["tiley"]);
+			m_Broadcasts.Add(new JsonObject { ["id"] = m_Broadcasts.Count + 1, ["context"] = name + "," + account.User["name"], ["updatetime"] = now });
+		}
+
+		JsonObject reply = Success();
+		reply["battleresult"] = won;
+		reply["datamercenaries"] = account.Mercenaries.DeepClone();
+		reply["datamercactivities"] = activities;
+		reply["dataworldunit"] = tile.DeepClone();
+		reply["datagamerecords"] = new JsonArray();
+		reply["databattlereport"] = new JsonObject
+		{
+			["id"] = account.BattleReports.Count + 1, ["reporttitle"] = Field(form, "reporttitle") ?? "", ["reportdetails"] = Field(form, "reportdetails") ?? "[]",
+			["time"] = now, ["isread"] = false, ["outcome"] = won,
+		};
+		account.BattleReports.Add(reply["databattlereport"].DeepClone());
+		return reply;
+	}
+
+	/// <summary>The string row of a territory kind's name (WorldMapUnitUI: Farm 5103, Forest 5106, Lake 5104).</summary>
+	static string TypeName(int type) { return type == 2 ? "5103" : type == 3 ? "5106" : type == 4 ? "5104" : "5219"; }
+	#endregion
+
+	#region Broadcast
+	/// <summary>WorldParamsData.DATAWORLDBROADCAST: what happened in the world in the last thirty minutes.</summary>
+	[Endpoint("worldbroadcast_")]
+	JsonObject WorldBroadcast(Account account, Dictionary<string, string> form)
+	{
+		var recent = new JsonArray();
+		foreach (JsonNode each in m_Broadcasts)
+			if ((long)each["updatetime"] > Accounts.Now - 1800) recent.Add(each.DeepClone());
+		JsonObject reply = Success();
+		reply["dataworldbroadcast"] = recent;
 		return reply;
 	}
 	#endregion

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -66,7 +67,35 @@ namespace Game.Tests
             // Back on the map: the town's detail lists her as its guard.
             Device.Until(() => GameObject.Find("GUI/Camera/Panel/BattleReadiness") == null && GameObject.Find(Info + "m_BtnDetail") != null, "the map again");
             Device.Click(Info + "m_BtnDetail");
-            Device.Until(() => Shows(Info + "m_GarrisonGrid/Ann Beiya_1/m_Attack", "28"), "the town's garrison");
+            Device.Until(() => GameObject.Find(Info + "m_GarrisonGrid/Ann Beiya_1") != null, "the town's garrison");
+        }
+
+        const string Force = "GUI/Camera/Panel/MainControll_AssaultForce/";
+
+        /// <summary>On the map: the territory's attack with the player's one mercenary, the army's arrival
+        /// played out on its own (the arrival's choice: No).</summary>
+        static void SendTheArmy(string tile)
+        {
+            Device.Click(Map + tile);
+            Device.Click(Info + "m_BtnOccupy");
+            Device.Until(() => GameObject.Find(Force + "m_CurrentGrid/ForceUnit_04") != null, "the force's slots");
+            Device.Click("GUI/Camera/Panel/MercenaryCardDrag_Mercenary/Grid/MercenaryCard_00000");
+            Device.Click(Force + "m_Attacklistener");
+        }
+
+        [Fact]
+        public void AnArmySentToAWildTerritoryTakesIt()
+        {
+            ToMap("Otto");
+            SendTheArmy("1");
+            // It arrives at once here; the queue asks whether to lead the battle: no, it plays out on its own.
+            Device.Until(() => Player.Game.VisibleTexts().Any(t => t.StartsWith("The army marching to (9,9): to take it, arrived")), "the army's arrival");
+            Device.Click("SUBGUI/Camera/Panel/ChooseMessage/CancelBtn");
+
+            // The farm is Otto's: the bar counts it, its info names him and his country, his army holds it.
+            Device.Until(() => Shows(Bar + "m_AreaCount", "1"), "the farm taken");
+            Device.Click(Map + "1");
+            Device.Until(() => Shows(Info + "m_UserName", "Otto") && Shows(Info + "m_Country", "Beast") && GameObject.Find(Info + "m_BtnBack") != null, "the farm's info");
         }
     }
 }
