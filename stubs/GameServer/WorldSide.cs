@@ -348,8 +348,8 @@ internal sealed partial class GameSide
 			tile["targetid"] = account.User["id"].DeepClone();
 			tile["datadisplay"] = Display(account);
 			account.Held.Add(tile);
-			// WorldBroadCastListUnit: "<the territory>,<who took it>".
-			string name = string.Format("{0} ({1},{2})", m_Accounts.Data.Cell("string", "col_1", TypeName((int)tile["type"]), "col_3"), tile["tilex"], tile["tiley"]);
+			// WorldBroadCastListUnit: "<the territory>,<who took it>" (its name as the client writes it, 5120).
+			string name = string.Format(m_Accounts.Data.Cell("string", "col_1", "5120", "col_3") ?? "Lv{0} {1}", tile["level"], m_Accounts.Data.Cell("string", "col_1", TypeName((int)tile["type"]), "col_3"));
 			m_Broadcasts.Add(new JsonObject { ["id"] = m_Broadcasts.Count + 1, ["context"] = name + "," + account.User["name"], ["updatetime"] = now });
 		}
 

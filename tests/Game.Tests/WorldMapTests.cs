@@ -18,6 +18,7 @@ namespace Game.Tests
         const string Map = "MAIN/Camera/Panel/WorldMapManager/m_Grid/WorldMapUnit_";
         const string Bar = "GUI/Camera/Panel/UserTownPos/";
         const string Info = "GUI/Camera/Panel/WorldMapUnitUI/";
+        const string News = "GUI/Camera/Panel/WorldBroadCastUI/m_Grid/";
 
         /// <summary>The world map by its menu button, once its tiles are up and the loading screen is gone.</summary>
         static string ToMap(string userName)
@@ -96,6 +97,25 @@ namespace Game.Tests
             Device.Until(() => Shows(Bar + "m_AreaCount", "1"), "the farm taken");
             Device.Click(Map + "1");
             Device.Until(() => Shows(Info + "m_UserName", "Otto") && Shows(Info + "m_Country", "Beast") && GameObject.Find(Info + "m_BtnBack") != null, "the farm's info");
+        }
+
+        [Fact]
+        public void AnotherPlayersMapShowsTheNewsOfATakenTerritory()
+        {
+            ToMap("Bert");
+            SendTheArmy("1");
+            Device.Until(() => GameObject.Find("SUBGUI/Camera/Panel/ChooseMessage/CancelBtn") != null, "the army's arrival");
+            Device.Click("SUBGUI/Camera/Panel/ChooseMessage/CancelBtn");
+            Device.Until(() => Shows(Bar + "m_AreaCount", "1"), "the farm taken");
+
+            // Another player, another device: Bert's town and his farm are on her map, and the news tells of it.
+            ToMap("Cleo");
+            Assert.NotNull(GameObject.Find(Map + "101"));
+            Assert.NotNull(GameObject.Find(Map + "102"));
+            Device.Click(Bar + "m_BtnBroadcast");
+            Device.Until(() => GameObject.Find(News + "broadcast_1/m_Context")?.GetComponent<UILabel>().text.StartsWith("Bert's army took Lv1 Farm. ") == true, "the news of the farm");
+            Device.Click(Map + "1");
+            Device.Until(() => Shows(Info + "m_UserName", "Bert") && Shows(Info + "m_Country", "Beast"), "Bert's farm");
         }
     }
 }
