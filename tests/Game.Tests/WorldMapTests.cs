@@ -117,5 +117,17 @@ namespace Game.Tests
             Device.Click(Map + "1");
             Device.Until(() => Shows(Info + "m_UserName", "Bert") && Shows(Info + "m_Country", "Beast"), "Bert's farm");
         }
+
+        [Fact]
+        public void ATerritoryOutOfReachIsRefusedWithItsMessage()
+        {
+            ToMap("Rolf");
+            // The lake (16,16) is far from Rolf's town (8,8): the army does not set out.
+            SendTheArmy("3");
+            Device.Until(() => Town.Shows("This territory is out of your army's reach."), "the refusal");
+            Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
+            Device.Until(() => GameObject.Find("GUI/Camera/Panel/BattleReadiness") == null && GameObject.Find("GUI/Camera/Panel/MercenariesQueues") == null, "the map again, no army out");
+            Assert.Equal("0", GameObject.Find(Bar + "m_AreaCount").GetComponent<UILabel>().text);
+        }
     }
 }
