@@ -71,6 +71,8 @@ public class Message : MonoBehaviour {
 
 	public static void destroyCurrent() {
 		Unity3DTools.DestroyGameObject(g_CurrentExist);
+		// The window goes at the end of the frame: a message opened after this in the same frame is a new one.
+		g_CurrentExist = null;
 	}
 
 	/// <summary>

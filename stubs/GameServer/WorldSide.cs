@@ -6,6 +6,22 @@ using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
+/// <summary>
+/// The world map's open hours on this server: from OpenFrom to OpenUntil o'clock in the region's zone
+/// (Accounts.Day's). Outside them the map's actions are refused (103, FaileOpenWorldMap) and the world's
+/// refresh says the map is closed. A test may move them.
+/// </summary>
+public static class WorldMapHours
+{
+	public static int OpenFrom = 0, OpenUntil = 24;
+
+	public static bool Open(long unixSeconds)
+	{
+		long hour = (unixSeconds + 8 * 3600) / 3600 % 24;
+		return hour >= OpenFrom && hour < OpenUntil;
+	}
+}
+
 internal sealed partial class Account
 {
 	public JsonObject TownTile;   // the WorldUnit of the account's town on the world map
@@ -107,6 +123,15 @@ internal sealed partial class GameSide
 		reply["datastigmata"] = new JsonArray();
 		return reply;
 	}
+
+	/// <summary>RefreshWorldParams (ActivitiesManager.RequestLatestWorldData): the world as it is now, and whether the map is open.</summary>
+	[Endpoint("refreshworld_")]
+	JsonObject RefreshWorld(Account account, Dictionary<string, string> form)
+	{
+		JsonObject reply = WorldMapData(account, form);
+		reply["allowedWorldMap"] = WorldMapHours.Open(Accounts.Now);
+		return reply;
+	}
 	#endregion
 
 	#region Garrison (MERCENARYSTATE.Garrison)
@@ -192,6 +217,7 @@ internal sealed partial class GameSide
 	const int BATTLETIME = 600, HOLDTIME = 3600;   // seconds a battle may take; an army holds a territory
 	const int WILDTROOPS = 30;            // a wild territory's defender leads 30 soldiers a level
 	const int ARMY = 5;                   // MainControll_AssaultForce: at most five mercenaries
+	const int MAPCLOSED = 103;
 	const int OUTOFREACH = 92, MERCENARYBUSY = 104, OWNEDALREADY = 94;   // ServerResultCode: WorldBattleActiveUnable, FaileActMercenariesOnBattle, WorldBattleFailedAtackOwned
 
 	JsonObject Territory(string id)
@@ -223,6 +249,7 @@ internal sealed partial class GameSide
 	JsonObject OccupyConfirm(Account account, Dictionary<string, string> form)
 	{
 		long now = Accounts.Now;
+		if (!WorldMapHours.Open(now)) return Failure(MAPCLOSED, "The world map is closed.");
 		JsonObject tile = Territory(Field(form, "worldid") ?? "");
 		if (tile == null) return Failure(OPERATEDATAERROR, "No such territory.");
 		if ((int)tile["targetid"] == (int)account.User["id"]) return Failure(OWNEDALREADY, "The territory is yours already.");

@@ -11,7 +11,7 @@ namespace Game.Tests
         const string MapButton = "MainWorldBattle";
 
         public WorldMapTests() { GameServer.Start(80); }
-        public void Dispose() { GameServer.Stop(); }
+        public void Dispose() { GameServer.Stop(); WorldMapHours.OpenFrom = 0; WorldMapHours.OpenUntil = 24; }
 
         static bool Shows(string path, string text) { return GameObject.Find(path)?.GetComponent<UILabel>()?.text == text; }
 
@@ -128,6 +128,18 @@ namespace Game.Tests
             Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
             Device.Until(() => GameObject.Find("GUI/Camera/Panel/BattleReadiness") == null && GameObject.Find("GUI/Camera/Panel/MercenariesQueues") == null, "the map again, no army out");
             Assert.Equal("0", GameObject.Find(Bar + "m_AreaCount").GetComponent<UILabel>().text);
+        }
+
+        [Fact]
+        public void OutsideTheMapsHoursAnArmyIsRefusedAndThePlayerSentHome()
+        {
+            ToMap("Hana");
+            // The hours end while Hana is on the map: the farm's attack is refused, the map says it is closed.
+            WorldMapHours.OpenFrom = WorldMapHours.OpenUntil = 0;
+            SendTheArmy("1");
+            Device.Until(() => Town.Shows("The world map is closed now. Back to your town."), "the closed map's message");
+            Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
+            Device.Until(() => Town.InTown("Hana"), "Hana's town");
         }
     }
 }
