@@ -160,6 +160,7 @@ internal sealed partial class GameSide
 		reply["datagamerecords"].AsArray().Add(CrusadeRecord(account));
 		reply["datagamerecords"].AsArray().Add(CountryRecord(account));
 		reply["dataworlds"] = worlds;
+		foreach (JsonNode each in WorldActivities(account)) reply["datamercactivities"].AsArray().Add(each);
 		reply["friendupdatetime"] = now;
 		// PostsSetParams / PostParams: the post boxes (empty) and their sizes.
 		reply["dataposts"] = new JsonObject

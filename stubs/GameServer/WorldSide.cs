@@ -158,6 +158,14 @@ internal sealed partial class GameSide
 		return activities;
 	}
 
+	/// <summary>The account's armies on the world map and its town's guards (the login's activities).</summary>
+	JsonArray WorldActivities(Account account)
+	{
+		JsonArray activities = GarrisonActivities(account);
+		foreach (JsonNode each in account.WorldMarches) activities.Add(each.DeepClone());
+		return activities;
+	}
+
 	/// <summary>
 	/// BattleReadiness (ArmyGarrison) → MainControll_AssaultForce: the chosen mercenaries (mercid1.., only those
 	/// picked) guard the town from now on; the others leave it. WorldActivitysResponseParams: their activities.
@@ -411,5 +419,53 @@ internal sealed partial class GameSide
 		reply["dataworldbroadcast"] = recent;
 		return reply;
 	}
+	#endregion
+
+	#region The hold's end (OccupyResultParams)
+	/// <summary>
+	/// The army holding the territory (targetparams) comes home: with the territory's yield (its wildMap row's
+	/// food, water, wood, material, capped by the town's store) unless the hold was given up. The territory goes
+	/// back to the wild. OccupyResultParams: the town, the mercenaries, no activities, the tile.
+	/// </summary>
+	JsonObject EndHold(Account account, Dictionary<string, string> form, bool gains)
+	{
+		string target = Field(form, "targetparams") ?? "";
+		JsonObject tile = Territory(target);
+		List<JsonNode> holds = WorldMarchesTo(account, target, OCCUPIED);
+		if (tile == null || holds.Count == 0) return Failure(106, "No army holds it.");   // FailedFindTerritoryActivity
+		foreach (JsonNode hold in holds) account.WorldMarches.Remove(hold);
+		var town = new JsonObject();
+		string[] resources = { "food", "water", "wood", "material" };
+		int max = (int)account.Town["maxResource"];
+		for (int i = 0; i < resources.Length; i++)
+		{
+			string key = resources[i] + "Current";
+			if (gains) account.Town[key] = Math.Min(max, (int)account.Town[key] + CampaignInt(m_Accounts.Data.Rows("wildMap", "col_1", tile["wildmap"].ToString())[0], "col_" + (8 + i)));
+			town[key] = account.Town[key].DeepClone();
+		}
+		tile["country"] = 0;
+		tile["targetid"] = 0;
+		tile.Remove("datadisplay");
+		account.Held.Remove(tile);
+		JsonObject reply = Success();
+		reply["datatown"] = town;
+		reply["datamercenaries"] = account.Mercenaries.DeepClone();
+		reply["datagamerecords"] = new JsonArray();
+		reply["dataworldunit"] = tile.DeepClone();
+		reply["datamercactivities"] = new JsonArray();
+		return reply;
+	}
+
+	/// <summary>The army called back (WorldMapUnitUI's back button, or the queue once the hold is over).</summary>
+	[Endpoint("occupychk_")]
+	JsonObject OccupyCheckBack(Account account, Dictionary<string, string> form) { return EndHold(account, form, true); }
+
+	/// <summary>The queue: the hold finished now.</summary>
+	[Endpoint("occupydone_")]
+	JsonObject OccupyDone(Account account, Dictionary<string, string> form) { return EndHold(account, form, true); }
+
+	/// <summary>The queue: the hold given up, nothing gathered.</summary>
+	[Endpoint("occupycancel_")]
+	JsonObject OccupyCancel(Account account, Dictionary<string, string> form) { return EndHold(account, form, false); }
 	#endregion
 }
