@@ -225,7 +225,7 @@ internal sealed partial class GameSide
 	const int BATTLETIME = 600, HOLDTIME = 3600;   // seconds a battle may take; an army holds a territory
 	const int WILDTROOPS = 30;            // a wild territory's defender leads 30 soldiers a level
 	const int ARMY = 5;                   // MainControll_AssaultForce: at most five mercenaries
-	const int MAPCLOSED = 103;
+	const int MAPCLOSED = 103, SAMECOUNTRY = 93;   // FaileOpenWorldMap, WorldBattleFailedAtackCountry
 	const int OUTOFREACH = 92, MERCENARYBUSY = 104, OWNEDALREADY = 94;   // ServerResultCode: WorldBattleActiveUnable, FaileActMercenariesOnBattle, WorldBattleFailedAtackOwned
 
 	JsonObject Territory(string id)
@@ -261,6 +261,7 @@ internal sealed partial class GameSide
 		JsonObject tile = Territory(Field(form, "worldid") ?? "");
 		if (tile == null) return Failure(OPERATEDATAERROR, "No such territory.");
 		if ((int)tile["targetid"] == (int)account.User["id"]) return Failure(OWNEDALREADY, "The territory is yours already.");
+		if ((int)tile["targetid"] != 0 && (int)tile["country"] == Country(account)) return Failure(SAMECOUNTRY, "The territory is your country's.");
 		double distance = Distance(PlaceTown(account), tile);
 		if (distance > REACH) return Failure(OUTOFREACH, "The territory is out of reach.");
 		int count;
@@ -300,10 +301,22 @@ internal sealed partial class GameSide
 		foreach (JsonNode march in marches)
 			if ((long)march["finishtime"] > Accounts.Now) return Failure(24, "The army has not arrived yet.");   // TargetWorldActivyError
 
+		// Held by another player: that player's holding army defends it.
+		Account holder = Holder(tile);
+		var enemies = new JsonArray();
+		if (holder != null)
+			foreach (JsonNode hold in WorldMarchesTo(holder, target, OCCUPIED))
+			{
+				JsonObject defender = Mercenary(holder, (int)hold["mid"]);
+				enemies.Add(new JsonObject
+				{
+					["did"] = defender["did"].DeepClone(), ["unitnumber"] = defender["unitnumber"].DeepClone(), ["level"] = defender["level"].DeepClone(),
+					["military"] = defender["military"].DeepClone(), ["atkpoints"] = defender["atkpoints"].DeepClone(), ["defpoints"] = defender["defpoints"].DeepClone(),
+				});
+			}
 		string row = tile["wildmap"].ToString();
 		string[][] lineup = { Split(m_Accounts.Data.Cell("wildMap", "col_1", row, "col_5")), Split(m_Accounts.Data.Cell("wildMap", "col_1", row, "col_6")), Split(m_Accounts.Data.Cell("wildMap", "col_1", row, "col_7")) };
-		var enemies = new JsonArray();
-		for (int i = 0; i < lineup[0].Length && i < lineup[1].Length && i < lineup[2].Length; i++)
+		for (int i = 0; holder == null && i < lineup[0].Length && i < lineup[1].Length && i < lineup[2].Length; i++)
 			enemies.Add(new JsonObject
 			{
 				["did"] = int.Parse(lineup[0][i]), ["unitnumber"] = int.Parse(lineup[1][i]), ["level"] = int.Parse(lineup[2][i]),
@@ -324,6 +337,14 @@ internal sealed partial class GameSide
 		reply["dataenemies"] = enemies;
 		reply["datamercactivities"] = new JsonArray(marches.ConvertAll(m => m.DeepClone()).ToArray());
 		return reply;
+	}
+
+	/// <summary>The account holding a territory, null when it is wild.</summary>
+	Account Holder(JsonObject tile)
+	{
+		foreach (Account each in m_Accounts.All)
+			if (each.Held.Contains(tile)) return each;
+		return null;
 	}
 
 	static string[] Split(string list) { return (list ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries); }
@@ -377,15 +398,23 @@ internal sealed partial class GameSide
 			}
 			else account.WorldMarches.Remove(battle);
 		}
+		Account holder = Holder(tile);
 		if (won)
 		{
+			// The holder's army is beaten and the territory is no longer theirs.
+			if (holder != null)
+			{
+				foreach (JsonNode hold in WorldMarchesTo(holder, target, OCCUPIED)) holder.WorldMarches.Remove(hold);
+				holder.Held.Remove(tile);
+			}
 			tile["country"] = Country(account);
 			tile["targetid"] = account.User["id"].DeepClone();
 			tile["datadisplay"] = Display(account);
 			account.Held.Add(tile);
 			// WorldBroadCastListUnit: "<the territory>,<who took it>" (its name as the client writes it, 5120).
 			string name = string.Format(m_Accounts.Data.Cell("string", "col_1", "5120", "col_3") ?? "Lv{0} {1}", tile["level"], m_Accounts.Data.Cell("string", "col_1", TypeName((int)tile["type"]), "col_3"));
-			m_Broadcasts.Add(new JsonObject { ["id"] = m_Broadcasts.Count + 1, ["context"] = name + "," + account.User["name"], ["updatetime"] = now });
+			string context = name + "," + account.User["name"] + (holder == null ? "" : "," + holder.User["name"]);
+			m_Broadcasts.Add(new JsonObject { ["id"] = m_Broadcasts.Count + 1, ["context"] = context, ["updatetime"] = now });
 		}
 
 		JsonObject reply = Success();
