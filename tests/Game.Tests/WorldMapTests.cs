@@ -9,6 +9,7 @@ namespace Game.Tests
     public class WorldMapTests : IDisposable
     {
         const string MapButton = "MainWorldBattle";
+        const string Offer = "SUBGUI/Camera/Panel/ChooseMessage/CancelBtn";
 
         public WorldMapTests() { GameServer.Start(80); }
         public void Dispose() { GameServer.Stop(); WorldMapHours.OpenFrom = 0; WorldMapHours.OpenUntil = 24; }
@@ -24,6 +25,13 @@ namespace Game.Tests
         static string ToMap(string userName)
         {
             string device = Town.ToScene(userName, MapButton);
+            // Past the tutorial, the map's first opening offers its film (a choice): no, and its notice.
+            Device.Until(() => GameObject.Find(Map + "1") != null || GameObject.Find(Offer) != null, "the world map or its film's offer");
+            if (GameObject.Find(Offer) != null)
+            {
+                Device.Click(Offer);
+                Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
+            }
             Device.Until(() => GameObject.Find(Map + "1") != null && GameObject.Find("MASK/Camera/Panel/Loading") == null, "the world map's tiles");
             return device;
         }
