@@ -497,4 +497,56 @@ internal sealed partial class GameSide
 	[Endpoint("occupycancel_")]
 	JsonObject OccupyCancel(Account account, Dictionary<string, string> form) { return EndHold(account, form, false); }
 	#endregion
+
+	#region Conscription of the guards (WorldMapUnitUI's conscript-all)
+	const int CONSCRIPTFULL = 108;   // ServerResultCode.MercConscriptFull
+
+	/// <summary>
+	/// The guards of the player's town or the army holding the player's territory (targetparams) refilled to
+	/// their full troops (MercenaryUnit.uMaxMilitaryCount), each soldier paid in the town's resources as its
+	/// unit row asks (col_10..13), as far as the store allows. The town, all mercenaries (datamerc), the cost.
+	/// </summary>
+	[Endpoint("occupymercconscriptterritory_")]
+	JsonObject ConscriptGuards(Account account, Dictionary<string, string> form)
+	{
+		string target = Field(form, "targetparams") ?? "";
+		var guards = new List<int>();
+		if (target == PlaceTown(account)["id"].ToString()) guards.AddRange(account.Garrison);
+		foreach (JsonNode hold in WorldMarchesTo(account, target, OCCUPIED)) guards.Add((int)hold["mid"]);
+		string[] resources = { "food", "water", "wood", "material" };
+		int[] paid = new int[4];
+		int soldiers = 0;
+		foreach (int id in guards)
+		{
+			JsonObject mercenary = Mercenary(account, id);
+			string row = mercenary["did"].ToString(), unit = mercenary["unitnumber"].ToString();
+			int leader = CampaignInt(m_Accounts.Data.Rows("mercenary", "col_1", row)[0], "col_16"), level = (int)mercenary["level"];
+			int need = leader + leader * (level - 1) * 2 / 100 - (int)mercenary["military"];
+			var price = new int[4];
+			int affordable = need;
+			for (int i = 0; i < 4; i++)
+			{
+				price[i] = CampaignInt(m_Accounts.Data.Rows("unit", "col_1", unit)[0], "col_" + (10 + i));
+				if (price[i] > 0) affordable = Math.Min(affordable, ((int)account.Town[resources[i] + "Current"]) / price[i]);
+			}
+			if (affordable <= 0) continue;
+			for (int i = 0; i < 4; i++)
+			{
+				account.Town[resources[i] + "Current"] = (int)account.Town[resources[i] + "Current"] - price[i] * affordable;
+				paid[i] += price[i] * affordable;
+			}
+			mercenary["military"] = (int)mercenary["military"] + affordable;
+			soldiers += affordable;
+		}
+		if (soldiers == 0) return Failure(CONSCRIPTFULL, "No soldier to conscript.");
+		JsonObject reply = Success();
+		var town = new JsonObject();
+		foreach (string each in resources) town[each + "Current"] = account.Town[each + "Current"].DeepClone();
+		reply["datatown"] = town;
+		reply["datagamerecords"] = new JsonArray();
+		reply["datamerc"] = account.Mercenaries.DeepClone();
+		reply["conscriptCost"] = string.Format("{0} soldiers: food {1}, water {2}, wood {3}, material {4}", soldiers, paid[0], paid[1], paid[2], paid[3]);
+		return reply;
+	}
+	#endregion
 }
