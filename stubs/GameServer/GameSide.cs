@@ -160,7 +160,7 @@ internal sealed partial class GameSide
 		reply["datagamerecords"].AsArray().Add(CrusadeRecord(account));
 		reply["datagamerecords"].AsArray().Add(CountryRecord(account));
 		reply["dataworlds"] = worlds;
-		foreach (JsonNode each in WorldActivities(account)) reply["datamercactivities"].AsArray().Add(each);
+		foreach (JsonNode each in WorldActivities(account)) reply["datamercactivities"].AsArray().Add(each.DeepClone());
 		reply["friendupdatetime"] = now;
 		// PostsSetParams / PostParams: the post boxes (empty) and their sizes.
 		reply["dataposts"] = new JsonObject

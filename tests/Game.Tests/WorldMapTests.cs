@@ -25,6 +25,12 @@ namespace Game.Tests
         static string ToMap(string userName)
         {
             string device = Town.ToScene(userName, MapButton);
+            MapUp();
+            return device;
+        }
+
+        static void MapUp()
+        {
             // Past the tutorial, the map's first opening offers its film (a choice): no, and its notice.
             Device.Until(() => GameObject.Find(Map + "1") != null || GameObject.Find(Offer) != null, "the world map or its film's offer");
             if (GameObject.Find(Offer) != null)
@@ -33,7 +39,6 @@ namespace Game.Tests
                 Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
             }
             Device.Until(() => GameObject.Find(Map + "1") != null && GameObject.Find("MASK/Camera/Panel/Loading") == null, "the world map's tiles");
-            return device;
         }
 
         [Fact]
@@ -95,7 +100,7 @@ namespace Game.Tests
         [Fact]
         public void AnArmySentToAWildTerritoryTakesIt()
         {
-            ToMap("Otto");
+            string device = ToMap("Otto");
             SendTheArmy("1");
             // It arrives at once here; the queue asks whether to lead the battle: no, it plays out on its own.
             Device.Until(() => Player.Game.VisibleTexts().Any(t => t.StartsWith("The army marching to (9,9): to take it, arrived")), "the army's arrival");
@@ -105,6 +110,14 @@ namespace Game.Tests
             Device.Until(() => Shows(Bar + "m_AreaCount", "1"), "the farm taken");
             Device.Click(Map + "1");
             Device.Until(() => Shows(Info + "m_UserName", "Otto") && Shows(Info + "m_Country", "Beast") && GameObject.Find(Info + "m_BtnBack") != null, "the farm's info");
+
+            // The next start finds it so: the farm still his, his army holding it.
+            Town.Again(device, "Otto");
+            Device.Click(Town.Menu + MapButton);
+            MapUp();
+            Device.Until(() => Shows(Bar + "m_AreaCount", "1"), "the farm still his");
+            Device.Click(Map + "1");
+            Device.Until(() => Shows(Info + "m_UserName", "Otto") && GameObject.Find(Info + "m_BtnBack") != null, "the farm's info again");
         }
 
         [Fact]
