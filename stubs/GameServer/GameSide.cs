@@ -153,6 +153,7 @@ internal sealed partial class GameSide
 		reply["datagamerecords"] = new JsonArray(account.ResourceRecord.DeepClone());
 		foreach (JsonNode each in SlotRecords(account)) reply["datagamerecords"].AsArray().Add(each.DeepClone());
 		reply["datagamerecords"].AsArray().Add(QueueRecord(account));
+		JsonArray worlds = WorldTiles(account);   // places the town on the world map first
 		reply["datatowns"] = new JsonArray(account.Town.DeepClone());
 		reply["databuildings"] = account.Buildings.DeepClone();
 		reply["datamercenaries"] = account.Mercenaries.DeepClone();
@@ -166,6 +167,9 @@ internal sealed partial class GameSide
 		reply["datagamerecords"].AsArray().Add(CrusadeRecord(account));
 		foreach (JsonNode each in AdventureRecords(account)) reply["datagamerecords"].AsArray().Add(each);
 		foreach (JsonNode each in account.MercenaryActivities) reply["datamercactivities"].AsArray().Add(each.DeepClone());
+		reply["datagamerecords"].AsArray().Add(CountryRecord(account));
+		reply["dataworlds"] = worlds;
+		foreach (JsonNode each in WorldActivities(account)) reply["datamercactivities"].AsArray().Add(each.DeepClone());
 		reply["friendupdatetime"] = now;
 		// PostsSetParams / PostParams: the post boxes (empty) and their sizes.
 		reply["dataposts"] = new JsonObject

@@ -96,6 +96,7 @@ namespace Player
 			// mercenaries: the list (its card panel and sort popup load apart), the card panel with its grid,
 			// the sort popup, the details with their sub-page frame
 			{ "NGUI/MercenaryPrefab/Mercenary", new[] { "Mercenary", "-m_DragPanel", "-m_PopupList" } },
+			// (BattleReadiness and the pickers take the draggable panel off the root, Mercenary searches the children)
 			{ "NGUI/MercenaryPrefab/MercenaryCardDrag", new[] { "UIPanel", "UIDraggablePanel", "Grid:UIGrid" } },
 			{ "NGUI/MercenaryPrefab/MercenaryCommand", new[] { "UIPopupListEXX" } },
 			{ "NGUI/MercenaryPrefab/MercenaryDetails", new[] { "MercenaryDetails", "MercenaryDetails_Frame", "RankAtlas:UIAtlas",
@@ -176,6 +177,11 @@ namespace Player
 			{ "NGUI/MessageValidCutover/MessageRequestCutover", new[] { "MessageValidCutover" } },
 			{ "NGUI/MessageValidCutover/MessageDisplayCutover", new[] { "MessageValidCutover" } },
 			{ "NGUI/MessageValidCutover/MessageUseCutover", new[] { "MessageValidCutover" } },
+			// the world map: the map holds its command panels (the assault force), none open at first
+			{ "NGUI/WorldMap/WorldMapManager", new[] { "WorldMapManager", "MainControll_Frame", "MainControll_Frame.m_CurrentSelect=None",
+				"MainControll_Frame.m_MainControllStartPosion=0 0 0", "MainControll_Frame.m_MainControllEndPosion=0 -120 0", "MainControll_Frame.m_MainControllHidePosion=0 -400 0" } },
+			// the world map: a tile (a checkbox of the tiles' radio group, none chosen at first)
+			{ "NGUI/WorldMap/WorldMapUnit", new[] { "WorldMapUnit", "UICheckbox", "UICheckbox.startsChecked=False", "UICheckbox.optionCanBeNone=True" } },
 		};
 
 		// Children name0 .. name(n-1), each with the given scripts or widgets.

@@ -1,0 +1,166 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The world map (J34): territories and towns, a territory's info, occupation, garrison, broadcasts.</summary>
+    public class WorldMapTests : IDisposable
+    {
+        const string MapButton = "MainWorldBattle";
+        const string Offer = "SUBGUI/Camera/Panel/ChooseMessage/CancelBtn";
+
+        public WorldMapTests() { GameServer.Start(80); }
+        public void Dispose() { GameServer.Stop(); WorldMapHours.OpenFrom = 0; WorldMapHours.OpenUntil = 24; }
+
+        static bool Shows(string path, string text) { return GameObject.Find(path)?.GetComponent<UILabel>()?.text == text; }
+
+        const string Map = "MAIN/Camera/Panel/WorldMapManager/m_Grid/WorldMapUnit_";
+        const string Bar = "GUI/Camera/Panel/UserTownPos/";
+        const string Info = "GUI/Camera/Panel/WorldMapUnitUI/";
+        const string News = "GUI/Camera/Panel/WorldBroadCastUI/m_Grid/";
+
+        /// <summary>The world map by its menu button, once its tiles are up and the loading screen is gone.</summary>
+        static string ToMap(string userName)
+        {
+            string device = Town.ToScene(userName, MapButton);
+            MapUp();
+            return device;
+        }
+
+        static void MapUp()
+        {
+            // Past the tutorial, the map's first opening offers its film (a choice): no, and its notice.
+            Device.Until(() => GameObject.Find(Map + "1") != null || GameObject.Find(Offer) != null, "the world map or its film's offer");
+            if (GameObject.Find(Offer) != null)
+            {
+                Device.Click(Offer);
+                Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
+            }
+            Device.Until(() => GameObject.Find(Map + "1") != null && GameObject.Find("MASK/Camera/Panel/Loading") == null, "the world map's tiles");
+        }
+
+        [Fact]
+        public void TheMapShowsTheTerritoriesTheOwnTownAndATerritorysInfo()
+        {
+            ToMap("Wanda");
+            // Three territories and Wanda's town (the first account's, at 8,8); the bar names her and her town's place.
+            Assert.NotNull(GameObject.Find(Map + "2"));
+            Assert.NotNull(GameObject.Find(Map + "3"));
+            Assert.NotNull(GameObject.Find(Map + "101"));
+            Device.Until(() => Shows(Bar + "m_UserName", "Wanda") && Shows(Bar + "m_TownPos", "( 8, 8 )") && Shows(Bar + "m_AreaCount", "0"), "the user bar");
+
+            // The farm: wild land, level 1, its place and the march there; its detail lists its defenders.
+            Device.Click(Map + "1");
+            Device.Until(() => Shows(Info + "m_MapInformation", "FarmLv1") && Shows(Info + "m_SimpleTerritoryPoision", "(9,9)")
+                && Shows(Info + "m_SimpleUITerritoryName", "Wild land") && Shows(Info + "m_Country", "Wild land") && Shows(Info + "m_MoveTime", ":00:00:42"), "the farm's info");
+            Device.Click(Info + "m_BtnDetail");
+            Device.Until(() => GameObject.Find(Info + "m_GarrisonGrid/Czech Houston_1") != null, "the farm's defenders");
+
+            // Wanda's own town: hers, her country's, with her garrison button.
+            Device.Click(Info + "m_BtnExit");
+            Device.Until(() => GameObject.Find(Info + "m_BtnExit") == null, "the info closed");
+            Device.Click(Map + "101");
+            Device.Until(() => Shows(Info + "m_UserName", "Wanda") && Shows(Info + "m_MapInformation", "TownLv1") && Shows(Info + "m_Country", "Beast")
+                && GameObject.Find(Info + "m_BtnGarrison") != null, "the town's info");
+        }
+
+        [Fact]
+        public void AMercenarySetToGuardTheTownIsListedAsItsGarrison()
+        {
+            const string Force = "GUI/Camera/Panel/MainControll_AssaultForce/";
+            ToMap("Gary");
+            Device.Click(Map + "101");
+            Device.Click(Info + "m_BtnGarrison");
+            // The garrison's picker: Gary's one mercenary, and the force's five slots.
+            Device.Until(() => GameObject.Find(Force + "m_CurrentGrid/ForceUnit_04") != null, "the force's slots");
+            Device.Click("GUI/Camera/Panel/MercenaryCardDrag_Mercenary/Grid/MercenaryCard_00000");
+            Device.Click(Force + "m_Attacklistener");
+
+            // Back on the map: the town's detail lists her as its guard.
+            Device.Until(() => GameObject.Find("GUI/Camera/Panel/BattleReadiness") == null && GameObject.Find(Info + "m_BtnDetail") != null, "the map again");
+            Device.Click(Info + "m_BtnDetail");
+            Device.Until(() => GameObject.Find(Info + "m_GarrisonGrid/Ann Beiya_1") != null, "the town's garrison");
+        }
+
+        const string Force = "GUI/Camera/Panel/MainControll_AssaultForce/";
+
+        /// <summary>On the map: the territory's attack with the player's one mercenary, the army's arrival
+        /// played out on its own (the arrival's choice: No).</summary>
+        static void SendTheArmy(string tile)
+        {
+            Device.Click(Map + tile);
+            Device.Click(Info + "m_BtnOccupy");
+            Device.Until(() => GameObject.Find(Force + "m_CurrentGrid/ForceUnit_04") != null, "the force's slots");
+            Device.Click("GUI/Camera/Panel/MercenaryCardDrag_Mercenary/Grid/MercenaryCard_00000");
+            Device.Click(Force + "m_Attacklistener");
+        }
+
+        [Fact]
+        public void AnArmySentToAWildTerritoryTakesIt()
+        {
+            string device = ToMap("Otto");
+            SendTheArmy("1");
+            // It arrives at once here; the queue asks whether to lead the battle: no, it plays out on its own.
+            Device.Until(() => Player.Game.VisibleTexts().Any(t => t.StartsWith("The army marching to (9,9): to take it, arrived")), "the army's arrival");
+            Device.Click("SUBGUI/Camera/Panel/ChooseMessage/CancelBtn");
+
+            // The farm is Otto's: the bar counts it, its info names him and his country, his army holds it.
+            Device.Until(() => Shows(Bar + "m_AreaCount", "1"), "the farm taken");
+            Device.Click(Map + "1");
+            Device.Until(() => Shows(Info + "m_UserName", "Otto") && Shows(Info + "m_Country", "Beast") && GameObject.Find(Info + "m_BtnBack") != null, "the farm's info");
+
+            // The next start finds it so: the farm still his, his army holding it.
+            Town.Again(device, "Otto");
+            Device.Click(Town.Menu + MapButton);
+            MapUp();
+            Device.Until(() => Shows(Bar + "m_AreaCount", "1"), "the farm still his");
+            Device.Click(Map + "1");
+            Device.Until(() => Shows(Info + "m_UserName", "Otto") && GameObject.Find(Info + "m_BtnBack") != null, "the farm's info again");
+        }
+
+        [Fact]
+        public void AnotherPlayersMapShowsTheNewsOfATakenTerritory()
+        {
+            ToMap("Bert");
+            SendTheArmy("1");
+            Device.Until(() => GameObject.Find("SUBGUI/Camera/Panel/ChooseMessage/CancelBtn") != null, "the army's arrival");
+            Device.Click("SUBGUI/Camera/Panel/ChooseMessage/CancelBtn");
+            Device.Until(() => Shows(Bar + "m_AreaCount", "1"), "the farm taken");
+
+            // Another player, another device: Bert's town and his farm are on her map, and the news tells of it.
+            ToMap("Cleo");
+            Assert.NotNull(GameObject.Find(Map + "101"));
+            Assert.NotNull(GameObject.Find(Map + "102"));
+            Device.Click(Bar + "m_BtnBroadcast");
+            Device.Until(() => GameObject.Find(News + "broadcast_1/m_Context")?.GetComponent<UILabel>().text.StartsWith("Bert's army took Lv1 Farm. ") == true, "the news of the farm");
+            Device.Click(Map + "1");
+            Device.Until(() => Shows(Info + "m_UserName", "Bert") && Shows(Info + "m_Country", "Beast"), "Bert's farm");
+        }
+
+        [Fact]
+        public void ATerritoryOutOfReachIsRefusedWithItsMessage()
+        {
+            ToMap("Rolf");
+            // The lake (16,16) is far from Rolf's town (8,8): the army does not set out.
+            SendTheArmy("3");
+            Device.Until(() => Town.Shows("This territory is out of your army's reach."), "the refusal");
+            Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
+            Device.Until(() => GameObject.Find("GUI/Camera/Panel/BattleReadiness") == null && GameObject.Find("GUI/Camera/Panel/MercenariesQueues") == null, "the map again, no army out");
+            Assert.Equal("0", GameObject.Find(Bar + "m_AreaCount").GetComponent<UILabel>().text);
+        }
+
+        [Fact]
+        public void OutsideTheMapsHoursAnArmyIsRefusedAndThePlayerSentHome()
+        {
+            ToMap("Hana");
+            // The hours end while Hana is on the map: the farm's attack is refused, the map says it is closed.
+            WorldMapHours.OpenFrom = WorldMapHours.OpenUntil = 0;
+            SendTheArmy("1");
+            Device.Until(() => Town.Shows("The world map is closed now. Back to your town."), "the closed map's message");
+            Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
+            Device.Until(() => Town.InTown("Hana"), "Hana's town");
+        }
+    }
+}
