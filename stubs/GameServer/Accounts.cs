@@ -176,7 +176,7 @@ internal sealed class Accounts
 		account.Record = new JsonObject
 		{
 			["id"] = id, ["uid"] = id, ["time"] = now, ["keepLoginCount"] = 0, ["isGetLoginGift"] = 0, ["tutorialsSteps"] = 0,
-			["controlPanel"] = STARTMENU | 1 << 3, ["buildingPanel"] = STARTBUILDTYPES, ["systemPanel"] = 0,
+			["controlPanel"] = STARTMENU, ["buildingPanel"] = STARTBUILDTYPES, ["systemPanel"] = 0,
 			["isFirstLoginGift"] = false, ["dailyLoginGiftRange"] = GIFTDAYS,
 		};
 		account.ResourceRecord = new JsonObject
