@@ -15,13 +15,16 @@ public static class WorldMapHours
 	internal static JsonObject Tell(JsonObject reply)
 	{
 		long now = Accounts.Now;
-		long dayStart = Accounts.Day(now) * 86400 - Accounts.REGIONHOURS * 3600;
-		long opens = dayStart + Opens * 3600L, closes = dayStart + Closes * 3600L;
-		reply["allowedWorldMap"] = opens <= now && now < closes;
-		reply["worldmapstarttime"] = opens;
-		reply["worldmapclosetime"] = closes;
+		reply["allowedWorldMap"] = Open(now);
+		reply["worldmapstarttime"] = DayStart(now) + Opens * 3600L;
+		reply["worldmapclosetime"] = DayStart(now) + Closes * 3600L;
 		return reply;
 	}
+
+	/// <summary>Whether the map is open at that time: outside its hours the map's actions are refused.</summary>
+	internal static bool Open(long now) { return DayStart(now) + Opens * 3600L <= now && now < DayStart(now) + Closes * 3600L; }
+
+	static long DayStart(long now) { return Accounts.Day(now) * 86400 - Accounts.REGIONHOURS * 3600; }
 }
 
 internal sealed partial class Account

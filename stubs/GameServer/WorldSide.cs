@@ -6,22 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
-/// <summary>
-/// The world map's open hours on this server: from OpenFrom to OpenUntil o'clock in the region's zone
-/// (Accounts.Day's). Outside them the map's actions are refused (103, FaileOpenWorldMap) and the world's
-/// refresh says the map is closed. A test may move them.
-/// </summary>
-public static class WorldMapHours
-{
-	public static int OpenFrom = 0, OpenUntil = 24;
-
-	public static bool Open(long unixSeconds)
-	{
-		long hour = (unixSeconds + 8 * 3600) / 3600 % 24;
-		return hour >= OpenFrom && hour < OpenUntil;
-	}
-}
-
 internal sealed partial class Account
 {
 	public JsonObject TownTile;   // the WorldUnit of the account's town on the world map
@@ -128,9 +112,7 @@ internal sealed partial class GameSide
 	[Endpoint("refreshworld_")]
 	JsonObject RefreshWorld(Account account, Dictionary<string, string> form)
 	{
-		JsonObject reply = WorldMapData(account, form);
-		reply["allowedWorldMap"] = WorldMapHours.Open(Accounts.Now);
-		return reply;
+		return WorldMapHours.Tell(WorldMapData(account, form));
 	}
 	#endregion
 

@@ -12,7 +12,7 @@ namespace Game.Tests
         const string Offer = "SUBGUI/Camera/Panel/ChooseMessage/CancelBtn";
 
         public WorldMapTests() { GameServer.Start(80); }
-        public void Dispose() { GameServer.Stop(); WorldMapHours.OpenFrom = 0; WorldMapHours.OpenUntil = 24; }
+        public void Dispose() { GameServer.Stop(); WorldMapHours.Opens = 0; WorldMapHours.Closes = 24; }
 
         static bool Shows(string path, string text) { return GameObject.Find(path)?.GetComponent<UILabel>()?.text == text; }
 
@@ -156,7 +156,7 @@ namespace Game.Tests
         {
             ToMap("Hana");
             // The hours end while Hana is on the map: the farm's attack is refused, the map says it is closed.
-            WorldMapHours.OpenFrom = WorldMapHours.OpenUntil = 0;
+            WorldMapHours.Opens = WorldMapHours.Closes = 0;
             SendTheArmy("1");
             Device.Until(() => Town.Shows("The world map is closed now. Back to your town."), "the closed map's message");
             Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
