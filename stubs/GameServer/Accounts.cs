@@ -30,7 +30,7 @@ internal sealed class Accounts
 	const int STARTRESOURCE = 500, MAXRESOURCE = 5000, MAXPEOPLE = 50;
 	const int STARTGOLD = 1000, STARTCRYSTAL = 50, STARTCRUSADE = 10;
 	// MenuButtonControll: MainTown, MainMercenary, MainPack, MainPost, System, MainProfile.
-	const int STARTMENU = 1 | 1 << 2 | 1 << 6 | 1 << 7 | 1 << 9 | 1 << 10 | 1 << 12 | 1 << 13 | 1 << 16 | 1 << 8 | 1 << 11 | 1 << 5 | 1 << 15;   // + Serial, Announce, InviteCode, MainGuild, MainRank, MainStore, MainBar
+	const int STARTMENU = 1 | 1 << 4 | 1 << 2 | 1 << 6 | 1 << 7 | 1 << 9 | 1 << 10 | 1 << 12 | 1 << 13 | 1 << 16 | 1 << 8 | 1 << 11 | 1 << 5 | 1 << 15;   // + Serial, Announce, InviteCode, MainGuild, MainRank, MainStore, MainBar
 	// BuildTypeControll: Farmhouse, Well, Sawmill, Mine, House, Storehouse may be built.
 	const int STARTBUILDTYPES = 1 << 27 | 1 << 5 | 1 << 6 | 1 << 7 | 1 << 8 | 1 << 9 | 1 << 10 | 1 << 1 | 1;
 	// SystemControll flags of the town's arrival windows: ShowAnnouncement, ShowDailyReward.
