@@ -94,7 +94,8 @@ namespace Player
 			// mercenaries: the list (its card panel and sort popup load apart), the card panel with its grid,
 			// the sort popup, the details with their sub-page frame
 			{ "NGUI/MercenaryPrefab/Mercenary", new[] { "Mercenary", "-m_DragPanel", "-m_PopupList" } },
-			{ "NGUI/MercenaryPrefab/MercenaryCardDrag", new[] { "m_DragPanel:UIPanel", "m_DragPanel:UIDraggablePanel", "m_DragPanel/Grid:UIGrid" } },
+			// (BattleReadiness and the pickers take the draggable panel off the root, Mercenary searches the children)
+			{ "NGUI/MercenaryPrefab/MercenaryCardDrag", new[] { "UIPanel", "UIDraggablePanel", "Grid:UIGrid" } },
 			{ "NGUI/MercenaryPrefab/MercenaryCommand", new[] { "UIPopupListEXX" } },
 			{ "NGUI/MercenaryPrefab/MercenaryDetails", new[] { "MercenaryDetails", "MercenaryDetails_Frame", "RankAtlas:UIAtlas",
 				"Force:BoxCollider", "Force/ForceRank:UISprite.spriteName=ForceRank", "Force/ForceRank:UISprite.atlas=RankAtlas" } },

@@ -11,7 +11,7 @@ namespace Game.Tests
     /// </summary>
     public class MercenaryTests : IDisposable
     {
-        const string Card = "GUI/Camera/Panel/MercenaryCardDrag_Mercenary/m_DragPanel/Grid/MercenaryCard_00000";
+        const string Card = "GUI/Camera/Panel/MercenaryCardDrag_Mercenary/Grid/MercenaryCard_00000";
         const string Sort = "SUBGUI/Camera/Panel/MercenaryCommand";
         const string Details = "GUI/Camera/Panel/MercenaryDetails/";
         const string Activits = "GUI/Camera/Panel/MercenaryDetails_Activits/";
