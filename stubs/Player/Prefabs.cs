@@ -117,6 +117,21 @@ namespace Player
 			// the army scene's backdrop holds its command panels (the stage info); a stage on the campaign map
 			{ "NGUI/Army/ArmyBackground", new[] { "MainControll_Frame", "MainControll_Frame.m_CurrentSelect=Command" } },
 			{ "NGUI/Army/Army_MapButton", new[] { "ArmyMapUnit", "UIEventListener" } },
+			// the battle (BattleManager.battleManagerPrepare): the manager with its buff manager and result counts beside it
+			{ "NGUI/BattleGUI/BattleManager", new[] { "BattleManager", "BattleBuffManager", "BattleResult" } },
+			// each side's list of mercenaries: a draggable panel with its grid; a mercenary's box
+			{ "NGUI/BattleGUI/MercenariesManagerUI", new[] { "MercenariesManagerUI", "m_Panel:UIPanel", "m_Panel:UIDraggablePanel", "m_Panel/Grid:UIGrid" } },
+			// the player's turn buttons (end the battle, end the round): a button with its picture
+			{ "NGUI/BattleGUI/BattleOperate", new[] { "UIEventListener", "BattleMercenaryList", "m_Background:UISprite", "BattleMercenaryList.m_Background=m_Background" } },
+			// the battle played out (BattleAutoShow; its battle manager is the one that loads it) and each side's troops bar
+			{ "NGUI/BattleMain/BattleAutoShow", new[] { "BattleAutoShow", "-battleManager" } },
+			{ "NGUI/BattleGUI/AssaultStatusUI", new[] { "MercenaryStatusUI" } },
+			{ "NGUI/BattleGUI/EnemyStatusUI", new[] { "MercenaryStatusUI" } },
+			// a battle phase's banner: its title slides in and out while its background grows and shrinks
+			{ "NGUI/Interlude/BattleFlowsAnima", new[] { "BattleFlowsAnima", "BattleFlowsAnima.m_fInOutTitleWaitFor=0.2", "BattleFlowsAnima.m_fBetweenTitleWaitFor=0.4",
+				"BattleFlowsAnima.m_fInOutBackgroundWaitFor=0.2", "BattleFlowsAnima.m_fBetweenBackgroundWaitFor=0.4", "BattleFlowsAnima.m_BetweenBackgroundSized=1 1 1",
+				"m_Title/m_Background:UISprite", "m_Title:BattleMercenaryList.m_Background=m_Title/m_Background",
+				"m_TitleBackground/m_Background:UISprite", "m_TitleBackground:BattleMercenaryList.m_Background=m_TitleBackground/m_Background" } },
 			// the report pages: a draggable panel with its grid
 			{ "NGUI/Report/Report_AllReport", new[] { "Report_AllReport", "m_DragPanel/Grid:UIGrid" } },
 			{ "NGUI/Report/Report_AtkReport", new[] { "Report_AtkReport", "m_DragPanel/Grid:UIGrid" } },

@@ -11,8 +11,8 @@ namespace ObleFen.GameManager.UserBattle
         public CampaignEventUnitsParams() : base() { }
         public CampaignEventUnitsParams(JArray receivedJSONArray) : base(receivedJSONArray) { }
 
-        /// <summary>Null when the campaign is not open to the player.</summary>
-        public CampaignEventUnit getTargetUnit(uint uCampaignID) { return Find(x => x.uID == uCampaignID); }
+        /// <summary>The campaign of a stage (its map row names the campaign's group); null when it is not open to the player.</summary>
+        public CampaignEventUnit getTargetUnit(uint uCampaignGroup) { return Find(x => x.uGroup == uCampaignGroup); }
 
         public List<CampaignEventUnit> allActives { get { return FindAll(x => x.isActive); } }
 

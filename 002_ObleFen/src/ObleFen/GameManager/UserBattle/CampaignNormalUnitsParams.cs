@@ -10,7 +10,7 @@ namespace ObleFen.GameManager.UserBattle
         public CampaignNormalUnitsParams() : base() { }
         public CampaignNormalUnitsParams(JArray receivedJSONArray) : base(receivedJSONArray) { }
 
-        /// <summary>Null when the campaign is not open to the player.</summary>
-        public CampaignNormalUnit getTargetUnit(uint uCampaignID) { return Find(x => x.uID == uCampaignID); }
+        /// <summary>The campaign of a stage (its map row names the campaign's group); null when it is not open to the player.</summary>
+        public CampaignNormalUnit getTargetUnit(uint uCampaignGroup) { return Find(x => x.uGroup == uCampaignGroup); }
     }
 }

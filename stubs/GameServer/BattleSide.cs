@@ -1,0 +1,216 @@
+// Stands in for the game server's army battle service: sending mercenaries to a campaign stage
+// (atkarmybattleconsume_), the army's arrival and the battle's start (atkarmybattlestart_) and the
+// battle's end (atkarmybattlechk_), from the request, the account's mercenaries, campaign ranks and
+// attempts, and the stage's row (map table: enemies, rewards, attempts it takes). The battle itself
+// is the client's: the server takes the troops each side has left as the client posts them.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+internal sealed partial class Account
+{
+	public JsonArray Marches = new JsonArray();   // MercenaryActivityParams of the armies sent to campaign stages
+	public long CrusadeFull;                       // when every campaign attempt is back (0: all there)
+}
+
+internal sealed partial class GameSide
+{
+	#region Army battles
+	// MERCENARYSTATE: ArmyBattleRequest (CAMPAIGN_MOVING), ArmyBattleing (CAMPAIGN_BATTLE).
+	const int CAMPAIGNMOVING = 11, CAMPAIGNBATTLE = 12;
+	const int CRUSADERECOVERTYPE = 12;   // GAMERECORDTYPEPARAMS.crusaderecover: param1 seconds per attempt, time all back
+	const int CRUSADEINTERVAL = 600, MARCHSECONDS = 5, ARMYSIZE = 5;
+
+	/// <summary>The attempts the account has now (MAXCRUSADE less those still recovering).</summary>
+	static int CrusadeLeft(Account account, long now)
+	{
+		long missing = account.CrusadeFull > now ? (account.CrusadeFull - now + CRUSADEINTERVAL - 1) / CRUSADEINTERVAL : 0;
+		return (int)Math.Max(0, MAXCRUSADE - missing);
+	}
+
+	static JsonObject CrusadeRecoverRecord(Account account)
+	{
+		return new JsonObject
+		{
+			["id"] = 401, ["uid"] = account.User["id"].DeepClone(), ["type"] = CRUSADERECOVERTYPE, ["param1"] = CRUSADEINTERVAL, ["param2"] = 0,
+			["group"] = 0, ["time"] = Math.Max(account.CrusadeFull, Accounts.Now),
+		};
+	}
+
+	/// <summary>The campaign (CAMPAIGNS) whose group the stage row belongs to, or null.</summary>
+	static JsonObject CampaignOfStage(Dictionary<string, string> stage)
+	{
+		return CAMPAIGNS.FirstOrDefault(c => c["group"].ToString() == stage["col_2"]);
+	}
+
+	/// <summary>
+	/// ArmyBattleRequestResponseParams: sends the mercenaries mercid1..merccount to the stage mapid of a
+	/// normal campaign (battletype ArmyNormalMapWar) when the stage is reached, each mercenary is the
+	/// account's, idle, alive and has troops, and the stage's attempts are left; the army marches
+	/// MARCHSECONDS. Answers the marches (datamercactivities) and the attempts' record.
+	/// </summary>
+	[Endpoint("atkarmybattleconsume_")]
+	JsonObject ArmyBattleConsume(Account account, Dictionary<string, string> form)
+	{
+		long now = Accounts.Now;
+		var stage = m_Accounts.Data.Rows("map", "col_1", Field(form, "mapid") ?? "").FirstOrDefault();
+		JsonObject campaign = stage == null ? null : CampaignOfStage(stage);
+		if (Field(form, "battletype") != "ArmyNormalMapWar" || campaign == null) return Failure(OPERATEDATAERROR, "No such campaign stage.");
+		int rank;
+		account.CampaignRanks.TryGetValue((int)campaign["id"], out rank);
+		if (CampaignInt(stage, "col_18") > rank + 1) return Failure(OPERATEDATADISABLE, "This stage is not reached yet.");
+		if (CrusadeLeft(account, now) < Math.Max(1, CampaignInt(stage, "col_17"))) return Failure(OPERATEDATADISABLE, "No campaign attempts left.");
+
+		int count;
+		if (!Number(form, "merccount", 1, ARMYSIZE, out count)) return Failure(OPERATEDATADISABLE, "Choose the mercenaries to send.");
+		var army = new List<JsonObject>();
+		for (int i = 1; i <= count; i++)
+		{
+			JsonObject mercenary = MercenaryOf(account, form, "mercid" + i);
+			if (mercenary == null || army.Contains(mercenary)) return Failure(OPERATEDATAERROR, "No such mercenary.");
+			if (account.Marches.Any(m => m["mid"].ToString() == mercenary["id"].ToString())) return Failure(OPERATEDATADISABLE, "This mercenary is busy.");
+			if ((int)mercenary["hp"] <= 0 || (int)mercenary["military"] <= 0) return Failure(OPERATEDATADISABLE, "This mercenary cannot fight.");
+			army.Add(mercenary);
+		}
+
+		account.CrusadeFull = Math.Max(account.CrusadeFull, now) + (long)Math.Max(1, CampaignInt(stage, "col_17")) * CRUSADEINTERVAL;
+		var marches = new JsonArray();
+		foreach (JsonObject mercenary in army)
+		{
+			var march = new JsonObject
+			{
+				["mid"] = mercenary["id"].DeepClone(), ["type"] = CAMPAIGNMOVING, ["target"] = stage["col_1"],
+				["starttime"] = now, ["finishtime"] = now + MARCHSECONDS, ["param1"] = mercenary["military"].DeepClone(),
+			};
+			account.Marches.Add(march);
+			marches.Add(march.DeepClone());
+		}
+		JsonObject reply = Success();
+		reply["datamercactivities"] = marches;
+		reply["datagamerecords"] = new JsonArray(CrusadeRecoverRecord(account));
+		return reply;
+	}
+
+	List<JsonNode> MarchesTo(Account account, string target, int type)
+	{
+		return account.Marches.Where(m => m["target"].ToString() == target && (int)m["type"] == type).ToList();
+	}
+
+	/// <summary>
+	/// ArmyBattleResponseParams: the army marching to targetparams has arrived; the battle starts
+	/// (startbattle) with its mercenaries (datamercenaries) against the stage's enemies (dataenemies:
+	/// the map row's mercenaries, units and levels), the marches turned into the battle.
+	/// </summary>
+	[Endpoint("atkarmybattlestart_")]
+	JsonObject ArmyBattleStart(Account account, Dictionary<string, string> form)
+	{
+		string target = Field(form, "targetparams") ?? "";
+		List<JsonNode> marches = MarchesTo(account, target, CAMPAIGNMOVING);
+		if (marches.Count == 0) return Failure(OPERATEDATAERROR, "No army marches there.");
+		if (marches.Any(m => (long)m["finishtime"] > Accounts.Now)) return Failure(OPERATEDATADISABLE, "The army has not arrived yet.");
+		var stage = m_Accounts.Data.Rows("map", "col_1", target).First();
+
+		var enemies = new JsonArray();
+		string[][] lineup = new[] { "col_7", "col_8", "col_9" }.Select(c => (stage.TryGetValue(c, out string v) ? v : "").Split(',', StringSplitOptions.RemoveEmptyEntries)).ToArray();
+		for (int i = 0; i < lineup[0].Length && i < lineup[1].Length && i < lineup[2].Length; i++)
+			enemies.Add(new JsonObject { ["did"] = int.Parse(lineup[0][i]), ["unitnumber"] = int.Parse(lineup[1][i]), ["level"] = int.Parse(lineup[2][i]), ["military"] = 0, ["atkpoints"] = 0, ["defpoints"] = 0 });
+
+		var mercenaries = new JsonArray();
+		foreach (JsonNode march in marches)
+		{
+			march["type"] = CAMPAIGNBATTLE;
+			mercenaries.Add(account.Mercenaries.First(m => m["id"].ToString() == march["mid"].ToString()).DeepClone());
+		}
+		JsonObject reply = Success();
+		reply["startbattle"] = true;
+		reply["attackworld"] = false;
+		reply["continuewinrate"] = 0;
+		reply["datamercenaries"] = mercenaries;
+		reply["dataenemies"] = enemies;
+		reply["datamercactivities"] = new JsonArray(marches.Select(m => m.DeepClone()).ToArray());
+		return reply;
+	}
+
+	/// <summary>
+	/// BattleResultParams + ReportParam: the battle at targetparams ended as the client computed it;
+	/// each mercenary keeps the troops it has left (mercid{i}units), the player won when no enemy has
+	/// any (enemy{j}units). A win clears the stage (the campaign's rank) and gives the stage's
+	/// resources (capped), crystals and experience. The mercenaries come home; the report (title and
+	/// rounds as posted) is kept for the reports list and answered (databattlereport).
+	/// </summary>
+	[Endpoint("atkarmybattlechk_")]
+	JsonObject ArmyBattleCheck(Account account, Dictionary<string, string> form)
+	{
+		string target = Field(form, "targetparams") ?? "";
+		List<JsonNode> battles = MarchesTo(account, target, CAMPAIGNBATTLE);
+		int mercenaryCount, enemyCount;
+		if (battles.Count == 0) return Failure(OPERATEDATAERROR, "No battle there.");
+		if (!Number(form, "merccount", 0, ARMYSIZE, out mercenaryCount) || !Number(form, "enemycount", 1, ARMYSIZE, out enemyCount))
+			return Failure(OPERATEDATAERROR, "The battle's result is missing.");
+		var stage = m_Accounts.Data.Rows("map", "col_1", target).First();
+
+		var report = new JsonObject
+		{
+			["id"] = account.BattleReports.Count + 1, ["reporttitle"] = Field(form, "reporttitle") ?? "", ["reportdetails"] = Field(form, "reportdetails") ?? "[]",
+			["time"] = Accounts.Now, ["isread"] = false,
+		};
+		for (int i = 1; i <= mercenaryCount; i++)
+		{
+			JsonObject mercenary = MercenaryOf(account, form, "mercid" + i);
+			int left;
+			if (mercenary == null || !battles.Any(b => b["mid"].ToString() == mercenary["id"].ToString()) || !Number(form, "mercid" + i + "units", 0, int.MaxValue, out left))
+				return Failure(OPERATEDATAERROR, "No such mercenary in this battle.");
+			int before = (int)mercenary["military"];
+			mercenary["military"] = Math.Min(before, left);
+			// UserMercInfo: id, hp from/to, troops from/to, experience, level from/to.
+			report["usermercinfo" + i] = new JsonArray(mercenary["did"].DeepClone(), mercenary["hp"].DeepClone(), mercenary["hp"].DeepClone(), before, mercenary["military"].DeepClone(), 0, mercenary["level"].DeepClone(), mercenary["level"].DeepClone());
+		}
+		bool won = true;
+		string[] enemyIds = (stage.TryGetValue("col_7", out string ids) ? ids : "").Split(',');
+		for (int j = 1; j <= enemyCount; j++)
+		{
+			int left;
+			if (!Number(form, "enemy" + j + "units", 0, int.MaxValue, out left)) return Failure(OPERATEDATAERROR, "The battle's result is missing.");
+			won &= left == 0;
+			// EnemyMercInfo: mercenary number, troops from/to.
+			report["enemymercinfo" + j] = new JsonArray(j <= enemyIds.Length ? int.Parse(enemyIds[j - 1]) : 0, left, left);
+		}
+		foreach (JsonNode battle in battles) account.Marches.Remove(battle);
+
+		JsonObject reply = Success();
+		var user = new JsonObject();
+		var town = new JsonObject();
+		string[] resources = { "food", "water", "wood", "material" };
+		if (won)
+		{
+			JsonObject campaign = CampaignOfStage(stage);
+			int rank;
+			account.CampaignRanks.TryGetValue((int)campaign["id"], out rank);
+			account.CampaignRanks[(int)campaign["id"]] = Math.Max(rank, CampaignInt(stage, "col_18"));
+			int max = (int)account.Town["maxResource"];
+			for (int i = 0; i < resources.Length; i++)
+			{
+				int gain = CampaignInt(stage, "col_" + (10 + i));
+				account.Town[resources[i] + "Current"] = Math.Min(max, (int)account.Town[resources[i] + "Current"] + gain);
+				report[resources[i] + "gain"] = gain;
+			}
+			report["crystalgain"] = CampaignInt(stage, "col_14");
+			account.User["crystal"] = (int)account.User["crystal"] + CampaignInt(stage, "col_14");
+			account.User["exp"] = (int)account.User["exp"] + CampaignInt(stage, "col_15");
+		}
+		report["outcome"] = won;
+		account.BattleReports.Add(report);
+		foreach (string each in resources) town[each + "Current"] = account.Town[each + "Current"].DeepClone();
+		foreach (string each in new[] { "crystal", "exp" }) user[each] = account.User[each].DeepClone();
+
+		reply["battleresult"] = won;
+		reply["datauser"] = user;
+		reply["datatown"] = town;
+		reply["datamercenaries"] = account.Mercenaries.DeepClone();
+		reply["datamercactivities"] = new JsonArray();
+		reply["databattlereport"] = report.DeepClone();
+		return reply;
+	}
+	#endregion
+}
