@@ -146,7 +146,7 @@ internal sealed partial class GameSide
 		List<JsonNode> battles = MarchesTo(account, target, CAMPAIGNBATTLE);
 		int mercenaryCount, enemyCount;
 		if (battles.Count == 0) return Failure(OPERATEDATAERROR, "No battle there.");
-		if (!Number(form, "merccount", 0, ARMYSIZE, out mercenaryCount) || !Number(form, "enemycount", 1, ARMYSIZE, out enemyCount))
+		if (!Number(form, "merccount", 0, ARMYSIZE, out mercenaryCount) || !Number(form, "enemycount", 0, ARMYSIZE, out enemyCount))
 			return Failure(OPERATEDATAERROR, "The battle's result is missing.");
 		var stage = m_Accounts.Data.Rows("map", "col_1", target).First();
 
@@ -155,26 +155,44 @@ internal sealed partial class GameSide
 			["id"] = account.BattleReports.Count + 1, ["reporttitle"] = Field(form, "reporttitle") ?? "", ["reportdetails"] = Field(form, "reportdetails") ?? "[]",
 			["time"] = Accounts.Now, ["isread"] = false,
 		};
+		// The client posts the mercenaries still standing; the others of the battle have no troops left.
+		var standing = new Dictionary<string, int>();
 		for (int i = 1; i <= mercenaryCount; i++)
 		{
-			JsonObject mercenary = MercenaryOf(account, form, "mercid" + i);
-			int left;
-			if (mercenary == null || !battles.Any(b => b["mid"].ToString() == mercenary["id"].ToString()) || !Number(form, "mercid" + i + "units", 0, int.MaxValue, out left))
+			string id = Field(form, "mercid" + i);
+			int units;
+			if (!battles.Any(b => b["mid"].ToString() == id) || !Number(form, "mercid" + i + "units", 0, int.MaxValue, out units))
 				return Failure(OPERATEDATAERROR, "No such mercenary in this battle.");
-			int before = (int)mercenary["military"];
-			mercenary["military"] = Math.Min(before, left);
-			// UserMercInfo: id, hp from/to, troops from/to, experience, level from/to.
-			report["usermercinfo" + i] = new JsonArray(mercenary["did"].DeepClone(), mercenary["hp"].DeepClone(), mercenary["hp"].DeepClone(), before, mercenary["military"].DeepClone(), 0, mercenary["level"].DeepClone(), mercenary["level"].DeepClone());
+			standing[id] = units;
 		}
-		bool won = true;
-		string[] enemyIds = (stage.TryGetValue("col_7", out string ids) ? ids : "").Split(',');
+		for (int i = 0; i < battles.Count; i++)
+		{
+			JsonObject mercenary = MercenaryOf(account, new Dictionary<string, string> { ["id"] = battles[i]["mid"].ToString() }, "id");
+			int before = (int)mercenary["military"], units;
+			mercenary["military"] = standing.TryGetValue(mercenary["id"].ToString(), out units) ? Math.Min(before, units) : 0;
+			// UserMercInfo: id, hp from/to, troops from/to, experience, level from/to.
+			report["usermercinfo" + (i + 1)] = new JsonArray(mercenary["did"].DeepClone(), mercenary["hp"].DeepClone(), mercenary["hp"].DeepClone(), before, mercenary["military"].DeepClone(), 0, mercenary["level"].DeepClone(), mercenary["level"].DeepClone());
+		}
+		// Likewise the enemies still standing (enemy{j}: the mercenary row, enemy{j}units); the player won when none has troops.
+		var enemiesLeft = new List<int[]>();
 		for (int j = 1; j <= enemyCount; j++)
 		{
-			int left;
-			if (!Number(form, "enemy" + j + "units", 0, int.MaxValue, out left)) return Failure(OPERATEDATAERROR, "The battle's result is missing.");
-			won &= left == 0;
-			// EnemyMercInfo: mercenary number, troops from/to.
-			report["enemymercinfo" + j] = new JsonArray(j <= enemyIds.Length ? int.Parse(enemyIds[j - 1]) : 0, left, left);
+			int did, units;
+			if (!Number(form, "enemy" + j, 0, int.MaxValue, out did) || !Number(form, "enemy" + j + "units", 0, int.MaxValue, out units))
+				return Failure(OPERATEDATAERROR, "The battle's result is missing.");
+			enemiesLeft.Add(new[] { did, units });
+		}
+		bool won = enemiesLeft.All(e => e[1] == 0);
+		string[] enemyIds = (stage.TryGetValue("col_7", out string ids) ? ids : "").Split(',', StringSplitOptions.RemoveEmptyEntries);
+		string[] enemyLevels = (stage.TryGetValue("col_9", out string levels) ? levels : "").Split(',', StringSplitOptions.RemoveEmptyEntries);
+		for (int j = 0; j < enemyIds.Length && j < ARMYSIZE; j++)
+		{
+			// EnemyMercInfo: mercenary number, troops from (its leadership at its level, as the client counts them) and to.
+			int leader = CampaignInt(m_Accounts.Data.Rows("mercenary", "col_1", enemyIds[j]).FirstOrDefault() ?? new Dictionary<string, string>(), "col_16");
+			int level = j < enemyLevels.Length ? int.Parse(enemyLevels[j]) : 1;
+			int[] standing2 = enemiesLeft.FirstOrDefault(e => e[0].ToString() == enemyIds[j]);
+			if (standing2 != null) enemiesLeft.Remove(standing2);
+			report["enemymercinfo" + (j + 1)] = new JsonArray(int.Parse(enemyIds[j]), leader + leader * (level - 1) * 2 / 100, standing2 == null ? 0 : standing2[1]);
 		}
 		foreach (JsonNode battle in battles) account.Marches.Remove(battle);
 

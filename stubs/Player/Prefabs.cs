@@ -125,6 +125,10 @@ namespace Player
 			{ "NGUI/BattleGUI/BattleOperate", new[] { "UIEventListener", "BattleMercenaryList", "m_Background:UISprite", "BattleMercenaryList.m_Background=m_Background" } },
 			// the battle played out (BattleAutoShow; its battle manager is the one that loads it) and each side's troops bar
 			{ "NGUI/BattleMain/BattleAutoShow", new[] { "BattleAutoShow", "-battleManager" } },
+			// the auto show's rows of one side (made when the side is set)
+			{ "NGUI/BattleMain/BattleAutoShowMercs", new[] { "BattleAutoShowMercs", "-battleAutoShowMercInfoList" } },
+			// a mercenary's row sliding across the auto show
+			{ "NGUI/BattleMain/BattleAutoShowMercInfo", new[] { "BattleAutoShowMercInfo", "BattleAutoShowMercInfo.m_fInOutWaitFor=0.2", "BattleAutoShowMercInfo.m_fBetweenWaitFor=0.4" } },
 			{ "NGUI/BattleGUI/AssaultStatusUI", new[] { "MercenaryStatusUI" } },
 			{ "NGUI/BattleGUI/EnemyStatusUI", new[] { "MercenaryStatusUI" } },
 			// a battle phase's banner: its title slides in and out while its background grows and shrinks
@@ -132,6 +136,9 @@ namespace Player
 				"BattleFlowsAnima.m_fInOutBackgroundWaitFor=0.2", "BattleFlowsAnima.m_fBetweenBackgroundWaitFor=0.4", "BattleFlowsAnima.m_BetweenBackgroundSized=1 1 1",
 				"m_Title/m_Background:UISprite", "m_Title:BattleMercenaryList.m_Background=m_Title/m_Background",
 				"m_TitleBackground/m_Background:UISprite", "m_TitleBackground:BattleMercenaryList.m_Background=m_TitleBackground/m_Background" } },
+			// a battle report: its mercenaries' and enemies' lines, the rounds' draggable panel with its grid; a round's line
+			{ "NGUI/Report/ReportBattle", new[] { "ReportBattle", "m_DragPanel:UIDraggablePanel", "m_DragPanel/Grid:UIGrid" }
+				.Concat(Numbered("userMercInfo", 5, "UserMercInfo")).Concat(Numbered("enemyMercInfo", 5, "EnemyMercInfo")).ToArray() },
 			// the report pages: a draggable panel with its grid
 			{ "NGUI/Report/Report_AllReport", new[] { "Report_AllReport", "m_DragPanel/Grid:UIGrid" } },
 			{ "NGUI/Report/Report_AtkReport", new[] { "Report_AtkReport", "m_DragPanel/Grid:UIGrid" } },
