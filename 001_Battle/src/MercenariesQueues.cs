@@ -138,9 +138,8 @@ public class MercenariesQueues : MonoBehaviour
 			int index = 0;
 			foreach(ActivitiesManager.ActivitiesPackage package in manager.recordList)
 			{
-				// Only activities in waitReward or finish state get an entry; every other state is
-				// skipped.
-				if(package.type != MercenaryState.waitReward && package.type != MercenaryState.finish) continue;
+				// Activities waiting for their reward or finished get no entry; every running one does.
+				if(package.type == MercenaryState.waitReward || package.type == MercenaryState.finish) continue;
 				index ++;
 
                 GameObject tempActiveBtn = UnityEngine.Object.Instantiate(receivedActive) as GameObject;

@@ -20,7 +20,7 @@ internal sealed partial class GameSide
 	// MERCENARYSTATE: ArmyBattleRequest (CAMPAIGN_MOVING), ArmyBattleing (CAMPAIGN_BATTLE).
 	const int CAMPAIGNMOVING = 11, CAMPAIGNBATTLE = 12;
 	const int CRUSADERECOVERTYPE = 12;   // GAMERECORDTYPEPARAMS.crusaderecover: param1 seconds per attempt, time all back
-	const int CRUSADEINTERVAL = 600, MARCHSECONDS = 5, ARMYSIZE = 5;
+	const int CRUSADEINTERVAL = 600, MARCHSECONDS = 60, ARMYSIZE = 5;
 
 	/// <summary>The attempts the account has now (MAXCRUSADE less those still recovering).</summary>
 	static int CrusadeLeft(Account account, long now)
@@ -98,7 +98,8 @@ internal sealed partial class GameSide
 	}
 
 	/// <summary>
-	/// ArmyBattleResponseParams: the army marching to targetparams has arrived; the battle starts
+	/// ArmyBattleResponseParams: the army marching to targetparams has arrived (the client asks when the
+	/// march's finish time has passed by its clock, or when the player taps it in the queue); the battle starts
 	/// (startbattle) with its mercenaries (datamercenaries) against the stage's enemies (dataenemies:
 	/// the map row's mercenaries, units and levels), the marches turned into the battle.
 	/// </summary>
@@ -108,7 +109,6 @@ internal sealed partial class GameSide
 		string target = Field(form, "targetparams") ?? "";
 		List<JsonNode> marches = MarchesTo(account, target, CAMPAIGNMOVING);
 		if (marches.Count == 0) return Failure(OPERATEDATAERROR, "No army marches there.");
-		if (marches.Any(m => (long)m["finishtime"] > Accounts.Now)) return Failure(OPERATEDATADISABLE, "The army has not arrived yet.");
 		var stage = m_Accounts.Data.Rows("map", "col_1", target).First();
 
 		var enemies = new JsonArray();

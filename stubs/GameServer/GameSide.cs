@@ -157,6 +157,8 @@ internal sealed partial class GameSide
 		reply["datatechnologies"] = account.Technologies.DeepClone();
 		reply["dataquests"] = account.Quests.DeepClone();
 		reply["datagamerecords"].AsArray().Add(CrusadeRecord(account));
+		reply["datagamerecords"].AsArray().Add(CrusadeRecoverRecord(account));
+		reply["datamercactivities"] = account.Marches.DeepClone();
 		reply["friendupdatetime"] = now;
 		// PostsSetParams / PostParams: the post boxes (empty) and their sizes.
 		reply["dataposts"] = new JsonObject

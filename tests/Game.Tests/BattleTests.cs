@@ -1,0 +1,116 @@
+using System;
+using ObleFen.GameManager;
+using ObleFen.GameManager.MercenariesActivities;
+using ObleFen.GameManager.Mercenary;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Army campaigns to the end: a stage attacked with a picked mercenary (J33), the army's arrival,
+    /// the battle and its report (J35), the marching army in the activity queue (J36).
+    /// </summary>
+    public class BattleTests : IDisposable
+    {
+        const string Panel = "GUI/Camera/Panel/";
+        const string Map = Panel + "ArmyMap/";
+        const string FirstCard = Panel + "MercenaryCardDrag_Mercenary/Grid/MercenaryCard_00000";
+        const string Force = Panel + "MainControll_AssaultForce/";
+        const string Go = Force + "m_Attacklistener";
+        const string Report = Panel + "ReportBattle/";
+        const string Queue = Panel + "QueWND/m_Drag/Grid";
+        const string Message = "SUBGUI/Camera/Panel/";
+
+        public BattleTests() { GameServer.Start(80); }
+        public void Dispose() { GameServer.Stop(); }
+
+        static string Text(string path) { return GameObject.Find(path)?.GetComponent<UILabel>()?.text; }
+
+        /// <summary>A new player's army scene, the first campaign's map, its first stage, Attack: the picker.</summary>
+        static string ToFirstStage(string name)
+        {
+            string device = Town.ToScene(name, "MainArmy");
+            Device.Click(Panel + "ArmyWND/m_OrdinaryDrag/Grid/00001_00001");
+            Device.Click(Map + "mapObject/Woodcutters' Camp");
+            Device.Click(Panel + "MainControll_ArmyInfo/AttackButton");
+            Device.Until(() => Text(FirstCard + "/Name") == "Ann Beiya" && GameObject.Find(Force + "m_CurrentGrid/ForceUnit_00") != null, "the mercenary to pick");
+            return device;
+        }
+
+        /// <summary>Picks the first mercenary and sends it: until its march is the client's.</summary>
+        static ActivitiesManager.ActivitiesPackage SendFirstMercenary()
+        {
+            Device.Click(FirstCard);
+            Device.Until(() => Text(Force + "m_CurrentGrid/ForceUnit_00/m_ForceCount") == "90", "the mercenary in the assault force");
+            Device.Click(Go);
+            Device.Until(() => ActivitiesManager.onlyGet?.recordList.Count > 0, "the army on its way");
+            return ActivitiesManager.onlyGet.recordList[0];
+        }
+
+        [Fact]
+        public void AStageIsAttackedWithThePickedMercenaryWhoMarchesOffToIt()
+        {
+            ToFirstStage("Sven");
+            // Nothing picked: no attack button.
+            Player.Game.Run(0.5f);
+            Assert.Null(GameObject.Find(Go));
+
+            ActivitiesManager.ActivitiesPackage march = SendFirstMercenary();
+            Assert.Equal(MERCENARYSTATE.CAMPAIGN_MOVING, march.type);
+            Assert.Equal("2101", march.targetID);
+            Assert.Equal(new uint[] { 1 }, march.activityMercenaries);
+            // One attempt is taken: the attempts are all back ten minutes from now.
+            var recover = GData.Instance.GetParam<ObleFen.GameManager.GameRecord.GameRecordsParams>().crusadeRecoverUnit;
+            Assert.InRange((recover.time - march.startTime).TotalSeconds, 599, 601);
+        }
+
+        [Fact]
+        public void TheArmyArrivesTheBattleIsFoughtItsReportOpensAndTheMapShowsTheAttemptTaken()
+        {
+            ToFirstStage("Bruno");
+            SendFirstMercenary();
+
+            // On arrival the battle loads; the player lets it play out to its end.
+            Device.Until(() => Application.loadedLevelName == "MainBattle" && GameObject.Find(Panel + "BattleManager/EndBattle") != null, "the battle");
+            Assert.Equal("95", Text(Panel + "BattleManager/EnemyMercenariesManagerUI/m_Panel/Grid/MercenaryUnitBoxEnemys_00/m_MercenaryUnitCount"));
+            Device.Click(Panel + "BattleManager/EndBattle");
+            Device.Until(() => Text(Message + "ChooseMessage/MessageLabel") == "Let the battle play out to its end?", "the question");
+            Device.Click(Message + "ChooseMessage/EnterBtn");
+
+            // The game's own combat: the stronger rider beats the archer; the report shows what is left.
+            Device.Until(() => Text(Report + "enemyMercInfo0/mercToTroops") != null, "the battle's report");
+            Assert.Equal("Bruno attacks Woodcutters' Camp", Text(Report + "reportTitle"));
+            Assert.Equal("report_lose", GameObject.Find(Report + "battleResult").GetComponent<UISprite>().spriteName);
+            Assert.Equal(new[] { "Ann Beiya", "90", "0" }, new[] { Text(Report + "userMercInfo0/mercName"), Text(Report + "userMercInfo0/mercFromTroops"), Text(Report + "userMercInfo0/mercToTroops") });
+            Assert.Equal(new[] { "Czech Houston", "95", "75" }, new[] { Text(Report + "enemyMercInfo0/mercName"), Text(Report + "enemyMercInfo0/mercFromTroops"), Text(Report + "enemyMercInfo0/mercToTroops") });
+            Assert.Equal("0", Text(Report + "foodLabel"));
+            Assert.Equal(0u, GData.Instance.GetParam<MercenariesParams>().GetMercenary(1).uMilitaryCount);
+
+            // Leaving the report returns to the campaign's map: the stage still the only one, one attempt used.
+            Device.Click(Report + "ExitBtn");
+            Device.Until(() => Application.loadedLevelName == "MainMap" && Text(Map + "m_CrusadeCountLable") == "9 / 10", "the campaign map again");
+            Device.Until(() => GameObject.Find(Map + "mapObject/Woodcutters' Camp") != null, "the first stage");
+            Assert.Null(GameObject.Find(Map + "mapObject/Old Watchtower"));
+        }
+
+        [Fact]
+        public void AMarchingArmyIsInTheTownsQueueWithTheTimeItStillTakes()
+        {
+            string device = ToFirstStage("Greta");
+            SendFirstMercenary();
+
+            // The app closed and opened again while the army marches: the town's queue lists it.
+            Town.Again(device, "Greta");
+            Device.Click(Panel + "MercenariesQueues/m_ButtonRoot");
+            Device.Until(() => GameObject.Find(Queue)?.transform.childCount > 0, "the queue's rows");
+            // A row is named after the time the march ends (a name with '/'): its labels are read off it.
+            Transform row = GameObject.Find(Queue).transform.GetChild(0);
+            Func<string, string> label = name => row.Find(name).GetComponent<UILabel>().text;
+            Device.Until(() => label("Name") == "The army" && label("Status") == "marching to battle" && label("Reciprocal") != "", "the marching army and its time");
+            Assert.Matches(@"^0:0:\d+$", label("Reciprocal"));
+            Assert.NotEqual("0:0:0", label("Reciprocal"));
+            Assert.Equal(MERCENARYSTATE.CAMPAIGN_MOVING, ActivitiesManager.getActivityPackageWithMercenaryID(1).type);
+        }
+    }
+}
