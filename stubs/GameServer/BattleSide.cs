@@ -19,6 +19,8 @@ internal sealed partial class GameSide
 	#region Army battles
 	// MERCENARYSTATE: ArmyBattleRequest (CAMPAIGN_MOVING), ArmyBattleing (CAMPAIGN_BATTLE).
 	const int CAMPAIGNMOVING = 11, CAMPAIGNBATTLE = 12;
+	// ServerResultCode the client shows (BaseFlow): TatgetCampaignEventNotAble (string 7020), FaileActMercenariesOnBattle (5140).
+	const int CAMPAIGNNOTABLE = 87, MERCENARIESONBATTLE = 104;
 	const int CRUSADERECOVERTYPE = 12;   // GAMERECORDTYPEPARAMS.crusaderecover: param1 seconds per attempt, time all back
 	const int CRUSADEINTERVAL = 600, MARCHSECONDS = 60, ARMYSIZE = 5;
 
@@ -59,8 +61,8 @@ internal sealed partial class GameSide
 		if (Field(form, "battletype") != "ArmyNormalMapWar" || campaign == null) return Failure(OPERATEDATAERROR, "No such campaign stage.");
 		int rank;
 		account.CampaignRanks.TryGetValue((int)campaign["id"], out rank);
-		if (CampaignInt(stage, "col_18") > rank + 1) return Failure(OPERATEDATADISABLE, "This stage is not reached yet.");
-		if (CrusadeLeft(account, now) < Math.Max(1, CampaignInt(stage, "col_17"))) return Failure(OPERATEDATADISABLE, "No campaign attempts left.");
+		if (CampaignInt(stage, "col_18") > rank + 1) return Failure(CAMPAIGNNOTABLE, "This stage is not reached yet.");
+		if (CrusadeLeft(account, now) < Math.Max(1, CampaignInt(stage, "col_17"))) return Failure(CAMPAIGNNOTABLE, "Too few campaign attempts left.");
 
 		int count;
 		if (!Number(form, "merccount", 1, ARMYSIZE, out count)) return Failure(OPERATEDATADISABLE, "Choose the mercenaries to send.");
@@ -69,8 +71,8 @@ internal sealed partial class GameSide
 		{
 			JsonObject mercenary = MercenaryOf(account, form, "mercid" + i);
 			if (mercenary == null || army.Contains(mercenary)) return Failure(OPERATEDATAERROR, "No such mercenary.");
-			if (account.Marches.Any(m => m["mid"].ToString() == mercenary["id"].ToString())) return Failure(OPERATEDATADISABLE, "This mercenary is busy.");
-			if ((int)mercenary["hp"] <= 0 || (int)mercenary["military"] <= 0) return Failure(OPERATEDATADISABLE, "This mercenary cannot fight.");
+			if (account.Marches.Any(m => m["mid"].ToString() == mercenary["id"].ToString())) return Failure(MERCENARIESONBATTLE, "This mercenary is busy.");
+			if ((int)mercenary["hp"] <= 0 || (int)mercenary["military"] <= 0) return Failure(MERCENARIESONBATTLE, "This mercenary cannot fight.");
 			army.Add(mercenary);
 		}
 

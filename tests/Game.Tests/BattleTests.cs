@@ -92,6 +92,14 @@ namespace Game.Tests
             Device.Until(() => Application.loadedLevelName == "MainMap" && Text(Map + "m_CrusadeCountLable") == "9 / 10", "the campaign map again");
             Device.Until(() => GameObject.Find(Map + "mapObject/Woodcutters' Camp") != null, "the first stage");
             Assert.Null(GameObject.Find(Map + "mapObject/Old Watchtower"));
+
+            // Her troops are gone: no mercenary to send; the message offers the town instead.
+            Device.Click(Map + "mapObject/Woodcutters' Camp");
+            Device.Click(Panel + "MainControll_ArmyInfo/AttackButton");
+            Device.Until(() => Text(Message + "ChooseMessage/MessageLabel") == "You have no mercenary to send. Go back to the town?", "the refusal");
+            Assert.Null(GameObject.Find(FirstCard));
+            Device.Click(Message + "ChooseMessage/EnterBtn");
+            Device.Until(() => Town.InTown("Bruno"), "the town");
         }
 
         [Fact]
