@@ -85,6 +85,8 @@ namespace Game.Tests
             Assert.Equal(new[] { "Ann Beiya", "90", "0" }, new[] { Text(Report + "userMercInfo0/mercName"), Text(Report + "userMercInfo0/mercFromTroops"), Text(Report + "userMercInfo0/mercToTroops") });
             Assert.Equal(new[] { "Czech Houston", "95", "75" }, new[] { Text(Report + "enemyMercInfo0/mercName"), Text(Report + "enemyMercInfo0/mercFromTroops"), Text(Report + "enemyMercInfo0/mercToTroops") });
             Assert.Equal("0", Text(Report + "foodLabel"));
+            // The rounds as the game's combat reported them.
+            Device.Until(() => Town.Shows("Round 1") && Town.Shows("The enemy's Czech Houston struck Ann Beiya: 18 fell. Our troop could not strike back."), "the rounds");
             Assert.Equal(0u, GData.Instance.GetParam<MercenariesParams>().GetMercenary(1).uMilitaryCount);
 
             // Leaving the report returns to the campaign's map: the stage still the only one, one attempt used.
