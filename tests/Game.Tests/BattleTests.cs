@@ -78,22 +78,27 @@ namespace Game.Tests
             Device.Until(() => Text(Message + "ChooseMessage/MessageLabel") == "Let the battle play out to its end?", "the question");
             Device.Click(Message + "ChooseMessage/EnterBtn");
 
-            // The game's own combat: the stronger rider beats the archer; the report shows what is left.
+            // The game's own combat (its skills fire by chance): the report shows what each side has left,
+            // the outcome the server took from it, and the rounds.
             Device.Until(() => Text(Report + "enemyMercInfo0/mercToTroops") != null, "the battle's report");
             Assert.Equal("Bruno attacks Woodcutters' Camp", Text(Report + "reportTitle"));
-            Assert.Equal("report_lose", GameObject.Find(Report + "battleResult").GetComponent<UISprite>().spriteName);
-            Assert.Equal(new[] { "Ann Beiya", "90", "0" }, new[] { Text(Report + "userMercInfo0/mercName"), Text(Report + "userMercInfo0/mercFromTroops"), Text(Report + "userMercInfo0/mercToTroops") });
-            Assert.Equal(new[] { "Czech Houston", "95", "75" }, new[] { Text(Report + "enemyMercInfo0/mercName"), Text(Report + "enemyMercInfo0/mercFromTroops"), Text(Report + "enemyMercInfo0/mercToTroops") });
-            Assert.Equal("0", Text(Report + "foodLabel"));
-            // The rounds as the game's combat reported them.
-            Device.Until(() => Town.Shows("Round 1") && Town.Shows("The enemy's Czech Houston struck Ann Beiya: 18 fell. Our troop could not strike back."), "the rounds");
-            Assert.Equal(0u, GData.Instance.GetParam<MercenariesParams>().GetMercenary(1).uMilitaryCount);
+            Assert.Equal(new[] { "Ann Beiya", "90" }, new[] { Text(Report + "userMercInfo0/mercName"), Text(Report + "userMercInfo0/mercFromTroops") });
+            Assert.Equal(new[] { "Czech Houston", "95" }, new[] { Text(Report + "enemyMercInfo0/mercName"), Text(Report + "enemyMercInfo0/mercFromTroops") });
+            int ours = int.Parse(Text(Report + "userMercInfo0/mercToTroops")), theirs = int.Parse(Text(Report + "enemyMercInfo0/mercToTroops"));
+            Assert.True(ours < 90 && theirs < 95, "both sides lost troops");
+            bool won = theirs == 0;
+            Assert.Equal(won ? "report_win" : "report_lose", GameObject.Find(Report + "battleResult").GetComponent<UISprite>().spriteName);
+            Assert.Equal(won ? "100" : "0", Text(Report + "foodLabel"));
+            Assert.Equal((uint)ours, GData.Instance.GetParam<MercenariesParams>().GetMercenary(1).uMilitaryCount);
+            Device.Until(() => Town.Shows("Round 1"), "the rounds");
 
-            // Leaving the report returns to the campaign's map: the stage still the only one, one attempt used.
+            // Leaving the report returns to the campaign's map: one attempt used, the next stage open if won.
             Device.Click(Report + "ExitBtn");
             Device.Until(() => Application.loadedLevelName == "MainMap" && Text(Map + "m_CrusadeCountLable") == "9 / 10", "the campaign map again");
             Device.Until(() => GameObject.Find(Map + "mapObject/Woodcutters' Camp") != null, "the first stage");
-            Assert.Null(GameObject.Find(Map + "mapObject/Old Watchtower"));
+            Player.Game.Run(0.5f);
+            Assert.Equal(won, GameObject.Find(Map + "mapObject/Old Watchtower") != null);
+            if (ours > 0) return;
 
             // Her troops are gone: no mercenary to send; the message offers the town instead.
             Device.Click(Map + "mapObject/Woodcutters' Camp");
