@@ -192,9 +192,9 @@ internal sealed partial class GameSide
 			// EnemyMercInfo: mercenary number, troops from (its leadership at its level, as the client counts them) and to.
 			int leader = CampaignInt(m_Accounts.Data.Rows("mercenary", "col_1", enemyIds[j]).FirstOrDefault() ?? new Dictionary<string, string>(), "col_16");
 			int level = j < enemyLevels.Length ? int.Parse(enemyLevels[j]) : 1;
-			int[] standing2 = enemiesLeft.FirstOrDefault(e => e[0].ToString() == enemyIds[j]);
-			if (standing2 != null) enemiesLeft.Remove(standing2);
-			report["enemymercinfo" + (j + 1)] = new JsonArray(int.Parse(enemyIds[j]), leader + leader * (level - 1) * 2 / 100, standing2 == null ? 0 : standing2[1]);
+			int[] left = enemiesLeft.FirstOrDefault(e => e[0].ToString() == enemyIds[j]);
+			if (left != null) enemiesLeft.Remove(left);
+			report["enemymercinfo" + (j + 1)] = new JsonArray(int.Parse(enemyIds[j]), leader + leader * (level - 1) * 2 / 100, left == null ? 0 : left[1]);
 		}
 		foreach (JsonNode battle in battles) account.Marches.Remove(battle);
 
