@@ -170,6 +170,8 @@ internal sealed partial class GameSide
 		reply["datagamerecords"].AsArray().Add(CountryRecord(account));
 		reply["dataworlds"] = worlds;
 		foreach (JsonNode each in WorldActivities(account)) reply["datamercactivities"].AsArray().Add(each.DeepClone());
+		reply["datagamerecords"].AsArray().Add(CrusadeRecoverRecord(account));
+		foreach (JsonNode each in account.Marches) reply["datamercactivities"].AsArray().Add(each.DeepClone());
 		reply["friendupdatetime"] = now;
 		// PostsSetParams / PostParams: the post boxes (empty) and their sizes.
 		reply["dataposts"] = new JsonObject
