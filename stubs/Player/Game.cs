@@ -243,10 +243,35 @@ namespace Player
 		static void Print(string line) { Out.WriteLine(line); }
 
 		// ---- touch
+		/// <summary>The active object at path (as PathOf writes it): GameObject.Find's, else the path walked from
+		/// the interface roots where a name may itself hold '/' (rows named after a time, "2026/12/13 16:20:00").</summary>
+		public static GameObject Find(string path)
+		{
+			var go = GameObject.Find(path);
+			if (go != null || path == null) return go;
+			foreach (var root in Roots())
+				if (path.StartsWith(root.name + "/") && (go = Walk(root.transform, path.Substring(root.name.Length + 1))) != null) return go;
+			return null;
+		}
+
+		// The active child (or deeper) whose names, joined by '/', make rest; tries every child whose name starts rest.
+		static GameObject Walk(Transform parent, string rest)
+		{
+			foreach (Transform child in parent)
+			{
+				if (!child.gameObject.activeInHierarchy || !rest.StartsWith(child.name, StringComparison.Ordinal)) continue;
+				if (rest.Length == child.name.Length) return child.gameObject;
+				if (rest[child.name.Length] != '/') continue;
+				var go = Walk(child, rest.Substring(child.name.Length + 1));
+				if (go != null) return go;
+			}
+			return null;
+		}
+
 		/// <summary>A tap on the object at path: OnClick sent to it, as NGUI's camera does.</summary>
 		public static bool Click(string path)
 		{
-			var go = GameObject.Find(path);
+			var go = Find(path);
 			if (go == null) { Print("!! no active object " + path); return false; }
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 			return true;
@@ -256,7 +281,7 @@ namespace Player
 		/// (OnInput; a "\n" in it submits).</summary>
 		public static bool Type(string path, string text)
 		{
-			var go = GameObject.Find(path);
+			var go = Find(path);
 			if (go == null) { Print("!! no active object " + path); return false; }
 			var input = go.GetComponent<UIInput>() ?? go.GetComponentInChildren<UIInput>();
 			if (input != null) { input.text = ""; go = input.gameObject; }

@@ -81,9 +81,10 @@ namespace Game.Tests
             Town.Again(president, "Gia");
             Device.Click(Town.Menu + "MainGuild");
             Device.Click(Guild + "GuildDetailDisplay/m_Btn4");
-            // A row is named after its time (with slashes, so no path reaches it): a tap on the row of Gib's name.
+            // A row is named after its time (with slashes): a tap on the row of Gib's name, by the path the player shows.
             Device.Until(() => Player.Game.Labels().Exists(p => p.Key.StartsWith(Guild + "Guild_Raise/") && p.Value == "Gib"), "Gib's request");
-            Array.Find(GameObject.Find(Guild + "Guild_Raise").GetComponentsInChildren<Guild_MemberBtn>(), b => b.Name.text == "Gib").SendMessage("OnClick");
+            string row = Player.Game.Labels().Find(p => p.Key.StartsWith(Guild + "Guild_Raise/") && p.Value == "Gib").Key;
+            Assert.True(Player.Game.Click(row.Substring(0, row.LastIndexOf('/'))));
             Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(11036), "Gib")), "the question");
             Device.Click("SUBGUI/Camera/Panel/GuildJoinMessage/EnterBtn");
             Device.Click(Guild + "GuildDetailDisplay/m_Btn1");
