@@ -23,12 +23,14 @@ internal sealed class Guild
 	public readonly List<Account> Members = new List<Account>(), Requests = new List<Account>();
 	public readonly List<JsonObject> Messages = new List<JsonObject>();   // the board (GuildChatMessageUnit), oldest first
 	public int NextMessageId = 1;
+	public long LastMessageTime;   // the newest message's time (unix seconds), 0 before the first
 }
 
 internal sealed partial class GameSide
 {
 	#region Result codes of the social side (BaseFlow.onReceivedFailureResponseBase)
 	const int ROOMNAMEEXIST = 88;
+	const int GUILDCREATENAMEDISABLE = 79;   // kFailureCode_GuildCreateNameRepeatOrDisable: string 11012
 	#endregion
 	const int GUILDMAXMEMBER = 30, GUILDNAMELENGTH = 12;
 	static readonly string[] GUILDRANKNAMES = { "President", "Vice president", "Honorary member", "Member", "Member" };
@@ -93,7 +95,7 @@ internal sealed partial class GameSide
 	{
 		string name = Field(form, "guildname")?.Trim();
 		if (InGuild(account)) return Failure(OPERATEDATADISABLE, "Already in a guild.");
-		if (string.IsNullOrEmpty(name) || name.Length > GUILDNAMELENGTH || m_Accounts.IsBanned(name)) return Failure(OPERATEDATAERROR, "This guild name cannot be used.");
+		if (string.IsNullOrEmpty(name) || name.Length > GUILDNAMELENGTH || m_Accounts.IsBanned(name)) return Failure(GUILDCREATENAMEDISABLE, "This guild name cannot be used.");
 		if (GuildNamed(name) != null) return Failure(ROOMNAMEEXIST, "This guild name is taken.");
 		LeaveGuild(account);
 		var guild = new Guild { Id = m_Guilds.Count + 1, Name = name };
@@ -184,6 +186,71 @@ internal sealed partial class GameSide
 		return GuildReply(account);
 	}
 
+	/// <summary>The player's own standing: its guild or the guild it asked to join (datamembers: itself while asking).</summary>
+	[Endpoint("guilduserjoinrequestget_")]
+	JsonObject GuildOwnRequest(Account account, Dictionary<string, string> form)
+	{
+		JsonObject reply = GuildReply(account);
+		reply["datamembers"] = account.GuildRank == -1 ? new JsonArray(MemberPart(account)) : new JsonArray();
+		return reply;
+	}
+
+	/// <summary>GuildDetailViewUnit: the guild guildname (a ranking row's detail) and the player's standing in it, if any.</summary>
+	[Endpoint("guildsearchdetailwithname_")]
+	JsonObject GuildDetail(Account account, Dictionary<string, string> form)
+	{
+		Guild guild = GuildNamed(Field(form, "guildname"));
+		if (guild == null) return Failure(GUILDCREATENAMEDISABLE, "No guild of that name.");
+		JsonObject reply = Success();
+		reply["dataguild"] = GuildPart(guild);
+		if (account.Guild == guild) reply["dataguildmember"] = MemberPart(account);
+		return reply;
+	}
+
+	Account MemberNamed(Guild guild, string name) { return guild.Members.FirstOrDefault(m => string.Equals((string)m.User["name"], name, StringComparison.OrdinalIgnoreCase)); }
+
+	/// <summary>GuildUserMemberDetailUnit: the member membername's user (datauser) and towns (datatowns), with the guild.</summary>
+	[Endpoint("guildcombinememberdetial_")]
+	JsonObject GuildMemberDetail(Account account, Dictionary<string, string> form)
+	{
+		Account member = InGuild(account) ? MemberNamed(account.Guild, Field(form, "membername")) : null;
+		if (member == null) return Failure(OPERATEDATAERROR, "No such member.");
+		JsonObject reply = GuildReply(account);
+		reply["datauser"] = member.User.DeepClone();
+		reply["datatowns"] = new JsonArray(member.Town.DeepClone());
+		return reply;
+	}
+
+	/// <summary>The president or vice president sends away the member kickuserid of a lower rank.</summary>
+	[Endpoint("guildkick_")]
+	JsonObject GuildKick(Account account, Dictionary<string, string> form)
+	{
+		if (!InGuild(account) || account.GuildRank > 1) return Failure(OPERATEDATADISABLE, "Only the president or vice president sends members away.");
+		Account member = account.Guild.Members.FirstOrDefault(m => Field(form, "kickuserid") == ((int)m.User["id"]).ToString());
+		if (member == null || member.GuildRank <= account.GuildRank) return Failure(OPERATEDATADISABLE, "Not a member of a lower rank.");
+		LeaveGuild(member);
+		return GuildReply(account);
+	}
+
+	/// <summary>
+	/// GuildMemberRankOperateResponse: the president or vice president moves the member membername one
+	/// rank up (rankoperate 1: towards vice president) or down (0: towards member), never to its own rank or above.
+	/// </summary>
+	[Endpoint("guildrankoperate_")]
+	JsonObject GuildRankOperate(Account account, Dictionary<string, string> form)
+	{
+		if (!InGuild(account) || account.GuildRank > 1) return Failure(OPERATEDATADISABLE, "Only the president or vice president changes ranks.");
+		Account member = MemberNamed(account.Guild, Field(form, "membername"));
+		if (member == null || member.GuildRank <= account.GuildRank) return Failure(OPERATEDATADISABLE, "Not a member of a lower rank.");
+		int rank = Field(form, "rankoperate") == "1" ? member.GuildRank - 1 : member.GuildRank + 1;
+		if (rank <= account.GuildRank || rank < 1) return Failure(OPERATEDATADISABLE, "The highest rank already.");
+		if (rank > 3) return Failure(OPERATEDATADISABLE, "The lowest rank already.");
+		member.GuildRank = rank;
+		JsonObject reply = GuildReply(account);
+		reply["datamember"] = MemberPart(member);
+		return reply;
+	}
+
 	/// <summary>GuildUserMembersParams: the members of the player's guild (datamembers), with the guild.</summary>
 	[Endpoint("guildjoinedmembersget_")]
 	JsonObject GuildMembers(Account account, Dictionary<string, string> form)
@@ -223,20 +290,27 @@ internal sealed partial class GameSide
 	#endregion
 
 	#region Guild message board
-	/// <summary>GuildChatMessageResponse: the board as the player may read it (to all, to or from them), newest first.</summary>
-	JsonObject BoardReply(Account account)
+	/// <summary>
+	/// GuildChatMessageResponse: the board as the player may read it (to all, to or from them), newest
+	/// first; only the messages after since (the client's finalrequesttime) when given. finalrequesttime
+	/// answers the newest message's time: each message's time is after the one before it.
+	/// </summary>
+	JsonObject BoardReply(Account account, long since = long.MinValue)
 	{
 		JsonObject reply = Success();
 		var rows = new JsonArray();
 		if (InGuild(account))
 			foreach (JsonObject message in Enumerable.Reverse(account.Guild.Messages))
-				if ((string)message["messagetarget"] == "" || (int)message["targetuserid"] == (int)account.User["id"] || (int)message["userid"] == (int)account.User["id"])
+				if ((long)message["time"] > since && ((string)message["messagetarget"] == "" || (int)message["targetuserid"] == (int)account.User["id"] || (int)message["userid"] == (int)account.User["id"]))
 					rows.Add(message.DeepClone());
 		reply["datamessages"] = rows;
-		reply["finalrequesttime"] = Accounts.Now;
+		reply["finalrequesttime"] = LastMessageTime(account.Guild);
 		return reply;
 	}
 
+	static long LastMessageTime(Guild guild) { return guild == null || guild.LastMessageTime == 0 ? Accounts.Now - 1 : guild.LastMessageTime; }
+
+	/// <summary>The whole board: the page asks once as it opens (its finalrequesttime then is the moment it asks).</summary>
 	[Endpoint("guildmessageget_")]
 	JsonObject GuildMessages(Account account, Dictionary<string, string> form) { return BoardReply(account); }
 
@@ -253,9 +327,11 @@ internal sealed partial class GameSide
 		{
 			["messageid"] = account.Guild.NextMessageId++, ["userid"] = account.User["id"].DeepClone(), ["name"] = account.User["name"].DeepClone(),
 			["targetuserid"] = reader == null ? 0 : (int)reader.User["id"], ["messagetarget"] = reader == null ? "" : (string)reader.User["name"],
-			["messageface"] = Field(form, "messageface") ?? "", ["messagecontent"] = content, ["time"] = Accounts.Now,
+			["messageface"] = Field(form, "messageface") ?? "", ["messagecontent"] = content, ["time"] = account.Guild.LastMessageTime = Math.Max(Accounts.Now, LastMessageTime(account.Guild) + 1),
 		});
-		return BoardReply(account);
+		long since;
+		// The editor adds what it gets to the board: only what came after the board's last reply.
+		return BoardReply(account, long.TryParse(Field(form, "finalrequesttime"), out since) ? since : long.MinValue);
 	}
 
 	/// <summary>Deletes the messages processmessageid (a JSON array of ids) the player wrote or received; the president any.</summary>
@@ -288,6 +364,36 @@ internal sealed partial class GameSide
 			});
 		JsonObject reply = Success();
 		reply["datauserrank"] = rows;
+		return reply;
+	}
+
+	/// <summary>
+	/// RankParams datamercrank: every player's mercenaries (MercRankUnit), by level, then attack, then
+	/// troops; contract is the owner's name; attack and defence as MercenaryUnit counts them (base + add per point).
+	/// </summary>
+	[Endpoint("mercrankget_")]
+	JsonObject MercenaryRanking(Account account, Dictionary<string, string> form)
+	{
+		DataFile data = m_Accounts.Data;
+		Func<JsonNode, string, int> stat = (merc, column) => int.TryParse(data.Cell("mercenary", "col_1", merc["did"].ToString(), column), out int v) ? v : 0;
+		var rows = new List<JsonObject>();
+		foreach (Account each in m_Accounts.All.Where(a => a.User != null))
+			foreach (JsonNode merc in each.Mercenaries)
+				rows.Add(new JsonObject
+				{
+					["did"] = merc["did"].DeepClone(), ["unitnumber"] = merc["unitnumber"].DeepClone(), ["level"] = merc["level"].DeepClone(),
+					["military"] = merc["military"].DeepClone(), ["contract"] = each.User["name"].DeepClone(),
+					["attack"] = stat(merc, "col_14") + stat(merc, "col_17") * (int)merc["atkpoints"],
+					["defense"] = stat(merc, "col_15") + stat(merc, "col_18") * (int)merc["defpoints"],
+				});
+		var ranked = new JsonArray();
+		foreach (JsonObject row in rows.OrderByDescending(r => (int)r["level"]).ThenByDescending(r => (int)r["attack"]).ThenByDescending(r => (int)r["military"]).ThenBy(r => (string)r["contract"]))
+		{
+			row["rankid"] = ranked.Count + 1;
+			ranked.Add(row);
+		}
+		JsonObject reply = Success();
+		reply["datamercrank"] = ranked;
 		return reply;
 	}
 

@@ -135,6 +135,8 @@ namespace Player
 			{ "NGUI/Guild/Guild_MessageBook", new[] { "Guild_MessageBook", "m_MessageDragPanel/Grid:UIGrid" } },
 			{ "NGUI/Guild/Guild_MessageContent", new[] { "Guild_MessageContent", "m_SelfMessageUnit:Guild_MessageContentUnit", "m_OtherMessageUnit:Guild_MessageContentUnit" } },
 			{ "NGUI/Message/GuildJoinMessage", new[] { "Message" } },
+			// a member's profile: the member's towns in a draggable list with its grid
+			{ "NGUI/Guild/MemberProfile", new[] { "MemberProfile", "m_TownDragPanel/Grid:UIGrid" } },
 			// the store's real-money button (its store window comes later, loaded on a click)
 			{ "NGUI/Store/IAPStoreButton", new[] { "IAPStoreButton", "-m_IAPStore" } },
 			// the real-money store's logs: their rows' draggable panels with grids
@@ -146,6 +148,7 @@ namespace Player
 			{ "NGUI/Rank/RankWND", new[] { "RankWND", "Ranking_Frame:Ranking_Frame" } },
 			{ "NGUI/Rank/Ranking_Force", new[] { "Ranking_Force", "m_Darg/Grid:UIGrid" } },
 			{ "NGUI/Rank/Ranking_Guild", new[] { "Ranking_Guild", "m_Darg/Grid:UIGrid" } },
+			{ "NGUI/Rank/Ranking_Mercenary", new[] { "Ranking_Mercenary", "m_Darg/Grid:UIGrid" } },
 			// a recruited mercenary's picture and details (RecruitedMercenary)
 			{ "NGUI/Recruit/RecruitDisplay", new[] { "RecruitDisplay", "m_Detail:RecruitDetail" } },
 		};

@@ -65,9 +65,14 @@ namespace Game.Tests
             Device.Click(NameDialog + "EnterBtn");
             Device.Until(() => Shown(Guild + "Guild_Tap/GuildName") == "Wolves" && Shown(Guild + "Guild_Tap/President") == "Gia", "the new guild");
 
-            // A second player may not found a guild of a taken name (in any case).
+            // A second player may not found a guild of no name, nor of a taken name (in any case).
             Town.ToMenu("Gib");
             Device.Click(Town.Menu + "MainGuild");
+            Device.Click(Guild + "GuildCreate/Listener_Create");
+            Device.Type(NameDialog + "FilledText", "");
+            Device.Click(NameDialog + "EnterBtn");
+            Device.Until(() => Town.Shows(_STRINGDATA_.GetString(11012)), "the refusal of no name");
+            Device.Click("EVENT/Camera/Panel/StatusMessage/EnterBtn");
             Device.Click(Guild + "GuildCreate/Listener_Create");
             Device.Type(NameDialog + "FilledText", "WOLVES");
             Device.Click(NameDialog + "EnterBtn");
@@ -89,6 +94,14 @@ namespace Game.Tests
             Device.Click("SUBGUI/Camera/Panel/GuildJoinMessage/EnterBtn");
             Device.Click(Guild + "GuildDetailDisplay/m_Btn1");
             Device.Until(() => Town.Shows("Gia") && Town.Shows("Gib") && Town.Shows("Member"), "both members");
+            // Gib's row (named after a time too): the profile; the president raises Gib's rank.
+            string member = Player.Game.Labels().Find(p => p.Key.StartsWith(Guild + "Guild_Member/") && p.Value == "Gib").Key;
+            Assert.True(Player.Game.Click(member.Substring(0, member.LastIndexOf('/'))));
+            Device.Until(() => Listens(Guild + "MemberProfile/m_RankUpRank"), "Gib's profile");
+            Device.Click(Guild + "MemberProfile/m_RankUpRank");
+            Device.Click("SUBGUI/Camera/Panel/ChooseMessage/EnterBtn");
+            Device.Until(() => Shown(Guild + "MemberProfile/m_LabelGuildRank") == "Honorary member", "Gib's new rank");
+            Device.Click(Guild + "MemberProfile/m_BackBtn");
 
             // A donation of 120 food from the town, by the keypad.
             Device.Click(Guild + "GuildDetailDisplay/m_Btn2");
@@ -104,6 +117,12 @@ namespace Game.Tests
             Device.Type(Guild + "Guild_MessageEdit/m_MessageContextInput", "Hunt at dawn");
             Device.Click(Guild + "Guild_MessageEdit/m_SendButton");
             Device.Until(() => Town.Shows("Hunt at dawn") && Town.Shows(string.Format(_STRINGDATA_.GetString(11039), _STRINGDATA_.GetString(112))), "the message on the board");
+            // A second message: the board lists each message once.
+            Device.Click(Guild + "Guild_MessageBook/m_PostNewMessage");
+            Device.Type(Guild + "Guild_MessageEdit/m_MessageContextInput", "Rest at noon");
+            Device.Click(Guild + "Guild_MessageEdit/m_SendButton");
+            Device.Until(() => GameObject.Find(Guild + "Guild_MessageEdit") == null && Town.Shows("Rest at noon"), "the second message");
+            Assert.Equal(1, Player.Game.VisibleTexts().FindAll(t => t == "Hunt at dawn").Count);
 
             // The president disbands the guild: back in the town, the guild menu offers to found one again.
             Device.Click(Guild + "GuildDetailDisplay/m_Btn0");
@@ -134,6 +153,20 @@ namespace Game.Tests
             var rows = Array.ConvertAll(GameObject.Find("GUI/Camera/Panel/Ranking_Force").GetComponentsInChildren<UserRankBtn>(), r => r.labelPlain.text + " " + r.labelPlayName.text);
             Array.Sort(rows);
             Assert.Equal(new[] { "1 Ada", "2 Rob" }, rows);
+        }
+
+        /// <summary>J28: the rankings' mercenary tab lists every player's mercenaries with their owners.</summary>
+        [Fact]
+        public void TheMercenaryRankingListsThePlayersMercenaries()
+        {
+            Town.ToMenu("Mira");
+            Town.ToMenu("Mock");
+            Device.Click(Town.Menu + "MainRank");
+            Device.Click("GUI/Camera/Panel/RankWND/MercenaryButton");
+            Device.Until(() => GameObject.Find("GUI/Camera/Panel/Ranking_Mercenary")?.GetComponentsInChildren<MercRankBtn>().Length >= 2, "the mercenaries ranked");
+            var rows = Array.ConvertAll(GameObject.Find("GUI/Camera/Panel/Ranking_Mercenary").GetComponentsInChildren<MercRankBtn>(), r => r.labelContract.text + " " + r.labelLv.text);
+            Assert.Contains("Mira 1", rows);
+            Assert.Contains("Mock 1", rows);
         }
 
     }
