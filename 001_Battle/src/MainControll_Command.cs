@@ -155,7 +155,7 @@ public partial class MainControll_Command : MonoBehaviour {
     }
     /// <summary>
     /// One menu button per scene whose bit is set in the control mask (MenuButtonControll bit n
-    /// is MenuButton n + 1; the world map comes with the map), and under the extra button the one
+    /// is MenuButton n + 1; the world map comes with the map, mail and friends with the post box), and under the extra button the one
     /// that opens the sub menu. The loaded button is the template and is destroyed.
     /// </summary>
     private void onMenuUnitLoadFinish( GameObject receivedActive ) {
@@ -170,6 +170,8 @@ public partial class MainControll_Command : MonoBehaviour {
                      ( (int)controllButtons & ( 1 << ( (int)type - 1 ) ) ) != 0 ) types.Add( type );
             }
             if ( ( controllButtons & MenuButtonControll.MainMap ) != 0 ) types.Add( MenuButton.MainWorldBattle );
+            // Mail and friends come with the post box (SystemControll.showMail is the post box check).
+            if ( ( controllButtons & MenuButtonControll.MainPost ) != 0 ) types.AddRange( new[] { MenuButton.MainMail, MenuButton.MainFriend } );
             foreach ( var type in types ) {
                 if ( !shown.Contains( type ) ) this.addMenuUnit( receivedActive, gridOfBase.transform, type );
             }

@@ -246,6 +246,8 @@ public class MainControll_MenuUnit : MonoBehaviour
 			case MenuButton.MainProfile:
 			case MenuButton.MainLieutenant:
 			case MenuButton.MainBar:
+			case MenuButton.MainMail:
+			case MenuButton.MainFriend:
 			{
 				// Opening the world map is checked again at click time, because the colour may lag
 				// behind the open window by up to one physics step.

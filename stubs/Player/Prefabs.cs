@@ -149,6 +149,10 @@ namespace Player
 			{ "NGUI/Rank/Ranking_Force", new[] { "Ranking_Force", "m_Darg/Grid:UIGrid" } },
 			{ "NGUI/Rank/Ranking_Guild", new[] { "Ranking_Guild", "m_Darg/Grid:UIGrid" } },
 			{ "NGUI/Rank/Ranking_Mercenary", new[] { "Ranking_Mercenary", "m_Darg/Grid:UIGrid" } },
+			// mail: the received mail's draggable list with its grid; the pickers of a friend and of a guild member
+			{ "NGUI/Mail/Mail_GetMail", new[] { "Mail_GetMail", "dragPanel/Grid:UIGrid" } },
+			{ "NGUI/Mail/AllConfrimFriendList", new[] { "AllConfrimFriendList", "m_Darg/Grid:UIGrid" } },
+			{ "NGUI/Mail/MailGuildMembers", new[] { "MailGuildMembers", "m_Darg/Grid:UIGrid" } },
 			// a recruited mercenary's picture and details (RecruitedMercenary)
 			{ "NGUI/Recruit/RecruitDisplay", new[] { "RecruitDisplay", "m_Detail:RecruitDetail" } },
 		};

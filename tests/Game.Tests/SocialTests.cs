@@ -89,14 +89,14 @@ namespace Game.Tests
             // A row is named after its time (with slashes): a tap on the row of Gib's name, by the path the player shows.
             Device.Until(() => Player.Game.Labels().Exists(p => p.Key.StartsWith(Guild + "Guild_Raise/") && p.Value == "Gib"), "Gib's request");
             string row = Player.Game.Labels().Find(p => p.Key.StartsWith(Guild + "Guild_Raise/") && p.Value == "Gib").Key;
-            Assert.True(Player.Game.Click(row.Substring(0, row.LastIndexOf('/'))));
+            TapRow(row.Substring(0, row.LastIndexOf('/')));
             Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(11036), "Gib")), "the question");
             Device.Click("SUBGUI/Camera/Panel/GuildJoinMessage/EnterBtn");
             Device.Click(Guild + "GuildDetailDisplay/m_Btn1");
             Device.Until(() => Town.Shows("Gia") && Town.Shows("Gib") && Town.Shows("Member"), "both members");
             // Gib's row (named after a time too): the profile; the president raises Gib's rank.
             string member = Player.Game.Labels().Find(p => p.Key.StartsWith(Guild + "Guild_Member/") && p.Value == "Gib").Key;
-            Assert.True(Player.Game.Click(member.Substring(0, member.LastIndexOf('/'))));
+            TapRow(member.Substring(0, member.LastIndexOf('/')));
             Device.Until(() => Listens(Guild + "MemberProfile/m_RankUpRank"), "Gib's profile");
             Device.Click(Guild + "MemberProfile/m_RankUpRank");
             Device.Click("SUBGUI/Camera/Panel/ChooseMessage/EnterBtn");
@@ -135,9 +135,50 @@ namespace Game.Tests
             Device.Until(() => GameObject.Find(Guild + "GuildCreate") != null, "the guild's founding");
         }
 
+        // A tap on a row named after its time (its name holds '/'), by the player's path, as Device.Click taps.
+        static void TapRow(string path)
+        {
+            Device.Until(() => Player.Game.Find(path) != null && !Player.Game.Moving(), path);
+            Player.Game.Step();
+            Assert.True(Player.Game.Click(path));
+        }
+
         static bool Listens(string path) { return GameObject.Find(path)?.GetComponent<UIEventListener>().onClick != null; }
 
         static string Shown(string path) { return Player.Game.Labels().Find(p => p.Key == path).Value; }
+
+        const string Mail = "GUI/Camera/Panel/Mail_GetMail/dragPanel/Grid/", Write = "SUBGUI/Camera/Panel/SendMailWND/", Read = "SUBGUI/Camera/Panel/GetMailWND/";
+
+        /// <summary>J24: mail, from the command menu: an empty mail is refused with its message; a mail to
+        /// another player is in their mail at their next start, read there (marked read) and deleted.</summary>
+        [Fact]
+        public void APlayerMailsAnotherWhoReadsAndDeletesIt()
+        {
+            string reader = Town.ToMenu("Mo");
+            Town.ToMenu("Mia");
+            Device.Click(Town.Menu + "MainMail");
+            Device.Click("GUI/Camera/Panel/MailWND/WriteMailBtn");
+            Device.Click(Write + "SendBtn");
+            Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(15111), _STRINGDATA_.GetString(15102))), "the refusal of an empty mail");
+            Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
+            Device.Type(Write + "ReceiverInput", "Mo");
+            Device.Type(Write + "SubjectInput", "Salt");
+            Device.Type(Write + "ContentInput", "Ten sacks by noon");
+            Device.Click(Write + "SendBtn");
+            Device.Click("SUBGUI/Camera/Panel/ChooseMessage/EnterBtn");
+            Device.Until(() => GameObject.Find("SUBGUI/Camera/Panel/ChooseMessage") == null && !Town.Shows("Salt"), "the mail sent");
+
+            Town.Again(reader, "Mo");
+            Device.Click(Town.Menu + "MainMail");
+            Device.Until(() => Town.Shows("Salt") && Town.Shows(_STRINGDATA_.GetString(15109)), "the new mail");
+            // The row is named after its time (with slashes).
+            string sender = Player.Game.Labels().Find(p => p.Key.StartsWith(Mail) && p.Value == "Mia").Key;
+            TapRow(sender.Substring(0, sender.LastIndexOf('/')) + "/mailBtn");
+            Device.Until(() => Shown(Read + "ContentLabel") == "Ten sacks by noon" && Town.Shows(_STRINGDATA_.GetString(15108)), "the mail read");
+            Device.Click(Read + "m_DeleteBtn");
+            Device.Click("SUBGUI/Camera/Panel/ChooseMessage/EnterBtn");
+            Device.Until(() => GameObject.Find(Read) == null && !Town.Shows("Salt"), "the mail deleted");
+        }
 
         const string Rank = "GUI/Camera/Panel/Ranking_Force/m_Darg/Grid/UserRankBtn(Clone)/";
 

@@ -42,6 +42,8 @@ namespace ObleFen.GameManager.GameRecord
 		Mission,
 		KingAndWife,
 		Event,
+		MainMail,
+		MainFriend,
 
 		CommandSub = 99,
 		Command = 100,
