@@ -133,6 +133,7 @@ public partial class FriendWND : MonoBehaviour{
 
 			if(hType == FriendPageType.None) continue;
 			GameObject hButton = Instantiate(receivedActive) as GameObject;
+			hButton.name = hType.ToString();
 			hButton.transform.parent = hParent;
 			hButton.transform.localPosition = Vector3.zero;
 			hButton.transform.localScale = Vector3.one;

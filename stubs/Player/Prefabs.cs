@@ -124,6 +124,8 @@ namespace Player
 			{ "NGUI/MainControll/MainControll_ArmyInfo", new[] { "MainControll_ArmyInfo", "MainControll_Base", "TargetName*5", "TargetNumber*5" } },
 			// the dialog with a text input (Message.WindowsType.MessageCreat: a guild's name)
 			{ "NGUI/Message/MessageCreat", new[] { "Message" } },
+			// the dialog with a name input (Message.WindowsType.MessageInviteCode: a player to ask as a friend)
+			{ "NGUI/Message/MessageInviteCode", new[] { "Message" } },
 			// the guild: the detail display's five tabs with their buttons and the frame that loads each tab's page
 			{ "NGUI/Guild/GuildDetailDisplay", new[] { "GuildDetailDisplay", "Guild_Frame:Guild_Frame", "m_Tween*5", "m_Btn*5" } },
 			// the guild's members and join requests: a draggable list with its grid; the accept/refuse dialog
@@ -153,6 +155,11 @@ namespace Player
 			{ "NGUI/Mail/Mail_GetMail", new[] { "Mail_GetMail", "dragPanel/Grid:UIGrid" } },
 			{ "NGUI/Mail/AllConfrimFriendList", new[] { "AllConfrimFriendList", "m_Darg/Grid:UIGrid" } },
 			{ "NGUI/Mail/MailGuildMembers", new[] { "MailGuildMembers", "m_Darg/Grid:UIGrid" } },
+			// friends: the window (its write-mail window comes later, from a row); each page's draggable list with its grid
+			{ "NGUI/Friend/FriendWND", new[] { "FriendWND", "-m_RecordOpenMailWnd" } },
+			{ "NGUI/Friend/Friend_askForConfirm", new[] { "Friend_askForConfirm", "m_DragPanel/Grid:UIGrid" } },
+			{ "NGUI/Friend/Friend_asConfirm", new[] { "Friend_asConfirm", "m_DragPanel/Grid:UIGrid" } },
+			{ "NGUI/Friend/Friend_searchForNew", new[] { "Friend_searchForNew", "m_DragPanel/Grid:UIGrid" } },
 			// a recruited mercenary's picture and details (RecruitedMercenary)
 			{ "NGUI/Recruit/RecruitDisplay", new[] { "RecruitDisplay", "m_Detail:RecruitDetail" } },
 		};

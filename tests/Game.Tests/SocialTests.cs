@@ -143,7 +143,7 @@ namespace Game.Tests
             Assert.True(Player.Game.Click(path));
         }
 
-        static bool Listens(string path) { return GameObject.Find(path)?.GetComponent<UIEventListener>().onClick != null; }
+        static bool Listens(string path) { return Player.Game.Find(path)?.GetComponent<UIEventListener>().onClick != null; }
 
         static string Shown(string path) { return Player.Game.Labels().Find(p => p.Key == path).Value; }
 
@@ -178,6 +178,75 @@ namespace Game.Tests
             Device.Click(Read + "m_DeleteBtn");
             Device.Click("SUBGUI/Camera/Panel/ChooseMessage/EnterBtn");
             Device.Until(() => GameObject.Find(Read) == null && !Town.Shows("Salt"), "the mail deleted");
+        }
+
+        const string Friends = "GUI/Camera/Panel/FriendWND/m_DragPanel/", Search = "GUI/Camera/Panel/Friend_searchForNew/", NameInput = "GUI/Camera/Panel/MessageInviteCode/";
+        const string Asking = "GUI/Camera/Panel/Friend_askForConfirm/m_DragPanel/Grid/FriendUnitButton(Clone)/", Choose = "SUBGUI/Camera/Panel/ChooseMessage/EnterBtn";
+
+        /// <summary>J27: friends, from the command menu: a player asks two others by name (an unknown name is
+        /// refused with its message); one accepts and sends a gift (once a day), the other turns the request
+        /// down; the first breaks off the friendship.</summary>
+        [Fact]
+        public void TwoPlayersBecomeFriendsAndBreakOff()
+        {
+            string fox = Town.ToMenu("Fox"), fred = Town.ToMenu("Fred");
+            string fay = Town.ToMenu("Fay");
+            Device.Click(Town.Menu + "MainFriend");
+            Device.Click(Friends + "searchForNew");
+            Device.Until(() => Town.Shows("Fox") && Town.Shows("Fred") && Listens(Search + "m_SearchTargetButton"), "the players one may ask");
+            foreach (string name in new[] { "Nobody", "Fox", "Fred" })
+            {
+                Device.Click(Search + "m_SearchTargetButton");
+                Device.Type(NameInput + "FilledText", name);
+                Device.Click(NameInput + "EnterBtn");
+                Device.Until(() => Listens(Search + "m_SearchTargetButton") || Town.Shows(_STRINGDATA_.GetString(11012)), "the request to " + name);
+                if (name == "Nobody") Device.Click("EVENT/Camera/Panel/StatusMessage/EnterBtn");
+            }
+
+            // Fox takes Fay as a friend and sends a gift; a second gift the same day is refused.
+            Town.Again(fox, "Fox");
+            Device.Click(Town.Menu + "MainFriend");
+            Device.Until(() => Town.Shows("Fay") && Listens(Asking + "m_SendPowerButton"), "Fay's request");
+            Device.Click(Asking + "m_SendPowerButton");
+            Device.Click(Choose);
+            Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(11517), "Fay")), "the new friend");
+            Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
+            Device.Click(Friends + "asConfirm");
+            Device.Until(() => FriendRow() != null && Listens(FriendRow() + "/m_SendPowerButton"), "Fay among the friends");
+            TapRow(FriendRow() + "/m_SendPowerButton");
+            Device.Until(() => Town.Shows(_STRINGDATA_.GetString(11507)), "the gift sent");
+            Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
+            Device.Until(() => Listens(FriendRow() + "/m_SendPowerButton"), "the row again");
+            TapRow(FriendRow() + "/m_SendPowerButton");
+            Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(11529), "Fay")), "no second gift today");
+
+            // Fred turns the request down.
+            Town.Again(fred, "Fred");
+            Device.Click(Town.Menu + "MainFriend");
+            Device.Until(() => Town.Shows("Fay") && Listens(Asking + "m_DisFriendButton"), "Fay's request");
+            Device.Click(Asking + "m_DisFriendButton");
+            Device.Click(Choose);
+            Device.Until(() => Town.Shows(_STRINGDATA_.GetString(11507)), "the request turned down");
+            Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
+            Device.Until(() => !Town.Shows("Fay"), "the request gone");
+
+            // Fay has one friend, Fox, and breaks off.
+            Town.Again(fay, "Fay");
+            Device.Click(Town.Menu + "MainFriend");
+            Device.Click(Friends + "asConfirm");
+            Device.Until(() => FriendRow() != null && Town.Shows("Fox") && !Town.Shows("Fred") && Listens(FriendRow() + "/m_DisFriendButton"), "Fox among the friends");
+            TapRow(FriendRow() + "/m_DisFriendButton");
+            Device.Click(Choose);
+            Device.Until(() => Town.Shows(_STRINGDATA_.GetString(11507)), "the friendship ended");
+            Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
+            Device.Until(() => !Town.Shows("Fox"), "no friend left");
+        }
+
+        // The friends page's row (named after its time, so by the player's path), if any.
+        static string FriendRow()
+        {
+            string name = Player.Game.Labels().Find(p => p.Key.StartsWith("GUI/Camera/Panel/Friend_asConfirm/") && p.Key.EndsWith("/m_NameLabel")).Key;
+            return name?.Substring(0, name.LastIndexOf('/'));
         }
 
         const string Rank = "GUI/Camera/Panel/Ranking_Force/m_Darg/Grid/UserRankBtn(Clone)/";
