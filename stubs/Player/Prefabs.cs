@@ -45,7 +45,10 @@ namespace Player
 			{ "NGUI/Town/FrameTown", new[] { "FrameTown", "m_TownUnitPanel/Grid:UIGrid", "MainControll_Frame.m_CurrentSelect=Command",
 				"MainControll_Frame.m_MainControllStartPosion=0 0 0", "MainControll_Frame.m_MainControllEndPosion=0 -120 0", "MainControll_Frame.m_MainControllHidePosion=0 -400 0",
 				"-m_QueOpenBtn", "-m_QueWnd", "-BgBtn", "-LvBtn", "-m_CameraBtn", "-m_UpdateResourceBtn",
-				"TownName:UILabel", "StringFramework.m_Label=TownName", "StringFramework.targetParams=name" } },
+				"TownName:UILabel", "StringFramework.m_Label=TownName", "StringFramework.targetParams=name",
+				// the chat's frame beside the command panels, at their positions (its window comes later, loaded by the frame)
+				"Chat:Chat_Frame", "-ChatWND", "-m_ChatBase", "Chat:Chat_Frame.m_MainControllStartPosion=0 0 0",
+				"Chat:Chat_Frame.m_MainControllEndPosion=0 -120 0", "Chat:Chat_Frame.m_MainControllHidePosion=0 -400 0" } },
 			// the plots' background, the town's buttons
 			{ "NGUI/Build/BuildUnit_Back", new[] { "UISprite" } },
 			{ "NGUI/Queues/QueOpenBtn", new[] { "UIEventListener" } },
@@ -160,6 +163,10 @@ namespace Player
 			{ "NGUI/Friend/Friend_askForConfirm", new[] { "Friend_askForConfirm", "m_DragPanel/Grid:UIGrid" } },
 			{ "NGUI/Friend/Friend_asConfirm", new[] { "Friend_asConfirm", "m_DragPanel/Grid:UIGrid" } },
 			{ "NGUI/Friend/Friend_searchForNew", new[] { "Friend_searchForNew", "m_DragPanel/Grid:UIGrid" } },
+			// the chat window: the moving panel and the window on its root, the lines' draggable list with its grid
+			// and scroll bar, the talk box with its input, the new-message check; a speaker's functions
+			{ "NGUI/Chat/ChatWND", new[] { "Chat_Base", "Chat_Wnd", "Chat_Base.ChatBase=.", "m_Drag:UIPanel", "m_Drag:UIDraggablePanel", "m_Drag/Grid:UIGrid",
+				"m_ScrollBar/Background:UISprite", "m_ScrollBar:UIScrollBar.background=m_ScrollBar/Background", "m_ChatTlakWnd:ChatTalking", "ChatCheck:ChatCheck" } },
 			// a recruited mercenary's picture and details (RecruitedMercenary)
 			{ "NGUI/Recruit/RecruitDisplay", new[] { "RecruitDisplay", "m_Detail:RecruitDetail" } },
 		};

@@ -249,6 +249,40 @@ namespace Game.Tests
             return name?.Substring(0, name.LastIndexOf('/'));
         }
 
+        const string Chat = "GUI/Camera/Panel/ChatWND/", Talk = Chat + "m_ChatTlakWnd/";
+
+        /// <summary>J25: the town's chat: a line too long is refused with its message; a line on the world channel
+        /// is there for another player at their next start (the new-message mark on), who opens the chat, taps the
+        /// speaker's line, asks them to be friends and writes them a mail.</summary>
+        [Fact]
+        public void PlayersChatInTheTown()
+        {
+            string cal = Town.ToMenu("Cal");
+            Town.ToMenu("Cid");
+            Device.Click(Chat + "ScalBtn");
+            Device.Until(() => Listens(Talk + "SendTalkBtn") && !Player.Game.Moving(), "the chat open");
+            Device.Type(Talk + "ChatInput", new string('a', 61));
+            Device.Click(Talk + "SendTalkBtn");
+            Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(2007), "A line of 1 to 60 letters.")), "the refusal of a long line");
+            Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
+            Device.Type(Talk + "ChatInput", "Hello all");
+            Device.Click(Talk + "SendTalkBtn");
+            Device.Until(() => Town.Shows("Cid:Hello all"), "the line said");
+
+            Town.Again(cal, "Cal");
+            Device.Until(() => GameObject.Find(Chat + "ChatCheck/m_NewChat") != null, "the new-message mark");
+            Device.Click(Chat + "ScalBtn");
+            Device.Until(() => Town.Shows("Cid:Hello all") && GameObject.Find(Chat + "ChatCheck/m_NewChat") == null, "the line heard");
+            string line = Player.Game.Labels().Find(p => p.Value == "Cid:Hello all").Key;
+            TapRow(line.Substring(0, line.LastIndexOf('/')));
+            const string Speaker = "SUBGUI/Camera/Panel/ChatMemberFunction/";
+            Device.Until(() => Shown(Speaker + "m_NameLabel") == "Cid" && Listens(Speaker + "m_InviteFriendListener"), "the speaker's functions");
+            Device.Click(Speaker + "m_InviteFriendListener");
+            Device.Until(() => Shown(Speaker + "m_InviteFriendLabel") == _STRINGDATA_.GetString(11522) && Listens(Speaker + "m_SendMailListener"), "the friend request sent");
+            Device.Click(Speaker + "m_SendMailListener");
+            Device.Until(() => Shown(Write + "ReceiverInput") == "Cid", "a mail to Cid");
+        }
+
         const string Rank = "GUI/Camera/Panel/Ranking_Force/m_Darg/Grid/UserRankBtn(Clone)/";
 
         /// <summary>J28: the rankings, from the command menu, open on the players' ranking, every
@@ -277,6 +311,9 @@ namespace Game.Tests
             var rows = Array.ConvertAll(GameObject.Find("GUI/Camera/Panel/Ranking_Mercenary").GetComponentsInChildren<MercRankBtn>(), r => r.labelContract.text + " " + r.labelLv.text);
             Assert.Contains("Mira 1", rows);
             Assert.Contains("Mock 1", rows);
+            // The rankings open on the page seen last (GameRank.g_RecordLastRankPage, kept for the process): back to the players'.
+            Device.Click("GUI/Camera/Panel/RankWND/ForceButton");
+            Device.Until(() => GameObject.Find("GUI/Camera/Panel/Ranking_Force") != null, "the players' ranking");
         }
 
     }
