@@ -64,6 +64,7 @@ namespace Game.Tests
             Device.Type(NameDialog + "FilledText", "Wolves");
             Device.Click(NameDialog + "EnterBtn");
             Device.Until(() => Shown(Guild + "Guild_Tap/GuildName") == "Wolves" && Shown(Guild + "Guild_Tap/President") == "Gia", "the new guild");
+            DateTime founded = DateTime.UtcNow;
 
             // A second player may not found a guild of no name, nor of a taken name (in any case).
             Town.ToMenu("Gib");
@@ -91,6 +92,8 @@ namespace Game.Tests
             string row = Player.Game.Labels().Find(p => p.Key.StartsWith(Guild + "Guild_Raise/") && p.Value == "Gib").Key;
             TapRow(row.Substring(0, row.LastIndexOf('/')));
             Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(11036), "Gib")), "the question");
+            // Member rows are named after the joining time to the second: Gib joins in a later second than Gia, so each row has its own path.
+            Device.Until(() => DateTime.UtcNow - founded > TimeSpan.FromSeconds(1), "a second after the founding");
             Device.Click("SUBGUI/Camera/Panel/GuildJoinMessage/EnterBtn");
             Device.Click(Guild + "GuildDetailDisplay/m_Btn1");
             Device.Until(() => Town.Shows("Gia") && Town.Shows("Gib") && Town.Shows("Member"), "both members");
