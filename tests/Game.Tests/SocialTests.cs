@@ -150,6 +150,28 @@ namespace Game.Tests
 
         static string Shown(string path) { return Player.Game.Labels().Find(p => p.Key == path).Value; }
 
+        /// <summary>J28: a guild row of the rankings opens the guild's detail, from which a player asks to join it.</summary>
+        [Fact]
+        public void AGuildOfTheRankingsTakesARequestFromItsDetail()
+        {
+            Town.ToMenu("Hal");
+            Device.Click(Town.Menu + "MainGuild");
+            Device.Click(Guild + "GuildCreate/Listener_Create");
+            Device.Type(NameDialog + "FilledText", "Hawks");
+            Device.Click(NameDialog + "EnterBtn");
+            Device.Until(() => Shown(Guild + "Guild_Tap/GuildName") == "Hawks", "the new guild");
+            Town.ToMenu("Ivy");
+            Device.Click(Town.Menu + "MainRank");
+            Device.Click("GUI/Camera/Panel/RankWND/GuildButton");
+            string row = null;
+            Device.Until(() => (row = Player.Game.Labels().Find(p => p.Key.StartsWith("GUI/Camera/Panel/Ranking_Guild/") && p.Value == "Hawks").Key) != null, "the guild ranked");
+            Device.Click(row.Substring(0, row.LastIndexOf('/')));
+            const string Detail = "GUI/Camera/Panel/Ranking_GuildDetail/";
+            Device.Until(() => Shown(Detail + "GuildName") == "Hawks" && Shown(Detail + "President") == "Hal" && Listens(Detail + "JoinGuildBtn"), "the guild's detail");
+            Device.Click(Detail + "JoinGuildBtn");
+            Device.Until(() => GameObject.Find(Detail + "Cancel") != null && GameObject.Find(Detail + "JoinGuildBtn") == null, "the request sent");
+        }
+
         const string Mail = "GUI/Camera/Panel/Mail_GetMail/dragPanel/Grid/", Write = "SUBGUI/Camera/Panel/SendMailWND/", Read = "SUBGUI/Camera/Panel/GetMailWND/";
 
         /// <summary>J24: mail, from the command menu: an empty mail is refused with its message; a mail to
