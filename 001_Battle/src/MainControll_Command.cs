@@ -155,8 +155,9 @@ public partial class MainControll_Command : MonoBehaviour {
     }
     /// <summary>
     /// One menu button per scene whose bit is set in the control mask (MenuButtonControll bit n
-    /// is MenuButton n + 1; the world map comes with the map, mail and friends with the post box), and under the extra button the one
-    /// that opens the sub menu. The loaded button is the template and is destroyed.
+    /// is MenuButton n + 1; the world map comes with the map, mail and friends with the post box),
+    /// and under the extra button the one that opens the sub menu. The loaded button is the
+    /// template and is destroyed.
     /// </summary>
     private void onMenuUnitLoadFinish( GameObject receivedActive ) {
         Unity3DTools.SetGameObjectActive( receivedActive, false );
