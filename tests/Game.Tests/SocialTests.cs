@@ -51,10 +51,10 @@ namespace Game.Tests
         const string Guild = "GUI/Camera/Panel/";
         const string NameDialog = "SUBGUI/Camera/Panel/MessageCreat/";
 
-        /// <summary>J26: a player founds a guild from the command menu; another, refused its name for a
-        /// guild of their own, asks to join it by name; the president takes them in from the requests tab, the members tab lists both,
-        /// a donation counts for the member and the guild, a message to the guild shows on its board;
-        /// the president disbands it.</summary>
+        /// <summary>J26: a player founds a guild from the command menu; another, refused no name and a taken
+        /// name for a guild of their own, asks to join it by name; the president takes them in from the requests
+        /// tab, the members tab lists both, the member's profile takes a higher rank, a donation counts for the
+        /// member and the guild, the board lists each message once; the president disbands it.</summary>
         [Fact]
         public void APlayerFoundsAGuildAndTakesInAnotherWhoAskedToJoin()
         {
