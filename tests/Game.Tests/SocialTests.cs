@@ -285,7 +285,7 @@ namespace Game.Tests
             string cal = Town.ToMenu("Cal");
             Town.ToMenu("Cid");
             Device.Click(Chat + "ScalBtn");
-            Device.Until(() => Listens(Talk + "SendTalkBtn") && !Player.Game.Moving(), "the chat open");
+            Device.Until(() => Town.Shows(_STRINGDATA_.GetString(11541)) && Listens(Talk + "SendTalkBtn") && !Player.Game.Moving(), "the chat open");
             Device.Type(Talk + "ChatInput", new string('a', 61));
             Device.Click(Talk + "SendTalkBtn");
             Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(2007), "A line of 1 to 60 letters.")), "the refusal of a long line");
