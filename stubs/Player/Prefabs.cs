@@ -45,7 +45,10 @@ namespace Player
 			{ "NGUI/Town/FrameTown", new[] { "FrameTown", "m_TownUnitPanel/Grid:UIGrid", "MainControll_Frame.m_CurrentSelect=Command",
 				"MainControll_Frame.m_MainControllStartPosion=0 0 0", "MainControll_Frame.m_MainControllEndPosion=0 -120 0", "MainControll_Frame.m_MainControllHidePosion=0 -400 0",
 				"-m_QueOpenBtn", "-m_QueWnd", "-BgBtn", "-LvBtn", "-m_CameraBtn", "-m_UpdateResourceBtn",
-				"TownName:UILabel", "StringFramework.m_Label=TownName", "StringFramework.targetParams=name" } },
+				"TownName:UILabel", "StringFramework.m_Label=TownName", "StringFramework.targetParams=name",
+				// the chat's frame beside the command panels, at their positions (its window comes later, loaded by the frame)
+				"Chat:Chat_Frame", "-ChatWND", "-m_ChatBase", "Chat:Chat_Frame.m_MainControllStartPosion=0 0 0",
+				"Chat:Chat_Frame.m_MainControllEndPosion=0 -120 0", "Chat:Chat_Frame.m_MainControllHidePosion=0 -400 0" } },
 			// the plots' background, the town's buttons
 			{ "NGUI/Build/BuildUnit_Back", new[] { "UISprite" } },
 			{ "NGUI/Queues/QueOpenBtn", new[] { "UIEventListener" } },
@@ -157,6 +160,8 @@ namespace Player
 			{ "NGUI/MainControll/MainControll_ArmyInfo", new[] { "MainControll_ArmyInfo", "MainControll_Base", "TargetName*5", "TargetNumber*5" } },
 			// the dialog with a text input (Message.WindowsType.MessageCreat: a guild's name)
 			{ "NGUI/Message/MessageCreat", new[] { "Message" } },
+			// the dialog with a name input (Message.WindowsType.MessageInviteCode: a player to ask as a friend)
+			{ "NGUI/Message/MessageInviteCode", new[] { "Message" } },
 			// the guild: the detail display's five tabs with their buttons and the frame that loads each tab's page
 			{ "NGUI/Guild/GuildDetailDisplay", new[] { "GuildDetailDisplay", "Guild_Frame:Guild_Frame", "m_Tween*5", "m_Btn*5" } },
 			// the guild's members and join requests: a draggable list with its grid; the accept/refuse dialog
@@ -168,6 +173,8 @@ namespace Player
 			{ "NGUI/Guild/Guild_MessageBook", new[] { "Guild_MessageBook", "m_MessageDragPanel/Grid:UIGrid" } },
 			{ "NGUI/Guild/Guild_MessageContent", new[] { "Guild_MessageContent", "m_SelfMessageUnit:Guild_MessageContentUnit", "m_OtherMessageUnit:Guild_MessageContentUnit" } },
 			{ "NGUI/Message/GuildJoinMessage", new[] { "Message" } },
+			// a member's profile: the member's towns in a draggable list with its grid
+			{ "NGUI/Guild/MemberProfile", new[] { "MemberProfile", "m_TownDragPanel/Grid:UIGrid" } },
 			// the store's real-money button (its store window comes later, loaded on a click)
 			{ "NGUI/Store/IAPStoreButton", new[] { "IAPStoreButton", "-m_IAPStore" } },
 			// the treasure window: its menu (code, serial, event gift) and its input panel (code, redeem, back)
@@ -192,6 +199,20 @@ namespace Player
 			{ "NGUI/Bag/BagBackground", new[] { "MainControll_Frame", "MainControll_Frame.m_CurrentSelect=Command" } },
 			{ "NGUI/Post/PostBackground", new[] { "MainControll_Frame", "MainControll_Frame.m_CurrentSelect=Command" } },
 			{ "NGUI/Profile/ProfileBackground", new[] { "MainControll_Frame", "MainControll_Frame.m_CurrentSelect=Command" } },
+			{ "NGUI/Rank/Ranking_Mercenary", new[] { "Ranking_Mercenary", "m_Darg/Grid:UIGrid" } },
+			// mail: the received mail's draggable list with its grid; the pickers of a friend and of a guild member
+			{ "NGUI/Mail/Mail_GetMail", new[] { "Mail_GetMail", "dragPanel/Grid:UIGrid" } },
+			{ "NGUI/Mail/AllConfrimFriendList", new[] { "AllConfrimFriendList", "m_Darg/Grid:UIGrid" } },
+			{ "NGUI/Mail/MailGuildMembers", new[] { "MailGuildMembers", "m_Darg/Grid:UIGrid" } },
+			// friends: the window (its write-mail window comes later, from a row); each page's draggable list with its grid
+			{ "NGUI/Friend/FriendWND", new[] { "FriendWND", "-m_RecordOpenMailWnd" } },
+			{ "NGUI/Friend/Friend_askForConfirm", new[] { "Friend_askForConfirm", "m_DragPanel/Grid:UIGrid" } },
+			{ "NGUI/Friend/Friend_asConfirm", new[] { "Friend_asConfirm", "m_DragPanel/Grid:UIGrid" } },
+			{ "NGUI/Friend/Friend_searchForNew", new[] { "Friend_searchForNew", "m_DragPanel/Grid:UIGrid" } },
+			// the chat window: the moving panel and the window on its root, the lines' draggable list with its grid
+			// and scroll bar, the talk box with its input (its new-message check, ChatCheck, left off: see the chat test)
+			{ "NGUI/Chat/ChatWND", new[] { "Chat_Base", "Chat_Wnd", "Chat_Base.ChatBase=.", "m_Drag:UIPanel", "m_Drag:UIDraggablePanel", "m_Drag/Grid:UIGrid",
+				"m_ScrollBar/Background:UISprite", "m_ScrollBar:UIScrollBar.background=m_ScrollBar/Background", "m_ChatTlakWnd:ChatTalking" } },
 			// a recruited mercenary's picture and details (RecruitedMercenary)
 			{ "NGUI/Recruit/RecruitDisplay", new[] { "RecruitDisplay", "m_Detail:RecruitDetail" } },
 			// the account transfer's dialogs (MessageValidCutover.Instance: folder MessageValidCutover, prefab

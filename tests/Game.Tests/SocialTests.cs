@@ -51,10 +51,10 @@ namespace Game.Tests
         const string Guild = "GUI/Camera/Panel/";
         const string NameDialog = "SUBGUI/Camera/Panel/MessageCreat/";
 
-        /// <summary>J26: a player founds a guild from the command menu; another, refused its name for a
-        /// guild of their own, asks to join it by name; the president takes them in from the requests tab, the members tab lists both,
-        /// a donation counts for the member and the guild, a message to the guild shows on its board;
-        /// the president disbands it.</summary>
+        /// <summary>J26: a player founds a guild from the command menu; another, refused no name and a taken
+        /// name for a guild of their own, asks to join it by name; the president takes them in from the requests
+        /// tab, the members tab lists both, the member's profile takes a higher rank, a donation counts for the
+        /// member and the guild, the board lists each message once; the president disbands it.</summary>
         [Fact]
         public void APlayerFoundsAGuildAndTakesInAnotherWhoAskedToJoin()
         {
@@ -64,10 +64,16 @@ namespace Game.Tests
             Device.Type(NameDialog + "FilledText", "Wolves");
             Device.Click(NameDialog + "EnterBtn");
             Device.Until(() => Shown(Guild + "Guild_Tap/GuildName") == "Wolves" && Shown(Guild + "Guild_Tap/President") == "Gia", "the new guild");
+            DateTime founded = DateTime.UtcNow;
 
-            // A second player may not found a guild of a taken name (in any case).
+            // A second player may not found a guild of no name, nor of a taken name (in any case).
             Town.ToMenu("Gib");
             Device.Click(Town.Menu + "MainGuild");
+            Device.Click(Guild + "GuildCreate/Listener_Create");
+            Device.Type(NameDialog + "FilledText", "");
+            Device.Click(NameDialog + "EnterBtn");
+            Device.Until(() => Town.Shows(_STRINGDATA_.GetString(11012)), "the refusal of no name");
+            Device.Click("EVENT/Camera/Panel/StatusMessage/EnterBtn");
             Device.Click(Guild + "GuildCreate/Listener_Create");
             Device.Type(NameDialog + "FilledText", "WOLVES");
             Device.Click(NameDialog + "EnterBtn");
@@ -81,13 +87,24 @@ namespace Game.Tests
             Town.Again(president, "Gia");
             Device.Click(Town.Menu + "MainGuild");
             Device.Click(Guild + "GuildDetailDisplay/m_Btn4");
-            // A row is named after its time (with slashes, so no path reaches it): a tap on the row of Gib's name.
+            // A row is named after its time (with slashes): a tap on the row of Gib's name, by the path the player shows.
             Device.Until(() => Player.Game.Labels().Exists(p => p.Key.StartsWith(Guild + "Guild_Raise/") && p.Value == "Gib"), "Gib's request");
-            Array.Find(GameObject.Find(Guild + "Guild_Raise").GetComponentsInChildren<Guild_MemberBtn>(), b => b.Name.text == "Gib").SendMessage("OnClick");
+            string row = Player.Game.Labels().Find(p => p.Key.StartsWith(Guild + "Guild_Raise/") && p.Value == "Gib").Key;
+            TapRow(row.Substring(0, row.LastIndexOf('/')));
             Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(11036), "Gib")), "the question");
+            // Member rows are named after the joining time to the second: Gib joins in a later second than Gia, so each row has its own path.
+            Device.Until(() => DateTime.UtcNow - founded > TimeSpan.FromSeconds(1), "a second after the founding");
             Device.Click("SUBGUI/Camera/Panel/GuildJoinMessage/EnterBtn");
             Device.Click(Guild + "GuildDetailDisplay/m_Btn1");
             Device.Until(() => Town.Shows("Gia") && Town.Shows("Gib") && Town.Shows("Member"), "both members");
+            // Gib's row (named after a time too): the profile; the president raises Gib's rank.
+            string member = Player.Game.Labels().Find(p => p.Key.StartsWith(Guild + "Guild_Member/") && p.Value == "Gib").Key;
+            TapRow(member.Substring(0, member.LastIndexOf('/')));
+            Device.Until(() => Listens(Guild + "MemberProfile/m_RankUpRank"), "Gib's profile");
+            Device.Click(Guild + "MemberProfile/m_RankUpRank");
+            Device.Click("SUBGUI/Camera/Panel/ChooseMessage/EnterBtn");
+            Device.Until(() => Shown(Guild + "MemberProfile/m_LabelGuildRank") == "Honorary member", "Gib's new rank");
+            Device.Click(Guild + "MemberProfile/m_BackBtn");
 
             // A donation of 120 food from the town, by the keypad.
             Device.Click(Guild + "GuildDetailDisplay/m_Btn2");
@@ -103,6 +120,12 @@ namespace Game.Tests
             Device.Type(Guild + "Guild_MessageEdit/m_MessageContextInput", "Hunt at dawn");
             Device.Click(Guild + "Guild_MessageEdit/m_SendButton");
             Device.Until(() => Town.Shows("Hunt at dawn") && Town.Shows(string.Format(_STRINGDATA_.GetString(11039), _STRINGDATA_.GetString(112))), "the message on the board");
+            // A second message: the board lists each message once.
+            Device.Click(Guild + "Guild_MessageBook/m_PostNewMessage");
+            Device.Type(Guild + "Guild_MessageEdit/m_MessageContextInput", "Rest at noon");
+            Device.Click(Guild + "Guild_MessageEdit/m_SendButton");
+            Device.Until(() => GameObject.Find(Guild + "Guild_MessageEdit") == null && Town.Shows("Rest at noon"), "the second message");
+            Assert.Equal(1, Player.Game.VisibleTexts().FindAll(t => t == "Hunt at dawn").Count);
 
             // The president disbands the guild: back in the town, the guild menu offers to found one again.
             Device.Click(Guild + "GuildDetailDisplay/m_Btn0");
@@ -115,9 +138,176 @@ namespace Game.Tests
             Device.Until(() => GameObject.Find(Guild + "GuildCreate") != null, "the guild's founding");
         }
 
-        static bool Listens(string path) { return GameObject.Find(path)?.GetComponent<UIEventListener>().onClick != null; }
+        // A tap on a row named after its time (its name holds '/'), by the player's path, as Device.Click taps.
+        static void TapRow(string path)
+        {
+            Device.Until(() => Player.Game.Find(path) != null && !Player.Game.Moving(), path);
+            Player.Game.Step();
+            Assert.True(Player.Game.Click(path));
+        }
+
+        static bool Listens(string path) { return Player.Game.Find(path)?.GetComponent<UIEventListener>().onClick != null; }
 
         static string Shown(string path) { return Player.Game.Labels().Find(p => p.Key == path).Value; }
+
+        /// <summary>J28: a guild row of the rankings opens the guild's detail, from which a player asks to join it.</summary>
+        [Fact]
+        public void AGuildOfTheRankingsTakesARequestFromItsDetail()
+        {
+            Town.ToMenu("Hal");
+            Device.Click(Town.Menu + "MainGuild");
+            Device.Click(Guild + "GuildCreate/Listener_Create");
+            Device.Type(NameDialog + "FilledText", "Hawks");
+            Device.Click(NameDialog + "EnterBtn");
+            Device.Until(() => Shown(Guild + "Guild_Tap/GuildName") == "Hawks", "the new guild");
+            Town.ToMenu("Ivy");
+            Device.Click(Town.Menu + "MainRank");
+            Device.Click("GUI/Camera/Panel/RankWND/GuildButton");
+            string row = null;
+            Device.Until(() => (row = Player.Game.Labels().Find(p => p.Key.StartsWith("GUI/Camera/Panel/Ranking_Guild/") && p.Value == "Hawks").Key) != null, "the guild ranked");
+            Device.Click(row.Substring(0, row.LastIndexOf('/')));
+            const string Detail = "GUI/Camera/Panel/Ranking_GuildDetail/";
+            Device.Until(() => Shown(Detail + "GuildName") == "Hawks" && Shown(Detail + "President") == "Hal" && Listens(Detail + "JoinGuildBtn"), "the guild's detail");
+            Device.Click(Detail + "JoinGuildBtn");
+            Device.Until(() => GameObject.Find(Detail + "Cancel") != null && GameObject.Find(Detail + "JoinGuildBtn") == null, "the request sent");
+        }
+
+        const string Mail = "GUI/Camera/Panel/Mail_GetMail/dragPanel/Grid/", Write = "SUBGUI/Camera/Panel/SendMailWND/", Read = "SUBGUI/Camera/Panel/GetMailWND/";
+
+        /// <summary>J24: mail, from the command menu: an empty mail is refused with its message; a mail to
+        /// another player is in their mail at their next start, read there (marked read) and deleted.</summary>
+        [Fact]
+        public void APlayerMailsAnotherWhoReadsAndDeletesIt()
+        {
+            string reader = Town.ToMenu("Mo");
+            Town.ToMenu("Mia");
+            Device.Click(Town.Menu + "MainMail");
+            Device.Click("GUI/Camera/Panel/MailWND/WriteMailBtn");
+            Device.Click(Write + "SendBtn");
+            Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(15111), _STRINGDATA_.GetString(15102))), "the refusal of an empty mail");
+            Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
+            Device.Type(Write + "ReceiverInput", "Mo");
+            Device.Type(Write + "SubjectInput", "Salt");
+            Device.Type(Write + "ContentInput", "Ten sacks by noon");
+            Device.Click(Write + "SendBtn");
+            Device.Click("SUBGUI/Camera/Panel/ChooseMessage/EnterBtn");
+            Device.Until(() => GameObject.Find("SUBGUI/Camera/Panel/ChooseMessage") == null && !Town.Shows("Salt"), "the mail sent");
+
+            Town.Again(reader, "Mo");
+            Device.Click(Town.Menu + "MainMail");
+            Device.Until(() => Town.Shows("Salt") && Town.Shows(_STRINGDATA_.GetString(15109)), "the new mail");
+            // The row is named after its time (with slashes).
+            string sender = Player.Game.Labels().Find(p => p.Key.StartsWith(Mail) && p.Value == "Mia").Key;
+            TapRow(sender.Substring(0, sender.LastIndexOf('/')) + "/mailBtn");
+            Device.Until(() => Shown(Read + "ContentLabel") == "Ten sacks by noon" && Town.Shows(_STRINGDATA_.GetString(15108)), "the mail read");
+            Device.Click(Read + "m_DeleteBtn");
+            Device.Click("SUBGUI/Camera/Panel/ChooseMessage/EnterBtn");
+            Device.Until(() => GameObject.Find(Read) == null && !Town.Shows("Salt"), "the mail deleted");
+        }
+
+        const string Friends = "GUI/Camera/Panel/FriendWND/m_DragPanel/", Search = "GUI/Camera/Panel/Friend_searchForNew/", NameInput = "GUI/Camera/Panel/MessageInviteCode/";
+        const string Asking = "GUI/Camera/Panel/Friend_askForConfirm/m_DragPanel/Grid/FriendUnitButton(Clone)/", Choose = "SUBGUI/Camera/Panel/ChooseMessage/EnterBtn";
+
+        /// <summary>J27: friends, from the command menu: a player asks two others by name (an unknown name is
+        /// refused with its message); one accepts and sends a gift (once a day), the other turns the request
+        /// down; the first breaks off the friendship.</summary>
+        [Fact]
+        public void TwoPlayersBecomeFriendsAndBreakOff()
+        {
+            string fox = Town.ToMenu("Fox"), fred = Town.ToMenu("Fred");
+            string fay = Town.ToMenu("Fay");
+            Device.Click(Town.Menu + "MainFriend");
+            Device.Click(Friends + "searchForNew");
+            Device.Until(() => Town.Shows("Fox") && Town.Shows("Fred") && Listens(Search + "m_SearchTargetButton"), "the players one may ask");
+            foreach (string name in new[] { "Nobody", "Fox", "Fred" })
+            {
+                Device.Click(Search + "m_SearchTargetButton");
+                Device.Type(NameInput + "FilledText", name);
+                Device.Click(NameInput + "EnterBtn");
+                Device.Until(() => Listens(Search + "m_SearchTargetButton") || Town.Shows(_STRINGDATA_.GetString(11012)), "the request to " + name);
+                if (name == "Nobody") Device.Click("EVENT/Camera/Panel/StatusMessage/EnterBtn");
+            }
+
+            // Fox takes Fay as a friend and sends a gift; a second gift the same day is refused.
+            Town.Again(fox, "Fox");
+            Device.Click(Town.Menu + "MainFriend");
+            Device.Until(() => Town.Shows("Fay") && Listens(Asking + "m_SendPowerButton"), "Fay's request");
+            Device.Click(Asking + "m_SendPowerButton");
+            Device.Click(Choose);
+            Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(11517), "Fay")), "the new friend");
+            Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
+            Device.Click(Friends + "asConfirm");
+            Device.Until(() => FriendRow() != null && Listens(FriendRow() + "/m_SendPowerButton"), "Fay among the friends");
+            TapRow(FriendRow() + "/m_SendPowerButton");
+            Device.Until(() => Town.Shows(_STRINGDATA_.GetString(11507)), "the gift sent");
+            Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
+            Device.Until(() => Listens(FriendRow() + "/m_SendPowerButton"), "the row again");
+            TapRow(FriendRow() + "/m_SendPowerButton");
+            Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(11529), "Fay")), "no second gift today");
+
+            // Fred turns the request down.
+            Town.Again(fred, "Fred");
+            Device.Click(Town.Menu + "MainFriend");
+            Device.Until(() => Town.Shows("Fay") && Listens(Asking + "m_DisFriendButton"), "Fay's request");
+            Device.Click(Asking + "m_DisFriendButton");
+            Device.Click(Choose);
+            Device.Until(() => Town.Shows(_STRINGDATA_.GetString(11507)), "the request turned down");
+            Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
+            Device.Until(() => !Town.Shows("Fay"), "the request gone");
+
+            // Fay has one friend, Fox, and breaks off.
+            Town.Again(fay, "Fay");
+            Device.Click(Town.Menu + "MainFriend");
+            Device.Click(Friends + "asConfirm");
+            Device.Until(() => FriendRow() != null && Town.Shows("Fox") && !Town.Shows("Fred") && Listens(FriendRow() + "/m_DisFriendButton"), "Fox among the friends");
+            TapRow(FriendRow() + "/m_DisFriendButton");
+            Device.Click(Choose);
+            Device.Until(() => Town.Shows(_STRINGDATA_.GetString(11507)), "the friendship ended");
+            Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
+            Device.Until(() => !Town.Shows("Fox"), "no friend left");
+        }
+
+        // The friends page's row (named after its time, so by the player's path), if any.
+        static string FriendRow()
+        {
+            string name = Player.Game.Labels().Find(p => p.Key.StartsWith("GUI/Camera/Panel/Friend_asConfirm/") && p.Key.EndsWith("/m_NameLabel")).Key;
+            return name?.Substring(0, name.LastIndexOf('/'));
+        }
+
+        const string Chat = "GUI/Camera/Panel/ChatWND/", Talk = Chat + "m_ChatTlakWnd/";
+
+        /// <summary>J25: the town's chat: a line too long is refused with its message; a line on the world channel
+        /// is there for another player at their next start, who opens the chat, taps the speaker's line, asks them
+        /// to be friends and writes them a mail.</summary>
+        [Fact]
+        public void PlayersChatInTheTown()
+        {
+            string cal = Town.ToMenu("Cal");
+            Town.ToMenu("Cid");
+            Device.Click(Chat + "ScalBtn");
+            Device.Until(() => Town.Shows(_STRINGDATA_.GetString(11541)) && Listens(Talk + "SendTalkBtn") && !Player.Game.Moving(), "the chat open");
+            Device.Type(Talk + "ChatInput", new string('a', 61));
+            Device.Click(Talk + "SendTalkBtn");
+            Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(2007), "A line of 1 to 60 letters.")), "the refusal of a long line");
+            Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
+            Device.Type(Talk + "ChatInput", "Hello all");
+            Device.Click(Talk + "SendTalkBtn");
+            Device.Until(() => Town.Shows("Cid:Hello all"), "the line said");
+
+            // (ChatCheck, the window's new-message check, would ask chatcheck_ as the town opens; its request then
+            // holds up the login gift's, which Town.PastArrival closes at once, so the gift goes unclaimed.)
+            Town.Again(cal, "Cal");
+            Device.Click(Chat + "ScalBtn");
+            Device.Until(() => Town.Shows("Cid:Hello all"), "the line heard");
+            string line = Player.Game.Labels().Find(p => p.Value == "Cid:Hello all").Key;
+            TapRow(line.Substring(0, line.LastIndexOf('/')));
+            const string Speaker = "SUBGUI/Camera/Panel/ChatMemberFunction/";
+            Device.Until(() => Shown(Speaker + "m_NameLabel") == "Cid" && Listens(Speaker + "m_InviteFriendListener"), "the speaker's functions");
+            Device.Click(Speaker + "m_InviteFriendListener");
+            Device.Until(() => Shown(Speaker + "m_InviteFriendLabel") == _STRINGDATA_.GetString(11522) && Listens(Speaker + "m_SendMailListener"), "the friend request sent");
+            Device.Click(Speaker + "m_SendMailListener");
+            Device.Until(() => Shown(Write + "ReceiverInput") == "Cid", "a mail to Cid");
+        }
 
         const string Rank = "GUI/Camera/Panel/Ranking_Force/m_Darg/Grid/UserRankBtn(Clone)/";
 
@@ -133,6 +323,23 @@ namespace Game.Tests
             var rows = Array.ConvertAll(GameObject.Find("GUI/Camera/Panel/Ranking_Force").GetComponentsInChildren<UserRankBtn>(), r => r.labelPlain.text + " " + r.labelPlayName.text);
             Array.Sort(rows);
             Assert.Equal(new[] { "1 Ada", "2 Rob" }, rows);
+        }
+
+        /// <summary>J28: the rankings' mercenary tab lists every player's mercenaries with their owners.</summary>
+        [Fact]
+        public void TheMercenaryRankingListsThePlayersMercenaries()
+        {
+            Town.ToMenu("Mira");
+            Town.ToMenu("Mock");
+            Device.Click(Town.Menu + "MainRank");
+            Device.Click("GUI/Camera/Panel/RankWND/MercenaryButton");
+            Device.Until(() => GameObject.Find("GUI/Camera/Panel/Ranking_Mercenary")?.GetComponentsInChildren<MercRankBtn>().Length >= 2, "the mercenaries ranked");
+            var rows = Array.ConvertAll(GameObject.Find("GUI/Camera/Panel/Ranking_Mercenary").GetComponentsInChildren<MercRankBtn>(), r => r.labelContract.text + " " + r.labelLv.text);
+            Assert.Contains("Mira 1", rows);
+            Assert.Contains("Mock 1", rows);
+            // The rankings open on the page seen last (GameRank.g_RecordLastRankPage, kept for the process): back to the players'.
+            Device.Click("GUI/Camera/Panel/RankWND/ForceButton");
+            Device.Until(() => GameObject.Find("GUI/Camera/Panel/Ranking_Force") != null, "the players' ranking");
         }
 
     }

@@ -158,7 +158,7 @@ namespace Game.Tests
             // The hours end while Hana is on the map: the farm's attack is refused, the map says it is closed.
             WorldMapHours.Opens = WorldMapHours.Closes = 0;
             SendTheArmy("1");
-            Device.Until(() => Town.Shows("The world map is closed now. Back to your town."), "the closed map's message");
+            Device.Until(() => Town.Shows("The world map is closed now. Come back in its open hours."), "the closed map's message");
             Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
             Device.Until(() => Town.InTown("Hana"), "Hana's town");
         }
