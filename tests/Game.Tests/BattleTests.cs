@@ -21,6 +21,8 @@ namespace Game.Tests
         const string Report = Panel + "ReportBattle/";
         const string Queue = Panel + "QueWND/m_Drag/Grid";
         const string Message = "SUBGUI/Camera/Panel/";
+        // A new player's first mercenary: half her troop (45 of 90), room to conscript.
+        const int Troop = 45;
 
         public BattleTests() { GameServer.Start(80); }
         public void Dispose() { GameServer.Stop(); }
@@ -42,7 +44,7 @@ namespace Game.Tests
         static ActivitiesManager.ActivitiesPackage SendFirstMercenary()
         {
             Device.Click(FirstCard);
-            Device.Until(() => Text(Force + "m_CurrentGrid/ForceUnit_00/m_ForceCount") == "90", "the mercenary in the assault force");
+            Device.Until(() => Text(Force + "m_CurrentGrid/ForceUnit_00/m_ForceCount") == Troop.ToString(), "the mercenary in the assault force");
             Device.Click(Go);
             Device.Until(() => ActivitiesManager.onlyGet?.recordList.Count > 0, "the army on its way");
             return ActivitiesManager.onlyGet.recordList[0];
@@ -82,10 +84,10 @@ namespace Game.Tests
             // the outcome the server took from it, and the rounds.
             Device.Until(() => Text(Report + "enemyMercInfo0/mercToTroops") != null, "the battle's report");
             Assert.Equal("Bruno attacks Woodcutters' Camp", Text(Report + "reportTitle"));
-            Assert.Equal(new[] { "Ann Beiya", "90" }, new[] { Text(Report + "userMercInfo0/mercName"), Text(Report + "userMercInfo0/mercFromTroops") });
+            Assert.Equal(new[] { "Ann Beiya", Troop.ToString() }, new[] { Text(Report + "userMercInfo0/mercName"), Text(Report + "userMercInfo0/mercFromTroops") });
             Assert.Equal(new[] { "Czech Houston", "95" }, new[] { Text(Report + "enemyMercInfo0/mercName"), Text(Report + "enemyMercInfo0/mercFromTroops") });
             int ours = int.Parse(Text(Report + "userMercInfo0/mercToTroops")), theirs = int.Parse(Text(Report + "enemyMercInfo0/mercToTroops"));
-            Assert.True(ours < 90 && theirs < 95, "both sides lost troops");
+            Assert.True(ours < Troop && theirs < 95, "both sides lost troops");
             bool won = theirs == 0;
             Assert.Equal(won ? "report_win" : "report_lose", GameObject.Find(Report + "battleResult").GetComponent<UISprite>().spriteName);
             Assert.Equal(won ? "100" : "0", Text(Report + "foodLabel"));
