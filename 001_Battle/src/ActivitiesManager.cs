@@ -1777,6 +1777,7 @@ public class ActivitiesManager : MonoBehaviour
 									RequestFlowManager.postRequest( "mercadventuredone_.php", ObleFen.GameManager.Client.ClientParams.pushSID( postData1 ), delegate( BaseParams receivedParams )
 									{
 										finishActivityBaseUpdate( receivedParams );
+										Message.destroyCurrent();
 									}, destroyFinishListener );
 								}, destroyFinishListener, false );
 							},

@@ -175,10 +175,11 @@ namespace Game.Tests
             OpenDetails();
             for (int outing = 0; outing < 3; outing++)
             {
-                // Each outing finished at once (the convenience, free here), its report closed.
+                // Each outing over, collected and its report closed (the client's frames outrun the server's
+                // clock, so a 5 s outing can show as over on the client at once: no finishing it now here).
                 StartAdventure();
+                Over();
                 Device.Click(Adventure);
-                Device.Click("SUBGUI/Camera/Panel/Quick_CancelMessage/EnterBtn");
                 Device.Click(Message + "EnterBtn");
                 Device.Click(Report + "ExitBtn");
                 Device.Until(() => GameObject.Find(Activits + "StoryLabel") != null && ActivitiesManager.getActivityPackageWithMercenaryID(1) == null, "the details again");
@@ -200,6 +201,7 @@ namespace Game.Tests
             Device.Click("SUBGUI/Camera/Panel/Quick_CancelMessage/EnterBtn");
             Device.Click(Message + "EnterBtn");
             Device.Click(Report + "ExitBtn");
+            Assert.DoesNotContain(Message.TrimEnd('/'), Player.Game.Windows());
             Device.Click(Activits + "QuestBtn");
             Device.Until(() => Text(Quest + "QuestNameLabel") == "A walk with Ann" && Town.Shows("Item: Iron sword"), "the personal quest");
             Device.Click(Quest + "QuestBtn");
