@@ -199,13 +199,13 @@ internal sealed partial class GameSide
 	#endregion
 
 	#region Occupation (MERCENARYSTATE OccupyMove 3 → OccupyBattle 4 → Occupy 5)
-	const int OCCUPYMOVE = 3, OCCUPYBATTLE = 4, OCCUPIED = 5;
+	const int OCCUPYMOVE = 3, OCCUPYBATTLE = 4, OCCUPIED = 5, OCCUPYBACK = 9;
 	const double REACH = 3.0;             // tiles from the player's town an army may march
 	// The march's length a tile on this server: none, the army is there at once (the client's clock runs
 	// on its frames and may be ahead of the server's; an army it sees arrived must have arrived here).
 	const int SECONDSPERTILE = 0;
 	const int BATTLETIME = 600, HOLDTIME = 3600;   // seconds a battle may take; an army holds a territory
-	const int WILDTROOPS = 30;            // a wild territory's defender leads 30 soldiers a level
+	const int WILDTROOPS = 20;            // a wild territory's defender leads 20 soldiers a level (a new account's troop, at half its leadership, takes a level 1 one)
 	const int ARMY = 5;                   // MainControll_AssaultForce: at most five mercenaries
 	const int MAPCLOSED = 103, SAMECOUNTRY = 93;   // FaileOpenWorldMap, WorldBattleFailedAtackCountry
 	const int OUTOFREACH = 92, MERCENARYBUSY = 104, OWNEDALREADY = 94;   // ServerResultCode: WorldBattleActiveUnable, FaileActMercenariesOnBattle, WorldBattleFailedAtackOwned
@@ -337,7 +337,7 @@ internal sealed partial class GameSide
 	/// The battle the client fought (auto or led) for the territory (targetparams): each side's troops left
 	/// (mercid{i}units, enemy{j}units). Won when no defender is left: the territory becomes the player's,
 	/// the army holds it (MERCENARYSTATE.Occupy), and the world hears of it (a broadcast). Lost: the army is
-	/// home. BattleResultParams: the result, the mercenaries, their activities, the tile, the report.
+	/// home (OccupyBack). BattleResultParams: the result, the mercenaries, their activities, the tile, the report.
 	/// </summary>
 	[Endpoint("occupybattlechk_")]
 	JsonObject OccupyCheck(Account account, Dictionary<string, string> form)
@@ -378,7 +378,16 @@ internal sealed partial class GameSide
 				battle["finishtime"] = now + HOLDTIME;
 				activities.Add(battle.DeepClone());
 			}
-			else account.WorldMarches.Remove(battle);
+			else
+			{
+				// The army is home: its way back (MERCENARYSTATE.OccupyBack) is over as it starts; the client, whose
+				// result message names the territory of the reply's first activity, drops it on its own.
+				account.WorldMarches.Remove(battle);
+				battle["type"] = OCCUPYBACK;
+				battle["starttime"] = now;
+				battle["finishtime"] = now;
+				activities.Add(battle.DeepClone());
+			}
 		}
 		Account holder = Holder(tile);
 		if (won)
