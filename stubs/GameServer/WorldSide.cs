@@ -351,6 +351,7 @@ internal sealed partial class GameSide
 		if (!Number(form, "merccount", 0, ARMY, out mercenaryCount) || !Number(form, "enemycount", 0, ARMY, out enemyCount))
 			return Failure(OPERATEDATAERROR, "The battle's result is missing.");
 		bool standing = false;
+		var posted = new List<int>();
 		for (int i = 1; i <= mercenaryCount; i++)
 		{
 			int id, left;
@@ -359,6 +360,7 @@ internal sealed partial class GameSide
 			JsonObject mercenary = Mercenary(account, id);
 			mercenary["military"] = Math.Min((int)mercenary["military"], left);
 			standing |= left > 0;
+			posted.Add(id);
 		}
 		bool won = standing;
 		for (int j = 1; j <= enemyCount; j++)
@@ -371,6 +373,8 @@ internal sealed partial class GameSide
 		var activities = new JsonArray();
 		foreach (JsonNode battle in battles)
 		{
+			// The client posts the mercenaries still standing; the others fell with all their soldiers.
+			if (!posted.Contains((int)battle["mid"])) Mercenary(account, (int)battle["mid"])["military"] = 0;
 			if (won)
 			{
 				battle["type"] = OCCUPIED;

@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using ObleFen.GameManager;
+using ObleFen.GameManager.Mercenary;
 using UnityEngine;
 using Xunit;
 
@@ -137,6 +139,21 @@ namespace Game.Tests
             Device.Until(() => GameObject.Find(News + "broadcast_1/m_Context")?.GetComponent<UILabel>().text.StartsWith("Bert's army took Lv1 Farm. ") == true, "the news of the farm");
             Device.Click(Map + "1");
             Device.Until(() => Shows(Info + "m_UserName", "Bert") && Shows(Info + "m_Country", "Beast"), "Bert's farm");
+        }
+
+        [Fact]
+        public void AnArmyBeatenAtATerritoryComesHomeAndTheMapSaysSo()
+        {
+            ToMap("Lena");
+            // The forest (10,8): two defenders of two levels' soldiers, more than Lena's one troop beats.
+            SendTheArmy("2");
+            Device.Until(() => GameObject.Find("SUBGUI/Camera/Panel/ChooseMessage/CancelBtn") != null, "the army's arrival");
+            Device.Click("SUBGUI/Camera/Panel/ChooseMessage/CancelBtn");
+            Device.Until(() => Town.Shows("Your army lost the battle for the territory.\nRead the battle report?"), "the lost battle's message");
+            // Still on the map, no territory won; the mercenary is home, her troop fallen.
+            Assert.Equal("0", GameObject.Find(Bar + "m_AreaCount").GetComponent<UILabel>().text);
+            Device.Until(() => ActivitiesManager.getActivityPackageWithMercenaryID(1) == null, "the army home");
+            Assert.Equal(0u, GData.Instance.GetParam<MercenariesParams>().GetMercenary(1).uMilitaryCount);
         }
 
         [Fact]
