@@ -70,7 +70,7 @@ namespace Game.Tests
         [Fact]
         public void TheArmyArrivesTheBattleIsFoughtItsReportOpensAndTheMapShowsTheAttemptTaken()
         {
-            ToFirstStage("Bruno");
+            string device = ToFirstStage("Bruno");
             SendFirstMercenary();
 
             // On arrival the battle loads; the player lets it play out to its end.
@@ -100,15 +100,27 @@ namespace Game.Tests
             Device.Until(() => GameObject.Find(Map + "mapObject/Woodcutters' Camp") != null, "the first stage");
             Player.Game.Run(0.5f);
             Assert.Equal(won, GameObject.Find(Map + "mapObject/Old Watchtower") != null);
-            if (ours > 0) return;
+            if (ours == 0)
+            {
+                // Her troops are gone: no mercenary to send; the message offers the town instead.
+                Device.Click(Map + "mapObject/Woodcutters' Camp");
+                Device.Click(Panel + "MainControll_ArmyInfo/AttackButton");
+                Device.Until(() => Text(Message + "ChooseMessage/MessageLabel") == "You have no mercenary to send. Go back to the town?", "the refusal");
+                Assert.Null(GameObject.Find(FirstCard));
+                Device.Click(Message + "ChooseMessage/EnterBtn");
+                Device.Until(() => Town.InTown("Bruno"), "the town");
+            }
 
-            // Her troops are gone: no mercenary to send; the message offers the town instead.
-            Device.Click(Map + "mapObject/Woodcutters' Camp");
-            Device.Click(Panel + "MainControll_ArmyInfo/AttackButton");
-            Device.Until(() => Text(Message + "ChooseMessage/MessageLabel") == "You have no mercenary to send. Go back to the town?", "the refusal");
-            Assert.Null(GameObject.Find(FirstCard));
-            Device.Click(Message + "ChooseMessage/EnterBtn");
-            Device.Until(() => Town.InTown("Bruno"), "the town");
+            // The next start: the report is listed under the reports (J30) and opens (a row is named after its time).
+            Town.Again(device, "Bruno");
+            Device.Click(Town.SubMenuButton);
+            Device.Click(Town.SubMenu + "Repost");
+            Device.Until(() => GameObject.Find(Panel + "Report_AllReport/m_DragPanel/Grid")?.transform.childCount == 1, "the reports' row");
+            Transform row = GameObject.Find(Panel + "Report_AllReport/m_DragPanel/Grid").transform.GetChild(0);
+            Assert.Equal("Bruno attacks Woodcutters' Camp", row.Find("titleLabel").GetComponent<UILabel>().text);
+            Assert.True(Player.Game.Click(Player.Game.PathOf(row.gameObject)));
+            string opened = Message + "ReportBattle/";
+            Device.Until(() => Text(opened + "reportTitle") == "Bruno attacks Woodcutters' Camp" && Text(opened + "userMercInfo0/mercToTroops") == ours.ToString(), "the report from the list");
         }
 
         [Fact]
