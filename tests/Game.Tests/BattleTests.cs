@@ -9,7 +9,7 @@ namespace Game.Tests
 {
     /// <summary>
     /// Army campaigns to the end: a stage attacked with a picked mercenary (J33), the army's arrival,
-    /// the battle and its report (J35), the marching army in the activity queue (J36).
+    /// the battle and its report (J35), listed under the reports at the next start (J30), the marching army in the activity queue (J36).
     /// </summary>
     public class BattleTests : IDisposable
     {
