@@ -99,6 +99,16 @@ namespace Game.Tests
             Device.Click(Force + "m_Attacklistener");
         }
 
+        // The battle's outcome asks whether to read its report: yes, and the report closed (which empties the
+        // game's queue of reports, else the next battle's report window would open this one first).
+        static void ReadTheReport()
+        {
+            Device.Until(() => Player.Game.VisibleTexts().Any(t => t.EndsWith("Read the battle report?")), "the battle's outcome");
+            Device.Click("SUBGUI/Camera/Panel/ChooseMessage/EnterBtn");
+            Device.Until(() => GameObject.Find("SUBGUI/Camera/Panel/ReportBattle/ExitBtn") != null || GameObject.Find("GUI/Camera/Panel/ReportBattle/ExitBtn") != null, "the battle's report");
+            Device.Click(GameObject.Find("SUBGUI/Camera/Panel/ReportBattle/ExitBtn") != null ? "SUBGUI/Camera/Panel/ReportBattle/ExitBtn" : "GUI/Camera/Panel/ReportBattle/ExitBtn");
+        }
+
         [Fact]
         public void AnArmySentToAWildTerritoryTakesIt()
         {
@@ -107,6 +117,7 @@ namespace Game.Tests
             // It arrives at once here; the queue asks whether to lead the battle: no, it plays out on its own.
             Device.Until(() => Player.Game.VisibleTexts().Any(t => t.StartsWith("The army marching to (9,9): to take it, arrived")), "the army's arrival");
             Device.Click("SUBGUI/Camera/Panel/ChooseMessage/CancelBtn");
+            ReadTheReport();
 
             // The farm is Otto's: the bar counts it, its info names him and his country, his army holds it.
             Device.Until(() => Shows(Bar + "m_AreaCount", "1"), "the farm taken");
@@ -129,6 +140,7 @@ namespace Game.Tests
             SendTheArmy("1");
             Device.Until(() => GameObject.Find("SUBGUI/Camera/Panel/ChooseMessage/CancelBtn") != null, "the army's arrival");
             Device.Click("SUBGUI/Camera/Panel/ChooseMessage/CancelBtn");
+            ReadTheReport();
             Device.Until(() => Shows(Bar + "m_AreaCount", "1"), "the farm taken");
 
             // Another player, another device: Bert's town and his farm are on her map, and the news tells of it.
@@ -154,6 +166,7 @@ namespace Game.Tests
             Assert.Equal("0", GameObject.Find(Bar + "m_AreaCount").GetComponent<UILabel>().text);
             Device.Until(() => ActivitiesManager.getActivityPackageWithMercenaryID(1) == null, "the army home");
             Assert.Equal(0u, GData.Instance.GetParam<MercenariesParams>().GetMercenary(1).uMilitaryCount);
+            ReadTheReport();
         }
 
         [Fact]
