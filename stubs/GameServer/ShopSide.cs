@@ -224,16 +224,8 @@ internal sealed partial class GameSide
 	[Endpoint("itempurchase_VIP_")]
 	JsonObject BuyInVipStore(Account account, Dictionary<string, string> form)
 	{
-		var row = RowOnSale("VIP_Shop", Field(form, "vipDataIndex"), "col_5");
-		if (row == null) return Failure(OPERATEDATADISABLE, "This is not on sale.");
-		int price = int.Parse(Cell(row, "col_4"));
-		if ((int)account.Info["vippoints"] < price) return Failure(VIPPOINTSHORT, "Not enough VIP points.");
-		JsonArray items = GiveItems(account, int.Parse(Cell(row, "col_2")), int.Parse(Cell(row, "col_3")));
-		if (items == null) return Failure(ITEMSPACESHORT, "The bag is full.");
-		Pay(account.Info, "vippoints", price);
-		JsonObject reply = Success();
-		reply["dataitems"] = items;
-		reply["vipdata"] = int.Parse(row["col_1"]);
+		JsonObject reply = BuyForPoints(account, "VIP_Shop", Field(form, "vipDataIndex"), "vippoints", VIPPOINTSHORT, "Not enough VIP points.");
+		if ((bool)reply["result"]) reply["vipdata"] = int.Parse(Field(form, "vipDataIndex"));
 		return reply;
 	}
 
@@ -242,13 +234,19 @@ internal sealed partial class GameSide
 	[Endpoint("itempurchase_WorldBattle")]
 	JsonObject BuyInWarPointStore(Account account, Dictionary<string, string> form)
 	{
-		var row = RowOnSale("WorldBattleStore", Field(form, "worldbattlestoreid"), "col_5");
+		return BuyForPoints(account, "WorldBattleStore", Field(form, "worldbattlestoreid"), "worldmappoints", WARPOINTSHORT, "Not enough war points.");
+	}
+
+	// A points tab's row on sale (id) for its price (col_4) in the account's points gives col_3 of item col_2 (dataitems).
+	JsonObject BuyForPoints(Account account, string table, string id, string points, int shortCode, string shortMessage)
+	{
+		var row = RowOnSale(table, id, "col_5");
 		if (row == null) return Failure(OPERATEDATADISABLE, "This is not on sale.");
 		int price = int.Parse(Cell(row, "col_4"));
-		if ((int)account.Info["worldmappoints"] < price) return Failure(WARPOINTSHORT, "Not enough war points.");
+		if ((int)account.Info[points] < price) return Failure(shortCode, shortMessage);
 		JsonArray items = GiveItems(account, int.Parse(Cell(row, "col_2")), int.Parse(Cell(row, "col_3")));
 		if (items == null) return Failure(ITEMSPACESHORT, "The bag is full.");
-		Pay(account.Info, "worldmappoints", price);
+		Pay(account.Info, points, price);
 		JsonObject reply = Success();
 		reply["dataitems"] = items;
 		return reply;

@@ -142,20 +142,7 @@ namespace Game.Tests
         [Fact]
         public void TheForgeOpenedByTheCastlesSecondLevelStartsAResearchThatHoldsItsDemolition()
         {
-            Town.ToMenu("Eve");
-            Device.Click(Plot + Castle);
-            Device.Click(Info + "upORquickBtn");
-            Device.Click(BuildWindow + "m_ConfirmListener");
-            FinishFromQueue();
-            Device.Until(() => Shown(Plot + Castle + "/UnitLevel/LvLabel", "2"), "the castle at level 2");
-            // The finished upgrade's reply opens the forge in the build list at once (no new login).
-            Device.Click(Plot + Square);
-            Device.Click(BuildList + "BuildUnit_12");
-            Device.Click(BuildWindow + "m_ConfirmListener");
-            FinishFromQueue();
-            Device.Until(() => Shown(Plot + Square + "/UnitLevel/LvLabel", "1"), "the forge built");
-            Device.Click(Plot + Square);
-            Device.Click(Info + "funcButton");
+            CastleUpThenOpen("Eve", "BuildUnit_12");
             Device.Click(Forge + "Technology(Clone)");
             Device.Until(() => Shown(Research + "technologyName", "Sharper blades") && Shown(Research + "foodLabel", "50") && Shown(Research + "timeLabel", "10m "), "the research's costs");
             Device.Click(Research + "LvUpBtn");
@@ -170,19 +157,7 @@ namespace Game.Tests
         [Fact]
         public void TheMarketTradesFoodForWaterAtItsRateAndShowsItsRefusal()
         {
-            Town.ToMenu("Hal");
-            Device.Click(Plot + Castle);
-            Device.Click(Info + "upORquickBtn");
-            Device.Click(BuildWindow + "m_ConfirmListener");
-            FinishFromQueue();
-            Device.Until(() => Shown(Plot + Castle + "/UnitLevel/LvLabel", "2"), "the castle at level 2");
-            Device.Click(Plot + Square);
-            Device.Click(BuildList + "BuildUnit_09");
-            Device.Click(BuildWindow + "m_ConfirmListener");
-            FinishFromQueue();
-            Device.Until(() => Shown(Plot + Square + "/UnitLevel/LvLabel", "1"), "the market built");
-            Device.Click(Plot + Square);
-            Device.Click(Info + "funcButton");
+            CastleUpThenOpen("Hal", "BuildUnit_09");
             // Nothing offered: the server refuses, and the refusal is on screen.
             Device.Click(Market + "EnterBtn");
             Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(257), 13)), "the market's refusal");
@@ -198,6 +173,25 @@ namespace Game.Tests
         }
 
         static int Amount(string resource) { return int.Parse(GameObject.Find(Market + resource).GetComponent<UILabel>().text); }
+
+        // A new account's castle raised to level 2, whose finished upgrade opens the building (buildUnit of the
+        // build list) at once, with no new login; that building built on the square and its function opened.
+        static void CastleUpThenOpen(string name, string buildUnit)
+        {
+            Town.ToMenu(name);
+            Device.Click(Plot + Castle);
+            Device.Click(Info + "upORquickBtn");
+            Device.Click(BuildWindow + "m_ConfirmListener");
+            FinishFromQueue();
+            Device.Until(() => Shown(Plot + Castle + "/UnitLevel/LvLabel", "2"), "the castle at level 2");
+            Device.Click(Plot + Square);
+            Device.Click(BuildList + buildUnit);
+            Device.Click(BuildWindow + "m_ConfirmListener");
+            FinishFromQueue();
+            Device.Until(() => Shown(Plot + Square + "/UnitLevel/LvLabel", "1"), buildUnit + " built");
+            Device.Click(Plot + Square);
+            Device.Click(Info + "funcButton");
+        }
 
         static void FinishFromQueue()
         {
