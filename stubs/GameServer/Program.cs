@@ -73,7 +73,11 @@ public static class GameServer
 			catch (HttpListenerException) { return; }
 			catch (ObjectDisposedException) { return; }
 			try { Handle(context); }
-			catch (Exception e) { Reply(context, 500, "text/plain", Encoding.UTF8.GetBytes(e.ToString())); }
+			catch (Exception e)
+			{
+				try { Reply(context, 500, "text/plain", Encoding.UTF8.GetBytes(e.ToString())); }
+				catch (Exception) { } // the client or the stopped listener is gone
+			}
 		}
 	}
 
