@@ -11,6 +11,11 @@ namespace Player
 {
 	static class Prefabs
 	{
+		// a backdrop's command panels (MainControll_Frame) opening on the command panel, which slides between
+		// its shown, hidden and gone positions (a panel already in place would not report its arrival)
+		static readonly string[] CommandFrame = { "MainControll_Frame", "MainControll_Frame.m_CurrentSelect=Command",
+			"MainControll_Frame.m_MainControllStartPosion=0 0 0", "MainControll_Frame.m_MainControllEndPosion=0 -120 0", "MainControll_Frame.m_MainControllHidePosion=0 -400 0" };
+
 		static readonly Dictionary<string, string[]> s_Parts = new Dictionary<string, string[]>
 		{
 			// every atlas (DownLoadManage.ResourcesPath): an atlas without sprite data
@@ -128,7 +133,7 @@ namespace Player
 			{ "NGUI/Army/ArmyWND", new[] { "ArmyWND", "m_OrdinaryDrag/Grid:UIGrid", "m_OrdinaryDrag/ScrollBar:UIScrollBar",
 				"m_OrdinaryDrag:UIDraggablePanel.horizontalScrollBar=m_OrdinaryDrag/ScrollBar", "m_ActivityDrag/Grid:UIGrid" } },
 			// the army scene's backdrop holds its command panels (the stage info); a stage on the campaign map
-			{ "NGUI/Army/ArmyBackground", new[] { "MainControll_Frame", "MainControll_Frame.m_CurrentSelect=Command" } },
+			{ "NGUI/Army/ArmyBackground", CommandFrame },
 			{ "NGUI/Army/Army_MapButton", new[] { "ArmyMapUnit", "UIEventListener" } },
 			// the battle (BattleManager.battleManagerPrepare): the manager with its buff manager and result counts beside it
 			{ "NGUI/BattleGUI/BattleManager", new[] { "BattleManager", "BattleBuffManager", "BattleResult" } },
@@ -195,10 +200,10 @@ namespace Player
 			{ "NGUI/Rank/Ranking_Guild", new[] { "Ranking_Guild", "m_Darg/Grid:UIGrid" } },
 			// the backdrops of the mercenary, bag, post and profile scenes hold their command panels
 			// (GameProfile sets their status), whose town button leads back
-			{ "NGUI/MercenaryPrefab/MercenaryBackground", new[] { "MainControll_Frame", "MainControll_Frame.m_CurrentSelect=Command" } },
-			{ "NGUI/Bag/BagBackground", new[] { "MainControll_Frame", "MainControll_Frame.m_CurrentSelect=Command" } },
-			{ "NGUI/Post/PostBackground", new[] { "MainControll_Frame", "MainControll_Frame.m_CurrentSelect=Command" } },
-			{ "NGUI/Profile/ProfileBackground", new[] { "MainControll_Frame", "MainControll_Frame.m_CurrentSelect=Command" } },
+			{ "NGUI/MercenaryPrefab/MercenaryBackground", CommandFrame },
+			{ "NGUI/Bag/BagBackground", CommandFrame },
+			{ "NGUI/Post/PostBackground", CommandFrame },
+			{ "NGUI/Profile/ProfileBackground", CommandFrame },
 			{ "NGUI/Rank/Ranking_Mercenary", new[] { "Ranking_Mercenary", "m_Darg/Grid:UIGrid" } },
 			// mail: the received mail's draggable list with its grid; the pickers of a friend and of a guild member
 			{ "NGUI/Mail/Mail_GetMail", new[] { "Mail_GetMail", "dragPanel/Grid:UIGrid" } },

@@ -139,6 +139,9 @@ namespace Game.Tests
             // A stage shows its enemies in the stage info.
             Device.Click(Map + "mapObject/Woodcutters' Camp");
             Device.Until(() => Shows(Panel + "MainControll_ArmyInfo/CustomsLabel", "Woodcutters' Camp") && Shows(Panel + "MainControll_ArmyInfo/TargetName0", "Czech Houston"), "the stage's info");
+            // The map's exit: the campaign list again, under the command panel with its menu.
+            Device.Click(Map + "exitButtonListener");
+            Device.Until(() => GameObject.Find(Map) == null && GameObject.Find(Town.Menu + "MainTown") != null, "the campaign list with the menu");
         }
         [Fact]
         public void TheReportsOpenOnAllReportsTurnToArmyReportsAndLeaveForTheTown()
