@@ -215,9 +215,10 @@ namespace Player
 			{ "NGUI/Friend/Friend_asConfirm", new[] { "Friend_asConfirm", "m_DragPanel/Grid:UIGrid" } },
 			{ "NGUI/Friend/Friend_searchForNew", new[] { "Friend_searchForNew", "m_DragPanel/Grid:UIGrid" } },
 			// the chat window: the moving panel and the window on its root, the lines' draggable list with its grid
-			// and scroll bar, the talk box with its input (its new-message check, ChatCheck, left off: see the chat test)
+			// and scroll bar, the talk box with its input, the new-message check with its marker on the chat's button
 			{ "NGUI/Chat/ChatWND", new[] { "Chat_Base", "Chat_Wnd", "Chat_Base.ChatBase=.", "m_Drag:UIPanel", "m_Drag:UIDraggablePanel", "m_Drag/Grid:UIGrid",
-				"m_ScrollBar/Background:UISprite", "m_ScrollBar:UIScrollBar.background=m_ScrollBar/Background", "m_ChatTlakWnd:ChatTalking" } },
+				"m_ScrollBar/Background:UISprite", "m_ScrollBar:UIScrollBar.background=m_ScrollBar/Background", "m_ChatTlakWnd:ChatTalking",
+				"ChatCheck", "ScalBtn/m_NewChat:UISprite", "ChatCheck.m_NewChat=ScalBtn/m_NewChat" } },
 			// a recruited mercenary's picture and details (RecruitedMercenary)
 			{ "NGUI/Recruit/RecruitDisplay", new[] { "RecruitDisplay", "m_Detail:RecruitDetail" } },
 			// the account transfer's dialogs (MessageValidCutover.Instance: folder MessageValidCutover, prefab

@@ -294,11 +294,11 @@ namespace Game.Tests
             Device.Click(Talk + "SendTalkBtn");
             Device.Until(() => Town.Shows("Cid:Hello all"), "the line said");
 
-            // (ChatCheck, the window's new-message check, would ask chatcheck_ as the town opens; its request then
-            // holds up the login gift's, which Town.PastArrival closes at once, so the gift goes unclaimed.)
+            // Cal's next start: the chat's button marks a new line; opening the chat reads it and drops the mark.
             Town.Again(cal, "Cal");
+            Device.Until(() => GameObject.Find(Chat + "ScalBtn/m_NewChat") != null, "the new-line mark");
             Device.Click(Chat + "ScalBtn");
-            Device.Until(() => Town.Shows("Cid:Hello all"), "the line heard");
+            Device.Until(() => Town.Shows("Cid:Hello all") && GameObject.Find(Chat + "ScalBtn/m_NewChat") == null, "the line heard");
             string line = Player.Game.Labels().Find(p => p.Value == "Cid:Hello all").Key;
             TapRow(line.Substring(0, line.LastIndexOf('/')));
             const string Speaker = "SUBGUI/Camera/Panel/ChatMemberFunction/";
