@@ -101,12 +101,13 @@ namespace Game.Tests
             PastArrival(userName);
         }
 
-        /// <summary>In the town: the login gift (while not taken) closed, then the news, which takes its exit
-        /// button once its pages are up; then the command menu.</summary>
+        /// <summary>In the town: the login gift (while not taken) closed once it shows its talk and its exit (the
+        /// day's gift taken), then the news, which takes its exit button once its pages are up; then the command menu.</summary>
         public static void PastArrival(string userName)
         {
             Device.Until(() => InTown(userName), userName + "'s town");
-            Device.Until(() => GameObject.Find(News) != null || GameObject.Find(Gift) != null && Player.Game.Click(Gift + "/ExitBtn") && false, "the news");
+            Device.Until(() => GameObject.Find(News) != null || GameObject.Find(Gift) != null && !string.IsNullOrEmpty(GameObject.Find(Gift + "/m_TalkLabel")?.GetComponent<UILabel>().text)
+                && GameObject.Find(Gift + "/ExitBtn") != null && Player.Game.Click(Gift + "/ExitBtn") && false, "the news");
             Device.Until(() => GameObject.Find(News) == null || !Player.Game.Click(News + "/ExitBtn") && false, "the news closed");
             Device.Until(() => GameObject.Find(Menu + "MainMercenary") != null, "the command menu");
         }
