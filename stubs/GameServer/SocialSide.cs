@@ -397,57 +397,6 @@ internal sealed partial class GameSide
 		return reply;
 	}
 
-	const int WORLDBATTLERANKPAGE = 10;   // players on a page of the day's and month's world-battle rankings
-
-	IEnumerable<Account> WorldBattleRanked()
-	{
-		return m_Accounts.All.Where(a => a.User != null)
-			.OrderByDescending(a => (int)a.Info["worldmappoints"]).ThenByDescending(a => (int)a.User["level"]).ThenBy(a => (string)a.User["name"]);
-	}
-
-	/// <summary>
-	/// One page (form page, 1 first) of WORLDBATTLERANKPAGE players by war points, then level, then name, under key.
-	/// The stand-in keeps no history of the points by day or month: the day's and the month's rankings both
-	/// rank the points the accounts hold now.
-	/// </summary>
-	JsonObject WorldBattlePlayers(Dictionary<string, string> form, string key)
-	{
-		int page;
-		if (!Number(form, "page", 1, int.MaxValue / WORLDBATTLERANKPAGE, out page)) return Failure(OPERATEDATAERROR, "No such page.");
-		int place = (page - 1) * WORLDBATTLERANKPAGE;
-		var rows = new JsonArray();
-		foreach (Account each in WorldBattleRanked().Skip(place).Take(WORLDBATTLERANKPAGE))
-			rows.Add(new JsonObject
-			{
-				["rankid"] = ++place, ["name"] = each.User["name"].DeepClone(), ["level"] = each.User["level"].DeepClone(),
-				["worldmappoints"] = each.Info["worldmappoints"].DeepClone(),
-			});
-		JsonObject reply = Success();
-		reply[key] = rows;
-		return reply;
-	}
-
-	/// <summary>RankParams dataworldbattleday: WorldBattleDayUnit rows of the asked page.</summary>
-	[Endpoint("worldbattle_rank_day_")]
-	JsonObject WorldBattleDayRanking(Account account, Dictionary<string, string> form) { return WorldBattlePlayers(form, "dataworldbattleday"); }
-
-	/// <summary>RankParams dataworldbattlemonth: WorldBattleMonthUnit rows of the asked page.</summary>
-	[Endpoint("worldbattle_rank_month_")]
-	JsonObject WorldBattleMonthRanking(Account account, Dictionary<string, string> form) { return WorldBattlePlayers(form, "dataworldbattlemonth"); }
-
-	/// <summary>RankParams dataworldbattlecountry: each country with players (the users' race) by the sum of its players' war points, then number.</summary>
-	[Endpoint("worldbattle_rank_country_")]
-	JsonObject WorldBattleCountryRanking(Account account, Dictionary<string, string> form)
-	{
-		var rows = new JsonArray();
-		foreach (var country in WorldBattleRanked().GroupBy(a => (int)a.User["race"])
-			.Select(g => new { race = g.Key, points = g.Sum(a => (int)a.Info["worldmappoints"]) }).OrderByDescending(c => c.points).ThenBy(c => c.race))
-			rows.Add(new JsonObject { ["rankid"] = rows.Count + 1, ["race"] = country.race, ["worldmappoints"] = country.points });
-		JsonObject reply = Success();
-		reply["dataworldbattlecountry"] = rows;
-		return reply;
-	}
-
 	List<Guild> RankedGuilds() { return m_Guilds.OrderByDescending(g => g.Prestige).ThenByDescending(g => g.Members.Count).ThenBy(g => g.Id).ToList(); }
 
 	/// <summary>RankParams dataguildrank: every guild, by prestige, then members, then founding.</summary>

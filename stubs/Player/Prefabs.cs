@@ -205,9 +205,6 @@ namespace Player
 			{ "NGUI/Post/PostBackground", CommandFrame },
 			{ "NGUI/Profile/ProfileBackground", CommandFrame },
 			{ "NGUI/Rank/Ranking_Mercenary", new[] { "Ranking_Mercenary", "m_Darg/Grid:UIGrid" } },
-			{ "NGUI/Rank/Ranking_WorldBattle_Day", new[] { "Ranking_WorldBattle_Day", "m_Darg/Grid:UIGrid" } },
-			{ "NGUI/Rank/Ranking_WorldBattle_Month", new[] { "Ranking_WorldBattle_Month", "m_Darg/Grid:UIGrid" } },
-			{ "NGUI/Rank/Ranking_WorldBattle_Country", new[] { "Ranking_WorldBattle_Country", "m_Darg/Grid:UIGrid" } },
 			// mail: the received mail's draggable list with its grid; the pickers of a friend and of a guild member
 			{ "NGUI/Mail/Mail_GetMail", new[] { "Mail_GetMail", "dragPanel/Grid:UIGrid" } },
 			{ "NGUI/Mail/AllConfrimFriendList", new[] { "AllConfrimFriendList", "m_Darg/Grid:UIGrid" } },

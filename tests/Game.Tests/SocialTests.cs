@@ -342,22 +342,5 @@ namespace Game.Tests
             Device.Until(() => GameObject.Find("GUI/Camera/Panel/Ranking_Force") != null, "the players' ranking");
         }
 
-        /// <summary>J28: the rankings' world-battle day tab lists the players by war points, then level, then name.</summary>
-        [Fact]
-        public void TheWorldBattleDayRankingListsThePlayers()
-        {
-            Town.ToMenu("Wen");
-            Town.ToMenu("Dag");
-            Device.Click(Town.Menu + "MainRank");
-            Device.Click("GUI/Camera/Panel/RankWND/WorldBattle_Day");
-            Device.Until(() => GameObject.Find("GUI/Camera/Panel/Ranking_WorldBattle_Day")?.GetComponentsInChildren<WorldBattleRecord_Day>().Length == 2, "both players ranked");
-            var rows = Array.ConvertAll(GameObject.Find("GUI/Camera/Panel/Ranking_WorldBattle_Day").GetComponentsInChildren<WorldBattleRecord_Day>(), r => r.labelsort.text + " " + r.labelPlayName.text);
-            Array.Sort(rows);
-            Assert.Equal(new[] { "1 Dag", "2 Wen" }, rows);
-            // Back to the players' page, which the next opening of the rankings shows (GameRank.g_RecordLastRankPage).
-            Device.Click("GUI/Camera/Panel/RankWND/ForceButton");
-            Device.Until(() => GameObject.Find("GUI/Camera/Panel/Ranking_Force") != null, "the players' ranking");
-        }
-
     }
 }

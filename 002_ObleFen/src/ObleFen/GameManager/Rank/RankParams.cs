@@ -3,16 +3,13 @@ using Newtonsoft.Json.Linq;
 namespace ObleFen.GameManager.Rank
 {
     /// <summary>
-    /// Reply of a ranking service: the guild, mercenary, user or world-battle ranking, whichever was asked.
+    /// Reply of a ranking service: the guild, mercenary or user ranking, whichever was asked.
     /// </summary>
     public class RankParams : BaseParams
     {
         public const string DATAGUILDRANK = "dataguildrank";
         public const string DATAMERCRANK = "datamercrank";
         public const string DATAUSERRANK = "datauserrank";
-        public const string DATAWORLDBATTLEDAY = "dataworldbattleday";
-        public const string DATAWORLDBATTLEMONTH = "dataworldbattlemonth";
-        public const string DATAWORLDBATTLECOUNTRY = "dataworldbattlecountry";
         /// <summary>Place in a ranking (1 is first), a key of every rank unit.</summary>
         public const string RANKID = "rankid";
 
@@ -23,9 +20,6 @@ namespace ObleFen.GameManager.Rank
         public ArrayParams<GuildRankUnit> guildRankUnitLists { get { return list<GuildRankUnit>(DATAGUILDRANK); } }
         public ArrayParams<MercRankUnit> mercRankUnitLists { get { return list<MercRankUnit>(DATAMERCRANK); } }
         public ArrayParams<UserRankUnit> userRankUnitLists { get { return list<UserRankUnit>(DATAUSERRANK); } }
-        public ArrayParams<WorldBattleDayUnit> worldBattleDayUnitLists { get { return list<WorldBattleDayUnit>(DATAWORLDBATTLEDAY); } }
-        public ArrayParams<WorldBattleMonthUnit> worldBattleMonthUnitLists { get { return list<WorldBattleMonthUnit>(DATAWORLDBATTLEMONTH); } }
-        public ArrayParams<WorldBattleCountryUnit> worldBattleCountryUnitLists { get { return list<WorldBattleCountryUnit>(DATAWORLDBATTLECOUNTRY); } }
 
         private ArrayParams<T> list<T>(string key) where T : BaseParams, new() { JArray a = getArray(key); return a == null ? null : new ArrayParams<T>(a); }
     }
