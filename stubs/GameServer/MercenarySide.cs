@@ -4,6 +4,7 @@
 // (MercenarySkill), activities (MercenaryActivityParams), quests and records. Refusals the client
 // guards against itself (busy, short of resources, no outing left, not finished) answer the game's own
 // code for them even where BaseFlow shows none; the others answer codes the client shows.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -365,30 +366,47 @@ internal sealed partial class GameSide
 	[Endpoint("mercunitrankupchk_")]
 	JsonObject UnitRankUpCheck(Account account, Dictionary<string, string> form)
 	{
-		JsonObject mercenary, activity;
-		JsonObject refused = Activity(account, form, UNITRANKUP, out mercenary, out activity);
-		if (refused != null) return refused;
-		if (!Finished(activity)) return Failure(ADVENTURENOTFINISHED, "The training is not finished yet.");
-		return RankUpDone(account, mercenary, activity, Success());
+		return ActivityCheck(account, form, UNITRANKUP, "The training is not finished yet.", RankUpDone);
 	}
 
 	/// <summary>The training finished at once for the convenience price (ConvenienceType.RANKUP).</summary>
 	[Endpoint("mercunitrankupdone_")]
 	JsonObject UnitRankUpNow(Account account, Dictionary<string, string> form)
 	{
-		JsonObject mercenary, activity;
-		JsonObject refused = Activity(account, form, UNITRANKUP, out mercenary, out activity);
-		if (refused != null) return refused;
-		JsonObject reply = Success();
-		return PayConvenience(account, RANKUPSPEEDUP, reply) ?? RankUpDone(account, mercenary, activity, reply);
+		return ActivityNow(account, form, UNITRANKUP, RANKUPSPEEDUP, RankUpDone);
 	}
 
 	/// <summary>The training called off: the troop keeps its unit; what was paid is not returned.</summary>
 	[Endpoint("mercunitrankupcancel_")]
-	JsonObject UnitRankUpCancel(Account account, Dictionary<string, string> form)
+	JsonObject UnitRankUpCancel(Account account, Dictionary<string, string> form) { return ActivityCancel(account, form, UNITRANKUP); }
+
+	/// <summary>The mercenary's finished activity of type (its done), or its refusal: not finished yet.</summary>
+	JsonObject ActivityCheck(Account account, Dictionary<string, string> form, int type, string notFinished,
+		Func<Account, JsonObject, JsonObject, JsonObject, JsonObject> done)
 	{
 		JsonObject mercenary, activity;
-		JsonObject refused = Activity(account, form, UNITRANKUP, out mercenary, out activity);
+		JsonObject refused = Activity(account, form, type, out mercenary, out activity);
+		if (refused != null) return refused;
+		if (!Finished(activity)) return Failure(ADVENTURENOTFINISHED, notFinished);
+		return done(account, mercenary, activity, Success());
+	}
+
+	/// <summary>The mercenary's activity of type done at once for the convenience price.</summary>
+	JsonObject ActivityNow(Account account, Dictionary<string, string> form, int type, int price,
+		Func<Account, JsonObject, JsonObject, JsonObject, JsonObject> done)
+	{
+		JsonObject mercenary, activity;
+		JsonObject refused = Activity(account, form, type, out mercenary, out activity);
+		if (refused != null) return refused;
+		JsonObject reply = Success();
+		return PayConvenience(account, price, reply) ?? done(account, mercenary, activity, reply);
+	}
+
+	/// <summary>The mercenary's activity of type called off: it comes back with nothing; what was paid is not returned.</summary>
+	JsonObject ActivityCancel(Account account, Dictionary<string, string> form, int type)
+	{
+		JsonObject mercenary, activity;
+		JsonObject refused = Activity(account, form, type, out mercenary, out activity);
 		if (refused != null) return refused;
 		account.MercenaryActivities.Remove(activity);
 		JsonObject reply = Success();
@@ -480,36 +498,19 @@ internal sealed partial class GameSide
 	[Endpoint("mercadventurechk_")]
 	JsonObject AdventureCheck(Account account, Dictionary<string, string> form)
 	{
-		JsonObject mercenary, activity;
-		JsonObject refused = Activity(account, form, ADVENTURE, out mercenary, out activity);
-		if (refused != null) return refused;
-		if (!Finished(activity)) return Failure(ADVENTURENOTFINISHED, "The adventure is not over yet.");
-		return AdventureDone(account, mercenary, activity, Success());
+		return ActivityCheck(account, form, ADVENTURE, "The adventure is not over yet.", AdventureDone);
 	}
 
 	/// <summary>The adventure over at once for the convenience price (ConvenienceType.ADVENTUREMONEYMAKING).</summary>
 	[Endpoint("mercadventuredone_")]
 	JsonObject AdventureNow(Account account, Dictionary<string, string> form)
 	{
-		JsonObject mercenary, activity;
-		JsonObject refused = Activity(account, form, ADVENTURE, out mercenary, out activity);
-		if (refused != null) return refused;
-		JsonObject reply = Success();
-		return PayConvenience(account, ADVENTURESPEEDUP, reply) ?? AdventureDone(account, mercenary, activity, reply);
+		return ActivityNow(account, form, ADVENTURE, ADVENTURESPEEDUP, AdventureDone);
 	}
 
 	/// <summary>The adventure called off: the mercenary comes back with nothing; the outing stays used.</summary>
 	[Endpoint("mercadventurecancel_")]
-	JsonObject AdventureCancel(Account account, Dictionary<string, string> form)
-	{
-		JsonObject mercenary, activity;
-		JsonObject refused = Activity(account, form, ADVENTURE, out mercenary, out activity);
-		if (refused != null) return refused;
-		account.MercenaryActivities.Remove(activity);
-		JsonObject reply = Success();
-		reply["datamercenary"] = mercenary.DeepClone();
-		return reply;
-	}
+	JsonObject AdventureCancel(Account account, Dictionary<string, string> form) { return ActivityCancel(account, form, ADVENTURE); }
 	#endregion
 
 	#region Personal quests (MercenaryDetails_Quest; quest rows of type 4, col_12 the mercenary's row)
