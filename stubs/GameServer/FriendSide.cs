@@ -104,12 +104,19 @@ internal sealed partial class GameSide
 		return FriendReply(account);
 	}
 
+	/// <summary>The users in friendname, each of whom asked the player to be friends; null if any did not.</summary>
+	List<Account> Asking(Account account, Dictionary<string, string> form)
+	{
+		List<Account> asking = FriendNames(form).Select(UserNamed).ToList();
+		return asking.Count == 0 || asking.Any(a => a == null || Relation(a, account)?.Respones != FRIENDASKED) ? null : asking;
+	}
+
 	/// <summary>The player takes each asking user in friendname as a friend: the relation both ways.</summary>
 	[Endpoint("userfriendrequestaccept_")]
 	JsonObject FriendAccept(Account account, Dictionary<string, string> form)
 	{
-		List<Account> asking = FriendNames(form).Select(UserNamed).ToList();
-		if (asking.Count == 0 || asking.Any(a => a == null || Relation(a, account)?.Respones != FRIENDASKED)) return Failure(OPERATEDATADISABLE, "No such request.");
+		List<Account> asking = Asking(account, form);
+		if (asking == null) return Failure(OPERATEDATADISABLE, "No such request.");
 		if (FriendCount(account) + asking.Count > FRIENDMAX) return Failure(FRIENDCOUNTMAX, "The friend list is full.");
 		foreach (Account friend in asking)
 		{
@@ -123,8 +130,8 @@ internal sealed partial class GameSide
 	[Endpoint("userfriendrequestrefusal_")]
 	JsonObject FriendRefuse(Account account, Dictionary<string, string> form)
 	{
-		List<Account> asking = FriendNames(form).Select(UserNamed).ToList();
-		if (asking.Count == 0 || asking.Any(a => a == null || Relation(a, account)?.Respones != FRIENDASKED)) return Failure(OPERATEDATADISABLE, "No such request.");
+		List<Account> asking = Asking(account, form);
+		if (asking == null) return Failure(OPERATEDATADISABLE, "No such request.");
 		foreach (Account friend in asking) Relate(friend, account, FRIENDREFUSED);
 		return FriendReply(account);
 	}
