@@ -124,10 +124,16 @@ internal sealed partial class GameSide
 			march["type"] = CAMPAIGNBATTLE;
 			mercenaries.Add(account.Mercenaries.First(m => m["id"].ToString() == march["mid"].ToString()).DeepClone());
 		}
+		return BattleStartReply(mercenaries, enemies, marches, 0);
+	}
+
+	/// <summary>The battle starts (ArmyBattleResponseParams): its mercenaries, enemies and marches.</summary>
+	JsonObject BattleStartReply(JsonArray mercenaries, JsonArray enemies, List<JsonNode> marches, int continueWinRate)
+	{
 		JsonObject reply = Success();
 		reply["startbattle"] = true;
 		reply["attackworld"] = false;
-		reply["continuewinrate"] = 0;
+		reply["continuewinrate"] = continueWinRate;
 		reply["datamercenaries"] = mercenaries;
 		reply["dataenemies"] = enemies;
 		reply["datamercactivities"] = new JsonArray(marches.Select(m => m.DeepClone()).ToArray());

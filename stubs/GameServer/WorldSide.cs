@@ -311,14 +311,7 @@ internal sealed partial class GameSide
 			march["finishtime"] = Accounts.Now + BATTLETIME;
 			mercenaries.Add(Mercenary(account, (int)march["mid"]).DeepClone());
 		}
-		JsonObject reply = Success();
-		reply["startbattle"] = true;
-		reply["attackworld"] = false;
-		reply["continuewinrate"] = 1;
-		reply["datamercenaries"] = mercenaries;
-		reply["dataenemies"] = enemies;
-		reply["datamercactivities"] = new JsonArray(marches.ConvertAll(m => m.DeepClone()).ToArray());
-		return reply;
+		return BattleStartReply(mercenaries, enemies, marches, 1);
 	}
 
 	/// <summary>The account holding a territory, null when it is wild.</summary>
