@@ -19,6 +19,7 @@ internal sealed partial class GameSide
 	#region The world
 	// WorldUnit.MAPTYPE of the tiles served: Farm 2, Forest 3, Lake 4, Town 6.
 	const int TOWNTYPE = 6, TOWNTILEBASE = 100;
+	const int TOWNLAND = 4;              // the wildMap row a town stands on: open land, no wild defenders (the town's guards are its garrison)
 	const int COUNTRYRECORDTYPE = 219;   // GAMERECORDTYPEPARAMS.towncountrybelong (param1: the country)
 	const int COUNTRIES = 4;             // WorldMapUnit: 1 saint, 2 beast, 3 dark, 4 monster
 	// The territories: id, tile x, tile y, MAPTYPE, wildMap row (its level, picture and defenders).
@@ -78,7 +79,7 @@ internal sealed partial class GameSide
 		account.Town["worldY"] = spot[1];
 		account.TownTile = new JsonObject
 		{
-			["id"] = TOWNTILEBASE + id, ["tilex"] = spot[0], ["tiley"] = spot[1], ["type"] = TOWNTYPE, ["level"] = 1, ["wildmap"] = 0,
+			["id"] = TOWNTILEBASE + id, ["tilex"] = spot[0], ["tiley"] = spot[1], ["type"] = TOWNTYPE, ["level"] = 1, ["wildmap"] = TOWNLAND,
 			["pic"] = "City_" + account.User["race"], ["country"] = Country(account), ["targetid"] = id, ["datadisplay"] = Display(account),
 		};
 		return account.TownTile;

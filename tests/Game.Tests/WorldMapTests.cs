@@ -86,6 +86,18 @@ namespace Game.Tests
             Device.Until(() => GameObject.Find(Info + "m_GarrisonGrid/Ann Beiya_1") != null, "the town's garrison");
         }
 
+        [Fact]
+        public void AnUnguardedTownsDetailOpensWithNoGuards()
+        {
+            ToMap("Ivo");
+            // Ivo's town before any garrison is set: its detail opens, no guard listed.
+            Device.Click(Map + "101");
+            Device.Click(Info + "m_BtnDetail");
+            Device.Until(() => GameObject.Find(Info + "m_WorldMapUnitDetail") != null, "the town's detail");
+            Assert.Null(EngineLoop.lastException);
+            Assert.Equal(0, GameObject.Find(Info + "m_GarrisonGrid").transform.childCount);
+        }
+
         const string Force = "GUI/Camera/Panel/MainControll_AssaultForce/";
 
         /// <summary>On the map: the territory's attack with the player's one mercenary, the army's arrival
