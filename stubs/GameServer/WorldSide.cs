@@ -171,7 +171,7 @@ internal sealed partial class GameSide
 		return reply;
 	}
 
-	/// <summary>BattleResultParams + datamerc: who guards the player's own town (worldtargetparams).</summary>
+	/// <summary>BattleResultParams + datamerc: who guards the player's own town or holds the player's territory (worldtargetparams).</summary>
 	[Endpoint("getselfgarrison_")]
 	JsonObject SelfGarrison(Account account, Dictionary<string, string> form)
 	{
@@ -179,6 +179,7 @@ internal sealed partial class GameSide
 		var guards = new JsonArray();
 		if (Field(form, "worldtargetparams") == PlaceTown(account)["id"].ToString())
 			foreach (int id in account.Garrison) guards.Add(Mercenary(account, id).DeepClone());
+		foreach (JsonNode hold in WorldMarchesTo(account, Field(form, "worldtargetparams") ?? "", OCCUPIED)) guards.Add(Mercenary(account, (int)hold["mid"]).DeepClone());
 		reply["datamerc"] = guards;
 		reply["datamercactivities"] = GarrisonActivities(account);
 		return reply;

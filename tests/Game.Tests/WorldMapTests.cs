@@ -145,6 +145,28 @@ namespace Game.Tests
             Device.Until(() => Shows(Info + "m_UserName", "Otto") && GameObject.Find(Info + "m_BtnBack") != null, "the farm's info again");
         }
 
+        /// <summary>The farm taken by the player's army, which holds it; the report read.</summary>
+        static void TakeTheFarm()
+        {
+            SendTheArmy("1");
+            Device.Until(() => GameObject.Find("SUBGUI/Camera/Panel/ChooseMessage/CancelBtn") != null, "the army's arrival");
+            Device.Click("SUBGUI/Camera/Panel/ChooseMessage/CancelBtn");
+            ReadTheReport();
+            Device.Until(() => Shows(Bar + "m_AreaCount", "1"), "the farm taken");
+        }
+
+        [Fact]
+        public void AHeldTerritorysDetailListsItsHoldingArmy()
+        {
+            ToMap("Rudi");
+            TakeTheFarm();
+            // The farm's detail lists Rudi's army holding it, not the beaten defender.
+            Device.Click(Map + "1");
+            Device.Click(Info + "m_BtnDetail");
+            Device.Until(() => GameObject.Find(Info + "m_GarrisonGrid/Ann Beiya_1") != null, "the holding army");
+            Assert.Null(GameObject.Find(Info + "m_GarrisonGrid/Czech Houston_1"));
+        }
+
         [Fact]
         public void AnotherPlayersMapShowsTheNewsOfATakenTerritory()
         {
