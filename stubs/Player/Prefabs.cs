@@ -231,6 +231,9 @@ namespace Player
 				"MainControll_Frame.m_MainControllStartPosion=0 0 0", "MainControll_Frame.m_MainControllEndPosion=0 -120 0", "MainControll_Frame.m_MainControllHidePosion=0 -400 0" } },
 			// the world map: a tile (a checkbox of the tiles' radio group, none chosen at first)
 			{ "NGUI/WorldMap/WorldMapUnit", new[] { "WorldMapUnit", "UICheckbox", "UICheckbox.startsChecked=False", "UICheckbox.optionCanBeNone=True" } },
+			// the world map's activity queue: its list (the build queue's window) and a row (its button on a child)
+			{ "NGUI/WorldMap/ActivityQueWnd", new[] { "QueWND", "m_Drag/Grid:UIGrid" } },
+			{ "NGUI/WorldMap/ActivtyQueBtnNew", new[] { "ActivityStatusQueBtn" } },
 		};
 
 		// Children name0 .. name(n-1), each with the given scripts or widgets.

@@ -168,6 +168,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheMapsQueueListsAHoldingArmyAndCallsItBack()
+        {
+            const string Rows = "GUI/Camera/Panel/ActivityQueWnd/m_Drag/Grid";
+            ToMap("Pia");
+            TakeTheFarm();
+            // The map's queue: the army holding the farm (its row named after its time); its button offers to end the hold.
+            Device.Click("GUI/Camera/Panel/MercenariesQueues/m_ButtonRoot");
+            Device.Until(() => GameObject.Find(Rows)?.transform.childCount > 0, "the queue's rows");
+            Transform row = GameObject.Find(Rows).transform.GetChild(0);
+            Func<string, string> label = name => row.Find(name).GetComponent<UILabel>().text;
+            Device.Until(() => label("Name") == "The army ( 9, 9 )" && label("Status") == "holding it", "the holding army's row");
+            Assert.True(Player.Game.Click(Rows + "/" + row.name + "/m_StatusQueBtn"));
+            Device.Click("SUBGUI/Camera/Panel/Quick_CancelMessage/EnterBtn");
+            // The army is home, the farm wild again.
+            Device.Until(() => Shows(Bar + "m_AreaCount", "0") && ActivitiesManager.getActivityPackageWithMercenaryID(1) == null, "the army home");
+        }
+
+        [Fact]
         public void AnotherPlayersMapShowsTheNewsOfATakenTerritory()
         {
             ToMap("Bert");
