@@ -78,6 +78,8 @@ namespace Player
 			{ "NGUI/Bag/BagWND", new[] { "BagWND", "m_PageDarg/m_PageGrid:UIGrid", "m_PageBtnDarg/Grid:UIGrid", "ControllButtons/EquipBtn:UIEventListener", "ControllButtons/EquipBtn/EquipBtnTitle:UILabel" } },
 			{ "NGUI/Bag/ItemPage", new[] { "Grid:UIGrid" } },
 			{ "NGUI/Bag/BagItemBtn", new[] { "BagItemBtn", "UICheckbox", "BagItemBtn.m_CheckBox=." } },
+			// the mercenary picker of an item to equip or use: the bag that opened it is handed over (getBagWND), not a part of it
+			{ "NGUI/Bag/SelectEquipMerc", new[] { "SelectEquipMerc", "-getBagWND" } },
 			// the town's build list (a row per building type) on an empty plot
 			{ "NGUI/MainControll/MainControll_Building", new[] { "MainControll_Building", "MainControll_Base", "m_DragPanel/Grid:UIGrid" } },
 			// the build queue: its list, a row (a button per building at work), the speed-up dialog

@@ -67,6 +67,30 @@ namespace Game.Tests
             Assert.Equal(0, GData.Instance.GetParam<AllItemsParams>().Count);
         }
 
+        /// <summary>J22: a sword bought in the store is equipped from the bag (the mercenary picker, yes) and worn;
+        /// the bag left for the town by the menu leaves no error behind.</summary>
+        [Fact]
+        public void ASwordEquippedFromTheBagIsWornAndTheBagIsLeftCleanly()
+        {
+            Town.ToMenu("Bag3");
+            Device.Click(Town.Menu + "MainStore");
+            Device.Click("GUI/Camera/Panel/StoreWND/EquipBtn");
+            Device.Click("GUI/Camera/Panel/Store_Equip/m_Grid/c_1601");
+            Device.Click(Yes);
+            Device.Click(MessageOk);
+            Device.Click("GUI/Camera/Panel/StoreWND/EixtButton");
+            Device.Click(Town.Menu + "MainPack");
+            Device.Click(Bag + "m_PageDarg/m_PageGrid/ItemPage_000/Grid/BagItemBtn_001");
+            Device.Until(() => Shows("Bronze sword"), "the sword's details");
+            Device.Click(Bag + "ControllButtons/EquipBtn");
+            Device.Click("GUI/Camera/Panel/MercenaryCardDrag/Grid/MercenaryCard_00000");
+            Device.Click(Yes);
+            Device.Until(() => Player.Game.VisibleTexts().Exists(text => text.StartsWith("Worn by ")), "the sword worn");
+            Device.Click(Town.Menu + "MainTown");
+            Device.Until(() => Town.InTown("Bag3"), "the town");
+            Assert.Null(EngineLoop.lastException);
+        }
+
         /// <summary>J23: the post box from the town's menu holds the welcome gift; claim all empties it into the bag.</summary>
         [Fact]
         public void ThePostBoxClaimsTheWelcomeGift()
