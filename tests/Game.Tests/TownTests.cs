@@ -79,7 +79,7 @@ namespace Game.Tests
             Device.Click(QueueButton);
             Device.Until(() => Town.Shows("House") && Town.Shows(_STRINGDATA_.GetString(3311)), "the house in the queue");
             Device.Click(Queue + "m_Drag/Grid/BuildQueBtn(Clone)");
-            Device.Until(() => Town.Shows(_STRINGDATA_.GetString(3316) + "\n" + string.Format(_STRINGDATA_.GetString(3326), 5)), "the speed-up price");
+            Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(3316) + "\n" + _STRINGDATA_.GetString(3326), 5)), "the speed-up price");
             Device.Click(QuickOk);
             Device.Until(() => Shown(Plot + Square + "/UnitLevel/LvLabel", "1") && GameObject.Find(QueueButton) == null, "the house built");
             Device.Until(() => Shown(Crystals, "45"), "the speed-up's price paid");
