@@ -9,15 +9,20 @@ using System.Text.Json.Nodes;
 
 internal sealed partial class Account
 {
-	public JsonArray Technologies = new JsonArray();   // TechnologyForBuildUnit records of the forge's research
+	public JsonArray Technologies = new JsonArray();   // TechnologyForBuildUnit records of the research of the military, forge and tent
 }
 
 internal sealed partial class GameSide
 {
 	// ELOPATOWNGRIDACTIVE (qaction) and GAMERECORDTYPEPARAMS.builgingqueuesbasecount.
 	const int NOACTIVE = -1, LEVELUP = 0, CREATE = 1, DESTROY = 2, CANCEL = 3, DESTROYED = 4;
-	const int QUEUERECORDTYPE = 218, BUILDQUEUES = 1, CASTLE2UNLOCKS = 1 << 12 | 1 << 14;
-	const int TECHNOLOGYMERC = 2;   // TECHNOLOGYTYPE.Merc: the forge's research (Technology_Merc rows: col_2 level, col_3 type)
+	const int QUEUERECORDTYPE = 218, BUILDQUEUES = 1, CASTLE2UNLOCKS = 1 << 11 | 1 << 12 | 1 << 13 | 1 << 14;
+	// TECHNOLOGYTYPE 1..3 (Unit, Merc, Occupied): the building type that researches it and its table (col_2 level, col_3 type;
+	// Technology_Unit's col_4 the UNITTYPE's name, then each table's name, effect, four costs and time).
+	static readonly int[] TECHNOLOGYBUILDINGS = { 0, 8, 12, 11 };
+	static readonly string[] TECHNOLOGYTABLES = { null, "Technology_Unit", "Technology_Merc", "Technology_Occupied" };
+	static readonly string[] UNITTYPES = { "SABER", "LANCER", "RIDER", "ARCHER", "CASTER" };
+	const int TECHNOLOGYUNIT = 1;
 	static readonly string[] TOWNRESOURCES = { "food", "water", "wood", "material" };   // RESOURCE 1..4, building row col_7..col_10
 
 	/// <summary>The record of how many buildings may be at work at once (sent with the login's records).</summary>
@@ -137,7 +142,7 @@ internal sealed partial class GameSide
 			string key = TOWNRESOURCES[type - 2] + "Output";
 			account.Town[key] = (int)account.Town[key] + RowInt(after, "col_13") - RowInt(before, "col_13");
 		}
-		// The castle's second level opens the market and the forge (BuildTypeControll.Market's and Forging's own bits).
+		// The castle's second level opens the military, the market, the tent and the forge (their BuildTypeControll bits).
 		if (type == 1 && next >= 2) account.Record["buildingPanel"] = (int)account.Record["buildingPanel"] | CASTLE2UNLOCKS;
 		building["fromaction"] = action;
 		building["level"] = next;
@@ -221,27 +226,28 @@ internal sealed partial class GameSide
 		return TownReply(account);
 	}
 
-	/// <summary>TechnologyLevelUpParams: the forge's research (technologytype 2, type) of its next level started,
-	/// paid from the town; its record (datatechnologyforbuild) keeps the level reached until endtime.</summary>
+	/// <summary>TechnologyLevelUpParams: a research (technologytype, type, unittype) of its next level started in its
+	/// building, paid from the town; its record (datatechnologyforbuild) keeps the level reached until endtime.</summary>
 	[Endpoint("technologyforbuildup_")]
 	JsonObject TechnologyUp(Account account, Dictionary<string, string> form)
 	{
 		int kind, type, unit;
-		if (!Number(form, "technologytype", TECHNOLOGYMERC, TECHNOLOGYMERC, out kind) || !Number(form, "type", 1, 99, out type) || !Number(form, "unittype", -1, 99, out unit))
-			return Failure(OPERATEDATAERROR, "Only the forge's research is served.");
-		bool forge = false;
-		foreach (JsonNode each in account.Buildings) forge |= (int)each["type"] == 12 && (int)each["level"] >= 1;
-		JsonObject record = Research(account, type);
+		if (!Number(form, "technologytype", 1, TECHNOLOGYTABLES.Length - 1, out kind) || !Number(form, "type", 1, 99, out type) || !Number(form, "unittype", -1, 99, out unit))
+			return Failure(OPERATEDATAERROR, "No such research.");
+		bool built = false;
+		foreach (JsonNode each in account.Buildings) built |= (int)each["type"] == TECHNOLOGYBUILDINGS[kind] && (int)each["level"] >= 1;
+		JsonObject record = Research(account, kind, type, unit);
 		long now = Accounts.Now;
-		if (!forge || record != null && (long)record["endtime"] != 0) return Failure(OPERATEDATADISABLE, "No forge, or it is researching.");
-		int level = record == null ? 1 : (int)record["level"] + 1;
+		if (!built || record != null && (long)record["endtime"] != 0) return Failure(OPERATEDATADISABLE, "No building for it, or it is researching.");
+		int level = record == null ? 1 : (int)record["level"] + 1, cost = kind == TECHNOLOGYUNIT ? 7 : 6;
 		Dictionary<string, string> row = null;
-		foreach (var each in m_Accounts.Data.Rows("Technology_Merc", "col_3", type.ToString())) if (each["col_2"] == level.ToString()) row = each;
+		foreach (var each in m_Accounts.Data.Rows(TECHNOLOGYTABLES[kind], "col_3", type.ToString()))
+			if (each["col_2"] == level.ToString() && (kind != TECHNOLOGYUNIT || unit >= 0 && unit < UNITTYPES.Length && each["col_4"] == UNITTYPES[unit])) row = each;
 		m_Accounts.Produce(account, now);
-		if (row == null || !Pay(account, new Dictionary<string, string> { ["col_7"] = row["col_6"], ["col_8"] = row["col_7"], ["col_9"] = row["col_8"], ["col_10"] = row["col_9"] }, 1))
+		if (row == null || !Pay(account, new Dictionary<string, string> { ["col_7"] = row["col_" + cost], ["col_8"] = row["col_" + (cost + 1)], ["col_9"] = row["col_" + (cost + 2)], ["col_10"] = row["col_" + (cost + 3)] }, 1))
 			return Failure(OPERATEDATADISABLE, "No such research, or not enough resources.");
 		if (record == null) account.Technologies.Add(record = new JsonObject { ["id"] = account.Technologies.Count + 1, ["technologytype"] = kind, ["type"] = type, ["unittype"] = unit, ["level"] = 0 });
-		record["endtime"] = now + RowInt(row, "col_10");
+		record["endtime"] = now + RowInt(row, "col_" + (cost + 4));
 		JsonObject reply = TownReply(account);
 		reply["datatechnologyforbuild"] = record.DeepClone();
 		return reply;
@@ -251,8 +257,8 @@ internal sealed partial class GameSide
 	[Endpoint("technologyforbuildchk_")]
 	JsonObject TechnologyCheck(Account account, Dictionary<string, string> form)
 	{
-		int type;
-		JsonObject record = Number(form, "type", 1, 99, out type) ? Research(account, type) : null;
+		int kind, type, unit;
+		JsonObject record = Number(form, "technologytype", 1, TECHNOLOGYTABLES.Length - 1, out kind) && Number(form, "type", 1, 99, out type) && Number(form, "unittype", -1, 99, out unit) ? Research(account, kind, type, unit) : null;
 		bool ended = record != null && (long)record["endtime"] != 0 && (long)record["endtime"] <= Accounts.Now;
 		if (ended)
 		{
@@ -264,9 +270,10 @@ internal sealed partial class GameSide
 		return reply;
 	}
 
-	static JsonObject Research(Account account, int type)
+	static JsonObject Research(Account account, int kind, int type, int unit)
 	{
-		foreach (JsonNode each in account.Technologies) if ((int)each["type"] == type) return (JsonObject)each;
+		foreach (JsonNode each in account.Technologies)
+			if ((int)each["technologytype"] == kind && (int)each["type"] == type && (int)each["unittype"] == unit) return (JsonObject)each;
 		return null;
 	}
 }

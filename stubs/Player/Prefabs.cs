@@ -94,6 +94,11 @@ namespace Player
 				.Concat(new[] { "foodCurrent", "waterCurrent", "woodCurrent", "materialCurrent" }.SelectMany(key => new[] { key + ":UILabel", key + ":ParamsCallBack.m_TargetParams=" + key })).ToArray() },
 			// the forge's research list (a row per research) and its level-up window
 			{ "NGUI/Build/ForgingWND", new[] { "ForgingWND", "FuncBase", "mDrag/Grid:UIGrid" } },
+			// the military's tabs (loaded by its Military_Frame) and the tent: each a research list like the forge's
+			{ "NGUI/Build/Military_Atk", new[] { "Military_Atk", "m_Drag/Grid:UIGrid" } },
+			{ "NGUI/Build/Military_Def", new[] { "Military_Def", "m_Drag/Grid:UIGrid" } },
+			{ "NGUI/Build/Military_Unit", new[] { "Military_Unit", "m_Drag/Grid:UIGrid" } },
+			{ "NGUI/Build/TentWND", new[] { "TentWND", "FuncBase", "mDrag/Grid:UIGrid" } },
 			// the profile: the towns' list, the captions, the user's name, level, experience, prestige and introduction
 			{ "NGUI/Profile/ProfileWND", new[] { "ProfileWND", "m_TownDragPanel/Grid:UIGrid", "Titles:ProfileTitles", "TownTitles:ProfileTownTitles",
 				"UserName:UILabel", "UserName:ParamsCallBack.m_TargetParams=name", "UserLevel:UILabel", "UserLevel:ParamsCallBack.m_TargetParams=level",

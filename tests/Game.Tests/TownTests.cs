@@ -7,19 +7,21 @@ namespace Game.Tests
 {
     /// <summary>
     /// The town's jobs: a new building on an empty plot, or its build window cancelled (J5), a building's info panel: upgrade, demolish,
-    /// speed-up, cancel (J6), the build queue and the crystals it costs (J7), the market's trade (J8), the forge's research (J9),
+    /// speed-up, cancel (J6), the build queue and the crystals it costs (J7), the market's trade (J8), the research of the forge, the military and the tent (J9),
     /// and the rules they rest on. The game server runs in-process.
     /// </summary>
     public class TownTests : IDisposable
     {
         const string Plot = "MAIN/Camera/Panel/FrameTown/m_TownUnitPanel/Grid/BuildingUnit_";
         const string Square = "col_3_3&col_2_2";   // the empty plot at (2,3)
+        const string DrillGround = "col_3_2&col_2_3";   // the empty plot at (3,2)
         const string BuildList = "GUI/Camera/Panel/MainControll_Building/m_DragPanel/Grid/";
         const string BuildWindow = "GUI/Camera/Panel/BuildingActiveWND/";
         const string QueueButton = "GUI/Camera/Panel/QueOpenBtn";
         const string Queue = "GUI/Camera/Panel/QueWND/";
         const string Forge = "GUI/Camera/Panel/ForgingWND/mDrag/Grid/";
         const string Research = "GUI/Camera/Panel/TechnologyWND/";
+        const string Military = "GUI/Camera/Panel/MilitaryWND/";
         const string Info = "GUI/Camera/Panel/MainControll_BuildInfo/";
         const string QuickOk = "SUBGUI/Camera/Panel/Quick_CancelMessage/EnterBtn";
         const string Farmhouse = "col_3_1&col_2_1";   // the farmhouse at (1,1)
@@ -155,6 +157,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheMilitaryAndTheTentOpenedByTheCastlesSecondLevelStartTheirResearch()
+        {
+            CastleUpThenOpen("Ivy", "BuildUnit_08");
+            Device.Click(Military + "defBtn");
+            Device.Click("GUI/Camera/Panel/Military_Def/m_Drag/Grid/Technology(Clone)");
+            StartResearch("Swordsmen's defence");
+            // The research runs: the military cannot be demolished meanwhile, as the forge.
+            Device.Click(Military + "EseBtn");
+            Device.Click(Info + "brkORcancelBtn");
+            string busy = string.Format(_STRINGDATA_.GetString(3335), "Military", "Swordsmen's defence", "|").Split('|')[0];
+            Device.Until(() => Player.Game.VisibleTexts().Exists(text => text.StartsWith(busy)), "the military busy researching");
+            Device.Click(MessageOk);
+            Device.Click(Info + "escButton");
+            BuildThenOpen(DrillGround, "BuildUnit_11");
+            Device.Click("GUI/Camera/Panel/TentWND/mDrag/Grid/Technology(Clone)");
+            StartResearch("Territory food");
+        }
+
+        // The research window of the row tapped, on its first level's costs; its level-up starts the research and closes it.
+        static void StartResearch(string name)
+        {
+            Device.Until(() => Shown(Research + "technologyName", name) && Shown(Research + "foodLabel", "50"), name + "'s costs");
+            Device.Click(Research + "LvUpBtn");
+            Device.Until(() => GameObject.Find(Research) == null, name + " started");
+        }
+
+        [Fact]
         public void TheMarketTradesFoodForWaterAtItsRateAndShowsItsRefusal()
         {
             CastleUpThenOpen("Hal", "BuildUnit_09");
@@ -184,12 +213,18 @@ namespace Game.Tests
             Device.Click(BuildWindow + "m_ConfirmListener");
             FinishFromQueue();
             Device.Until(() => Shown(Plot + Castle + "/UnitLevel/LvLabel", "2"), "the castle at level 2");
-            Device.Click(Plot + Square);
+            BuildThenOpen(Square, buildUnit);
+        }
+
+        // The building (buildUnit of the build list) built on an empty plot at once and its function opened.
+        static void BuildThenOpen(string plot, string buildUnit)
+        {
+            Device.Click(Plot + plot);
             Device.Click(BuildList + buildUnit);
             Device.Click(BuildWindow + "m_ConfirmListener");
             FinishFromQueue();
-            Device.Until(() => Shown(Plot + Square + "/UnitLevel/LvLabel", "1"), buildUnit + " built");
-            Device.Click(Plot + Square);
+            Device.Until(() => Shown(Plot + plot + "/UnitLevel/LvLabel", "1"), buildUnit + " built");
+            Device.Click(Plot + plot);
             Device.Click(Info + "funcButton");
         }
 
