@@ -323,21 +323,29 @@ internal sealed partial class GameSide
 	}
 
 	/// <summary>RecruitComplexMercenary: one recruit (recruittype 1) for gold: a mercenary drawn from the
-	/// mercenary rows joins with the skills its row gives (datarecruits), the gold is paid (datauser).
-	/// Refused for other currencies or kinds, short gold, or no free mercenary slot.</summary>
+	/// mercenary rows joins with the skills its row gives (datarecruits), or with the list full goes to the post box
+	/// (datarecruitposts, GETTYPE.mercenaries_goldrecruit); the gold is paid (datauser).
+	/// Refused for other currencies or kinds, short gold, or a full list with a full post box.</summary>
 	[Endpoint("merccomplexrecruit_")]
 	JsonObject Recruit(Account account, Dictionary<string, string> form)
 	{
 		if (Field(form, "currencytype") != RECRUITCURRENCY.ToString() || Field(form, "recruittype") != "1")
 			return Failure(OPERATEDATADISABLE, "Only one recruit for gold is served.");
 		if ((int)account.User["gold"] < RECRUITPRICE) return Failure(POINTSHORT, "Not enough gold.");
-		if (account.Mercenaries.Count >= MERCENARYSLOTS) return Failure(MERCENARIESSPACESHORT, "No free mercenary slot.");
+		if (account.Mercenaries.Count >= MERCENARYSLOTS && PostCount(account, 0) >= POSTBOX) return Failure(MERCENARIESSPACESHORT, "No free mercenary slot.");
 		var rows = m_Accounts.Data.Rows("mercenary");
 		if (rows.Count == 0) return Failure(OPERATEDATADISABLE, "No mercenary to recruit.");
 
 		account.User["gold"] = (int)account.User["gold"] - RECRUITPRICE;
 		JsonObject reply = Success();
-		reply["datarecruits"] = new JsonArray(Join(account, rows[s_Recruits.Next(rows.Count)]));
+		var row = rows[s_Recruits.Next(rows.Count)];
+		if (account.Mercenaries.Count < MERCENARYSLOTS) reply["datarecruits"] = new JsonArray(Join(account, row));
+		else
+		{
+			var post = new JsonObject { ["postid"] = ++account.LastPostId, ["posttype"] = 0, ["gettype"] = POSTGOLDRECRUIT, ["datanumber"] = int.Parse(row["col_1"]), ["count"] = 1, ["description"] = "", ["lastupdate"] = Accounts.Now };
+			Posts(account).Add(post);
+			reply["datarecruitposts"] = new JsonArray(post.DeepClone());
+		}
 		reply["datauser"] = new JsonObject { ["gold"] = account.User["gold"].DeepClone() };
 		return reply;
 	}
@@ -522,8 +530,8 @@ internal sealed partial class GameSide
 	#endregion
 
 	#region Post box
-	// PostUnit.gettype GETTYPE.item, PostParams box size; the welcome gift every new player finds in the box.
-	const int POSTITEM = 2, WELCOMEITEM = 1002, WELCOMECOUNT = 3;
+	// PostUnit.gettype GETTYPE.item and mercenaries_goldrecruit, PostParams box size; the welcome gift every new player finds in the box.
+	const int POSTITEM = 2, POSTGOLDRECRUIT = 10, WELCOMEITEM = 1002, WELCOMECOUNT = 3;
 
 	static JsonArray Posts(Account account)
 	{

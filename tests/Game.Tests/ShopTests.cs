@@ -299,6 +299,28 @@ namespace Game.Tests
             Assert.Equal(1, GData.Instance.GetParam<MercenariesParams>().Count);
         }
 
+        /// <summary>J19: with the list full (the first mercenary and nine recruits), a tenth recruit goes to the post
+        /// box; the tavern's exit still leads out, and the post box lists the recruit.</summary>
+        [Fact]
+        public void ARecruitOverAFullListGoesToThePostBox()
+        {
+            Town.ToMenu("Bar4");
+            Device.Click(Town.Menu + "MainBar");
+            Device.Click("GUI/Camera/Panel/RecruitActive/m_DragPanelGrid/RecruitButton_05");
+            for (int i = 0; i < 10; i++)
+            {
+                Device.Click("GUI/Camera/Panel/RecruitMercenariesBuy/m_DragPanelGrid/RecruitBuyButton_1");
+                Device.Click("SUBGUI/Camera/Panel/MessageBigChoose/EnterBtn");
+                Device.Click("GUI/Camera/Panel/RecruitAnimeWnd/m_TouchButton");
+                Device.Click("GUI/Camera/Panel/RecruitAnimeWnd/m_Exit");
+                Device.Click("SUBGUI/Camera/Panel/RecruitedBox/m_ExitButton");
+            }
+            Device.Click("GUI/Camera/Panel/RecruitBar/m_ExitButton");
+            Device.Click(Town.Menu + "MainPost");
+            Town.NoVideo();
+            Device.Until(() => Shows("Posts 2/100") && Shows("Recruited"), "the recruit in the post box");
+        }
+
         /// <summary>J19: "view all" of the gold tab lists every mercenary a gold recruit may bring.</summary>
         [Fact]
         public void TheTavernListsWhomAGoldRecruitMayBring()
