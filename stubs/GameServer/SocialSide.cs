@@ -149,7 +149,7 @@ internal sealed partial class GameSide
 	{
 		if (InGuild(account)) return Failure(OPERATEDATADISABLE, "Already in a guild.");
 		Guild guild = GuildNamed(Field(form, "guildname"));
-		if (guild == null) return Failure(OPERATEDATAERROR, "No guild of that name.");
+		if (guild == null) return Failure(GUILDCREATENAMEDISABLE, "No guild of that name.");
 		LeaveGuild(account);
 		if (string.Equals(Field(form, "processstates"), "true", StringComparison.OrdinalIgnoreCase))
 		{

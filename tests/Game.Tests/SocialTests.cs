@@ -138,6 +138,20 @@ namespace Game.Tests
             Device.Until(() => GameObject.Find(Guild + "GuildCreate") != null, "the guild's founding");
         }
 
+        /// <summary>J26: a request to join a guild name nobody founded is refused with its message.</summary>
+        [Fact]
+        public void AJoinByAnUnknownGuildNameIsRefused()
+        {
+            Town.ToMenu("Gus");
+            Device.Click(Town.Menu + "MainGuild");
+            Device.Click(Guild + "GuildCreate/Listener_Join");
+            Device.Type(NameDialog + "FilledText", "Nobody");
+            Device.Click(NameDialog + "EnterBtn");
+            Device.Until(() => Town.Shows(_STRINGDATA_.GetString(11012)), "the refusal of an unknown name");
+            Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
+            Device.Until(() => Listens(Guild + "GuildCreate/Listener_Join"), "the join offered again");
+        }
+
         // A tap on a row named after its time (its name holds '/'), by the player's path, as Device.Click taps.
         static void TapRow(string path)
         {
