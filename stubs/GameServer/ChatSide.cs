@@ -5,6 +5,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 
+internal sealed partial class Account
+{
+	public int ChatsFetched;   // the id the next line takes when the account last fetched the chat (chatget_, chatsend_)
+}
+
 internal sealed partial class GameSide
 {
 	// CHANNELFLAG: WORLD 1, GUILD 2, RACE 3.
@@ -39,18 +44,20 @@ internal sealed partial class GameSide
 		JsonObject reply = Success();
 		reply["datachats"] = new JsonArray(HeardSince(account, form).Select(line => (JsonNode)line.DeepClone()).ToArray());
 		reply["chatupdatetime"] = Accounts.Now;
+		account.ChatsFetched = m_NextChatId;
 		return reply;
 	}
 
 	[Endpoint("chatget_")]
 	JsonObject ChatGet(Account account, Dictionary<string, string> form) { return ChatReply(account, form); }
 
-	/// <summary>needupdate: whether a line was said since chatupdatetime that the player hears.</summary>
+	/// <summary>needupdate: whether a line was said since chatupdatetime, and since the account last fetched the chat,
+	/// that the player hears (a start's first check carries the client's default time, not that of a read).</summary>
 	[Endpoint("chatcheck_")]
 	JsonObject ChatCheck(Account account, Dictionary<string, string> form)
 	{
 		JsonObject reply = Success();
-		reply["needupdate"] = HeardSince(account, form).Any();
+		reply["needupdate"] = HeardSince(account, form).Any(line => (int)line["id"] >= account.ChatsFetched);
 		return reply;
 	}
 

@@ -323,6 +323,20 @@ namespace Game.Tests
             Device.Until(() => Shown(Write + "ReceiverInput") == "Cid", "a mail to Cid");
         }
 
+        /// <summary>J25: every line read, the next start's chat button shows no new-line mark.</summary>
+        [Fact]
+        public void TheChatMarksNoLineReadBeforeTheStart()
+        {
+            string dot = Town.ToMenu("Dot");
+            Device.Click(Chat + "ScalBtn");
+            Device.Until(() => Listens(Talk + "SendTalkBtn") && !Player.Game.Moving(), "the chat open");
+            Device.Type(Talk + "ChatInput", "Hello me");
+            Device.Click(Talk + "SendTalkBtn");
+            Device.Until(() => Town.Shows("Dot:Hello me"), "the line said");
+            Town.Again(dot, "Dot");
+            Device.Until(() => GameObject.Find(Chat + "ScalBtn") != null && GameObject.Find(Chat + "ScalBtn/m_NewChat") == null, "no new-line mark");
+        }
+
         const string Rank = "GUI/Camera/Panel/Ranking_Force/m_Darg/Grid/UserRankBtn(Clone)/";
 
         /// <summary>J28: the rankings, from the command menu, open on the players' ranking, every
