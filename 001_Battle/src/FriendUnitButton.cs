@@ -244,9 +244,8 @@ public class FriendUnitButton : MonoBehaviour {
 		}
 		
 		SQLString._STRINGDATA_ findString = SQLString._STRINGDATA_.GetData(11526u);
-		// The confirm text names userName while the request sends friendName; both come from the
-		// same unit.
-		Message.ChooseMessage(this,	(findString == null)? string.Empty : string.Format(findString.pString, m_FriendUnit.userName),
+		// The confirm text names friendName, the friend the request sends.
+		Message.ChooseMessage(this,	(findString == null)? string.Empty : string.Format(findString.pString, m_FriendUnit.friendName),
 			 onFriendBreakOffConfirmButtonClick,
 			 onFinishMessage,false);
 	}
