@@ -198,6 +198,8 @@ namespace Player
 			{ "NGUI/Rank/RankWND", new[] { "RankWND", "Ranking_Frame:Ranking_Frame" } },
 			{ "NGUI/Rank/Ranking_Force", new[] { "Ranking_Force", "m_Darg/Grid:UIGrid" } },
 			{ "NGUI/Rank/Ranking_Guild", new[] { "Ranking_Guild", "m_Darg/Grid:UIGrid" } },
+			// a ranked guild's detail: the cancel button inside the Cancel object the detail shows once a request is sent
+			{ "NGUI/Rank/Ranking_GuildDetail", new[] { "Ranking_GuildDetail", "Cancel/CancelBtn:UIEventListener" } },
 			// the backdrops of the mercenary, bag, post and profile scenes hold their command panels
 			// (GameProfile sets their status), whose town button leads back
 			{ "NGUI/MercenaryPrefab/MercenaryBackground", CommandFrame },
