@@ -138,6 +138,20 @@ namespace Game.Tests
             Device.Until(() => GameObject.Find(Guild + "GuildCreate") != null, "the guild's founding");
         }
 
+        /// <summary>J26: a request to join a guild name nobody founded is refused with its message.</summary>
+        [Fact]
+        public void AJoinByAnUnknownGuildNameIsRefused()
+        {
+            Town.ToMenu("Gus");
+            Device.Click(Town.Menu + "MainGuild");
+            Device.Click(Guild + "GuildCreate/Listener_Join");
+            Device.Type(NameDialog + "FilledText", "Nobody");
+            Device.Click(NameDialog + "EnterBtn");
+            Device.Until(() => Town.Shows(_STRINGDATA_.GetString(11012)), "the refusal of an unknown name");
+            Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
+            Device.Until(() => Listens(Guild + "GuildCreate/Listener_Join"), "the join offered again");
+        }
+
         // A tap on a row named after its time (its name holds '/'), by the player's path, as Device.Click taps.
         static void TapRow(string path)
         {
@@ -307,6 +321,20 @@ namespace Game.Tests
             Device.Until(() => Shown(Speaker + "m_InviteFriendLabel") == _STRINGDATA_.GetString(11522) && Listens(Speaker + "m_SendMailListener"), "the friend request sent");
             Device.Click(Speaker + "m_SendMailListener");
             Device.Until(() => Shown(Write + "ReceiverInput") == "Cid", "a mail to Cid");
+        }
+
+        /// <summary>J25: every line read, the next start's chat button shows no new-line mark.</summary>
+        [Fact]
+        public void TheChatMarksNoLineReadBeforeTheStart()
+        {
+            string dot = Town.ToMenu("Dot");
+            Device.Click(Chat + "ScalBtn");
+            Device.Until(() => Listens(Talk + "SendTalkBtn") && !Player.Game.Moving(), "the chat open");
+            Device.Type(Talk + "ChatInput", "Hello me");
+            Device.Click(Talk + "SendTalkBtn");
+            Device.Until(() => Town.Shows("Dot:Hello me"), "the line said");
+            Town.Again(dot, "Dot");
+            Device.Until(() => GameObject.Find(Chat + "ScalBtn") != null && GameObject.Find(Chat + "ScalBtn/m_NewChat") == null, "no new-line mark");
         }
 
         const string Rank = "GUI/Camera/Panel/Ranking_Force/m_Darg/Grid/UserRankBtn(Clone)/";
