@@ -587,15 +587,22 @@ internal sealed partial class GameSide
 		return true;
 	}
 
-	/// <summary>ReceiverPostObject: the post claimed (datadelpost) and the whole bag (dataitems), or itemspaceenough false.</summary>
+	/// <summary>ReceiverPostObject: the post claimed (datadelpost) and the whole bag (dataitems), or itemspaceenough false;
+	/// a recruit's post joins the list when a slot is free (datarecruit, mercspaceenough).</summary>
 	[Endpoint("postobjectgetone_")]
 	JsonObject ClaimPost(Account account, Dictionary<string, string> form)
 	{
 		JsonObject post = PostById(account, form);
 		if (post == null) return Failure(OPERATEDATAERROR, "No such post.");
 		JsonObject reply = Success();
-		reply["itemspaceenough"] = Claim(account, post);
-		reply["mercspaceenough"] = false;
+		bool mercenary = (int)post["gettype"] == POSTGOLDRECRUIT && account.Mercenaries.Count < MERCENARYSLOTS;
+		if (mercenary)
+		{
+			reply["datarecruit"] = Join(account, m_Accounts.Data.Rows("mercenary", "col_1", post["datanumber"].ToString())[0]);
+			Posts(account).Remove(post);
+		}
+		reply["itemspaceenough"] = !mercenary && Claim(account, post);
+		reply["mercspaceenough"] = mercenary;
 		reply["dataitems"] = account.Items.DeepClone();
 		reply["datadelpost"] = post.DeepClone();
 		return reply;

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Item;
 using ObleFen.GameManager.Mercenary;
@@ -324,7 +325,8 @@ namespace Game.Tests
         }
 
         /// <summary>J19: with the list full (the first mercenary and nine recruits), a tenth recruit goes to the post
-        /// box; the tavern's exit still leads out, and the post box lists the recruit.</summary>
+        /// box; the tavern's exit still leads out, and the post box lists the recruit, which joins the list once a
+        /// mercenary is dismissed.</summary>
         [Fact]
         public void ARecruitOverAFullListGoesToThePostBox()
         {
@@ -343,6 +345,16 @@ namespace Game.Tests
             Device.Click(Town.Menu + "MainPost");
             Town.NoVideo();
             Device.Until(() => Shows("Posts 2/100") && Shows("Recruited"), "the recruit in the post box");
+            Device.Click(Town.Menu + "MainMercenary");
+            Device.Click("GUI/Camera/Panel/MercenaryCardDrag_Mercenary/Grid/MercenaryCard_00001");
+            Device.Click("GUI/Camera/Panel/MercenaryDetails/FireBtn");
+            Device.Click(Yes);
+            Device.Until(() => GData.Instance.GetParam<MercenariesParams>().Count == 9, "a mercenary dismissed");
+            Device.Click(Town.Menu + "MainPost");
+            Func<PostObjectBtn> recruit = () => GameObject.Find(Post)?.GetComponentsInChildren<PostObjectBtn>().FirstOrDefault(b => b.name.EndsWith("_10_2") && b.clickBtn.onClick != null);
+            Device.Until(() => recruit() != null, "the recruit's post");
+            Player.Game.Click(Player.Game.PathOf(recruit().clickBtn.gameObject));
+            Device.Until(() => Shows("Posts 1/100") && GData.Instance.GetParam<MercenariesParams>().Count == 10, "the recruit claimed into the list");
         }
 
         /// <summary>J19: "view all" of the gold tab lists every mercenary a gold recruit may bring.</summary>
