@@ -272,6 +272,7 @@ public class MainControll_AssaultForce : MonoBehaviour
 						_GameRecordsParams.replace(ArmyBattleRequestResponse.effectGameRecords);
 						
 						Unity3DTools.DestroyGameObject(theReadiness);
+						theReadiness.finishCallBack();
 					}, onFailureResponeReceived);
 				}
 				break;
@@ -301,6 +302,7 @@ public class MainControll_AssaultForce : MonoBehaviour
 						_GameRecordsParams.replace(ArmyBattleRequestResponse.effectGameRecords);
 						
 						Unity3DTools.DestroyGameObject(theReadiness);
+						theReadiness.finishCallBack();
 					}, onFailureResponeReceived);
 				}
 				break;

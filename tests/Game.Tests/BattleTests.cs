@@ -68,6 +68,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AfterTheAttackThePlayerIsBackOnTheCampaignMapWhoseExitLeadsToTheMenu()
+        {
+            ToFirstStage("Abel");
+            SendFirstMercenary();
+            // The picker and its force are gone; the map is back with one attempt taken.
+            Device.Until(() => GameObject.Find(Force) == null && Text(Map + "m_CrusadeCountLable") == "9 / 10", "the campaign map again");
+            Device.Click(Map + "exitButtonListener");
+            Device.Until(() => GameObject.Find(Town.Menu + "MainTown") != null, "the campaign list with the menu");
+        }
+
+        [Fact]
         public void TheArmyArrivesTheBattleIsFoughtItsReportOpensAndTheMapShowsTheAttemptTaken()
         {
             string device = ToFirstStage("Bruno");
