@@ -251,6 +251,7 @@ public class FrameLogin : MonoBehaviour
         GData.Instance.SetParam<Guild.GuildMemberUnit>(pClientParams.selfMemberDetail);
 
         GData.Instance.SetParam<UserBattle.CampaignEventUnitsParams>(pClientParams.campaignEvents);
+        GData.Instance.SetParam<UserBattle.CampaignNormalUnitsParams>(new CampaignNormalRecordParams(receivedParams.jsonObject).openCampaignUnits);
 
         GameActivityRecord.GameActivityRecordResponseParams pGameActivityRecord = new GameActivityRecord.GameActivityRecordResponseParams(receivedParams.jsonObject);
         GData.Instance.SetParam<GameActivityRecord.GameActivityRecordParams>(pGameActivityRecord.gameActivityParam);

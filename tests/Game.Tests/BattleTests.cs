@@ -79,6 +79,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AMarchsBattleAfterANewStartLoadsAndIsReported()
+        {
+            string device = ToFirstStage("Nora");
+            SendFirstMercenary();
+            // The app started again while the army marches; its battle loads in the town when the march ends.
+            Town.Again(device, "Nora");
+            Device.Until(() => Application.loadedLevelName == "MainBattle" && GameObject.Find(Panel + "BattleManager/EndBattle") != null, "the battle");
+            Device.Click(Panel + "BattleManager/EndBattle");
+            Device.Click(Message + "ChooseMessage/EnterBtn");
+            Device.Until(() => Text(Report + "reportTitle") == "Nora attacks Woodcutters' Camp", "the battle's report");
+        }
+
+        [Fact]
         public void TheArmyArrivesTheBattleIsFoughtItsReportOpensAndTheMapShowsTheAttemptTaken()
         {
             string device = ToFirstStage("Bruno");
