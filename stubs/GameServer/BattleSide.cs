@@ -161,7 +161,7 @@ internal sealed partial class GameSide
 		var report = new JsonObject
 		{
 			["id"] = account.BattleReports.Count + 1, ["reporttitle"] = Field(form, "reporttitle") ?? "", ["reportdetails"] = Field(form, "reportdetails") ?? "[]",
-			["time"] = Accounts.Now, ["isread"] = false,
+			["time"] = Accounts.Now, ["isread"] = false, ["type"] = 2,   // REPORTTYPE.ArmyBattleReport
 		};
 		// The client posts the mercenaries still standing; the others of the battle have no troops left.
 		var standing = new Dictionary<string, int>();

@@ -414,7 +414,7 @@ internal sealed partial class GameSide
 		reply["databattlereport"] = new JsonObject
 		{
 			["id"] = account.BattleReports.Count + 1, ["reporttitle"] = Field(form, "reporttitle") ?? "", ["reportdetails"] = Field(form, "reportdetails") ?? "[]",
-			["time"] = now, ["isread"] = false, ["outcome"] = won,
+			["time"] = now, ["isread"] = false, ["outcome"] = won, ["type"] = 4,   // REPORTTYPE.WorldOccupiedReport: an occupation battle
 		};
 		account.BattleReports.Add(reply["databattlereport"].DeepClone());
 		return reply;

@@ -148,6 +148,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheFoughtReportIsListedUnderAllAndUnderArmyReports()
+        {
+            ToFirstStage("Vera");
+            SendFirstMercenary();
+            Device.Until(() => Application.loadedLevelName == "MainBattle" && GameObject.Find(Panel + "BattleManager/EndBattle") != null, "the battle");
+            Device.Click(Panel + "BattleManager/EndBattle");
+            Device.Click(Message + "ChooseMessage/EnterBtn");
+            Device.Click(Report + "ExitBtn");
+            Device.Click(Map + "exitButtonListener");
+            Device.Click(Town.SubMenuButton);
+            Device.Click(Town.SubMenu + "Repost");
+            Device.Until(() => GameObject.Find(Panel + "Report_AllReport/m_DragPanel/Grid")?.transform.childCount == 1, "the report under all reports");
+            Device.Click(Panel + "ReportWND/m_ArmyReportBtn");
+            Device.Until(() => GameObject.Find(Panel + "Report_ArmyReport/m_DragPanel/Grid")?.transform.childCount == 1, "the report under army reports");
+        }
+
+        [Fact]
         public void AMarchingArmyIsInTheTownsQueueWithTheTimeItStillTakes()
         {
             string device = ToFirstStage("Greta");
