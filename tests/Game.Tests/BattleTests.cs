@@ -68,6 +68,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AfterTheAttackThePlayerIsBackOnTheCampaignMapWhoseExitLeadsToTheMenu()
+        {
+            ToFirstStage("Abel");
+            SendFirstMercenary();
+            // The picker and its force are gone; the map is back with one attempt taken.
+            Device.Until(() => GameObject.Find(Force) == null && Text(Map + "m_CrusadeCountLable") == "9 / 10", "the campaign map again");
+            Device.Click(Map + "exitButtonListener");
+            Device.Until(() => GameObject.Find(Town.Menu + "MainTown") != null, "the campaign list with the menu");
+        }
+
+        [Fact]
+        public void AMarchsBattleAfterANewStartLoadsAndIsReported()
+        {
+            string device = ToFirstStage("Nora");
+            SendFirstMercenary();
+            // The app started again while the army marches; its battle loads in the town when the march ends.
+            Town.Again(device, "Nora");
+            Device.Until(() => Application.loadedLevelName == "MainBattle" && GameObject.Find(Panel + "BattleManager/EndBattle") != null, "the battle");
+            Device.Click(Panel + "BattleManager/EndBattle");
+            Device.Click(Message + "ChooseMessage/EnterBtn");
+            Device.Until(() => Text(Report + "reportTitle") == "Nora attacks Woodcutters' Camp", "the battle's report");
+        }
+
+        [Fact]
         public void TheArmyArrivesTheBattleIsFoughtItsReportOpensAndTheMapShowsTheAttemptTaken()
         {
             string device = ToFirstStage("Bruno");
@@ -121,6 +145,23 @@ namespace Game.Tests
             Assert.True(Player.Game.Click(Player.Game.PathOf(row.gameObject)));
             string opened = Message + "ReportBattle/";
             Device.Until(() => Text(opened + "reportTitle") == "Bruno attacks Woodcutters' Camp" && Text(opened + "userMercInfo0/mercToTroops") == ours.ToString(), "the report from the list");
+        }
+
+        [Fact]
+        public void TheFoughtReportIsListedUnderAllAndUnderArmyReports()
+        {
+            ToFirstStage("Vera");
+            SendFirstMercenary();
+            Device.Until(() => Application.loadedLevelName == "MainBattle" && GameObject.Find(Panel + "BattleManager/EndBattle") != null, "the battle");
+            Device.Click(Panel + "BattleManager/EndBattle");
+            Device.Click(Message + "ChooseMessage/EnterBtn");
+            Device.Click(Report + "ExitBtn");
+            Device.Click(Map + "exitButtonListener");
+            Device.Click(Town.SubMenuButton);
+            Device.Click(Town.SubMenu + "Repost");
+            Device.Until(() => GameObject.Find(Panel + "Report_AllReport/m_DragPanel/Grid")?.transform.childCount == 1, "the report under all reports");
+            Device.Click(Panel + "ReportWND/m_ArmyReportBtn");
+            Device.Until(() => GameObject.Find(Panel + "Report_ArmyReport/m_DragPanel/Grid")?.transform.childCount == 1, "the report under army reports");
         }
 
         [Fact]
