@@ -1944,7 +1944,7 @@ public class ActivitiesManager : MonoBehaviour
                     SQLString._STRINGDATA_ stringData = SQLString._STRINGDATA_.GetData( 8525 );
 
 					Message.processMessage( activeWith,
-						string.Format( stringData.pString, activityLeaderTitle + activityStatusContents( false ) ),
+						string.Format( stringData.pString, activityLeaderTitle + " " + activityStatusContents( false ) ),
                         delegate()
                         {
 							Dictionary<string, string> postParams = ObleFen.GameManager.Client.ClientParams.pushSID();
@@ -2079,7 +2079,7 @@ public class ActivitiesManager : MonoBehaviour
                     SQLString._STRINGDATA_ stringData = SQLString._STRINGDATA_.GetData( 8525 );
 
 					Message.processMessage( activeWith,
-						string.Format( stringData.pString, activityLeaderTitle + activityStatusContents( false ) ),
+						string.Format( stringData.pString, activityLeaderTitle + " " + activityStatusContents( false ) ),
                         delegate()
                         {
                             Dictionary<string, string> postParams = ObleFen.GameManager.Client.ClientParams.pushSID();

@@ -20,6 +20,13 @@ internal sealed partial class GameSide
 	const int FRIENDBROKEN = -2, FRIENDREFUSED = -1, FRIENDASKED = 0, FRIENDS = 1;
 	const int FRIENDMAX = 30, FRIENDSEARCHCOUNT = 10;
 	const int FRIENDCOUNTMAX = 82;   // kFailureCode_FriendCountMax: string 11530
+	const int FRIENDMAXRECORDTYPE = 59;   // GAMERECORDTYPEPARAMS.friendparamsmaxcount
+
+	/// <summary>The record of how many friends the account may have (sent with the login's records).</summary>
+	static JsonObject FriendMaxRecord(Account account)
+	{
+		return new JsonObject { ["id"] = 500, ["uid"] = account.User["id"].DeepClone(), ["type"] = FRIENDMAXRECORDTYPE, ["param1"] = FRIENDMAX, ["param2"] = 0, ["group"] = 0, ["time"] = Accounts.Now };
+	}
 	readonly List<FriendRelation> m_Friends = new List<FriendRelation>();
 
 	/// <summary>The names in friendname: one name, or a JSON array of names (the lists' "all" buttons).</summary>

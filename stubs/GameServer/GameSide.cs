@@ -166,6 +166,7 @@ internal sealed partial class GameSide
 		reply["dataquests"] = account.Quests.DeepClone();
 		reply["datanormalcampaigns"] = new JsonArray(CAMPAIGNS.Select(c => c.DeepClone()).ToArray());   // CampaignNormalRecordParams: the open campaigns, as campaignrecordget_ gives them
 		reply["datagamerecords"].AsArray().Add(CrusadeRecord(account));
+		reply["datagamerecords"].AsArray().Add(FriendMaxRecord(account));
 		foreach (JsonNode each in AdventureRecords(account)) reply["datagamerecords"].AsArray().Add(each);
 		foreach (JsonNode each in account.MercenaryActivities) reply["datamercactivities"].AsArray().Add(each.DeepClone());
 		reply["datagamerecords"].AsArray().Add(CountryRecord(account));

@@ -140,7 +140,7 @@ internal sealed partial class GameSide
 	JsonObject CompoundSkillAdd(Account account, Dictionary<string, string> form)
 	{
 		JsonObject to, from;
-		if (!CompoundPair(account, form, out to, out from)) return Failure(OPERATEDATAERROR, "No such mercenaries.");
+		if (!CompoundPair(account, form, out to, out from)) return Failure(from != null && (bool)from["isdefault"] ? TARGETMERCENARYISDEFAULT : OPERATEDATAERROR, "No such mercenaries, or the first as teacher.");
 		JsonNode taught = SkillsOf(account, (int)from["id"]).FirstOrDefault(s => s["skilldatanum"].ToString() == Field(form, "skilldatanum"));
 		if (taught == null) return Failure(SKILLNOTEXIST, "The teacher has no such skill.");
 		if (SkillsOf(account, (int)to["id"]).Count() >= MAXSKILLS) return Failure(SKILLSMAX, "The mercenary knows three skills.");
@@ -164,7 +164,7 @@ internal sealed partial class GameSide
 	JsonObject CompoundSkillEnhance(Account account, Dictionary<string, string> form)
 	{
 		JsonObject to, from;
-		if (!CompoundPair(account, form, out to, out from)) return Failure(OPERATEDATAERROR, "No such mercenaries.");
+		if (!CompoundPair(account, form, out to, out from)) return Failure(from != null && (bool)from["isdefault"] ? TARGETMERCENARYISDEFAULT : OPERATEDATAERROR, "No such mercenaries, or the first as teacher.");
 		JsonNode skill = SkillsOf(account, (int)to["id"]).FirstOrDefault(s => s["msid"].ToString() == Field(form, "msid"));
 		if (skill == null) return Failure(SKILLNOTEXIST, "No such skill.");
 		if ((int)skill["skillrank"] >= MAXSKILLRANK) return Failure(SKILLLEVELMAX, "The skill is at its top rank.");

@@ -28,6 +28,7 @@ namespace Player
 			{ "NGUI/Message/StatusMessage", new[] { "Message" } },
 			{ "NGUI/Message/ChooseMessage", new[] { "Message" } },
 			{ "NGUI/Message/MessageBigChoose", new[] { "Message" } },
+			{ "NGUI/Message/SkillMessage", new[] { "Message" } },
 			// create user: the frame, its buttons and the shared panel (CreateUser_Activity) with the
 			// detail inputs and birthday lists (reporting to the step on the frame), the dialogue,
 			// the chosen card's picture and the card list

@@ -281,6 +281,30 @@ namespace Game.Tests
             Device.Until(() => !Town.Shows("Fox"), "no friend left");
         }
 
+        /// <summary>J27: "accept all" takes every asking player as a friend, within the friend list's limit (the
+        /// login's record of it).</summary>
+        [Fact]
+        public void AcceptAllTakesTheAskingPlayersAsFriends()
+        {
+            string hal = Town.ToMenu("Hal");
+            Town.ToMenu("Gil");
+            Device.Click(Town.Menu + "MainFriend");
+            Device.Click(Friends + "searchForNew");
+            Device.Until(() => Listens(Search + "m_SearchTargetButton"), "the players one may ask");
+            Device.Click(Search + "m_SearchTargetButton");
+            Device.Type(NameInput + "FilledText", "Hal");
+            Device.Click(NameInput + "EnterBtn");
+            Device.Until(() => Listens(Search + "m_SearchTargetButton"), "the request to Hal");
+            Town.Again(hal, "Hal");
+            Device.Click(Town.Menu + "MainFriend");
+            Device.Until(() => Town.Shows("Gil") && Listens("GUI/Camera/Panel/Friend_askForConfirm/m_AcceptAllButton"), "Gil's request");
+            Device.Click("GUI/Camera/Panel/Friend_askForConfirm/m_AcceptAllButton");
+            Device.Click(Choose);
+            Device.Until(() => !Town.Shows("Gil"), "the request accepted");
+            Device.Click(Friends + "asConfirm");
+            Device.Until(() => FriendRow() != null && Town.Shows("Gil"), "Gil among the friends");
+        }
+
         // The friends page's row (named after its time, so by the player's path), if any.
         static string FriendRow()
         {
