@@ -264,7 +264,7 @@ internal sealed partial class GameSide
 
 	/// <summary>
 	/// InvitedItemHandler (opened with the news): the items earned by players who entered this
-	/// player's invite code. No code can be entered here (invitecodeinput_ is not served), so none.
+	/// player's invite code: the stand-in counts the invited players (invitecodeinput_) but has no reward rows, so none.
 	/// </summary>
 	static JsonObject InviteRewards()
 	{

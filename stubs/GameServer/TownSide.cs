@@ -177,7 +177,7 @@ internal sealed partial class GameSide
 		JsonObject building = BuildingOn(account, form);
 		if (building == null || (int)building["qaction"] == NOACTIVE) return Failure(OPERATEDATADISABLE, "Nothing is being built there.");
 		int price = CONVENIENCEPRICES[0][1];
-		if ((int)account.User["crystal"] < price) return Failure(OPERATEDATADISABLE, "Not enough crystals.");
+		if ((int)account.User["crystal"] < price) return Failure(CRYSTALSHORT, "Not enough crystals.");
 		account.User["crystal"] = (int)account.User["crystal"] - price;
 		FinishWork(account, building);
 		return WorkReply(account, building);
