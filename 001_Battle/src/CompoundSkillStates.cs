@@ -2,11 +2,13 @@ using Newtonsoft.Json.Linq;
 using ObleFen.GameManager;
 
 /// <summary>
-/// The skill compound odds the server states: one reinforce unit per skill rank.
+/// The skill compound odds the server states: one reinforce unit per skill rank, and the odds of
+/// learning a teacher's skill by its place (dataskillfusion).
 /// </summary>
 public class CompoundSkillStates : BaseParams
 {
     public const string DATAREINFORCES = "datareinforces";
+    public const string DATASKILLFUSION = "dataskillfusion";
 
     public CompoundSkillStates() : base() { }
     public CompoundSkillStates(JObject receivedJSONObject) : base(receivedJSONObject) { }
@@ -20,4 +22,6 @@ public class CompoundSkillStates : BaseParams
         ArrayParams<SkillReinforceUnit> all = new ArrayParams<SkillReinforceUnit>(getArray(DATAREINFORCES));
         return all.Find(x => x.uSkillRank == uSkillRank);
     }
+
+    public SkillFusionUnit skillFusion { get { JObject o = getObject(DATASKILLFUSION); return o == null ? null : new SkillFusionUnit(o); } }
 }

@@ -44,6 +44,7 @@ public class SelectAddSkill : MonoBehaviour
 			btn.skillSort = sort++;
 			btn.operateFromMercenary = operateFromMercenary;
 			btn.currentSkillData = skill.skillData;
+			btn.recordSkillFusionUnit = Mercenary.self.recordSkillStates.skillFusion;
 			btn.currencyType = CurrencyType.Gold;
 			UIEventListener.Get(row).onClick = delegate(GameObject go)
 			{

@@ -20,13 +20,15 @@ internal sealed partial class GameSide
 {
 	// The odds (0..1) of a skill level-up by its rank (SkillReinforceUnit: skillrank, odds).
 	static readonly double[] SKILLODDS = { 1.0, 0.8, 0.6, 0.4, 0.2 };
+	// The odds (0..1) of learning a teacher's skill by its place among the teacher's skills (SkillFusionUnit: odds).
+	static readonly double[] FUSIONODDS = { 1.0, 0.8, 0.6 };
 	// ServerResultCode: kFailureCode_TargetMercenaryIsDefault.
 	const int TARGETMERCENARYISDEFAULT = 65;   // CRYSTALSHORT: ShopSide
 
 	/// <summary>
 	/// MercenaryCountCheckResponse on opening the list: needupdate when the client's count
 	/// (mercCountClient) differs, with the ids and mercenaries kept; the town's rates
-	/// (datagameactivityrecord), discounts (none) and skill level-up odds (datareinforces).
+	/// (datagameactivityrecord), discounts (none) and skill level-up and learning odds (datareinforces, dataskillfusion).
 	/// </summary>
 	[Endpoint("merc_dismiss_check_")]
 	JsonObject MercenaryCountCheck(Account account, Dictionary<string, string> form)
@@ -41,6 +43,7 @@ internal sealed partial class GameSide
 		reply["datagameactivityrecord"] = rates;
 		reply["datadiscounts"] = new JsonArray();
 		reply["datareinforces"] = new JsonArray(SKILLODDS.Select((odds, i) => (JsonNode)new JsonObject { ["skillrank"] = i + 1, ["odds"] = odds }).ToArray());
+		reply["dataskillfusion"] = new JsonObject { ["odds"] = new JsonArray(FUSIONODDS.Select(odds => (JsonNode)odds).ToArray()) };
 		return reply;
 	}
 
@@ -134,21 +137,21 @@ internal sealed partial class GameSide
 
 	/// <summary>
 	/// CompoundSkillResult: the target learns the teacher's skill skilldatanum at rank 1 with the odds
-	/// of that skill's rank (dataskill when learnt); the teacher is spent either way.
+	/// of its place among the teacher's skills (dataskill when learnt); the teacher is spent either way.
 	/// </summary>
 	[Endpoint("merccompoundskilladd_")]
 	JsonObject CompoundSkillAdd(Account account, Dictionary<string, string> form)
 	{
 		JsonObject to, from;
 		if (!CompoundPair(account, form, out to, out from)) return Failure(from != null && (bool)from["isdefault"] ? TARGETMERCENARYISDEFAULT : OPERATEDATAERROR, "No such mercenaries, or the first as teacher.");
-		JsonNode taught = SkillsOf(account, (int)from["id"]).FirstOrDefault(s => s["skilldatanum"].ToString() == Field(form, "skilldatanum"));
-		if (taught == null) return Failure(SKILLNOTEXIST, "The teacher has no such skill.");
+		int place = SkillsOf(account, (int)from["id"]).ToList().FindIndex(s => s["skilldatanum"].ToString() == Field(form, "skilldatanum"));
+		if (place < 0) return Failure(SKILLNOTEXIST, "The teacher has no such skill.");
 		if (SkillsOf(account, (int)to["id"]).Count() >= MAXSKILLS) return Failure(SKILLSMAX, "The mercenary knows three skills.");
 
 		JsonObject reply = Success();
-		if (s_Odds.NextDouble() < SkillOdds((int)taught["skillrank"]))
+		if (s_Odds.NextDouble() < FUSIONODDS[Math.Min(place, FUSIONODDS.Length - 1)])
 		{
-			var skill = new JsonObject { ["msid"] = account.Skills.Select(s => (int)s["msid"]).DefaultIfEmpty(0).Max() + 1, ["mid"] = to["id"].DeepClone(), ["skilldatanum"] = taught["skilldatanum"].DeepClone(), ["skillrank"] = 1 };
+			var skill = new JsonObject { ["msid"] = account.Skills.Select(s => (int)s["msid"]).DefaultIfEmpty(0).Max() + 1, ["mid"] = to["id"].DeepClone(), ["skilldatanum"] = int.Parse(Field(form, "skilldatanum")), ["skillrank"] = 1 };
 			account.Skills.Add(skill);
 			reply["dataskill"] = skill.DeepClone();
 		}
@@ -196,12 +199,13 @@ internal sealed partial class GameSide
 		return reply;
 	}
 
-	/// <summary>CompoundSkillStates: the odds of a skill level-up by its rank.</summary>
+	/// <summary>CompoundSkillStates: the odds of a skill level-up by its rank and of learning one by its place.</summary>
 	[Endpoint("merccompoundskillstates_")]
 	JsonObject CompoundSkillStates(Account account, Dictionary<string, string> form)
 	{
 		JsonObject reply = Success();
 		reply["datareinforces"] = new JsonArray(SKILLODDS.Select((odds, i) => (JsonNode)new JsonObject { ["skillrank"] = i + 1, ["odds"] = odds }).ToArray());
+		reply["dataskillfusion"] = new JsonObject { ["odds"] = new JsonArray(FUSIONODDS.Select(odds => (JsonNode)odds).ToArray()) };
 		return reply;
 	}
 	#endregion

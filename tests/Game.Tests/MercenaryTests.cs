@@ -265,6 +265,9 @@ namespace Game.Tests
             Device.Click(TeacherCard());
             Device.Click(Combination + "AddSkillBtn");
             Device.Click(Row("SelectAddSkill"));
+            string question = null;
+            Device.Until(() => !string.IsNullOrEmpty(question = Player.Game.Labels().Find(p => p.Key == "SUBGUI/Camera/Panel/ChooseMessage/MessageLabel").Value), "the learning's odds");
+            Assert.EndsWith("LV1 (100 %)", question);
             Device.Click(Message + "EnterBtn");
             Device.Until(() => GData.Instance.GetParam<MercenariesParams>().Count == 2, "the teacher spent");
             // Raise the first skill with the other recruit.
