@@ -14,6 +14,7 @@ internal sealed partial class Account
 	public JsonArray MercenaryActivities = new JsonArray();   // MercenaryActivityParams: adventures, rank-ups
 	public long AdventureDay = -1;                            // the server day of Adventures
 	public int Adventures;                                    // outings taken that day
+	public int AdventuresBought;                              // outings bought that day (the store's adventure pass)
 }
 
 internal sealed partial class GameSide
@@ -422,19 +423,20 @@ internal sealed partial class GameSide
 	#region Adventure (MercenaryAdventure; adventure and adventureClient rows)
 	// GAMERECORDTYPEPARAMS adventurecount (today's outings), maxadventurecount; outings a day, seconds
 	// an outing takes, the mercenary's health it costs, and what it brings home.
-	const int ADVENTURECOUNTRECORD = 9, MAXADVENTURERECORD = 11, ADVENTURESADAY = 3, ADVENTURESECONDS = 5, ADVENTUREHP = 10, ADVENTURENICE = 1;
+	const int ADVENTURECOUNTRECORD = 9, MAXADVENTURERECORD = 11, PURCHASEADVENTURERECORD = 7, ADVENTURESADAY = 3, ADVENTURESECONDS = 5, ADVENTUREHP = 10, ADVENTURENICE = 1;
 	const int ADVENTURESPEEDUP = 11, RANKUPSPEEDUP = 12;   // ConvenienceType (no price set: free)
 	static readonly string[] ADVENTUREGAINS = { "food", "water", "wood", "material" };
 	const int ADVENTUREGAIN = 100, ADVENTURECRYSTAL = 1;
 
-	/// <summary>The adventure records (GameRecordUnit): the outings a day, and today's (made on first use).</summary>
+	/// <summary>The adventure records (GameRecordUnit): the outings a day, today's, and those bought today (made on first use).</summary>
 	public static IEnumerable<JsonNode> AdventureRecords(Account account)
 	{
 		long today = Accounts.Day(Accounts.Now);
-		if (account.AdventureDay != today) { account.AdventureDay = today; account.Adventures = 0; }
+		if (account.AdventureDay != today) { account.AdventureDay = today; account.Adventures = account.AdventuresBought = 0; }
 		int uid = (int)account.User["id"];
 		yield return new JsonObject { ["id"] = 200 + MAXADVENTURERECORD, ["uid"] = uid, ["type"] = MAXADVENTURERECORD, ["param1"] = ADVENTURESADAY, ["param2"] = 0, ["group"] = 0, ["time"] = Accounts.Now };
 		yield return new JsonObject { ["id"] = 200 + ADVENTURECOUNTRECORD, ["uid"] = uid, ["type"] = ADVENTURECOUNTRECORD, ["param1"] = account.Adventures, ["param2"] = 0, ["group"] = 0, ["time"] = Accounts.Now };
+		yield return new JsonObject { ["id"] = 200 + PURCHASEADVENTURERECORD, ["uid"] = uid, ["type"] = PURCHASEADVENTURERECORD, ["param1"] = account.AdventuresBought, ["param2"] = 0, ["group"] = 0, ["time"] = Accounts.Now };
 	}
 
 	/// <summary>
@@ -449,7 +451,7 @@ internal sealed partial class GameSide
 		if (mercenary == null) return Failure(OPERATEDATAERROR, "No such mercenary.");
 		if (ActivityOf(account, (int)mercenary["id"]) != null) return Failure(INACTIVITY, "The mercenary is busy.");
 		AdventureRecords(account).ToList();
-		if (account.Adventures >= ADVENTURESADAY) return Failure(ADVENTURECOUNTSHORT, "No adventure left today.");
+		if (account.Adventures >= ADVENTURESADAY + account.AdventuresBought) return Failure(ADVENTURECOUNTSHORT, "No adventure left today.");
 		if ((int)mercenary["hp"] <= MINIACTIVEHP) return Failure(HPSHORT, "The mercenary is too weak.");
 		var adventures = m_Accounts.Data.Rows("adventure", "col_2", Field(form, "adventuregroup") ?? "");
 		if (adventures.Count == 0) return Failure(ADVENTUREDATANOTEXIST, "No such adventure.");

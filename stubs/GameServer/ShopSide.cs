@@ -8,6 +8,7 @@
 // and slot records.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
 using System.Text;
@@ -273,11 +274,13 @@ internal sealed partial class GameSide
 	}
 
 	/// <summary>StorePurcahseResponse: a convenience-store row (itemstoreid) bought with gold; a town
-	/// resource row adds its param1 (col_8) to the town. Gold short or a row not on sale is refused.</summary>
+	/// resource row adds its param1 (col_8) to the town, an adventure pass one outing today, up to param1 a day
+	/// (datagamerecords). Gold short or a row not on sale is refused.</summary>
 	[Endpoint("itemstorebuy_")]
 	JsonObject StoreBuy(Account account, Dictionary<string, string> form)
 	{
 		string id = Field(form, "itemstoreid");
+		if (m_Accounts.Data.Cell("store", "col_1", id, "col_7") == "AdventureCountAdd") return AdventurePass(account, id);
 		int price, amount, resource = Array.IndexOf(TOWNGETCODES, m_Accounts.Data.Cell("store", "col_1", id, "col_7") ?? "");
 		if (m_Accounts.Data.Cell("store", "col_1", id, "col_14") != "1" || resource < 0
 			|| !int.TryParse(m_Accounts.Data.Cell("store", "col_1", id, "col_10"), out price) || !int.TryParse(m_Accounts.Data.Cell("store", "col_1", id, "col_8"), out amount))
@@ -290,6 +293,22 @@ internal sealed partial class GameSide
 		JsonObject reply = Success();
 		reply["datauser"] = new JsonObject { ["gold"] = account.User["gold"].DeepClone() };
 		reply["datatown"] = new JsonObject { [key] = account.Town[key].DeepClone() };
+		return reply;
+	}
+
+	JsonObject AdventurePass(Account account, string id)
+	{
+		int price, most;
+		AdventureRecords(account).ToList();
+		if (m_Accounts.Data.Cell("store", "col_1", id, "col_14") != "1" || !int.TryParse(m_Accounts.Data.Cell("store", "col_1", id, "col_10"), out price)
+			|| !int.TryParse(m_Accounts.Data.Cell("store", "col_1", id, "col_8"), out most) || most > 0 && account.AdventuresBought >= most)
+			return Failure(OPERATEDATADISABLE, "This is not on sale.");
+		if ((int)account.User["gold"] < price) return Failure(POINTSHORT, "Not enough gold.");
+		account.User["gold"] = (int)account.User["gold"] - price;
+		account.AdventuresBought++;
+		JsonObject reply = Success();
+		reply["datauser"] = new JsonObject { ["gold"] = account.User["gold"].DeepClone() };
+		reply["datagamerecords"] = new JsonArray(AdventureRecords(account).ToArray());
 		return reply;
 	}
 	#endregion

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using ObleFen.GameManager;
+using ObleFen.GameManager.GameRecord;
 using ObleFen.GameManager.Item;
 using ObleFen.GameManager.Mercenary;
 using ObleFen.GameManager.Town;
@@ -125,6 +126,20 @@ namespace Game.Tests
             Assert.InRange(GData.Instance.GetParam<TownParams>().GetDefaultTown().nFood - food, 1000, 1010);
             Town.StartAndLogIn(device);
             Device.Until(() => Town.InTown("Shop1") && Shows("900"), "the town with 900 gold");
+        }
+
+        /// <summary>J20: an adventure pass bought for gold gives one more adventure today.</summary>
+        [Fact]
+        public void AnAdventurePassAddsAnAdventureToday()
+        {
+            Town.ToMenu("Shop4");
+            Device.Click(Town.Menu + "MainStore");
+            Device.Click(GoodsTab);
+            uint adventures = GData.Instance.GetParam<GameRecordsParams>().maxAdventureCount;
+            Device.Click(Store + "m_Grid/c_2012");
+            Device.Click(Yes);
+            Device.Until(() => Shows("Bought."), "the purchase");
+            Assert.Equal(adventures + 1, GData.Instance.GetParam<GameRecordsParams>().maxAdventureCount);
         }
 
         /// <summary>J20 rule: the server sells only for gold the player has: with 1000 gold ten food carts
