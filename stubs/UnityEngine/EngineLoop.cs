@@ -1,7 +1,7 @@
 // Stands in for the Unity engine: the player loop. Keeps the scene (objects, scripts, coroutines,
 // invokes, pending destroys) and runs one frame per EngineLoop.Frame call:
 // scene loads asked for last frame, Start of new scripts, FixedUpdate, Update, Invoke, coroutines, LateUpdate,
-// end-of-frame coroutines, then the Destroy calls that are due.
+// end-of-frame coroutines, then the Destroy calls that are due; then the frame's number moves on.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -45,6 +45,7 @@ namespace UnityEngine
 			var due = s_DestroyQueue.FindAll(p => p.Value <= Time.time);
 			s_DestroyQueue.RemoveAll(p => p.Value <= Time.time);
 			foreach (var p in due) DestroyNow(p.Key);
+			Time.EndFrame();
 		}
 
 		/// <summary>Destroys every object and clears engine state (time, caches, prefs, Java stand-ins).</summary>

@@ -10,15 +10,17 @@ namespace UnityEngine
 
 		internal static void Advance(float dt)
 		{
-			frameCount++;
 			deltaTime = dt;
 			time += dt;
 			realtimeSinceStartup += dt;
 		}
+		// The frame's number moves on as a frame ends: what comes between two frames (the player's touches,
+		// which NGUI's camera hands out in its Update, before the later scripts' Update) is of the next frame.
+		internal static void EndFrame() { frameCount++; }
 		internal static void ResetTime()
 		{
 			time = deltaTime = realtimeSinceStartup = 0f;
-			frameCount = 0;
+			frameCount = 1;
 		}
 	}
 }

@@ -152,6 +152,51 @@ namespace Game.Tests
             Device.Until(() => Listens(Guild + "GuildCreate/Listener_Join"), "the join offered again");
         }
 
+        const string Editor = Guild + "GuildInfo_Input/";
+
+        /// <summary>J26: the founder's edit button on the guild's page opens the announcement editor; its mask closes
+        /// it unsent, its send button sends the typed announcement and closes it; the page shows the new announcement,
+        /// and so does a member's.</summary>
+        [Fact]
+        public void TheFounderWritesTheAnnouncementAMemberReads()
+        {
+            string president = Town.ToMenu("Ida");
+            Device.Click(Town.Menu + "MainGuild");
+            Device.Click(Guild + "GuildCreate/Listener_Create");
+            Device.Type(NameDialog + "FilledText", "Owls");
+            Device.Click(NameDialog + "EnterBtn");
+            Device.Until(() => Shown(Guild + "Guild_Tap/GuildName") == "Owls", "the new guild");
+            string member = Town.ToMenu("Ian");
+            Device.Click(Town.Menu + "MainGuild");
+            Device.Click(Guild + "GuildCreate/Listener_Join");
+            Device.Type(NameDialog + "FilledText", "Owls");
+            Device.Click(NameDialog + "EnterBtn");
+            Device.Until(() => Listens(Guild + "GuildCreate/Listener_Join"), "the request sent");
+
+            Town.Again(president, "Ida");
+            Device.Click(Town.Menu + "MainGuild");
+            Device.Until(() => Shown(Guild + "Guild_Tap/GuildName") == "Owls", "the guild's page");
+            Device.Click(Guild + "Guild_Tap/GuildInfoBtn");
+            Device.Type(Editor + "InFo_Input", "Hunt at dawn");
+            Device.Click(Editor + "m_Mask");
+            Device.Until(() => GameObject.Find(Editor) == null && Listens(Guild + "Guild_Tap/GuildInfoBtn"), "the page again");
+            Assert.False(Town.Shows("Hunt at dawn"));
+            Device.Click(Guild + "Guild_Tap/GuildInfoBtn");
+            Device.Type(Editor + "InFo_Input", "Meet at the mill");
+            Device.Click(Editor + "SendBtn");
+            Device.Until(() => GameObject.Find(Editor) == null && Shown(Guild + "Guild_Tap/Announce") == "Meet at the mill", "the new announcement");
+            Device.Click(Guild + "GuildDetailDisplay/m_Btn4");
+            Device.Until(() => Player.Game.Labels().Exists(p => p.Key.StartsWith(Guild + "Guild_Raise/") && p.Value == "Ian"), "Ian's request");
+            string row = Player.Game.Labels().Find(p => p.Key.StartsWith(Guild + "Guild_Raise/") && p.Value == "Ian").Key;
+            TapRow(row.Substring(0, row.LastIndexOf('/')));
+            Device.Click("SUBGUI/Camera/Panel/GuildJoinMessage/EnterBtn");
+            Device.Until(() => GameObject.Find("SUBGUI/Camera/Panel/GuildJoinMessage") == null, "Ian taken in");
+
+            Town.Again(member, "Ian");
+            Device.Click(Town.Menu + "MainGuild");
+            Device.Until(() => Shown(Guild + "Guild_Tap/Announce") == "Meet at the mill", "the announcement on the member's page");
+        }
+
         // A tap on a row named after its time (its name holds '/'), by the player's path, as Device.Click taps.
         static void TapRow(string path)
         {
