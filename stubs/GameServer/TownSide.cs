@@ -142,6 +142,12 @@ internal sealed partial class GameSide
 			string key = TOWNRESOURCES[type - 2] + "Output";
 			account.Town[key] = (int)account.Town[key] + RowInt(after, "col_13") - RowInt(before, "col_13");
 		}
+		// A house raises the town's people limit, a storehouse its resource limit, by its level's value (col_16) while it stands.
+		if (type == 6 || type == 7)
+		{
+			string key = type == 6 ? "maxPeople" : "maxResource";
+			account.Town[key] = (int)account.Town[key] + RowInt(after, "col_16") - RowInt(before, "col_16");
+		}
 		// The castle's second level opens the military, the market, the tent and the forge (their BuildTypeControll bits).
 		if (type == 1 && next >= 2) account.Record["buildingPanel"] = (int)account.Record["buildingPanel"] | CASTLE2UNLOCKS;
 		building["fromaction"] = action;

@@ -1,5 +1,7 @@
 using System;
 using ObleFen.GameData.SQLString;
+using ObleFen.GameManager;
+using ObleFen.GameManager.Town;
 using UnityEngine;
 using Xunit;
 
@@ -142,6 +144,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AHouseRaisesThePeopleLimitWhileItStandsAndAStorehouseTheResourceLimit()
+        {
+            Town.ToMenu("Uma");
+            Func<TownUnit> town = () => GData.Instance.GetParam<TownParams>().GetDefaultTown();
+            Assert.True(town().uMaxPeople == 50 && town().nMaxResource == 5000, "a new town's limits");
+            BuildAtOnce(Square, "BuildUnit_06");
+            Device.Until(() => town().uMaxPeople == 75, "the house's room for 25 people");
+            BuildAtOnce(DrillGround, "BuildUnit_07");
+            Device.Until(() => town().nMaxResource == 10000, "the storehouse's room for 5000 of each resource");
+
+            // The house's info names its room; demolished, the room goes with it.
+            Device.Click(Plot + Square);
+            Device.Until(() => Shown(Info + "buildFunction", "Room for people : 25"), "the house's function");
+            Device.Click(Info + "brkORcancelBtn");
+            Device.Click(ChooseOk);
+            FinishFromQueue();
+            Device.Until(() => town().uMaxPeople == 50, "the house's room gone");
+        }
+
+        [Fact]
         public void TheForgeOpenedByTheCastlesSecondLevelStartsAResearchThatHoldsItsDemolition()
         {
             CastleUpThenOpen("Eve", "BuildUnit_12");
@@ -219,13 +241,19 @@ namespace Game.Tests
         // The building (buildUnit of the build list) built on an empty plot at once and its function opened.
         static void BuildThenOpen(string plot, string buildUnit)
         {
+            BuildAtOnce(plot, buildUnit);
+            Device.Click(Plot + plot);
+            Device.Click(Info + "funcButton");
+        }
+
+        // The building (buildUnit of the build list) built on an empty plot at once.
+        static void BuildAtOnce(string plot, string buildUnit)
+        {
             Device.Click(Plot + plot);
             Device.Click(BuildList + buildUnit);
             Device.Click(BuildWindow + "m_ConfirmListener");
             FinishFromQueue();
             Device.Until(() => Shown(Plot + plot + "/UnitLevel/LvLabel", "1"), buildUnit + " built");
-            Device.Click(Plot + plot);
-            Device.Click(Info + "funcButton");
         }
 
         static void FinishFromQueue()
