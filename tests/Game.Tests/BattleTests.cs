@@ -1,7 +1,9 @@
 using System;
+using System.Linq;
 using ObleFen.GameManager;
 using ObleFen.GameManager.MercenariesActivities;
 using ObleFen.GameManager.Mercenary;
+using ObleFen.ScriptTools.Battle;
 using UnityEngine;
 using Xunit;
 
@@ -145,6 +147,31 @@ namespace Game.Tests
             Assert.True(Player.Game.Click(Player.Game.PathOf(row.gameObject)));
             string opened = Message + "ReportBattle/";
             Device.Until(() => Text(opened + "reportTitle") == "Bruno attacks Woodcutters' Camp" && Text(opened + "userMercInfo0/mercToTroops") == ours.ToString(), "the report from the list");
+        }
+
+        [Fact]
+        public void ASkillThatLaunchesChangesTheDamageOfTheBattlesStrike()
+        {
+            ToFirstStage("Skye");
+            SendFirstMercenary();
+            Device.Until(() => Application.loadedLevelName == "MainBattle" && GameObject.Find(Panel + "BattleManager/EndBattle") != null, "the battle");
+
+            // The battle's first strike as the game computes it: the enemy's Czech Houston strikes Ann Beiya's archers, with his
+            // Charge launched by the game's own chance and without it (a fresh battle unit draws its skill once).
+            MercenaryUnit ann = GData.Instance.GetParam<MercenariesParams>().GetMercenary(1);
+            EnemyMercenaryUnit czech = GameObject.Find(Panel + "BattleManager/EnemyMercenariesManagerUI/m_Panel/Grid/MercenaryUnitBoxEnemys_00").GetComponent<MercenaryUnitBox>().enemyMercenaryData;
+            Func<bool, uint> strike = charged => new MercenaryCombatResult(
+                Enumerable.Range(0, 1000).Select(i => new BattleUnit(czech)).First(unit => (unit.useSkill != null) == charged), new BattleUnit(ann)).uSkillDamage;
+            uint with = strike(true), without = strike(false);
+            Assert.True(with > without, with + " fell with the charge, " + without + " without it");
+
+            // The fought battle's first strike (the report's row after "Round 1") is the one its chance gave.
+            Device.Click(Panel + "BattleManager/EndBattle");
+            Device.Click(Message + "ChooseMessage/EnterBtn");
+            Func<string> row = () => GameObject.Find(Panel + "ReportBattle")?.GetComponentInChildren<UIGrid>()?.GetComponentsInChildren<BattleInfo>().ElementAtOrDefault(1)?.contentLabel.text;
+            Device.Until(() => row() != null, "the report's first strike");
+            bool launched = row().Contains("Czech Houston used ChargeLV1.");
+            Assert.Contains("Czech Houston struck Ann Beiya: " + (launched ? with : without) + " fell.", row());
         }
 
         [Fact]

@@ -282,9 +282,8 @@ namespace ObleFen.ScriptTools.Battle
         {
             float fMilitaryRateDef = 1;
 
-            // The rate comes from the defender's skill but is scaled by this unit's own skill
-            // level.
-            fMilitaryRateDef = _SKILLDATA_.getFinalHurtRate(defender.useSkill, m_ActiveMercenaryUnitData.UnitType, defender.activeMercenaryUnitData.UnitType, m_UseSkillLevel);
+            // The rate comes from the defender's skill at the defender's skill level.
+            fMilitaryRateDef = _SKILLDATA_.getFinalHurtRate(defender.useSkill, m_ActiveMercenaryUnitData.UnitType, defender.activeMercenaryUnitData.UnitType, defender.useSkillLevel);
 
             if (type == BattleType.Assault)
             {
