@@ -29,8 +29,8 @@ internal sealed partial class GameSide
 	#endregion
 
 	// Prices in crystals of the convenience services (ConvenienceType: building speed-up,
-	// technology speed-up, building cancel, technology cancel).
-	static readonly int[][] CONVENIENCEPRICES = { new[] { 20, 5 }, new[] { 21, 5 }, new[] { 22, 0 }, new[] { 23, 0 } };
+	// technology speed-up, building cancel, technology cancel, a world march's and its way home's speed-up).
+	static readonly int[][] CONVENIENCEPRICES = { new[] { 20, 5 }, new[] { 21, 5 }, new[] { 22, 0 }, new[] { 23, 0 }, new[] { 16, 5 }, new[] { 17, 3 } };
 	const int POSTBOX = 100;
 
 	readonly Accounts m_Accounts;

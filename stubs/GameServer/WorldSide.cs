@@ -4,6 +4,7 @@
 // datadisplay; GameRecordUnit towncountrybelong), and the endpoints the world map posts.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 internal sealed partial class Account
@@ -144,6 +145,7 @@ internal sealed partial class GameSide
 	/// <summary>The account's armies on the world map and its town's guards (the login's activities).</summary>
 	JsonArray WorldActivities(Account account)
 	{
+		ComeHome(account, Accounts.Now);
 		JsonArray activities = GarrisonActivities(account);
 		foreach (JsonNode each in account.WorldMarches) activities.Add(each.DeepClone());
 		return activities;
@@ -200,12 +202,11 @@ internal sealed partial class GameSide
 	}
 	#endregion
 
-	#region Occupation (MERCENARYSTATE OccupyMove 3 → OccupyBattle 4 → Occupy 5)
-	const int OCCUPYMOVE = 3, OCCUPYBATTLE = 4, OCCUPIED = 5, OCCUPYBACK = 9;
+	#region Occupation (MERCENARYSTATE OccupyMove 3 → OccupyBattleing 13 → Occupy 5)
+	// OccupyBattleing (OCCUPY_BATTLE): the battle a led fight's BattleManager opens and whose end returns to the map.
+	const int OCCUPYMOVE = 3, OCCUPYBATTLE = 13, OCCUPIED = 5, OCCUPYBACK = 9;
 	const double REACH = 3.0;             // tiles from the player's town an army may march
-	// The march's length a tile on this server: none, the army is there at once (the client's clock runs
-	// on its frames and may be ahead of the server's; an army it sees arrived must have arrived here).
-	const int SECONDSPERTILE = 0;
+	const int SECONDSPERTILE = 30;        // the march's length a tile (WorldUnit.moveTime reads the same)
 	const int BATTLETIME = 600, HOLDTIME = 3600;   // seconds a battle may take; an army holds a territory
 	const int WILDTROOPS = 20;            // a wild territory's defender leads 20 soldiers a level (a new account's troop, at half its leadership, takes a level 1 one)
 	const int ARMY = 5;                   // MainControll_AssaultForce: at most five mercenaries
@@ -217,6 +218,40 @@ internal sealed partial class GameSide
 		foreach (JsonObject each in Territories)
 			if (each["id"].ToString() == id) return each;
 		return null;
+	}
+
+	/// <summary>The account whose town stands on the tile, null for none.</summary>
+	Account TownOwner(string id)
+	{
+		foreach (Account each in m_Accounts.All)
+			if (each.User != null && PlaceTown(each)["id"].ToString() == id) return each;
+		return null;
+	}
+
+	/// <summary>A wild territory or a player's town: the tiles an army may march to.</summary>
+	JsonObject Target(string id)
+	{
+		Account owner = TownOwner(id);
+		return owner != null ? PlaceTown(owner) : Territory(id);
+	}
+
+	/// <summary>The march between the player's town and the tile: SECONDSPERTILE a tile, as the client's info shows it (WorldUnit.fRange).</summary>
+	static long MarchSeconds(Account account, JsonObject tile) { return (long)(Distance(PlaceTown(account), tile) * SECONDSPERTILE); }
+
+	/// <summary>The army of the march turns for home (MERCENARYSTATE.OccupyBack), a march as long as the way there.</summary>
+	static JsonNode WayHome(Account account, JsonNode march, JsonObject tile, long now)
+	{
+		march["type"] = OCCUPYBACK;
+		march["starttime"] = now;
+		march["finishtime"] = now + MarchSeconds(account, tile);
+		return march;
+	}
+
+	/// <summary>The armies whose way home is over are home (the client drops them at their finish time on its own).</summary>
+	static void ComeHome(Account account, long now)
+	{
+		foreach (JsonNode each in account.WorldMarches.ToList())
+			if ((int)each["type"] == OCCUPYBACK && (long)each["finishtime"] <= now) account.WorldMarches.Remove(each);
 	}
 
 	static double Distance(JsonObject from, JsonObject to)
@@ -242,7 +277,7 @@ internal sealed partial class GameSide
 	{
 		long now = Accounts.Now;
 		if (!WorldMapHours.Open(now)) return Failure(MAPCLOSED, "The world map is closed.");
-		JsonObject tile = Territory(Field(form, "worldid") ?? "");
+		JsonObject tile = Target(Field(form, "worldid") ?? "");
 		if (tile == null) return Failure(OPERATEDATAERROR, "No such territory.");
 		if ((int)tile["targetid"] == (int)account.User["id"]) return Failure(OWNEDALREADY, "The territory is yours already.");
 		if ((int)tile["targetid"] != 0 && (int)tile["country"] == Country(account)) return Failure(SAMECOUNTRY, "The territory is your country's.");
@@ -250,6 +285,7 @@ internal sealed partial class GameSide
 		if (distance > REACH) return Failure(OUTOFREACH, "The territory is out of reach.");
 		int count;
 		if (!Number(form, "merccount", 1, ARMY, out count)) return Failure(OPERATEDATADISABLE, "Choose the mercenaries to send.");
+		ComeHome(account, now);
 		var army = new List<int>();
 		for (int i = 1; i <= count; i++)
 		{
@@ -263,7 +299,7 @@ internal sealed partial class GameSide
 		foreach (int id in army)
 		{
 			account.Garrison.Remove(id);
-			JsonObject march = Activity(id, OCCUPYMOVE, (int)tile["id"], now, now + (long)Math.Ceiling(distance) * SECONDSPERTILE);
+			JsonObject march = Activity(id, OCCUPYMOVE, (int)tile["id"], now, now + MarchSeconds(account, tile));
 			account.WorldMarches.Add(march);
 			marches.Add(march.DeepClone());
 		}
@@ -274,30 +310,31 @@ internal sealed partial class GameSide
 		return reply;
 	}
 
-	/// <summary>WorldBattleResponseParams: the army has arrived (targetparams); its mercenaries against the territory's defenders (wildMap row).</summary>
+	/// <summary>
+	/// WorldBattleResponseParams: the army has arrived (targetparams; the client asks once the march's finish
+	/// time has passed by its clock, which runs on its frames, as a campaign's march does); its mercenaries
+	/// against the territory's defenders (wildMap row) or the town's guards.
+	/// </summary>
 	[Endpoint("occupybattlestart_")]
 	JsonObject OccupyStart(Account account, Dictionary<string, string> form)
 	{
 		string target = Field(form, "targetparams") ?? "";
-		JsonObject tile = Territory(target);
+		JsonObject tile = Target(target);
 		List<JsonNode> marches = WorldMarchesTo(account, target, OCCUPYMOVE);
 		if (tile == null || marches.Count == 0) return Failure(23, "No army marches there.");   // TargetWorldActiviesNotExist
-		foreach (JsonNode march in marches)
-			if ((long)march["finishtime"] > Accounts.Now) return Failure(24, "The army has not arrived yet.");   // TargetWorldActivyError
 
-		// Held by another player: that player's holding army defends it.
-		Account holder = Holder(tile);
+		// Held by another player: that player's holding army defends it; a town: its owner's guards.
+		Account holder = Holder(tile) ?? TownOwner(target);
 		var enemies = new JsonArray();
-		if (holder != null)
-			foreach (JsonNode hold in WorldMarchesTo(holder, target, OCCUPIED))
+		foreach (int id in Defenders(holder, tile))
+		{
+			JsonObject defender = Mercenary(holder, id);
+			enemies.Add(new JsonObject
 			{
-				JsonObject defender = Mercenary(holder, (int)hold["mid"]);
-				enemies.Add(new JsonObject
-				{
-					["did"] = defender["did"].DeepClone(), ["unitnumber"] = defender["unitnumber"].DeepClone(), ["level"] = defender["level"].DeepClone(),
-					["military"] = defender["military"].DeepClone(), ["atkpoints"] = defender["atkpoints"].DeepClone(), ["defpoints"] = defender["defpoints"].DeepClone(),
-				});
-			}
+				["did"] = defender["did"].DeepClone(), ["unitnumber"] = defender["unitnumber"].DeepClone(), ["level"] = defender["level"].DeepClone(),
+				["military"] = defender["military"].DeepClone(), ["atkpoints"] = defender["atkpoints"].DeepClone(), ["defpoints"] = defender["defpoints"].DeepClone(),
+			});
+		}
 		string row = tile["wildmap"].ToString();
 		string[][] lineup = { Split(m_Accounts.Data.Cell("wildMap", "col_1", row, "col_5")), Split(m_Accounts.Data.Cell("wildMap", "col_1", row, "col_6")), Split(m_Accounts.Data.Cell("wildMap", "col_1", row, "col_7")) };
 		for (int i = 0; holder == null && i < lineup[0].Length && i < lineup[1].Length && i < lineup[2].Length; i++)
@@ -316,6 +353,14 @@ internal sealed partial class GameSide
 		return BattleStartReply(mercenaries, enemies, marches, 1);
 	}
 
+	/// <summary>Who defends the tile for its holder: the army holding the territory, or the town's guards.</summary>
+	List<int> Defenders(Account holder, JsonObject tile)
+	{
+		if (holder == null) return new List<int>();
+		if ((int)tile["type"] == TOWNTYPE) return holder.Garrison;
+		return WorldMarchesTo(holder, tile["id"].ToString(), OCCUPIED).Select(hold => (int)hold["mid"]).ToList();
+	}
+
 	/// <summary>The account holding a territory, null when it is wild.</summary>
 	Account Holder(JsonObject tile)
 	{
@@ -329,9 +374,10 @@ internal sealed partial class GameSide
 
 	#region The battle's end
 	/// <summary>
-	/// The battle the client fought (auto or led) for the territory (targetparams): each side's troops left
-	/// (mercid{i}units, enemy{j}units). Won when no defender is left: the territory becomes the player's,
-	/// the army holds it (MERCENARYSTATE.Occupy), and the world hears of it (a broadcast). Lost: the army is
+	/// The battle the client fought (auto or led) for the territory or town (targetparams): each side's troops
+	/// left (mercid{i}units, enemy{j}units, the defenders in the order the battle's start gave them). Won when
+	/// no defender is left: the territory becomes the player's, the army holds it (MERCENARYSTATE.Occupy), and
+	/// the world hears of it (a broadcast); a town stays its owner's. Lost, or a town's battle: the army marches
 	/// home (OccupyBack). BattleResultParams: the result, the mercenaries, their activities, the tile, the report.
 	/// </summary>
 	[Endpoint("occupybattlechk_")]
@@ -339,7 +385,8 @@ internal sealed partial class GameSide
 	{
 		long now = Accounts.Now;
 		string target = Field(form, "targetparams") ?? "";
-		JsonObject tile = Territory(target);
+		JsonObject tile = Target(target);
+		Account town = TownOwner(target);
 		List<JsonNode> battles = WorldMarchesTo(account, target, OCCUPYBATTLE);
 		int mercenaryCount, enemyCount;
 		if (tile == null || battles.Count == 0) return Failure(23, "No battle there.");   // TargetWorldActiviesNotExist
@@ -358,11 +405,15 @@ internal sealed partial class GameSide
 			posted.Add(id);
 		}
 		bool won = standing;
+		Account holder = Holder(tile) ?? town;
+		List<int> defenders = Defenders(holder, tile);
 		for (int j = 1; j <= enemyCount; j++)
 		{
 			int left;
 			if (!Number(form, "enemy" + j + "units", 0, int.MaxValue, out left)) return Failure(OPERATEDATAERROR, "The battle's result is missing.");
 			won &= left == 0;
+			// The defenders keep the troops they have left.
+			if (j <= defenders.Count) Mercenary(holder, defenders[j - 1])["military"] = Math.Min((int)Mercenary(holder, defenders[j - 1])["military"], left);
 		}
 
 		var activities = new JsonArray();
@@ -370,26 +421,16 @@ internal sealed partial class GameSide
 		{
 			// The client posts the mercenaries still standing; the others fell with all their soldiers.
 			if (!posted.Contains((int)battle["mid"])) Mercenary(account, (int)battle["mid"])["military"] = 0;
-			if (won)
+			if (won && town == null)
 			{
 				battle["type"] = OCCUPIED;
 				battle["starttime"] = now;
 				battle["finishtime"] = now + HOLDTIME;
 				activities.Add(battle.DeepClone());
 			}
-			else
-			{
-				// The army is home: its way back (MERCENARYSTATE.OccupyBack) is over as it starts; the client, whose
-				// result message names the territory of the reply's first activity, drops it on its own.
-				account.WorldMarches.Remove(battle);
-				battle["type"] = OCCUPYBACK;
-				battle["starttime"] = now;
-				battle["finishtime"] = now;
-				activities.Add(battle.DeepClone());
-			}
+			else activities.Add(WayHome(account, battle, tile, now).DeepClone());   // the client's result message names the tile of the first activity
 		}
-		Account holder = Holder(tile);
-		if (won)
+		if (won && town == null)
 		{
 			// The holder's army is beaten and the territory is no longer theirs.
 			if (holder != null)
@@ -416,7 +457,7 @@ internal sealed partial class GameSide
 		reply["databattlereport"] = new JsonObject
 		{
 			["id"] = account.BattleReports.Count + 1, ["reporttitle"] = Field(form, "reporttitle") ?? "", ["reportdetails"] = Field(form, "reportdetails") ?? "[]",
-			["time"] = now, ["isread"] = false, ["outcome"] = won, ["type"] = 4,   // REPORTTYPE.WorldOccupiedReport: an occupation battle
+			["time"] = now, ["isread"] = false, ["outcome"] = won, ["type"] = town == null ? 4 : 3,   // REPORTTYPE WorldOccupiedReport: an occupation battle; WorldATKReport: a town's
 		};
 		account.BattleReports.Add(reply["databattlereport"].DeepClone());
 		return reply;
@@ -442,17 +483,19 @@ internal sealed partial class GameSide
 
 	#region The hold's end (OccupyResultParams)
 	/// <summary>
-	/// The army holding the territory (targetparams) comes home: with the territory's yield (its wildMap row's
+	/// The army holding the territory (targetparams) marches home: with the territory's yield (its wildMap row's
 	/// food, water, wood, material, capped by the town's store) unless the hold was given up. The territory goes
-	/// back to the wild. OccupyResultParams: the town, the mercenaries, no activities, the tile.
+	/// back to the wild. OccupyResultParams: the town, the mercenaries, the way home, the tile.
 	/// </summary>
 	JsonObject EndHold(Account account, Dictionary<string, string> form, bool gains)
 	{
+		long now = Accounts.Now;
 		string target = Field(form, "targetparams") ?? "";
 		JsonObject tile = Territory(target);
 		List<JsonNode> holds = WorldMarchesTo(account, target, OCCUPIED);
 		if (tile == null || holds.Count == 0) return Failure(106, "No army holds it.");   // FailedFindTerritoryActivity
-		foreach (JsonNode hold in holds) account.WorldMarches.Remove(hold);
+		var activities = new JsonArray();
+		foreach (JsonNode hold in holds) activities.Add(WayHome(account, hold, tile, now).DeepClone());
 		var town = new JsonObject();
 		string[] resources = { "food", "water", "wood", "material" };
 		int max = (int)account.Town["maxResource"];
@@ -471,7 +514,7 @@ internal sealed partial class GameSide
 		reply["datamercenaries"] = account.Mercenaries.DeepClone();
 		reply["datagamerecords"] = new JsonArray();
 		reply["dataworldunit"] = tile.DeepClone();
-		reply["datamercactivities"] = new JsonArray();
+		reply["datamercactivities"] = activities;
 		return reply;
 	}
 
@@ -486,6 +529,64 @@ internal sealed partial class GameSide
 	/// <summary>The queue: the hold given up, nothing gathered.</summary>
 	[Endpoint("occupycancel_")]
 	JsonObject OccupyCancel(Account account, Dictionary<string, string> form) { return EndHold(account, form, false); }
+	#endregion
+
+	#region A march's speed-up and cancel, the way home's speed-up (WorldMapUnitUI's buttons, the queue)
+	const int MARCHSPEEDUP = 16, HOMESPEEDUP = 17;   // ConvenienceType: ForceOccupyWorldSpeedUp, ForceOccupyWorldReturnSpeedUp
+
+	/// <summary>The price of a convenience (CONVENIENCEPRICES) paid from the user's crystals; false when they are short.</summary>
+	static bool Pay(Account account, int type)
+	{
+		int price = CONVENIENCEPRICES.Where(p => p[0] == type).Select(p => p[1]).FirstOrDefault();
+		if ((int)account.User["crystal"] < price) return false;
+		account.User["crystal"] = (int)account.User["crystal"] - price;
+		return true;
+	}
+
+	/// <summary>
+	/// The army marching to targetparams is there now, for crystals. WorldBattleChangeResponseParams: the user's
+	/// crystals, the marches arrived (the client then starts the battle), startbattle.
+	/// </summary>
+	[Endpoint("occupybattlespeedup_")]
+	JsonObject MarchSpeedUp(Account account, Dictionary<string, string> form)
+	{
+		List<JsonNode> marches = WorldMarchesTo(account, Field(form, "targetparams") ?? "", OCCUPYMOVE);
+		if (marches.Count == 0) return Failure(23, "No army marches there.");   // TargetWorldActiviesNotExist
+		if (!Pay(account, MARCHSPEEDUP)) return Failure(CRYSTALSHORT, "Not enough crystals.");
+		foreach (JsonNode march in marches) march["finishtime"] = Accounts.Now;
+		JsonObject reply = Success();
+		reply["datauser"] = new JsonObject { ["crystal"] = account.User["crystal"].DeepClone() };
+		reply["datagamerecords"] = new JsonArray();
+		reply["datamercactivities"] = new JsonArray(marches.Select(m => m.DeepClone()).ToArray());
+		reply["startbattle"] = true;
+		return reply;
+	}
+
+	/// <summary>The army marching to targetparams turns back: it is home at once (the client drops the march). WorldBattleChangeResponseParams.</summary>
+	[Endpoint("occupybattlecancel_")]
+	JsonObject MarchCancel(Account account, Dictionary<string, string> form)
+	{
+		List<JsonNode> marches = WorldMarchesTo(account, Field(form, "targetparams") ?? "", OCCUPYMOVE);
+		if (marches.Count == 0) return Failure(23, "No army marches there.");   // TargetWorldActiviesNotExist
+		foreach (JsonNode march in marches) account.WorldMarches.Remove(march);
+		JsonObject reply = Success();
+		reply["datagamerecords"] = new JsonArray();
+		reply["datamercactivities"] = new JsonArray();
+		return reply;
+	}
+
+	/// <summary>The army on its way home from targetparams is home now, for crystals. BaseAccountPointResponseParams: the user's crystals.</summary>
+	[Endpoint("backtownspeedup_")]
+	JsonObject HomeSpeedUp(Account account, Dictionary<string, string> form)
+	{
+		List<JsonNode> returns = WorldMarchesTo(account, Field(form, "targetparams") ?? "", OCCUPYBACK);
+		if (returns.Count == 0) return Failure(23, "No army comes home from there.");   // TargetWorldActiviesNotExist
+		if (!Pay(account, HOMESPEEDUP)) return Failure(CRYSTALSHORT, "Not enough crystals.");
+		foreach (JsonNode march in returns) account.WorldMarches.Remove(march);
+		JsonObject reply = Success();
+		reply["datauser"] = new JsonObject { ["crystal"] = account.User["crystal"].DeepClone() };
+		return reply;
+	}
 	#endregion
 
 	#region Conscription of the guards (WorldMapUnitUI's conscript-all)
