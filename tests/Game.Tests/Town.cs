@@ -35,12 +35,12 @@ namespace Game.Tests
 
         /// <summary>A new account on a new device named userName (its town userName + "ton"), in its town, its
         /// tutorial played to the end (unless tutorial is false: then at the tutorial's first talk), before the
-        /// arrival windows.</summary>
-        public static string Enter(string userName, bool tutorial = true)
+        /// arrival windows. race: the race card picked (the server gives races 1..5 the four countries in turn).</summary>
+        public static string Enter(string userName, bool tutorial = true, int race = 2)
         {
             string device = Device.New();
             StartAndLogIn(device);
-            FillDetail(userName, userName + "ton");
+            FillDetail(userName, userName + "ton", race);
             PickLieutenantAndMercenary();
             Device.Until(() => InTown(userName, userName + "ton"), userName + "'s town");
             if (tutorial) PlayTutorial();
@@ -49,9 +49,9 @@ namespace Game.Tests
 
         /// <summary>A new account in its town, its tutorial played to the end, past the arrival windows, with the
         /// command menu built (every button): the one way in for every test.</summary>
-        public static string ToMenu(string userName)
+        public static string ToMenu(string userName, int race = 2)
         {
-            string device = Enter(userName);
+            string device = Enter(userName, true, race);
             PastArrival(userName);
             return device;
         }
@@ -86,9 +86,9 @@ namespace Game.Tests
         public static string Line() { return GameObject.Find(TalkLine)?.GetComponent<UILabel>().text; }
 
         /// <summary>ToMenu, then the menu button of scene (e.g. "MainMercenary"), until that scene is loaded.</summary>
-        public static string ToScene(string userName, string scene)
+        public static string ToScene(string userName, string scene, int race = 2)
         {
-            string device = ToMenu(userName);
+            string device = ToMenu(userName, race);
             Device.Click(Menu + scene);
             Device.Until(() => Application.loadedLevelName == scene, scene);
             return device;
@@ -118,13 +118,13 @@ namespace Game.Tests
             Device.Click(StartButton);
         }
 
-        /// <summary>The detail step: name, town, the second race, Next.</summary>
-        public static void FillDetail(string name, string town)
+        /// <summary>The detail step: name, town, the race (the second unless given), Next.</summary>
+        public static void FillDetail(string name, string town, int race = 2)
         {
             Device.Until(() => FrameCreateUser.self?.GetComponent<CreateUser_Detail>() != null, "the detail step");
             Device.Type(Detail + "m_DetailName", name);
             Device.Type(Detail + "m_DetailTerritory", town);
-            PickCard("Detail", 2);
+            PickCard("Detail", race);
             Device.Click(Next);
         }
 

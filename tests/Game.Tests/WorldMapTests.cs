@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Mercenary;
+using ObleFen.GameManager.User;
 using UnityEngine;
 using Xunit;
 
@@ -24,9 +25,9 @@ namespace Game.Tests
         const string News = "GUI/Camera/Panel/WorldBroadCastUI/m_Grid/";
 
         /// <summary>The world map by its menu button, once its tiles are up and the loading screen is gone.</summary>
-        static string ToMap(string userName)
+        static string ToMap(string userName, int race = 2)
         {
-            string device = Town.ToScene(userName, MapButton);
+            string device = Town.ToScene(userName, MapButton, race);
             MapUp();
             return device;
         }
@@ -100,12 +101,11 @@ namespace Game.Tests
 
         const string Force = "GUI/Camera/Panel/MainControll_AssaultForce/";
 
-        /// <summary>On the map: the territory's attack with the player's one mercenary, the army's arrival
-        /// played out on its own (the arrival's choice: No).</summary>
-        static void SendTheArmy(string tile)
+        /// <summary>On the map: the territory's attack (or the tile's other button) with the player's one mercenary.</summary>
+        static void SendTheArmy(string tile, string button = "m_BtnOccupy")
         {
             Device.Click(Map + tile);
-            Device.Click(Info + "m_BtnOccupy");
+            Device.Click(Info + button);
             Device.Until(() => GameObject.Find(Force + "m_CurrentGrid/ForceUnit_04") != null, "the force's slots");
             Device.Click("GUI/Camera/Panel/MercenaryCardDrag_Mercenary/Grid/MercenaryCard_00000");
             Device.Click(Force + "m_Attacklistener");
@@ -126,7 +126,7 @@ namespace Game.Tests
         {
             string device = ToMap("Otto");
             SendTheArmy("1");
-            // It arrives at once here; the queue asks whether to lead the battle: no, it plays out on its own.
+            // It arrives after its march; the queue asks whether to lead the battle: no, it plays out on its own.
             Device.Until(() => Player.Game.VisibleTexts().Any(t => t.StartsWith("The army marching to (9,9): to take it, arrived")), "the army's arrival");
             Device.Click("SUBGUI/Camera/Panel/ChooseMessage/CancelBtn");
             ReadTheReport();
@@ -219,6 +219,74 @@ namespace Game.Tests
             Device.Until(() => ActivitiesManager.getActivityPackageWithMercenaryID(1) == null, "the army home");
             Assert.Equal(0u, GData.Instance.GetParam<MercenariesParams>().GetMercenary(1).uMilitaryCount);
             ReadTheReport();
+        }
+
+        [Fact]
+        public void ATownOfAnotherCountryInReachIsAttackedItsGuardFoughtAndTheBattleReported()
+        {
+            // Tara (Beast, the first town at 8,8) sets her mercenary to guard her town.
+            ToMap("Tara");
+            SendTheArmy("101", "m_BtnGarrison");
+            Device.Until(() => GameObject.Find("GUI/Camera/Panel/BattleReadiness") == null && GameObject.Find(Info + "m_BtnDetail") != null, "the guard set");
+
+            // Udo (Saint, the second town at 11,9): her town is out of his army's reach.
+            ToMap("Udo", 1);
+            SendTheArmy("101", "m_BtnAttackOther");
+            Device.Until(() => Town.Shows("This territory is out of your army's reach."), "the refusal");
+
+            // Vera (Saint, the third town at 9,10): her army marches to Tara's town and fights its guard.
+            ToMap("Vera", 1);
+            SendTheArmy("101", "m_BtnAttackOther");
+            Device.Until(() => GameObject.Find("SUBGUI/Camera/Panel/ChooseMessage/CancelBtn") != null, "the army's arrival");
+            Device.Click("SUBGUI/Camera/Panel/ChooseMessage/CancelBtn");
+            Device.Until(() => Player.Game.VisibleTexts().Any(t => t.EndsWith(" the battle for the town.\nRead the battle report?")), "the battle's outcome");
+            Device.Click("SUBGUI/Camera/Panel/ChooseMessage/EnterBtn");
+            // The report: its title names the town's land and place, its rounds Tara's guard striking.
+            Device.Until(() => Town.Shows("Vera attacks Lv1 Open land(8,8)") && Player.Game.VisibleTexts().Any(t => t.Contains("The enemy's Ann Beiya struck")), "the battle's report");
+        }
+
+        /// <summary>The map's queue, and its first row's button.</summary>
+        static void ClickTheQueuesRow()
+        {
+            const string Rows = "GUI/Camera/Panel/ActivityQueWnd/m_Drag/Grid";
+            Device.Click("GUI/Camera/Panel/MercenariesQueues/m_ButtonRoot");
+            Device.Until(() => GameObject.Find(Rows)?.transform.childCount > 0, "the queue's rows");
+            Assert.True(Player.Game.Click(Rows + "/" + GameObject.Find(Rows).transform.GetChild(0).name + "/m_StatusQueBtn"));
+        }
+
+        [Fact]
+        public void AMarchTakesItsTimeIsCalledBackOrSpedUpForCrystalsAndSoIsItsWayHome()
+        {
+            ToMap("Sami");
+            // The forest (10,8), two tiles away, is a minute's march; its tile calls the army back, home at once.
+            SendTheArmy("2");
+            Device.Until(() => GameObject.Find(Info + "m_BtnCancelSpeedUp") != null, "the marching army's tile");
+            ActivitiesManager.ActivitiesPackage march = ActivitiesManager.getActivityPackageWithMercenaryID(1);
+            Assert.Equal(60, (march.finishTime - march.startTime).TotalSeconds);
+            Device.Click(Info + "m_BtnCancelSpeedUp");
+            Device.Click("SUBGUI/Camera/Panel/ChooseMessage/EnterBtn");
+            Device.Until(() => ActivitiesManager.getActivityPackageWithMercenaryID(1) == null && GameObject.Find(Info + "m_BtnOccupy") != null, "the army home");
+
+            // Sent again, the march is sped up from the queue for 5 crystals: the army is there and fights (and loses).
+            Device.Click(Info + "m_BtnExit");
+            SendTheArmy("2");
+            ClickTheQueuesRow();
+            Device.Until(() => Town.Shows("Fight the battle now for 5 crystals?"), "the speed-up's price");
+            Device.Click("SUBGUI/Camera/Panel/Quick_CancelMessage/EnterBtn");
+            Device.Until(() => GameObject.Find("SUBGUI/Camera/Panel/ChooseMessage/CancelBtn") != null, "the army's arrival");
+            Assert.Equal(45, GData.Instance.GetParam<UserParams>().nCrystal);
+            Device.Click("SUBGUI/Camera/Panel/ChooseMessage/CancelBtn");
+            Device.Until(() => Town.Shows("Your army lost the battle for the territory.\nRead the battle report?"), "the lost battle");
+            Device.Click("SUBGUI/Camera/Panel/ChooseMessage/CancelBtn");
+
+            // Its way home, as long as the march, is sped up from the queue for 3 crystals.
+            ActivitiesManager.ActivitiesPackage home = ActivitiesManager.getActivityPackageWithMercenaryID(1);
+            Assert.Equal(60, (home.finishTime - home.startTime).TotalSeconds);
+            ClickTheQueuesRow();
+            Device.Until(() => Town.Shows("Bring the army home now for 3 crystals?"), "the way home's price");
+            Device.Click("SUBGUI/Camera/Panel/ChooseMessage/EnterBtn");
+            Device.Until(() => ActivitiesManager.getActivityPackageWithMercenaryID(1) == null, "the army home");
+            Assert.Equal(42, GData.Instance.GetParam<UserParams>().nCrystal);
         }
 
         [Fact]
