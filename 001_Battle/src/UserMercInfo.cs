@@ -66,9 +66,9 @@ public class UserMercInfo : MonoBehaviour {
         mercFromTroops.text = m_MercInfoList[(int)LISTEXISTS.MercFromTroops].ToString();
         mercToTroops.text = m_MercInfoList[(int)LISTEXISTS.MercToTroops].ToString();
         mercExp.text = m_MercInfoList[(int)LISTEXISTS.MercExp].ToString();
-         // When the level did not go down the second level label and arrow are hidden and only the
+         // When the level did not go up the second level label and arrow are hidden and only the
          // first level is shown.
-         if (m_MercInfoList[(int)LISTEXISTS.MercFromLv] <= m_MercInfoList[(int)LISTEXISTS.MercToLv])
+         if (m_MercInfoList[(int)LISTEXISTS.MercFromLv] >= m_MercInfoList[(int)LISTEXISTS.MercToLv])
          {
              mercFromLv.text = m_MercInfoList[(int)LISTEXISTS.MercFromLv].ToString();
              mercFromLv.gameObject.transform.localPosition = Vector3.back;

@@ -2,7 +2,8 @@
 // (atkarmybattleconsume_), the army's arrival and the battle's start (atkarmybattlestart_) and the
 // battle's end (atkarmybattlechk_), from the request, the account's mercenaries, campaign ranks and
 // attempts, and the stage's row (map table: enemies, rewards, attempts it takes). The battle itself
-// is the client's: the server takes the troops each side has left as the client posts them.
+// is the client's: the server takes the troops each side has left as the client posts them. A won
+// battle's experience raises its mercenaries' levels (expData), here and on the world map.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -141,11 +142,40 @@ internal sealed partial class GameSide
 	}
 
 	/// <summary>
+	/// The mercenaries of a battle (the marches' mid; troops: what each led into it) gain its experience and
+	/// rise to the highest level of expData whose mercenary total (col_5) their experience reaches (the client
+	/// frees _MERCENARYDATA_.LEVELADDSKILLPOINTS points a level). Their report lines usermercinfo{i} (UserMercInfo:
+	/// id, hp from/to, troops from/to, experience gained, level from/to).
+	/// </summary>
+	void Experience(Account account, JsonObject report, List<JsonNode> battles, int[] troops, int gain)
+	{
+		for (int i = 0; i < battles.Count; i++)
+		{
+			JsonObject mercenary = MercenaryOf(account, new Dictionary<string, string> { ["id"] = battles[i]["mid"].ToString() }, "id");
+			int from = (int)mercenary["level"], level = from, exp = (int)mercenary["exp"] + gain;
+			foreach (Dictionary<string, string> row in m_Accounts.Data.Rows("expData"))
+				if (CampaignInt(row, "col_5") <= exp) level = Math.Max(level, CampaignInt(row, "col_1"));
+			mercenary["exp"] = exp;
+			mercenary["level"] = level;
+			report["usermercinfo" + (i + 1)] = new JsonArray(mercenary["did"].DeepClone(), mercenary["hp"].DeepClone(), mercenary["hp"].DeepClone(), troops[i], mercenary["military"].DeepClone(), gain, from, level);
+		}
+	}
+
+	/// <summary>
+	/// The experience of a battle won at a campaign stage of that rank (map col_18): the stage's (col_15). A world
+	/// territory's row (wildMap) has no experience: its battle gives that of the stage of the territory's level.
+	/// </summary>
+	int StageExperience(string rank)
+	{
+		return CampaignInt(m_Accounts.Data.Rows("map", "col_18", rank).FirstOrDefault() ?? new Dictionary<string, string>(), "col_15");
+	}
+
+	/// <summary>
 	/// BattleResultParams + ReportParam: the battle at targetparams ended as the client computed it;
 	/// each mercenary keeps the troops it has left (mercid{i}units), the player won when no enemy has
 	/// any (enemy{j}units). A win clears the stage (the campaign's rank) and gives the stage's
-	/// resources (capped), crystals and experience. The mercenaries come home; the report (title and
-	/// rounds as posted) is kept for the reports list and answered (databattlereport).
+	/// resources (capped), crystals and experience (the player's and its mercenaries'). The mercenaries come
+	/// home; the report (title and rounds as posted) is kept for the reports list and answered (databattlereport).
 	/// </summary>
 	[Endpoint("atkarmybattlechk_")]
 	JsonObject ArmyBattleCheck(Account account, Dictionary<string, string> form)
@@ -173,13 +203,13 @@ internal sealed partial class GameSide
 				return Failure(OPERATEDATAERROR, "No such mercenary in this battle.");
 			standing[id] = units;
 		}
+		var troops = new int[battles.Count];
 		for (int i = 0; i < battles.Count; i++)
 		{
 			JsonObject mercenary = MercenaryOf(account, new Dictionary<string, string> { ["id"] = battles[i]["mid"].ToString() }, "id");
 			int before = (int)mercenary["military"], units;
 			mercenary["military"] = standing.TryGetValue(mercenary["id"].ToString(), out units) ? Math.Min(before, units) : 0;
-			// UserMercInfo: id, hp from/to, troops from/to, experience, level from/to.
-			report["usermercinfo" + (i + 1)] = new JsonArray(mercenary["did"].DeepClone(), mercenary["hp"].DeepClone(), mercenary["hp"].DeepClone(), before, mercenary["military"].DeepClone(), 0, mercenary["level"].DeepClone(), mercenary["level"].DeepClone());
+			troops[i] = before;
 		}
 		// Likewise the enemies still standing (enemy{j}: the mercenary row, enemy{j}units); the player won when none has troops.
 		var enemiesLeft = new List<int[]>();
@@ -191,6 +221,8 @@ internal sealed partial class GameSide
 			enemiesLeft.Add(new[] { did, units });
 		}
 		bool won = enemiesLeft.All(e => e[1] == 0);
+		// Won, the stage's experience (col_15) goes to each mercenary of the battle, as to the player below.
+		Experience(account, report, battles, troops, won ? CampaignInt(stage, "col_15") : 0);
 		string[] enemyIds = (stage.TryGetValue("col_7", out string ids) ? ids : "").Split(',', StringSplitOptions.RemoveEmptyEntries);
 		string[] enemyLevels = (stage.TryGetValue("col_9", out string levels) ? levels : "").Split(',', StringSplitOptions.RemoveEmptyEntries);
 		for (int j = 0; j < enemyIds.Length && j < ARMYSIZE; j++)

@@ -347,6 +347,7 @@ internal sealed partial class GameSide
 			return Failure(OPERATEDATAERROR, "The battle's result is missing.");
 		bool standing = false;
 		var posted = new List<int>();
+		int[] troops = battles.ConvertAll(b => (int)Mercenary(account, (int)b["mid"])["military"]).ToArray();
 		for (int i = 1; i <= mercenaryCount; i++)
 		{
 			int id, left;
@@ -409,7 +410,6 @@ internal sealed partial class GameSide
 
 		JsonObject reply = Success();
 		reply["battleresult"] = won;
-		reply["datamercenaries"] = account.Mercenaries.DeepClone();
 		reply["datamercactivities"] = activities;
 		reply["dataworldunit"] = tile.DeepClone();
 		reply["datagamerecords"] = new JsonArray();
@@ -418,6 +418,8 @@ internal sealed partial class GameSide
 			["id"] = account.BattleReports.Count + 1, ["reporttitle"] = Field(form, "reporttitle") ?? "", ["reportdetails"] = Field(form, "reportdetails") ?? "[]",
 			["time"] = now, ["isread"] = false, ["outcome"] = won, ["type"] = 4,   // REPORTTYPE.WorldOccupiedReport: an occupation battle
 		};
+		Experience(account, (JsonObject)reply["databattlereport"], battles, troops, won ? StageExperience(tile["level"].ToString()) : 0);
+		reply["datamercenaries"] = account.Mercenaries.DeepClone();
 		account.BattleReports.Add(reply["databattlereport"].DeepClone());
 		return reply;
 	}
