@@ -65,6 +65,28 @@ internal sealed partial class GameSide
 		return Success();
 	}
 
+	// The points each level above the first frees (_MERCENARYDATA_.LEVELADDSKILLPOINTS); ServerResultCode
+	// kFailureCode_ItemUseMercenaryNoPointReset, which the client shows (string 6035).
+	const int LEVELPOINTS = 3, NOPOINTS = 125;
+
+	/// <summary>
+	/// PointWND's confirm: the points atkpoints and defpoints added to the mercenary mercid's attack and defence
+	/// points, refused when they are more than its free points (MercenaryUnit.uLeftPoints).
+	/// </summary>
+	[Endpoint("mercpointadd_")]
+	JsonObject MercenaryPointAdd(Account account, Dictionary<string, string> form)
+	{
+		JsonObject mercenary = MercenaryOf(account, form, "mercid");
+		int attack, defence;
+		if (mercenary == null || !Number(form, "atkpoints", 0, int.MaxValue, out attack) || !Number(form, "defpoints", 0, int.MaxValue, out defence))
+			return Failure(OPERATEDATAERROR, "No such mercenary or points.");
+		long free = ((int)mercenary["level"] - 1) * LEVELPOINTS - (int)mercenary["atkpoints"] - (int)mercenary["defpoints"];
+		if ((long)attack + defence > free) return Failure(NOPOINTS, "The mercenary has not so many points.");
+		mercenary["atkpoints"] = (int)mercenary["atkpoints"] + attack;
+		mercenary["defpoints"] = (int)mercenary["defpoints"] + defence;
+		return Success();
+	}
+
 	/// <summary>
 	/// MercenaryDismissResponse: dismisses the mercenary dismissmercid with its skills, unless it is
 	/// locked or the first one (kFailureCode_TargetMercenaryIsDefault, which the client shows); answers the mercenary gone (datamercenary) and the user (datauser).

@@ -123,6 +123,9 @@ namespace Player
 				"m_MercenaryConscription:MercenaryConscription", "m_MercenaryAdventure:MercenaryAdventure", "m_MercenarySkillButtons*3" }
 				.Concat(Numbered("m_MercenarySkillButtons", 3, "MercenarySkillButton")).ToArray() },
 			{ "NGUI/MercenaryPrefab/MercenaryDetails_Combination", new[] { "Combination" } },
+			// the stat points: an attack and a defence part (MercenaryAbility), each with its add and subtract buttons
+			{ "NGUI/MercenaryPrefab/PointWND", new[] { "PointWND", "m_AllMercenaryAbilitys*2", "m_AllMercenaryAbilitys0:MercenaryAbility.m_AbilityType=attack",
+				"m_AllMercenaryAbilitys1:MercenaryAbility.m_AbilityType=defense" } },
 			// a mercenary's personal quest: its rewards' draggable panel with its grid, a reward's line
 			{ "NGUI/MercenaryPrefab/MercenaryDetails_Quest", new[] { "MercenaryDetails_Quest", "m_Darg/Grid:UIGrid" } },
 			{ "NGUI/QuestPrefab/QuestRewardLabel", new[] { "UILabel" } },

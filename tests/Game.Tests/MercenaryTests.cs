@@ -219,6 +219,65 @@ namespace Game.Tests
             Assert.Null(EngineLoop.lastException);
         }
 
+        /// <summary>J14: the farm taken five times on the world map (a level 1 territory: 20 experience a win) brings
+        /// the first mercenary, behind two recruits who do the fighting, to level 2 (100 in expData), as the fifth
+        /// report shows; her three points go to attack and defence in PointWND and show after a new start.</summary>
+        [Fact]
+        public void AMercenaryLevelledUpInBattleSpendsItsPoints()
+        {
+            const string Tile = "MAIN/Camera/Panel/WorldMapManager/m_Grid/WorldMapUnit_1", Info = "GUI/Camera/Panel/WorldMapUnitUI/";
+            const string Point = "GUI/Camera/Panel/PointWND/", Result = "GUI/Camera/Panel/ReportBattle/", Force = "GUI/Camera/Panel/MainControll_AssaultForce/";
+            string device = Town.ToMenu("Mer9");
+            Recruit(device, "Mer9");
+            Recruit(device, "Mer9");
+            Device.Click(Town.Menu + "MainWorldBattle");
+            Town.NoVideo();
+            for (int battle = 1; battle <= 5; battle++)
+            {
+                Device.Click(Tile);
+                Device.Click(Info + "m_BtnOccupy");
+                Device.Until(() => Cards().Any(c => c.currentMercUnit?.bIsDefault == true) && GameObject.Find(Force + "m_CurrentGrid/ForceUnit_04") != null, "the mercenaries to pick");
+                // The recruits with troops left first, she last.
+                MercenaryCard[] cards = Cards().OrderBy(c => c.currentMercUnit.bIsDefault).ToArray();
+                for (int i = 0; i < cards.Length; i++)
+                {
+                    Device.Click(Player.Game.PathOf(cards[i].gameObject));
+                    Device.Until(() => !string.IsNullOrEmpty(Text(Force + "m_CurrentGrid/ForceUnit_0" + i + "/m_ForceCount")), "mercenary " + i + " in the force");
+                }
+                Device.Click(Force + "m_Attacklistener");
+                Device.Click(Message + "CancelBtn");
+                Device.Until(() => Player.Game.VisibleTexts().Any(t => t.EndsWith("Read the battle report?")), "the outcome of battle " + battle);
+                Device.Click(Message + "EnterBtn");
+                string her = Result + "userMercInfo" + (cards.Length - 1) + "/";
+                Device.Until(() => Text(her + "mercExp") == "20", "the report of battle " + battle);
+                if (battle == 5) Assert.Equal(new[] { "1", "2" }, new[] { Label(her + "mercFromLv"), Label(her + "mercToLv") });
+                Device.Click(Result + "ExitBtn");
+                Device.Click(Tile);
+                Device.Click(Info + "m_BtnBack");
+                Device.Click(Message + "EnterBtn");
+                Device.Until(() => ActivitiesManager.getActivityPackageWithMercenaryID(1) == null, "the army home");
+                Device.Click(Info + "m_BtnExit");
+                Device.Until(() => GameObject.Find(Info + "m_BtnExit") == null, "the farm's info closed");
+            }
+            Device.Click("GUI/Camera/Panel/UserTownPos/m_BtnBackTown");
+            OpenDetails(m => m.bIsDefault);
+            Assert.Equal("2", Label(Details + "LevelLabel"));
+            Device.Click(Details + "PointBtn");
+            Device.Until(() => Text(Point + "AllPointLabel") == "3", "three points to spend");
+            Device.Click(Point + "m_AllMercenaryAbilitys0/m_AddPoint");
+            Device.Click(Point + "m_AllMercenaryAbilitys0/m_AddPoint");
+            Device.Click(Point + "m_AllMercenaryAbilitys1/m_AddPoint");
+            Device.Until(() => Text(Point + "AllPointLabel") == "0", "the points spent");
+            Device.Click(Point + "EnterBtn");
+            Device.Until(() => GameObject.Find(Point) == null, "the points sent");
+
+            // Ann Beiya: attack 28 + 3 a point, defence 18 + 2 a point.
+            Town.Again(device, "Mer9");
+            OpenDetails(m => m.bIsDefault);
+            Assert.Equal(new[] { "34", "20" }, new[] { Label(Details + "AttackLabel"), Label(Details + "DefenseLabel") });
+            Assert.False(GameObject.Find(Details + "PointBtn")?.activeInHierarchy == true);
+        }
+
         const string Quest = "GUI/Camera/Panel/MercenaryDetails_Quest/";
         const string Conscription = Activits + "m_MercenaryConscription/AcitvityEventListener";
         const string Adventure = Activits + "m_MercenaryAdventure/AcitvityEventListener";
