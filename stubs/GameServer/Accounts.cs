@@ -103,6 +103,17 @@ internal sealed class Accounts
 
 	public bool UserNameTaken(string name, Account self) { Account owner; return name != null && m_UserNames.TryGetValue(name.Trim(), out owner) && owner != self; }
 	public bool TownNameTaken(string name, Account self) { Account owner; return name != null && m_TownNames.TryGetValue(name.Trim(), out owner) && owner != self; }
+
+	/// <summary>A new name for the user or (town) the town; the old one is free again.</summary>
+	public void Rename(Account account, string name, bool town)
+	{
+		Dictionary<string, Account> names = town ? m_TownNames : m_UserNames;
+		JsonObject owner = town ? account.Town : account.User;
+		names.Remove((string)owner["name"]);
+		owner["name"] = name = name.Trim();
+		names[name] = account;
+		if (town) account.User["territoryName"] = name;
+	}
 	#endregion
 
 	#region Create user

@@ -1,4 +1,4 @@
-// Stands in for the game server's shop side: the bag (itemuse_, itemdel_), the store's tabs
+// Stands in for the game server's shop side: the bag (itemuse_, itemdel_, changename_), the store's tabs
 // (storepruchaseable_; convenience itemstorebuy_, equipment itempurchase_, gold itempurchase_GoldStore_,
 // VIP itempurchase_VIP_, war points itempurchase_WorldBattle, rent mercenaryrentstore_), the tavern
 // (mercenariesrecruitable_, merccomplexrecruit_), the real-money store (itemiabpurchaseget_ products,
@@ -30,6 +30,9 @@ internal sealed partial class GameSide
 	const int PACKAGESLOT = 1, MERCENARIESSLOT = 4, BAGSLOTS = 50, MERCENARYSLOTS = 10;
 	// _ITEMDATA_.ITEMTYPE.RESOURCES: adds V1 (col_13) of the resource its use target (col_12) names.
 	const string RESOURCEITEM = "3";
+	// _ITEMDATA_.ITEMTYPE.NAMECARD; ServerResultCode.kFailureCode_TargetItemDataNotUseable.
+	const string NAMECARDITEM = "18";
+	const int ITEMNOTUSEABLE = 59;
 	// ServerResultCode: gold short (kFailureCode_PointShort), no free mercenary slot (kFailureCode_MercenariesSpaceShort);
 	// crystals, VIP points, bag slots, war points short (kFailureCode_CrystalShort, _VippointShort, _ItemSpaceShort, WorldBattlePointNotEnough).
 	const int POINTSHORT = 2, MERCENARIESSPACESHORT = 6, CRYSTALSHORT = 1, VIPPOINTSHORT = 4, ITEMSPACESHORT = 5, WARPOINTSHORT = 116, EVENTPOSTFULL = 77;
@@ -88,6 +91,33 @@ internal sealed partial class GameSide
 		JsonObject reply = Success();
 		reply["datadelitems"] = new JsonArray(item.DeepClone());
 		return reply;
+	}
+
+	/// <summary>
+	/// A name card (itemid, _ITEMDATA_.ITEMTYPE.NAMECARD) used with a new name: the user's, or the town's when its
+	/// V1 (col_13) is 1. Refused as the account's creation refuses a name (CreateUserChkParams' flags, which the bag
+	/// shows: banned when empty, too long or filtered, or taken); else the card is used up and the user
+	/// (datauser) and the town (datatown) carry the new name (ItemUsedResponse).
+	/// </summary>
+	[Endpoint("changename_")]
+	JsonObject ChangeName(Account account, Dictionary<string, string> form)
+	{
+		JsonObject item = ItemById(account, form);
+		if (item == null) return Failure(OPERATEDATAERROR, "No such item.");
+		string number = item["datanumber"].ToString(), kind = m_Accounts.Data.Cell("item", "col_1", number, "col_13");
+		if (m_Accounts.Data.Cell("item", "col_1", number, "col_5") != NAMECARDITEM || kind != "0" && kind != "1")
+			return Failure(ITEMNOTUSEABLE, "This item cannot be used here.");
+		bool town = kind == "1";
+		string name = Field(form, "name") ?? "";
+		JsonObject reply = CheckNames(new Dictionary<string, string>
+		{
+			["username"] = town ? (string)account.User["name"] : name, ["townname"] = town ? name : (string)account.Town["name"],
+		}, account);
+		if (new[] { "usernameban", "usernamerpt", "townnameban", "townnamerpt" }.Any(flag => (bool)reply[flag])) return reply;
+		m_Accounts.Rename(account, name, town);
+		reply["datauser"] = new JsonObject { ["name"] = account.User["name"].DeepClone(), ["territoryName"] = account.User["territoryName"].DeepClone() };
+		reply["datatown"] = new JsonObject { ["name"] = account.Town["name"].DeepClone() };
+		return TakeOne(account, item, reply);
 	}
 
 	// One of the item used: the changed item in dataitems, or in datadelitems when it is gone.

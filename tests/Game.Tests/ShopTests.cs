@@ -109,6 +109,49 @@ namespace Game.Tests
             Assert.Equal(3, GData.Instance.GetParam<AllItemsParams>().Find(x => x.ItemData.pName == "Water barrel").nFragment);
         }
 
+        /// <summary>J22: two name cards bought in the equipment tab: the town's card refuses the name of another
+        /// player's town, with its message, and keeps; with a free name it renames the town, the player's card the
+        /// player, as the next start shows.</summary>
+        [Fact]
+        public void NameCardsRenameThePlayerAndTheTown()
+        {
+            const string Name = "SUBGUI/Camera/Panel/MessageInviteCode/";
+            Town.ToMenu("Card1");
+            string device = Town.ToMenu("Card2");
+            Device.Click(Town.Menu + "MainStore");
+            Device.Click("GUI/Camera/Panel/StoreWND/EquipBtn");
+            foreach (string card in new[] { "c_1801", "c_1802" })
+            {
+                Device.Click("GUI/Camera/Panel/Store_Equip/m_Grid/" + card);
+                Device.Click(Yes);
+                Device.Until(() => Shows("Bought."), "the card bought");
+                Device.Click(MessageOk);
+                Device.Until(() => !Shows("Bought."), "the purchase message closed");
+            }
+            Device.Click("GUI/Camera/Panel/StoreWND/EixtButton");
+            Device.Click(Town.Menu + "MainPack");
+            // The bag: the login gift, the name card, the town's card.
+            Action<string> rename = name =>
+            {
+                Device.Click(Bag + "ControllButtons/EquipBtn");
+                Device.Type(Name + "FilledText", name);
+                Device.Click(Name + "EnterBtn");
+            };
+            Device.Click(Bag + "m_PageDarg/m_PageGrid/ItemPage_000/Grid/BagItemBtn_002");
+            Device.Until(() => Shows("Town name card"), "the town card's details");
+            rename("Card1ton");
+            Device.Until(() => Shows("This town name is already taken."), "the refusal");
+            Device.Click(MessageOk);
+            rename("Carafort");
+            Device.Until(() => Shows("Bag 2/50"), "the town card used up");
+            Device.Click(Bag + "m_PageDarg/m_PageGrid/ItemPage_000/Grid/BagItemBtn_001");
+            Device.Until(() => Shows("Name card"), "the name card's details");
+            rename("Cara");
+            Device.Until(() => Shows("Bag 1/50"), "the cards used up");
+            Town.StartAndLogIn(device);
+            Device.Until(() => Town.InTown("Cara", "Carafort"), "the town of Cara, Carafort");
+        }
+
         /// <summary>J20: the store from the town's menu opens on its goods; a food cart bought for gold
         /// brings its food to the town, and the gold paid stays paid at the next start.</summary>
         [Fact]
