@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using ObleFen.GameManager;
 using ObleFen.GameManager.Mercenary;
+using ObleFen.GameManager.MercenariesActivities;
 using ObleFen.GameManager.MercenarySkills;
 using ObleFen.GameManager.Town;
 using ObleFen.GameManager.Quest;
@@ -244,7 +245,10 @@ namespace Game.Tests
                     Device.Click(Player.Game.PathOf(cards[i].gameObject));
                     Device.Until(() => !string.IsNullOrEmpty(Text(Force + "m_CurrentGrid/ForceUnit_0" + i + "/m_ForceCount")), "mercenary " + i + " in the force");
                 }
+                // The march and the way home sped up from the queue: the test's clock, faster than the server's, would part from it.
                 Device.Click(Force + "m_Attacklistener");
+                WorldMapTests.ClickTheQueuesRow();
+                Device.Click("SUBGUI/Camera/Panel/Quick_CancelMessage/EnterBtn");
                 Device.Click(Message + "CancelBtn");
                 Device.Until(() => Player.Game.VisibleTexts().Any(t => t.EndsWith("Read the battle report?")), "the outcome of battle " + battle);
                 Device.Click(Message + "EnterBtn");
@@ -255,8 +259,10 @@ namespace Game.Tests
                 Device.Click(Tile);
                 Device.Click(Info + "m_BtnBack");
                 Device.Click(Message + "EnterBtn");
+                Device.Until(() => ActivitiesManager.getActivityPackageWithMercenaryID(1)?.type == MERCENARYSTATE.OCCUPY_RETURN, "the army on its way home");
+                WorldMapTests.ClickTheQueuesRow();
+                Device.Click(Message + "EnterBtn");
                 Device.Until(() => ActivitiesManager.getActivityPackageWithMercenaryID(1) == null, "the army home");
-                Device.Click(Info + "m_BtnExit");
                 Device.Until(() => GameObject.Find(Info + "m_BtnExit") == null, "the farm's info closed");
             }
             Device.Click("GUI/Camera/Panel/UserTownPos/m_BtnBackTown");

@@ -246,7 +246,7 @@ namespace Game.Tests
         }
 
         /// <summary>The map's queue, and its first row's button.</summary>
-        static void ClickTheQueuesRow()
+        internal static void ClickTheQueuesRow()
         {
             const string Rows = "GUI/Camera/Panel/ActivityQueWnd/m_Drag/Grid";
             Device.Click("GUI/Camera/Panel/MercenariesQueues/m_ButtonRoot");
