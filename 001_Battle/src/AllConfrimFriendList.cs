@@ -152,9 +152,9 @@ public class AllConfrimFriendList : MonoBehaviour
 
                 FriendUnitButton tempFriendUnitButton = tempGObj.GetComponent<FriendUnitButton>();
                 tempFriendUnitButton.friendUnit = tempFriendUnit;
-                // Event page type with setListener(false), because the row's click goes to
-                // onFriendUnitButtonClick and not to the button's own friend actions.
-                tempFriendUnitButton.friendPageType = FriendPageType.None;
+                // The friend list's page type (the row shows the friend) with setListener(false), because
+                // the row's click goes to onFriendUnitButtonClick and not to the button's own friend actions.
+                tempFriendUnitButton.friendPageType = FriendPageType.asConfirm;
                 tempFriendUnitButton.setListener(false);
             }
         }

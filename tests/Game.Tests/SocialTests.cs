@@ -327,7 +327,7 @@ namespace Game.Tests
         }
 
         /// <summary>J27: "accept all" takes every asking player as a friend, within the friend list's limit (the
-        /// login's record of it).</summary>
+        /// login's record of it); the mail's friend picker (J24) lists the friend and picking him fills the recipient.</summary>
         [Fact]
         public void AcceptAllTakesTheAskingPlayersAsFriends()
         {
@@ -348,6 +348,14 @@ namespace Game.Tests
             Device.Until(() => !Town.Shows("Gil"), "the request accepted");
             Device.Click(Friends + "asConfirm");
             Device.Until(() => FriendRow() != null && Town.Shows("Gil"), "Gil among the friends");
+            Device.Click("GUI/Camera/Panel/FriendWND/m_ExitBtn");
+            Device.Click(Town.Menu + "MainMail");
+            Device.Click("GUI/Camera/Panel/MailWND/WriteMailBtn");
+            Device.Click(Write + "m_OpenFriendListButton");
+            const string Picked = "SUBGUI/Camera/Panel/AllConfrimFriendList/m_Darg/Grid/FriendUnitButton(Clone)";
+            Device.Until(() => Shown(Picked + "/m_NameLabel") == "Gil", "Gil in the mail's friend picker");
+            Device.Click(Picked);
+            Device.Until(() => Shown(Write + "ReceiverInput") == "Gil", "Gil as the recipient");
         }
 
         // The friends page's row (named after its time, so by the player's path), if any.
