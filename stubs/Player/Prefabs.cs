@@ -2,7 +2,8 @@
 // names than its own (the engine stand-in's default: the script of the prefab's name): the engine part
 // of each such prefab, as data for Resources.prefabParts. No art. Entries: "Type" on the root,
 // "child/path:Type" on a named child, "[child/path:]Type.field=value" a value the prefab sets,
-// "field*n" an array field the code indexes with n entries, "-field" a field the prefab leaves empty.
+// "field*n" an array field the code indexes with n entries, "-field" a field the prefab leaves empty,
+// "!child/path" a child that starts inactive.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -190,10 +191,13 @@ namespace Player
 			{ "NGUI/Guild/MemberProfile", new[] { "MemberProfile", "m_TownDragPanel/Grid:UIGrid" } },
 			// the store's real-money button (its store window comes later, loaded on a click)
 			{ "NGUI/Store/IAPStoreButton", new[] { "IAPStoreButton", "-m_IAPStore" } },
-			// the treasure window: its menu (code, serial, event gift) and its input panel (code, redeem, back)
+			// the treasure window: its menu (code, serial, event gift) and its input panel (code, redeem, back), which
+			// starts hidden (the window's steps show it); each button with its caption
 			{ "NGUI/VirtualTreasureWnd/VirtualTreasureWnd", new[] { "VirtualTreasureWnd", "m_Menu/m_InputMenuBtn:UIEventListener",
 				"m_Menu/m_SerialMenuBtn:UIEventListener", "m_Menu/m_GetEventVitemBtn:UIEventListener", "m_InputMenu/m_InputMessage:UIInput",
-				"m_InputMenu/m_ConfirmInputBtn:UIEventListener", "m_InputMenu/m_CancelInputBtn:UIEventListener" } },
+				"m_InputMenu/m_ConfirmInputBtn:UIEventListener", "m_InputMenu/m_CancelInputBtn:UIEventListener", "!m_InputMenu",
+				"m_Menu/m_InputMenuBtn/m_Label_InputMenuBtn:UILabel", "m_Menu/m_SerialMenuBtn/m_Label_InputSerialBtn:UILabel", "m_Menu/m_GetEventVitemBtn/m_Label_GetEventVItemBtn:UILabel",
+				"m_InputMenu/m_ConfirmInputBtn/m_Label_ConfirmIputBtn:UILabel", "m_InputMenu/m_CancelInputBtn/m_Label_CancelInputBtn:UILabel" } },
 			// the equipment and VIP tabs' rows: a button (their tabs take its listener from the root)
 			{ "NGUI/Store/StoreItemBtn", new[] { "StoreItemBtn", "UIEventListener" } },
 			{ "NGUI/Store/VIPItemBtn", new[] { "VIPItemBtn", "UIEventListener" } },

@@ -20,7 +20,8 @@ namespace UnityEngine
 		/// parts: "Type" a script or widget on the root, "child/path:Type" one on that child (made where
 		/// missing), "[child/path:]Type.field=value" a field value of it (a GameObject or Component field
 		/// takes the prefab's object at that path, "." the root), "field*n" n blank entries for the array
-		/// or list fields of that name, "-field" leaves those fields empty. The listed scripts' other empty
+		/// or list fields of that name, "-field" leaves those fields empty, "!child/path" a child that starts
+		/// inactive. The listed scripts' other empty
 		/// fields are filled as the default prefab's are; a field named after a listed child takes it.</summary>
 		public static readonly Dictionary<string, string[]> prefabParts = new Dictionary<string, string[]>();
 
@@ -70,6 +71,7 @@ namespace UnityEngine
 					int star = part.IndexOf('*'), eq = part.IndexOf('='), colon = part.LastIndexOf(':', eq < 0 ? part.Length - 1 : eq);
 					if (star >= 0 && eq < 0) { counts[part.Substring(0, star)] = int.Parse(part.Substring(star + 1)); continue; }
 					if (part[0] == '-') { counts[part.Substring(1)] = 0; continue; }
+					if (part[0] == '!') { Child(go, part.Substring(1)).m_ActiveSelf = false; continue; }
 					var owner = colon < 0 ? go : Child(go, part.Substring(0, colon));
 					string typeName = part.Substring(colon + 1, (eq < 0 ? part.Length : eq) - colon - 1), field = null;
 					if (eq >= 0) { field = typeName.Substring(typeName.IndexOf('.') + 1); typeName = typeName.Substring(0, typeName.IndexOf('.')); }

@@ -180,7 +180,7 @@ namespace Game.Tests
             Assert.Null(GameObject.Find("GUI/Camera/Panel/VirtualTreasureWnd"));
         }
 
-        /// <summary>J38: quest 53 turned in opens the treasure window; the codes the news tells give their gifts: the
+        /// <summary>J38: quest 53 turned in opens the treasure window (on its menu); the codes the news tells give their gifts: the
         /// treasure code its item once (used again, refused with its message), an unknown serial refused, the serial
         /// its gift into the post box; the event's gift once.</summary>
         [Fact]
@@ -207,6 +207,9 @@ namespace Game.Tests
             Device.Until(() => (codes = System.Text.RegularExpressions.Regex.Match(string.Join("|", Player.Game.VisibleTexts()), @"Treasure code (T\d+), serial code (S\d+)")).Success, "the codes in the news");
             Device.Click(MenuNews + "ExitBtn");
             Device.Click(Town.SubMenu + "Serial");
+            // The window opens on its menu; the input panel waits for a code's button.
+            Device.Until(() => GameObject.Find(Treasure + "m_Menu") != null, "the treasure window");
+            Assert.Null(GameObject.Find(Treasure + "m_InputMenu"));
 
             Device.Click(Treasure + "m_Menu/m_InputMenuBtn");
             Device.Type(Input, codes.Groups[1].Value);
