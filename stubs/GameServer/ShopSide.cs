@@ -329,20 +329,21 @@ internal sealed partial class GameSide
 
 	static readonly Random s_Recruits = new Random();
 
-	/// <summary>RecruitComplexAbleMercenary: the mercenaries a recruit for that currency may draw (every mercenary row).</summary>
+	/// <summary>RecruitComplexAbleMercenary: the mercenaries a recruit for that currency may draw (every mercenary row
+	/// but the rent store's, col_35 1).</summary>
 	[Endpoint("merccomplexrecruitable_")]
 	JsonObject RecruitPool(Account account, Dictionary<string, string> form)
 	{
 		var pool = new JsonArray();
 		if (Field(form, "currencytype") == RECRUITCURRENCY.ToString())
-			foreach (Dictionary<string, string> row in m_Accounts.Data.Rows("mercenary")) pool.Add(row["col_1"]);
+			foreach (Dictionary<string, string> row in m_Accounts.Data.Rows("mercenary")) if (Cell(row, "col_35") != "1") pool.Add(row["col_1"]);
 		JsonObject reply = Success();
 		reply["recruitablemercs"] = pool;
 		return reply;
 	}
 
 	/// <summary>RecruitComplexMercenary: one recruit (recruittype 1) for gold: a mercenary drawn from the
-	/// mercenary rows joins with the skills its row gives (datarecruits), or with the list full goes to the post box
+	/// mercenary rows (not the rented ones) joins with the skills its row gives (datarecruits), or with the list full goes to the post box
 	/// (datarecruitposts, GETTYPE.mercenaries_goldrecruit); the gold is paid (datauser).
 	/// Refused for other currencies or kinds, short gold, or a full list with a full post box.</summary>
 	[Endpoint("merccomplexrecruit_")]
@@ -352,7 +353,7 @@ internal sealed partial class GameSide
 			return Failure(OPERATEDATADISABLE, "Only one recruit for gold is served.");
 		if ((int)account.User["gold"] < RECRUITPRICE) return Failure(POINTSHORT, "Not enough gold.");
 		if (account.Mercenaries.Count >= MERCENARYSLOTS && PostCount(account, 0) >= POSTBOX) return Failure(MERCENARIESSPACESHORT, "No free mercenary slot.");
-		var rows = m_Accounts.Data.Rows("mercenary");
+		var rows = m_Accounts.Data.Rows("mercenary").Where(r => Cell(r, "col_35") != "1").ToList();
 		if (rows.Count == 0) return Failure(OPERATEDATADISABLE, "No mercenary to recruit.");
 
 		account.User["gold"] = (int)account.User["gold"] - RECRUITPRICE;

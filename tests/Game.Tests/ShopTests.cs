@@ -165,7 +165,7 @@ namespace Game.Tests
         }
 
         /// <summary>J20: every tab of the store lists the rows of its own table and posts its purchase: a mercenary
-        /// rented for gold joins, a sword bought for crystals goes into the bag; the VIP and war-point tabs refuse
+        /// rented for gold joins as a rented one, a sword bought for crystals goes into the bag; the VIP and war-point tabs refuse
         /// a player without those points, each with its message.</summary>
         [Fact]
         public void EveryStoreTabSellsItsOwnRows()
@@ -178,6 +178,7 @@ namespace Game.Tests
             Device.Click(Yes);
             Device.Until(() => Shows("Gerald has joined for a week."), "the rented mercenary");
             Assert.Equal(2, GData.Instance.GetParam<MercenariesParams>().Count);
+            Assert.Single(GData.Instance.GetParam<MercenariesParams>().RentMercenaries);
             Assert.Equal(700, GData.Instance.GetParam<UserParams>().nGold);
             Device.Click(MessageOk);
 
