@@ -430,7 +430,7 @@ namespace Game.Tests
             Assert.Equal(new[] { "1 Ada", "2 Rob" }, rows);
         }
 
-        /// <summary>J28: the rankings' mercenary tab lists every player's mercenaries with their owners.</summary>
+        /// <summary>J28: the rankings' mercenary tab, under its column titles, lists every player's mercenaries with their owners.</summary>
         [Fact]
         public void TheMercenaryRankingListsThePlayersMercenaries()
         {
@@ -442,6 +442,8 @@ namespace Game.Tests
             var rows = Array.ConvertAll(GameObject.Find("GUI/Camera/Panel/Ranking_Mercenary").GetComponentsInChildren<MercRankBtn>(), r => r.labelContract.text + " " + r.labelLv.text);
             Assert.Contains("Mira 1", rows);
             Assert.Contains("Mock 1", rows);
+            // The rarity and owner columns' titles, which the page cuts to 2 and 5 characters, whole.
+            Assert.True(Town.Shows(_STRINGDATA_.GetString(12005)) && Town.Shows(_STRINGDATA_.GetString(12008)));
             // The rankings open on the page seen last (GameRank.g_RecordLastRankPage, kept for the process): back to the players'.
             Device.Click("GUI/Camera/Panel/RankWND/ForceButton");
             Device.Until(() => GameObject.Find("GUI/Camera/Panel/Ranking_Force") != null, "the players' ranking");
