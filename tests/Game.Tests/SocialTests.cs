@@ -327,7 +327,7 @@ namespace Game.Tests
         }
 
         /// <summary>J27: "accept all" takes every asking player as a friend, within the friend list's limit (the
-        /// login's record of it).</summary>
+        /// login's record of it); the mail's friend picker (J24) lists the friend and picking him fills the recipient.</summary>
         [Fact]
         public void AcceptAllTakesTheAskingPlayersAsFriends()
         {
@@ -348,6 +348,14 @@ namespace Game.Tests
             Device.Until(() => !Town.Shows("Gil"), "the request accepted");
             Device.Click(Friends + "asConfirm");
             Device.Until(() => FriendRow() != null && Town.Shows("Gil"), "Gil among the friends");
+            Device.Click("GUI/Camera/Panel/FriendWND/m_ExitBtn");
+            Device.Click(Town.Menu + "MainMail");
+            Device.Click("GUI/Camera/Panel/MailWND/WriteMailBtn");
+            Device.Click(Write + "m_OpenFriendListButton");
+            const string Picked = "SUBGUI/Camera/Panel/AllConfrimFriendList/m_Darg/Grid/FriendUnitButton(Clone)";
+            Device.Until(() => Shown(Picked + "/m_NameLabel") == "Gil", "Gil in the mail's friend picker");
+            Device.Click(Picked);
+            Device.Until(() => Shown(Write + "ReceiverInput") == "Gil", "Gil as the recipient");
         }
 
         // The friends page's row (named after its time, so by the player's path), if any.
@@ -422,7 +430,7 @@ namespace Game.Tests
             Assert.Equal(new[] { "1 Ada", "2 Rob" }, rows);
         }
 
-        /// <summary>J28: the rankings' mercenary tab lists every player's mercenaries with their owners.</summary>
+        /// <summary>J28: the rankings' mercenary tab, under its column titles, lists every player's mercenaries with their owners.</summary>
         [Fact]
         public void TheMercenaryRankingListsThePlayersMercenaries()
         {
@@ -434,6 +442,8 @@ namespace Game.Tests
             var rows = Array.ConvertAll(GameObject.Find("GUI/Camera/Panel/Ranking_Mercenary").GetComponentsInChildren<MercRankBtn>(), r => r.labelContract.text + " " + r.labelLv.text);
             Assert.Contains("Mira 1", rows);
             Assert.Contains("Mock 1", rows);
+            // The rarity and owner columns' titles, which the page cuts to 2 and 5 characters, whole.
+            Assert.True(Town.Shows(_STRINGDATA_.GetString(12005)) && Town.Shows(_STRINGDATA_.GetString(12008)));
             // The rankings open on the page seen last (GameRank.g_RecordLastRankPage, kept for the process): back to the players'.
             Device.Click("GUI/Camera/Panel/RankWND/ForceButton");
             Device.Until(() => GameObject.Find("GUI/Camera/Panel/Ranking_Force") != null, "the players' ranking");
