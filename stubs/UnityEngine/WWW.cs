@@ -15,7 +15,9 @@ namespace UnityEngine
 {
 	public sealed class WWW : IDisposable
 	{
-		static readonly HttpClient s_Http = new HttpClient();
+		// The server stand-in's HttpListener drops a kept-alive connection idle for 15 s, and a request sent on it
+		// as it goes is reset: the pool lets connections idle for 10 s go (swept every 2.5 s), well before that.
+		static readonly HttpClient s_Http = new HttpClient(new SocketsHttpHandler { PooledConnectionIdleTimeout = TimeSpan.FromSeconds(10) });
 		readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
 		volatile bool m_Done;
 		byte[] m_Bytes = new byte[0];

@@ -22,6 +22,7 @@ namespace Game.Tests
         const string Bar = "GUI/Camera/Panel/UserTownPos/";
         const string Info = "GUI/Camera/Panel/WorldMapUnitUI/";
         const string News = "GUI/Camera/Panel/WorldBroadCastUI/m_Grid/";
+        const string NewsTime = "GUI/Camera/Panel/WorldBroadCastUI/m_RangeTime";
 
         /// <summary>The world map by its menu button, once its tiles are up and the loading screen is gone.</summary>
         static string ToMap(string userName)
@@ -243,6 +244,24 @@ namespace Game.Tests
             Device.Until(() => Town.Shows("The world map is closed now. Come back in its open hours."), "the closed map's message");
             Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
             Device.Until(() => Town.InTown("Hana"), "Hana's town");
+        }
+
+        [Fact]
+        public void TheNewsOpenedAgainAfterAPauseStillCome()
+        {
+            const string Lost = "The connection was lost. Back to the title screen.";
+            Func<bool> news = () => GameObject.Find(NewsTime)?.GetComponent<UILabel>().text.StartsWith("News:") == true;
+            ToMap("Pia");
+            Device.Click(Bar + "m_BtnBroadcast");
+            Device.Until(news, "the news");
+            // Pia closes the news and opens them again 15 s after they came (the clicks' frames make up the last
+            // hundredths), just as the server stand-in lets the connection, idle for 15 s, go.
+            var pause = System.Diagnostics.Stopwatch.StartNew();
+            Device.Click("GUI/Camera/Panel/WorldBroadCastUI/m_BtnClose");
+            Device.Until(() => pause.Elapsed.TotalSeconds >= 14.988, "the pause");
+            Device.Click(Bar + "m_BtnBroadcast");
+            Device.Until(() => news() || Town.Shows(Lost), "the news again");
+            Assert.DoesNotContain(Lost, Player.Game.VisibleTexts());
         }
     }
 }
