@@ -3,7 +3,7 @@
 // battle's end (atkarmybattlechk_), from the request, the account's mercenaries, campaign ranks and
 // attempts, and the stage's row (map table: enemies, rewards, attempts it takes). The battle itself
 // is the client's: the server takes the troops each side has left as the client posts them. A won
-// battle's experience raises its mercenaries' levels (expData), here and on the world map.
+// battle's experience raises its mercenaries' levels (expData), here and on the world map, and here the user's.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -152,13 +152,29 @@ internal sealed partial class GameSide
 		for (int i = 0; i < battles.Count; i++)
 		{
 			JsonObject mercenary = MercenaryOf(account, new Dictionary<string, string> { ["id"] = battles[i]["mid"].ToString() }, "id");
-			int from = (int)mercenary["level"], level = from, exp = (int)mercenary["exp"] + gain;
-			foreach (Dictionary<string, string> row in m_Accounts.Data.Rows("expData"))
-				if (CampaignInt(row, "col_5") <= exp) level = Math.Max(level, CampaignInt(row, "col_1"));
+			int from = (int)mercenary["level"], exp = (int)mercenary["exp"] + gain, level = LevelOf(exp, "col_5", from);
 			mercenary["exp"] = exp;
 			mercenary["level"] = level;
 			report["usermercinfo" + (i + 1)] = new JsonArray(mercenary["did"].DeepClone(), mercenary["hp"].DeepClone(), mercenary["hp"].DeepClone(), troops[i], mercenary["military"].DeepClone(), gain, from, level);
 		}
+	}
+
+	/// <summary>The highest level of expData (at least from) whose total in column (col_3 the player's, col_5 a mercenary's) exp reaches.</summary>
+	int LevelOf(int exp, string column, int from)
+	{
+		foreach (Dictionary<string, string> row in m_Accounts.Data.Rows("expData"))
+			if (CampaignInt(row, column) <= exp) from = Math.Max(from, CampaignInt(row, "col_1"));
+		return from;
+	}
+
+	/// <summary>
+	/// The user's level after experience was added to it: the highest of expData whose player total (col_3) the user's
+	/// experience reaches; the reply's user part (datauser) carries it beside the experience.
+	/// </summary>
+	void UserLevel(Account account, JsonObject user)
+	{
+		account.User["level"] = LevelOf((int)account.User["exp"], "col_3", (int)account.User["level"]);
+		user["level"] = account.User["level"].DeepClone();
 	}
 
 	/// <summary>
@@ -261,6 +277,7 @@ internal sealed partial class GameSide
 		account.BattleReports.Add(report);
 		foreach (string each in resources) town[each + "Current"] = account.Town[each + "Current"].DeepClone();
 		foreach (string each in new[] { "crystal", "exp" }) user[each] = account.User[each].DeepClone();
+		UserLevel(account, user);
 
 		reply["battleresult"] = won;
 		reply["datauser"] = user;

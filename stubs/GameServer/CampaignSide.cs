@@ -58,6 +58,7 @@ internal sealed partial class GameSide
 			account.User[gain[0]] = (int)account.User[gain[0]] + CampaignInt(quest, gain[1]);
 			user[gain[0]] = account.User[gain[0]].DeepClone();
 		}
+		UserLevel(account, user);
 		var unit = new JsonObject
 		{
 			["id"] = account.Quests.Count + 1, ["datanumber"] = int.Parse(number), ["mercnumber"] = 0, ["questmercuid"] = 0, ["updatetime"] = Accounts.Now,

@@ -597,6 +597,7 @@ internal sealed partial class GameSide
 			account.User[gain[0]] = (int)account.User[gain[0]] + CampaignInt(quest, gain[1]);
 			user[gain[0]] = account.User[gain[0]].DeepClone();
 		}
+		UserLevel(account, user);
 		var unit = new JsonObject
 		{
 			["id"] = account.Quests.Count + 1, ["datanumber"] = int.Parse(number), ["mercnumber"] = mercenary["did"].DeepClone(), ["questmercuid"] = mercenary["id"].DeepClone(), ["updatetime"] = Accounts.Now,
