@@ -191,6 +191,36 @@ namespace Game.Tests
             Device.Until(() => GameObject.Find(Panel + "Report_ArmyReport/m_DragPanel/Grid")?.transform.childCount == 1, "the report under army reports");
         }
 
+        /// <summary>Five battles won at the first stage (20 experience each) by her and seven recruits bring the player to
+        /// level 2 (100 in expData): the command panel shows it.</summary>
+        [Fact]
+        public void ThePlayersLevelRisesWithTheExperienceOfWonBattles()
+        {
+            string device = Town.ToMenu("Leo");
+            for (int i = 0; i < 7; i++) MercenaryTests.Recruit(device, "Leo");
+            Device.Click(Town.Menu + "MainArmy");
+            Device.Click(Panel + "ArmyWND/m_OrdinaryDrag/Grid/00001_00001");
+            for (int battle = 1; battle <= 5; battle++)
+            {
+                Device.Click(Map + "mapObject/Woodcutters' Camp");
+                Device.Click(Panel + "MainControll_ArmyInfo/AttackButton");
+                Device.Until(() => GameObject.Find(FirstCard) != null, "the mercenaries to pick");
+                MercenaryCard[] cards = GameObject.Find(Panel + "MercenaryCardDrag_Mercenary").GetComponentsInChildren<MercenaryCard>();
+                for (int i = 0; i < cards.Length && i < 5; i++)
+                {
+                    Device.Click(Player.Game.PathOf(cards[i].gameObject));
+                    Device.Until(() => !string.IsNullOrEmpty(Text(Force + "m_CurrentGrid/ForceUnit_0" + i + "/m_ForceCount")), "mercenary " + i + " in the force");
+                }
+                Device.Click(Go);
+                Device.Click(Panel + "BattleManager/EndBattle");
+                Device.Click(Message + "ChooseMessage/EnterBtn");
+                Device.Until(() => Text(Report + "enemyMercInfo0/mercToTroops") == "0", "battle " + battle + " won");
+                Device.Click(Report + "ExitBtn");
+            }
+            Device.Click(Map + "exitButtonListener");
+            Device.Until(() => Text(Panel + "MainControll_Command/UserLevel") == "2", "level 2 on the command panel");
+        }
+
         [Fact]
         public void AMarchingArmyIsInTheTownsQueueWithTheTimeItStillTakes()
         {

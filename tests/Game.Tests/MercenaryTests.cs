@@ -358,7 +358,7 @@ namespace Game.Tests
         const string Combination = "GUI/Camera/Panel/MercenaryDetails_Combination/";
 
         // A mercenary from the tavern (gold), then a new start of the device.
-        static void Recruit(string device, string name)
+        internal static void Recruit(string device, string name)
         {
             Device.Click(Town.Menu + "MainBar");
             Device.Click("GUI/Camera/Panel/RecruitActive/m_DragPanelGrid/RecruitButton_05");
