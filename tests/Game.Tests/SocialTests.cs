@@ -60,37 +60,27 @@ namespace Game.Tests
         {
             string president = Town.ToMenu("Gia");
             Device.Click(Town.Menu + "MainGuild");
-            Device.Click(Guild + "GuildCreate/Listener_Create");
-            Device.Type(NameDialog + "FilledText", "Wolves");
-            Device.Click(NameDialog + "EnterBtn");
+            GuildName("Listener_Create", "Wolves");
             Device.Until(() => Shown(Guild + "Guild_Tap/GuildName") == "Wolves" && Shown(Guild + "Guild_Tap/President") == "Gia", "the new guild");
             DateTime founded = DateTime.UtcNow;
 
             // A second player may not found a guild of no name, nor of a taken name (in any case).
             Town.ToMenu("Gib");
             Device.Click(Town.Menu + "MainGuild");
-            Device.Click(Guild + "GuildCreate/Listener_Create");
-            Device.Type(NameDialog + "FilledText", "");
-            Device.Click(NameDialog + "EnterBtn");
+            GuildName("Listener_Create", "");
             Device.Until(() => Town.Shows(_STRINGDATA_.GetString(11012)), "the refusal of no name");
             Device.Click("EVENT/Camera/Panel/StatusMessage/EnterBtn");
-            Device.Click(Guild + "GuildCreate/Listener_Create");
-            Device.Type(NameDialog + "FilledText", "WOLVES");
-            Device.Click(NameDialog + "EnterBtn");
+            GuildName("Listener_Create", "WOLVES");
             Device.Until(() => Town.Shows(_STRINGDATA_.GetString(11042)), "the refusal of a taken name");
             Device.Click("EVENT/Camera/Panel/StatusMessage/EnterBtn");
-            Device.Click(Guild + "GuildCreate/Listener_Join");
-            Device.Type(NameDialog + "FilledText", "wolves");
-            Device.Click(NameDialog + "EnterBtn");
+            GuildName("Listener_Join", "wolves");
             Device.Until(() => Listens(Guild + "GuildCreate/Listener_Join"), "the request sent");
 
             Town.Again(president, "Gia");
             Device.Click(Town.Menu + "MainGuild");
             Device.Click(Guild + "GuildDetailDisplay/m_Btn4");
             // A row is named after its time (with slashes): a tap on the row of Gib's name, by the path the player shows.
-            Device.Until(() => Player.Game.Labels().Exists(p => p.Key.StartsWith(Guild + "Guild_Raise/") && p.Value == "Gib"), "Gib's request");
-            string row = Player.Game.Labels().Find(p => p.Key.StartsWith(Guild + "Guild_Raise/") && p.Value == "Gib").Key;
-            TapRow(row.Substring(0, row.LastIndexOf('/')));
+            TapRequestOf("Gib");
             Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(11036), "Gib")), "the question");
             // Member rows are named after the joining time to the second: Gib joins in a later second than Gia, so each row has its own path.
             Device.Until(() => DateTime.UtcNow - founded > TimeSpan.FromSeconds(1), "a second after the founding");
@@ -144,9 +134,7 @@ namespace Game.Tests
         {
             Town.ToMenu("Gus");
             Device.Click(Town.Menu + "MainGuild");
-            Device.Click(Guild + "GuildCreate/Listener_Join");
-            Device.Type(NameDialog + "FilledText", "Nobody");
-            Device.Click(NameDialog + "EnterBtn");
+            GuildName("Listener_Join", "Nobody");
             Device.Until(() => Town.Shows(_STRINGDATA_.GetString(11012)), "the refusal of an unknown name");
             Device.Click("SUBGUI/Camera/Panel/StatusMessage/EnterBtn");
             Device.Until(() => Listens(Guild + "GuildCreate/Listener_Join"), "the join offered again");
@@ -162,15 +150,11 @@ namespace Game.Tests
         {
             string president = Town.ToMenu("Ida");
             Device.Click(Town.Menu + "MainGuild");
-            Device.Click(Guild + "GuildCreate/Listener_Create");
-            Device.Type(NameDialog + "FilledText", "Owls");
-            Device.Click(NameDialog + "EnterBtn");
+            GuildName("Listener_Create", "Owls");
             Device.Until(() => Shown(Guild + "Guild_Tap/GuildName") == "Owls", "the new guild");
             string member = Town.ToMenu("Ian");
             Device.Click(Town.Menu + "MainGuild");
-            Device.Click(Guild + "GuildCreate/Listener_Join");
-            Device.Type(NameDialog + "FilledText", "Owls");
-            Device.Click(NameDialog + "EnterBtn");
+            GuildName("Listener_Join", "Owls");
             Device.Until(() => Listens(Guild + "GuildCreate/Listener_Join"), "the request sent");
 
             Town.Again(president, "Ida");
@@ -186,15 +170,29 @@ namespace Game.Tests
             Device.Click(Editor + "SendBtn");
             Device.Until(() => GameObject.Find(Editor) == null && Shown(Guild + "Guild_Tap/Announce") == "Meet at the mill", "the new announcement");
             Device.Click(Guild + "GuildDetailDisplay/m_Btn4");
-            Device.Until(() => Player.Game.Labels().Exists(p => p.Key.StartsWith(Guild + "Guild_Raise/") && p.Value == "Ian"), "Ian's request");
-            string row = Player.Game.Labels().Find(p => p.Key.StartsWith(Guild + "Guild_Raise/") && p.Value == "Ian").Key;
-            TapRow(row.Substring(0, row.LastIndexOf('/')));
+            TapRequestOf("Ian");
             Device.Click("SUBGUI/Camera/Panel/GuildJoinMessage/EnterBtn");
             Device.Until(() => GameObject.Find("SUBGUI/Camera/Panel/GuildJoinMessage") == null, "Ian taken in");
 
             Town.Again(member, "Ian");
             Device.Click(Town.Menu + "MainGuild");
             Device.Until(() => Shown(Guild + "Guild_Tap/Announce") == "Meet at the mill", "the announcement on the member's page");
+        }
+
+        // The guild window's name dialog: its button (GuildCreate/Listener_Create or Listener_Join), the name typed, Enter.
+        static void GuildName(string button, string name)
+        {
+            Device.Click(Guild + "GuildCreate/" + button);
+            Device.Type(NameDialog + "FilledText", name);
+            Device.Click(NameDialog + "EnterBtn");
+        }
+
+        // The requests tab's row of the user's name, tapped.
+        static void TapRequestOf(string userName)
+        {
+            Device.Until(() => Player.Game.Labels().Exists(p => p.Key.StartsWith(Guild + "Guild_Raise/") && p.Value == userName), userName + "'s request");
+            string row = Player.Game.Labels().Find(p => p.Key.StartsWith(Guild + "Guild_Raise/") && p.Value == userName).Key;
+            TapRow(row.Substring(0, row.LastIndexOf('/')));
         }
 
         // A tap on a row named after its time (its name holds '/'), by the player's path, as Device.Click taps.
@@ -215,9 +213,7 @@ namespace Game.Tests
         {
             Town.ToMenu("Hal");
             Device.Click(Town.Menu + "MainGuild");
-            Device.Click(Guild + "GuildCreate/Listener_Create");
-            Device.Type(NameDialog + "FilledText", "Hawks");
-            Device.Click(NameDialog + "EnterBtn");
+            GuildName("Listener_Create", "Hawks");
             Device.Until(() => Shown(Guild + "Guild_Tap/GuildName") == "Hawks", "the new guild");
             Town.ToMenu("Ivy");
             Device.Click(Town.Menu + "MainRank");
