@@ -280,11 +280,20 @@ namespace Game.Tests
             Device.Until(() => Town.Shows("Your army lost the battle for the territory.\nRead the battle report?"), "the lost battle");
             Device.Click("SUBGUI/Camera/Panel/ChooseMessage/CancelBtn");
 
-            // Its way home, as long as the march, is sped up from the queue for 3 crystals.
+            // Its way home, as long as the march, is sped up for 3 crystals: not from the queue, then from the tile.
             ActivitiesManager.ActivitiesPackage home = ActivitiesManager.getActivityPackageWithMercenaryID(1);
             Assert.Equal(60, (home.finishTime - home.startTime).TotalSeconds);
             ClickTheQueuesRow();
             Device.Until(() => Town.Shows("Bring the army home now for 3 crystals?"), "the way home's price");
+            Device.Click("SUBGUI/Camera/Panel/ChooseMessage/CancelBtn");
+            Device.Click(Map + "2");
+            Device.Click(Info + "m_BtnSpeedUp");
+            Device.Until(() => Town.Shows("Bring the army home now for 3 crystals?"), "the tile's way home price");
+            Device.Click("SUBGUI/Camera/Panel/ChooseMessage/CancelBtn");
+            Assert.Same(home, ActivitiesManager.getActivityPackageWithMercenaryID(1));
+            Assert.Equal(45, GData.Instance.GetParam<UserParams>().nCrystal);
+            Device.Click(Info + "m_BtnSpeedUp");
+            Device.Until(() => Town.Shows("Bring the army home now for 3 crystals?"), "the tile's way home price again");
             Device.Click("SUBGUI/Camera/Panel/ChooseMessage/EnterBtn");
             Device.Until(() => ActivitiesManager.getActivityPackageWithMercenaryID(1) == null, "the army home");
             Assert.Equal(42, GData.Instance.GetParam<UserParams>().nCrystal);

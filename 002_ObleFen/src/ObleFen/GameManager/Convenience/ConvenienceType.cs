@@ -61,7 +61,7 @@ namespace ObleFen.GameManager.Convenience
 		ADVENTUREMONEYMAKING = kConvenience_MercenaryAdventureSpeedUp,
 		RANKUP = kConvenience_MercenaryUnitRankSpeedUp,
 		WORLD_BATTLE_SPEED_UP = kConvenience_ForceAttackWorldSpeedUp,
-		BACK_TOWN_SPEED_UP = kConvenience_ForceAttackWorldReturnSpeedUp,
+		BACK_TOWN_SPEED_UP = kConvenience_ForceOccupyWorldReturnSpeedUp,
 		MAPRETURN_MONEYMAKING = kConvenience_ForceAttackWorldReturnSpeedUp,
 		OCCUP_TERRITORY_SPEED_UP = kConvenience_ForceOccupyWorldSpeedUp,
 		OCCUP_BATTLE_SPEED_UP = kConvenience_ForceOccupyWorldSpeedUp,
