@@ -294,7 +294,7 @@ internal sealed partial class GameSide
 		if (mercenaryRows == null || mercenaryRows.Count == 0) return Failure(OPERATEDATADISABLE, "This is not on sale.");
 		int price = int.Parse(Cell(row, "col_4"));
 		if ((int)account.User["gold"] < price) return Failure(POINTSHORT, "Not enough gold.");
-		if (account.Mercenaries.Count >= MERCENARYSLOTS) return Failure(MERCENARIESSPACESHORT, "No free mercenary slot.");
+		if (OwnMercenaries(account) >= MERCENARYSLOTS) return Failure(MERCENARIESSPACESHORT, "No free mercenary slot.");
 		Pay(account.User, "gold", price);
 		JsonObject reply = Success();
 		reply["datarecruits"] = new JsonArray(Join(account, mercenaryRows[0]));
@@ -382,14 +382,14 @@ internal sealed partial class GameSide
 		if (Field(form, "currencytype") != RECRUITCURRENCY.ToString() || Field(form, "recruittype") != "1")
 			return Failure(OPERATEDATADISABLE, "Only one recruit for gold is served.");
 		if ((int)account.User["gold"] < RECRUITPRICE) return Failure(POINTSHORT, "Not enough gold.");
-		if (account.Mercenaries.Count >= MERCENARYSLOTS && PostCount(account, 0) >= POSTBOX) return Failure(MERCENARIESSPACESHORT, "No free mercenary slot.");
+		if (OwnMercenaries(account) >= MERCENARYSLOTS && PostCount(account, 0) >= POSTBOX) return Failure(MERCENARIESSPACESHORT, "No free mercenary slot.");
 		var rows = m_Accounts.Data.Rows("mercenary").Where(r => Cell(r, "col_35") != "1").ToList();
 		if (rows.Count == 0) return Failure(OPERATEDATADISABLE, "No mercenary to recruit.");
 
 		account.User["gold"] = (int)account.User["gold"] - RECRUITPRICE;
 		JsonObject reply = Success();
 		var row = rows[s_Recruits.Next(rows.Count)];
-		if (account.Mercenaries.Count < MERCENARYSLOTS) reply["datarecruits"] = new JsonArray(Join(account, row));
+		if (OwnMercenaries(account) < MERCENARYSLOTS) reply["datarecruits"] = new JsonArray(Join(account, row));
 		else
 		{
 			var post = new JsonObject { ["postid"] = ++account.LastPostId, ["posttype"] = 0, ["gettype"] = POSTGOLDRECRUIT, ["datanumber"] = int.Parse(row["col_1"]), ["count"] = 1, ["description"] = "", ["lastupdate"] = Accounts.Now };
@@ -399,6 +399,10 @@ internal sealed partial class GameSide
 		reply["datauser"] = new JsonObject { ["gold"] = account.User["gold"].DeepClone() };
 		return reply;
 	}
+
+	// The mercenaries that fill the list's slots, as the client counts them (n/10): a rented one (its row's col_35 1) stands beside them.
+	int OwnMercenaries(Account account) =>
+		account.Mercenaries.Count(m => m_Accounts.Data.Rows("mercenary", "col_1", m["did"].ToString()).All(r => Cell(r, "col_35") != "1"));
 
 	// The mercenary of a mercenary row joins with the skills its row gives: a RecruitUnit (datamercenary, datamercskills).
 	static JsonObject Join(Account account, Dictionary<string, string> row)
@@ -645,7 +649,7 @@ internal sealed partial class GameSide
 		JsonObject post = PostById(account, form);
 		if (post == null) return Failure(OPERATEDATAERROR, "No such post.");
 		JsonObject reply = Success();
-		bool mercenary = (int)post["gettype"] == POSTGOLDRECRUIT && account.Mercenaries.Count < MERCENARYSLOTS;
+		bool mercenary = (int)post["gettype"] == POSTGOLDRECRUIT && OwnMercenaries(account) < MERCENARYSLOTS;
 		if (mercenary)
 		{
 			reply["datarecruit"] = Join(account, m_Accounts.Data.Rows("mercenary", "col_1", post["datanumber"].ToString())[0]);

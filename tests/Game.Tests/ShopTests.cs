@@ -416,6 +416,47 @@ namespace Game.Tests
             Device.Until(() => Shows("Posts 1/100") && GData.Instance.GetParam<MercenariesParams>().Count == 10, "the recruit claimed into the list");
         }
 
+        /// <summary>J19 rule: a rented mercenary takes no slot: with nine own mercenaries and a rented one the list shows
+        /// 9/10, a recruit still joins it (10/10), and only the next goes to the post box.</summary>
+        [Fact]
+        public void ARentedMercenaryLeavesItsSlotToARecruit()
+        {
+            string device = Town.ToMenu("Bar5");
+            // A new player's 1000 gold pays ten recruits, or a rent and seven: this one gets the rent's 300 more.
+            ServerAccounts.Live.Find(GarnorexSDK.GarnorexID).User["gold"] = 1300;
+            Town.Again(device, "Bar5");
+            Action<int> recruit = count =>
+            {
+                Device.Click(Town.Menu + "MainBar");
+                Device.Click("GUI/Camera/Panel/RecruitActive/m_DragPanelGrid/RecruitButton_05");
+                for (int i = 0; i < count; i++)
+                {
+                    Device.Click("GUI/Camera/Panel/RecruitMercenariesBuy/m_DragPanelGrid/RecruitBuyButton_1");
+                    Device.Click("SUBGUI/Camera/Panel/MessageBigChoose/EnterBtn");
+                    Device.Click("GUI/Camera/Panel/RecruitAnimeWnd/m_TouchButton");
+                    Device.Click("GUI/Camera/Panel/RecruitAnimeWnd/m_Exit");
+                    Device.Click("SUBGUI/Camera/Panel/RecruitedBox/m_ExitButton");
+                }
+                Device.Click("GUI/Camera/Panel/RecruitBar/m_ExitButton");
+            };
+            recruit(8);
+            Device.Click(Town.Menu + "MainStore");
+            Device.Click("GUI/Camera/Panel/StoreWND/RentMercBtn");
+            Device.Click("GUI/Camera/Panel/Store_RentMerc/m_Grid/c_1");
+            Device.Click(Yes);
+            Device.Until(() => Shows("Gerald has joined for a week."), "the rented mercenary");
+            Device.Click(MessageOk);
+            Device.Click("GUI/Camera/Panel/StoreWND/EixtButton");
+            Device.Click(Town.Menu + "MainMercenary");
+            Device.Until(() => Shows("9/10"), "nine of ten slots taken");
+            recruit(2);
+            Device.Click(Town.Menu + "MainMercenary");
+            Device.Until(() => Shows("10/10"), "the recruit in the list");
+            Device.Click(Town.Menu + "MainPost");
+            Town.NoVideo();
+            Device.Until(() => Shows("Posts 2/100") && Shows("Recruited"), "the next recruit in the post box");
+        }
+
         /// <summary>J19: "view all" of the gold tab lists every mercenary a gold recruit may bring.</summary>
         [Fact]
         public void TheTavernListsWhomAGoldRecruitMayBring()
