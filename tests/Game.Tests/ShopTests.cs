@@ -390,17 +390,7 @@ namespace Game.Tests
         public void ARecruitOverAFullListGoesToThePostBox()
         {
             Town.ToMenu("Bar4");
-            Device.Click(Town.Menu + "MainBar");
-            Device.Click("GUI/Camera/Panel/RecruitActive/m_DragPanelGrid/RecruitButton_05");
-            for (int i = 0; i < 10; i++)
-            {
-                Device.Click("GUI/Camera/Panel/RecruitMercenariesBuy/m_DragPanelGrid/RecruitBuyButton_1");
-                Device.Click("SUBGUI/Camera/Panel/MessageBigChoose/EnterBtn");
-                Device.Click("GUI/Camera/Panel/RecruitAnimeWnd/m_TouchButton");
-                Device.Click("GUI/Camera/Panel/RecruitAnimeWnd/m_Exit");
-                Device.Click("SUBGUI/Camera/Panel/RecruitedBox/m_ExitButton");
-            }
-            Device.Click("GUI/Camera/Panel/RecruitBar/m_ExitButton");
+            RecruitsForGold(10);
             Device.Click(Town.Menu + "MainPost");
             Town.NoVideo();
             Device.Until(() => Shows("Posts 2/100") && Shows("Recruited"), "the recruit in the post box");
@@ -425,21 +415,7 @@ namespace Game.Tests
             // A new player's 1000 gold pays ten recruits, or a rent and seven: this one gets the rent's 300 more.
             ServerAccounts.Live.Find(GarnorexSDK.GarnorexID).User["gold"] = 1300;
             Town.Again(device, "Bar5");
-            Action<int> recruit = count =>
-            {
-                Device.Click(Town.Menu + "MainBar");
-                Device.Click("GUI/Camera/Panel/RecruitActive/m_DragPanelGrid/RecruitButton_05");
-                for (int i = 0; i < count; i++)
-                {
-                    Device.Click("GUI/Camera/Panel/RecruitMercenariesBuy/m_DragPanelGrid/RecruitBuyButton_1");
-                    Device.Click("SUBGUI/Camera/Panel/MessageBigChoose/EnterBtn");
-                    Device.Click("GUI/Camera/Panel/RecruitAnimeWnd/m_TouchButton");
-                    Device.Click("GUI/Camera/Panel/RecruitAnimeWnd/m_Exit");
-                    Device.Click("SUBGUI/Camera/Panel/RecruitedBox/m_ExitButton");
-                }
-                Device.Click("GUI/Camera/Panel/RecruitBar/m_ExitButton");
-            };
-            recruit(8);
+            RecruitsForGold(8);
             Device.Click(Town.Menu + "MainStore");
             Device.Click("GUI/Camera/Panel/StoreWND/RentMercBtn");
             Device.Click("GUI/Camera/Panel/Store_RentMerc/m_Grid/c_1");
@@ -449,12 +425,28 @@ namespace Game.Tests
             Device.Click("GUI/Camera/Panel/StoreWND/EixtButton");
             Device.Click(Town.Menu + "MainMercenary");
             Device.Until(() => Shows("9/10"), "nine of ten slots taken");
-            recruit(2);
+            RecruitsForGold(2);
             Device.Click(Town.Menu + "MainMercenary");
             Device.Until(() => Shows("10/10"), "the recruit in the list");
             Device.Click(Town.Menu + "MainPost");
             Town.NoVideo();
             Device.Until(() => Shows("Posts 2/100") && Shows("Recruited"), "the next recruit in the post box");
+        }
+
+        // The tavern from the town's menu: count recruits for gold, each seen through, then out of the tavern.
+        static void RecruitsForGold(int count)
+        {
+            Device.Click(Town.Menu + "MainBar");
+            Device.Click("GUI/Camera/Panel/RecruitActive/m_DragPanelGrid/RecruitButton_05");
+            for (int i = 0; i < count; i++)
+            {
+                Device.Click("GUI/Camera/Panel/RecruitMercenariesBuy/m_DragPanelGrid/RecruitBuyButton_1");
+                Device.Click("SUBGUI/Camera/Panel/MessageBigChoose/EnterBtn");
+                Device.Click("GUI/Camera/Panel/RecruitAnimeWnd/m_TouchButton");
+                Device.Click("GUI/Camera/Panel/RecruitAnimeWnd/m_Exit");
+                Device.Click("SUBGUI/Camera/Panel/RecruitedBox/m_ExitButton");
+            }
+            Device.Click("GUI/Camera/Panel/RecruitBar/m_ExitButton");
         }
 
         /// <summary>J19: "view all" of the gold tab lists every mercenary a gold recruit may bring.</summary>
