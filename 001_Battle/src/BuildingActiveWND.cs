@@ -218,6 +218,7 @@ public class BuildingActiveWND : MonoBehaviour
                     break;
                 }
                 case BuildType.Storehouse:
+                case BuildType.Market:
                 {
                     Unity3DTools.SetGameObjectActive(m_EffectTitle, true);
                     Unity3DTools.SetGameObjectActive(m_EffectDescriptionLabel, false);
@@ -239,7 +240,6 @@ public class BuildingActiveWND : MonoBehaviour
                 case BuildType.Military:
                 case BuildType.Repair:
                 case BuildType.Tent:
-                case BuildType.Market:
                 {
                     Unity3DTools.SetGameObjectActive(m_EffectTitle, true);
                     Unity3DTools.SetGameObjectActive(m_EffectDescriptionLabel, false);

@@ -208,7 +208,7 @@ namespace Game.Tests
         [Fact]
         public void TheMarketTradesFoodForWaterAtItsRateAndShowsItsRefusal()
         {
-            CastleUpThenOpen("Hal", "BuildUnit_09");
+            CastleUpThenOpen("Hal", "BuildUnit_09", "50 %");
             // Nothing offered: the server refuses, and the refusal is on screen.
             Device.Click(Market + "EnterBtn");
             Device.Until(() => Town.Shows(string.Format(_STRINGDATA_.GetString(257), 13)), "the market's refusal");
@@ -227,7 +227,7 @@ namespace Game.Tests
 
         // A new account's castle raised to level 2, whose finished upgrade opens the building (buildUnit of the
         // build list) at once, with no new login; that building built on the square and its function opened.
-        static void CastleUpThenOpen(string name, string buildUnit)
+        static void CastleUpThenOpen(string name, string buildUnit, string effect = null)
         {
             Town.ToMenu(name);
             Device.Click(Plot + Castle);
@@ -235,22 +235,24 @@ namespace Game.Tests
             Device.Click(BuildWindow + "m_ConfirmListener");
             FinishFromQueue();
             Device.Until(() => Shown(Plot + Castle + "/UnitLevel/LvLabel", "2"), "the castle at level 2");
-            BuildThenOpen(Square, buildUnit);
+            BuildThenOpen(Square, buildUnit, effect);
         }
 
         // The building (buildUnit of the build list) built on an empty plot at once and its function opened.
-        static void BuildThenOpen(string plot, string buildUnit)
+        static void BuildThenOpen(string plot, string buildUnit, string effect = null)
         {
-            BuildAtOnce(plot, buildUnit);
+            BuildAtOnce(plot, buildUnit, effect);
             Device.Click(Plot + plot);
             Device.Click(Info + "funcButton");
         }
 
-        // The building (buildUnit of the build list) built on an empty plot at once.
-        static void BuildAtOnce(string plot, string buildUnit)
+        // The building (buildUnit of the build list) built on an empty plot at once; where an effect is given, the
+        // build window shows it first.
+        static void BuildAtOnce(string plot, string buildUnit, string effect = null)
         {
             Device.Click(Plot + plot);
             Device.Click(BuildList + buildUnit);
+            if (effect != null) Device.Until(() => Shown(BuildWindow + "m_EffectAfterLabel", effect), "the build window's " + effect);
             Device.Click(BuildWindow + "m_ConfirmListener");
             FinishFromQueue();
             Device.Until(() => Shown(Plot + plot + "/UnitLevel/LvLabel", "1"), buildUnit + " built");
