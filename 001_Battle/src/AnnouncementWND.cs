@@ -47,6 +47,7 @@ public class AnnouncementWND : UIBase<AnnouncementWND>
     /// </summary>
     private bool m_ButtonLock;
     private bool m_StartDetect;
+    private IEnumerator m_AutoDetectRoutine;
     private bool m_LoadAtlas;
     private bool m_InitializeFinish;
     private Vector3 m_StartDragPosition;
@@ -113,13 +114,13 @@ public class AnnouncementWND : UIBase<AnnouncementWND>
             int tmpCount = m_AllReceivedAnnounces.Count;
             m_AnnounceList = new AnnounceUnit[tmpCount];
             m_AllReceivedAnnounces.CopyTo(m_AnnounceList, 0);
-            // With more than five announcements tmpCount stays larger, so the loops below index
-            // the five-slot arrays past their end.
+            // With more than five announcements tmpCount stays larger; loops over the five-slot
+            // arrays are bounded by m_MaxLength.
             if (tmpCount < m_MaxLength)
             {
                 m_MaxLength = tmpCount;
             }
-            string[] m_CurrentAtlasName = new string[5];
+            string[] m_CurrentAtlasName = new string[tmpCount];
             string[] m_CurrentSpriteID = new string[tmpCount];
             for (int i = 0; i < tmpCount; i++)
             {
@@ -146,7 +147,7 @@ public class AnnouncementWND : UIBase<AnnouncementWND>
             Unity3DTools.SetGameObjectActive(m_LeftBtn, false);
             Unity3DTools.SetGameObjectActive(m_RightBtn, m_MaxLength > 1);
 
-            for (int i = 0; i < tmpCount; i++)
+            for (int i = 0; i < m_MaxLength; i++)
             {
                 if (string.IsNullOrEmpty(m_CurrentSpriteID[i]))
                 {
@@ -187,12 +188,12 @@ public class AnnouncementWND : UIBase<AnnouncementWND>
     //設置UI初始狀態
     private void InitializeState()
     {
-        for (int i = 0; i < m_AnnounceList.Length; i++)
+        for (int i = 0; i < m_MaxLength; i++)
         {
             Unity3DTools.SetGameObjectActive(m_ListBtn[i], true);
             // Shifts each list button right by 75 units per missing slot, e.g. three announcements
             // move them by 150 to keep the row centred.
-            m_ListBtn[i].transform.localPosition += new Vector3((5 - m_AnnounceList.Length) * 75, 0);
+            m_ListBtn[i].transform.localPosition += new Vector3((5 - m_MaxLength) * 75, 0);
         }
 
         m_CurrentIndex = 0;
@@ -451,7 +452,12 @@ public class AnnouncementWND : UIBase<AnnouncementWND>
         {
             m_StartDetect = true;
         }
-        StartCoroutine(AutoDetect());
+        if (m_AutoDetectRoutine != null)
+        {
+            StopCoroutine(m_AutoDetectRoutine);
+        }
+        m_AutoDetectRoutine = AutoDetect();
+        StartCoroutine(m_AutoDetectRoutine);
     }
 
     /// <summary>
@@ -460,8 +466,12 @@ public class AnnouncementWND : UIBase<AnnouncementWND>
     private void CloseAutoDetect()
     {
         m_StartDetect = false;
-        // Stops every coroutine on this component, including the pending CheckLoadAtlas wait.
-        StopAllCoroutines();
+        // Stops only the auto paging coroutine; the pending CheckLoadAtlas wait keeps running.
+        if (m_AutoDetectRoutine != null)
+        {
+            StopCoroutine(m_AutoDetectRoutine);
+            m_AutoDetectRoutine = null;
+        }
         ResetAllPicture();
     }
     #endregion
