@@ -610,9 +610,9 @@ public class BattleStage : MonoBehaviour
 								   OnSpeedUpBtnLoadFinish,
 								   OnSpeedUpBtnLoadFailed
 			                      ); 
-			// While the state is exactly Init, FinishBattleFlows ignores the Stop clear from this
-			// wait. The button callback then moves the state on.
-			needWait = 0.1f;
+			// No timed wait runs here. The button callback moves the state on and starts the
+			// wait that clears Stop.
+			return;
 		}
 		else if(m_ControllBattleFlows == BattleFlows.AtkSkill)
 		{
@@ -1681,6 +1681,7 @@ public class BattleStage : MonoBehaviour
 		m_SpeedUpBtn = receivedActive;
 		StartBattleFlows();
 		FinishBattleFlows(BattleFlows.Init);
+		StartCoroutine(Wait(0.1f));
 	}
 
 	/// <summary>
@@ -1697,6 +1698,7 @@ public class BattleStage : MonoBehaviour
 		
 		StartBattleFlows();
 		FinishBattleFlows(BattleFlows.Init);
+		StartCoroutine(Wait(0.1f));
 	}
 
 	void OnSpeedUpBtnClick(GameObject receivedActive)
