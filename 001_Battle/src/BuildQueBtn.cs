@@ -162,7 +162,9 @@ public class BuildQueBtn : MonoBehaviour {
         FrameTown	currentFrame = FrameTown.self;
         if(currentFrame != null) {
             BuildingUnit	buildingUnit = currentFrame.findBuildingUnit (updateBuildUnit);
-            buildingUnit.SelfUpdates();
+            if(buildingUnit != null) {
+                buildingUnit.SelfUpdates();
+            }
             currentFrame.setNeedUpdate ();
         }
         BuildingChkTime buildChkTime = BuildingChkTime.self;
