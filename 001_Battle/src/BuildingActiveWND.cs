@@ -611,7 +611,7 @@ public class BuildingActiveWND : MonoBehaviour
 				message = SQLBuilding._BUILDINGDATA_.buildingFailedMessage(null, curLevelData);
 
 				DateTime current = ClientParams.NOWSERVERUTCTIME;
-				uint buildingqueueCount = gameRecordParams.townbuildingQueuesCount(current);
+				uint buildingqueueCount = (gameRecordParams == null) ? 0 : gameRecordParams.townbuildingQueuesCount(current);
 
 				BuildingChkTime chkObject = BuildingChkTime.self;
 
