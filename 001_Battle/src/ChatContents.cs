@@ -129,7 +129,7 @@ public class ChatContents : MonoBehaviour
 
         // Under one second, or when a string is missing, the plain line is shown with no age
         // suffix.
-        chatContent.text = string.IsNullOrEmpty(otherString) || delta.TotalSeconds < 1 ? m_pMainLabel : string.Format(m_pMainLabel + "( {0} )", otherString);
+        chatContent.text = string.IsNullOrEmpty(otherString) || delta.TotalSeconds < 1 ? m_pMainLabel : m_pMainLabel + string.Format("( {0} )", otherString);
         // The collider height follows the label's rendered height, and the centre is moved down by
         // half so the box starts at the label's top edge.
         ContentBox.size = new Vector3(ContentBox.size.x, chatContent.relativeSize.y * tmpHeight, ContentBox.size.z);
