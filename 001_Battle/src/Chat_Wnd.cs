@@ -370,11 +370,11 @@ public class Chat_Wnd :
     }
 
     /// <summary>
-    /// Newest first, so the queue trimming in the load callback drops the oldest rows.
+    /// Oldest first, so the queue trimming in the load callback drops the oldest rows.
     /// </summary>
     private static int speakTimeCompare(ChatUnit a, ChatUnit b)
     {
-        return b.speakTime.CompareTo(a.speakTime);
+        return a.speakTime.CompareTo(b.speakTime);
     }
 
     /// <summary>
@@ -456,7 +456,7 @@ public class Chat_Wnd :
 
             newSaveListss.Enqueue(tChatContents);
 
-            // Keeps at most maxChatCount rows; since the list is newest first, each extra row
+            // Keeps at most maxChatCount rows; since the list is oldest first, each extra row
             // evicts the oldest one created.
             if (newSaveListss.Count > maxChatCount)
             {
