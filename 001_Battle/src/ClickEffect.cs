@@ -48,14 +48,14 @@ public class ClickEffect : MonoBehaviour
             return;
         }
 
-        // Nothing plays until Create has found a camera and set the flag, or while an effect is
-        // being placed.
-        if (m_OnHit || false == m_NeedUpdate || null == cameraNow || null == m_ClickAnime)
+        // Nothing plays until Create has found a camera and set the flag, while an effect is
+        // being placed, or while no touch is on screen.
+        if (m_OnHit || false == m_NeedUpdate || null == cameraNow || null == m_ClickAnime || Input.touchCount == 0)
         {
             return;
         }
         m_NeedUpdate = false;
-        // Uses the first touch, so this expects a touch on screen when a key-down is seen.
+        // Uses the first touch; a key-down with no touch on screen was skipped above.
         Ray ray = cameraNow.ScreenPointToRay(Input.GetTouch(0).position);
         // The tap ray is cut at the z = 0 plane; the hit point is then made relative to the
         // camera.
