@@ -156,7 +156,7 @@ public class Combination : MonoBehaviour
         }
         else
         { 
-            Message.StatusMessage(this, ObleFen.GameData.SQLString._STRINGDATA_.GetData(4317).pString);
+            Message.StatusMessage(this, ObleFen.GameData.SQLString._STRINGDATA_.GetData(4317).pString, setListener);
         }
     }
 
@@ -182,7 +182,7 @@ public class Combination : MonoBehaviour
         }
         else
         {
-            Message.StatusMessage(this, ObleFen.GameData.SQLString._STRINGDATA_.GetData(4317).pString);
+            Message.StatusMessage(this, ObleFen.GameData.SQLString._STRINGDATA_.GetData(4317).pString, setListener);
         }
     }
 
