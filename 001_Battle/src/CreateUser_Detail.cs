@@ -433,7 +433,14 @@ public partial class CreateUser_Detail : MonoBehaviour
 		            Unity3DTools.DestroyMonoBehaviour(this);
 				}
         	},
-			null);
+			() =>
+			{
+				FrameCreateUser _frameTutorial = FrameCreateUser.self;
+				if (_frameTutorial != null)
+				{
+					NGUITools.SetActive(_frameTutorial.nextListener.gameObject, true);
+				}
+			});
 	}
 
     protected void OnMonthSelectionChange(string receivedStr)

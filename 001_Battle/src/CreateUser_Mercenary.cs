@@ -257,7 +257,7 @@ public class CreateUser_Mercenary : MonoBehaviour
     {
         FrameCreateUser frame = FrameCreateUser.self;
         ClientParams param = GData.Instance.GetParam<ClientParams>();
-        if (!Enum.IsDefined(typeof(MercenaryType), g_CurrentSelect) || param == null || !param.SUCCESS)
+        if (g_CurrentSelect == MercenaryType.None || !Enum.IsDefined(typeof(MercenaryType), g_CurrentSelect) || param == null || !param.SUCCESS)
         {
             if (frame != null)
             {
@@ -328,15 +328,15 @@ public class CreateUser_Mercenary : MonoBehaviour
     protected void startAskForCreate(GameObject receivedCaller, Dictionary<string, string> postParams)
     {
         bCreate = true;
-        // On failure the interlude is removed and both buttons stay hidden.
+        // On failure the interlude is removed and both buttons are shown again so the player can retry.
         RequestFlowManager.postRequest("createuser_.php", postParams, onReceivedBaseParams, () =>
         {
             Unity3DTools.DestroyGameObject(BaseFlow.interLudeObject);
             FrameCreateUser frame = FrameCreateUser.self;
             if (frame != null)
             {
-                NGUITools.SetActive(frame.nextListener.gameObject, false);
-                NGUITools.SetActive(frame.previousListener.gameObject, false);
+                NGUITools.SetActive(frame.nextListener.gameObject, true);
+                NGUITools.SetActive(frame.previousListener.gameObject, true);
             }
         });
     }
