@@ -471,7 +471,7 @@ public class EquipmentWND : MonoBehaviour
         }
 
         Dictionary<string, string> params_ = operateItem.getParams(m_OperateMercenaryDetails.mercenaryUnit.uId);
-        RequestFlowManager.postRequest("itemuse_.php", PostsSetParams.pushNewTime(ClientParams.pushSID(params_)), AfterUseItem);
+        RequestFlowManager.postRequest("itemuse_.php", PostsSetParams.pushNewTime(ClientParams.pushSID(params_)), AfterUseItem, SetListener);
     }
 
     // 唯一调用
