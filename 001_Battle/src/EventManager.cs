@@ -495,8 +495,9 @@ public class EventManager : MonoBehaviour
                 m_FinishActive = null;
             }
 
-            // RUNNING and RECOVERCONTROLL stay set here. The field write raises no update flag.
+            // EVENTSTATE is cleared first, so finishing through the property raises the Update pass.
             m_CurrentControllFlows = m_CurrentControllFlows & ~EventsFlows.EVENTSTATE;
+            FinishEventsFlows( EventsFlows.RECOVERCONTROLL );
         }
         else if( EventsFlowsContain( EventsFlows.SELFDESTROY ) == true )
         {
