@@ -250,7 +250,7 @@ public class Event_TatgetTouch : MonoBehaviour
 				// before the proxy is ready.
 				EventManager.self.setSelectUICameraActives(string.Empty);
 			});
-			return false;
+			return true;
 		}
 		return false;
 	}
