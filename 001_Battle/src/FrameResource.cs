@@ -109,7 +109,7 @@ public class FrameResource : MonoBehaviour {
 		}
 		
 		if ((m_FrameUnitBase != null && m_FrameUnitBase.needForUpdate) || m_bSetNeedUpdate) {
-			SelfUpdate(); m_bSetNeedUpdate = true;
+			SelfUpdate();
 		}
 	}
 
