@@ -538,9 +538,9 @@ public class FrameTown : MonoBehaviour
 		}
 		
 		DateTime recordTime = gameResourceEffectUnit.time;
-		// Only a record at or before the last refresh time is used. A record newer than that is
+		// Only a record at or before the current time is used. A record later than that is
 		// skipped until a later frame.
-		if(recordTime > m_lastUpdateInterFaceTime) { return; }
+		if(recordTime > current) { return; }
 
 		double updatePeriod = Convert.ToDouble(gameResourceEffectUnit.uParam1);
 		// Rounds the elapsed time up to the next whole update period, counted from the record
@@ -652,9 +652,9 @@ public class FrameTown : MonoBehaviour
 			buildingUnit.currentMapData = data;
 			
 			BuildingUnit tempUnit = null;
-			if (m_CurrentTownUnit.TryGetValue(go.name, out tempUnit))
+			if (m_CurrentTownUnit.TryGetValue(data.sortKey, out tempUnit))
 			{
-				m_CurrentTownUnit.Remove(go.name);
+				m_CurrentTownUnit.Remove(data.sortKey);
 				Unity3DTools.DestroyGameObject(tempUnit.gameObject);
 			}
 			
