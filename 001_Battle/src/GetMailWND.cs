@@ -214,7 +214,7 @@ public class GetMailWND : MonoBehaviour
 
         RequestFlowManager.postRequest(
             "getitem_.php",
-            parameter, onReceivedItemConnectServerFinish);
+            parameter, onReceivedItemConnectServerFinish, setListener);
     }
 
     private void onReceivedItemConnectServerFinish(BaseParams receivedParams)
@@ -223,7 +223,7 @@ public class GetMailWND : MonoBehaviour
 
         Newtonsoft.Json.Linq.JToken tempNJA = null;
         // Only a reply that has "dataitem" and a loaded AllItemsParams updates the inventory and
-        // closes the window. Otherwise the buttons stay unbound and the window stays open.
+        // closes the window. Otherwise the buttons are bound again and the window stays open.
         if (receivedParams.tryGetValue("dataitem", out tempNJA) == true &&
             tempAllItemsParams != null)
         {
@@ -232,6 +232,10 @@ public class GetMailWND : MonoBehaviour
             tempAllItemsParams.Replace(receivedAllItemsParams);
 
             Unity3DTools.DestroyGameObject(this.gameObject);
+        }
+        else
+        {
+            setListener();
         }
     }
     #endregion
