@@ -121,7 +121,7 @@ public class Guild_Frame : MonoBehaviour {
 		// "Guild_Member".
 		string UiPrefix = GUILDTITLE + System.Convert.ToString(m_CurrentSelect);
 
-		DownLoadManage.LoadUI(this, TargetLayer.UI, "Guild", UiPrefix, (received) => {
+		DownLoadManage.LoadUI(this, true, TargetLayer.UI, "Guild", UiPrefix, (received) => {
 		
 			m_Guild = received;
 

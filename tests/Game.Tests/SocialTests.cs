@@ -86,7 +86,8 @@ namespace Game.Tests
             Device.Until(() => DateTime.UtcNow - founded > TimeSpan.FromSeconds(1), "a second after the founding");
             Device.Click("SUBGUI/Camera/Panel/GuildJoinMessage/EnterBtn");
             Device.Click(Guild + "GuildDetailDisplay/m_Btn1");
-            Device.Until(() => Town.Shows("Gia") && Town.Shows("Gib") && Town.Shows("Member"), "both members");
+            // The president's own row reads "You"; no page of an earlier tab stays on screen.
+            Device.Until(() => Town.Shows("You") && Town.Shows("Gib") && Town.Shows("Member") && !Town.Shows("Gia"), "both members");
             // Gib's row (named after a time too): the profile; the president raises Gib's rank.
             string member = Player.Game.Labels().Find(p => p.Key.StartsWith(Guild + "Guild_Member/") && p.Value == "Gib").Key;
             TapRow(member.Substring(0, member.LastIndexOf('/')));
