@@ -84,13 +84,13 @@ public class InterludeConnect : MonoBehaviour , ConnectInterface
 //------------------------------------------------
 	public void	setEnable(bool bStatus)
 	{
-		// Hiding fades both widgets out but leaves the object active; showing only activates it,
+		// Hiding fades both widgets out and then deactivates the object; showing only activates it,
 		// and OnEnable runs the fade-in.
 		bool orginalStatus = Unity3DTools.IsGameObjectActive(this);
 		if(orginalStatus && !bStatus)
 		{
-			// Each tween destroys itself on finish through selfOnFinish, so the fields may point
-			// to destroyed components afterward.
+			// Each tween destroys itself on finish, and the label's also deactivates the object, so
+			// the fields may point to destroyed components afterward.
 			m_LieutenantTweener					= TweenAlpha.Begin(m_LieutenantSprite.gameObject,DURATIONTIME,0);
 			m_LieutenantTweener.style			= UITweener.Style.Once;
 			m_LieutenantTweener.method			= UITweener.Method.EaseOut;
@@ -99,7 +99,7 @@ public class InterludeConnect : MonoBehaviour , ConnectInterface
 			m_LabelTweener						= TweenAlpha.Begin(m_ConnectLabel.gameObject,DURATIONTIME,0);
 			m_LabelTweener.style				= UITweener.Style.Once;
 			m_LabelTweener.method				= UITweener.Method.EaseOut;
-			m_LabelTweener.onFinished			= selfOnFinish;		
+			m_LabelTweener.onFinished			= selfOnFinishEx;		
 		}
 		else if(!orginalStatus && bStatus)
 			Unity3DTools.SetGameObjectActive(gameObject,true);
