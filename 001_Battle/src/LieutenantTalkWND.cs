@@ -41,6 +41,7 @@ public class LieutenantTalkWND : MonoBehaviour
 
 	// -- Object Link --
 	private _LIEUTENANTTALKDATA_ currentLieutenantTalk = null;
+	private bool m_bTalkAtlasLoading = false;
 	LieutenantTalkType m_CurrentTalkType = LieutenantTalkType.Null;
 	GameObject m_Target = null;
 	string m_TargetMethod = string.Empty;
@@ -278,6 +279,8 @@ public class LieutenantTalkWND : MonoBehaviour
 		EventManager theEventManager = EventManager.self;
 		if ( theEventManager != null && !theEventManager.isEventsFlowsNone() )
 			return;
+		if ( m_bTalkAtlasLoading )
+			return;
 
 		ExitBtn.onClick = null;
 		SoundManage.stopCurrentVOICE();
@@ -342,7 +345,8 @@ public class LieutenantTalkWND : MonoBehaviour
         // window.
         if ( bFinishUpdate == false && bFinishOtherTalk == false )
         {
-            theEventManager.finishEvent();
+            if ( theEventManager != null )
+                theEventManager.finishEvent();
             Unity3DTools.DestroyMonoBehaviour( EventManager.self );
 
             if ( talkType == LieutenantTalkType.TriggerEnd )
@@ -373,7 +377,10 @@ public class LieutenantTalkWND : MonoBehaviour
 			currentLieutenantTalk = lieutenantQueue.Peek();
 			string lieutenantFolder = currentLieutenantTalk.lieutenantAtlasFloder;
 			if ( !string.IsNullOrEmpty( lieutenantFolder ) )
+			{
+				m_bTalkAtlasLoading = true;
 				DownLoadManage.LoadUnit( this, DownLoadManage.ResourceType.Atlas, typeof(FrameCreateUser.CreateUser).Name, lieutenantFolder, "select", onUpdateTalkImageAtlasLoadFinish );
+			}
 			else
 				startTalkProcess( lieutenantQueue.Dequeue() );
 
@@ -386,7 +393,7 @@ public class LieutenantTalkWND : MonoBehaviour
 
 	void onUpdateTalkImageAtlasLoadFinish( GameObject receivedActive )
 	{
-		
+		m_bTalkAtlasLoading = false;
 		UIAtlas talkImageAtlas = receivedActive.GetComponent<UIAtlas>();
 		LieutenantBack.atlas = talkImageAtlas;
 		LieutenantBack.spriteName = "0";
