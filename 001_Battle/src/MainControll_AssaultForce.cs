@@ -199,6 +199,11 @@ public class MainControll_AssaultForce : MonoBehaviour
 		
 		if(theReadiness == null)
 		{
+			if(WorldMapManager.self == null || WorldMapManager.self.currentMapUnit == null)
+			{
+				return;
+			}
+			
 			if(WorldMapManager.self.CurrentCountry != WorldMapManager.self.currentMapUnit.worldUnit.uCountry)
 			{
 				Unity3DTools.SetGameObjectActive(m_Attacklistener, true);
@@ -597,6 +602,7 @@ public class MainControll_AssaultForce : MonoBehaviour
             return;
 		}
 		else if(WorldMapManager.self != null && WorldMapManager.self.currentMapUnit != null 
+				&& WorldMapManager.self.UserInfoUI != null
 				&& WorldMapManager.self.currentMapUnit.worldUnit.ID == WorldMapManager.self.UserInfoUI.currentDefaultTown.wId)
 		{
 			PicTitle.spriteName = "garrisonlist";
@@ -614,14 +620,15 @@ public class MainControll_AssaultForce : MonoBehaviour
         {
 			if(linkNode == null)
 			{
+				UIEventListener.Get(allreadyhad.gameObject).onClick = null;
 				allreadyhad.mercenaryForce = null;
 				continue;
 			}
 			
             MercenaryCard dataPushIn = linkNode.Value;
 			
-            // A new UIEventListener component is added to the slot on every rebuild.
-            UIEventListener onClickEvent = allreadyhad.gameObject.AddComponent<UIEventListener>();
+            // The slot's UIEventListener component is reused on every rebuild.
+            UIEventListener onClickEvent = UIEventListener.Get(allreadyhad.gameObject);
 			if(dataPushIn == null)
 			{
 				onClickEvent.onClick = null;
