@@ -123,8 +123,8 @@ public class MainControll_MenuUnit : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Plays the sound, then waits 0.1 s before acting. m_OnButtonClick is set here and never
-	/// cleared in this class, so each component acts on one click at most.
+	/// Plays the sound, then waits 0.1 s before acting. m_OnButtonClick is set here and cleared
+	/// after the wait, so clicks during the wait are ignored.
 	/// </summary>
 	private IEnumerator ClickSound(GameObject receivedActive,Action func)
 	{
@@ -132,6 +132,7 @@ public class MainControll_MenuUnit : MonoBehaviour
 		m_OnButtonClick = true;
 		SoundManage.LoadSE(DownLoadManage.SoundEffect.SE05_CANCEL, receivedActive);
 		yield return new WaitForSeconds(0.1f);
+		m_OnButtonClick = false;
 		if(func != null)
 		{
 			func();
