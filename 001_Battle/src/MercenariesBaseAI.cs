@@ -276,12 +276,11 @@ public class MercenariesBaseAI : MonoBehaviour
                 
                 SQLMapBattle._MAPBATTLEDATA_ targetBattlePosition = targetMercenary.mercenaryBattleObject.currentMapUnit.battleMapUnit;
                 
-                int yOffSetC = Mathf.Abs(targetBattlePosition.tileX - searchBattlePosition.tileX);
-                int xOffSetC = Mathf.Abs(targetBattlePosition.tileY - searchBattlePosition.tileY);
+                int yOffSetC = Mathf.Abs(attackerBattlePosition.tileX - targetBattlePosition.tileX);
+                int xOffSetC = Mathf.Abs(attackerBattlePosition.tileY - targetBattlePosition.tileY);
 
-                // The candidate is measured from the attacker but compared against its distance
-                // from the current best, not the best's distance from the attacker, so the result
-                // is not always the nearest.
+                // The candidate and the current best are both measured from the attacker; the
+                // first one found wins ties.
                 if (yOffSet + xOffSet < yOffSetC + xOffSetC)
                 {
                     targetMercenary = mercenaryUnitBoxRes;
