@@ -271,7 +271,7 @@ public class MercenariesManagerUI : MonoBehaviour
 					clipRange.z = theGrid.cellWidth * ((theGrid.arrangement == UIGrid.Arrangement.Horizontal && listBoxCount != 0) ? listBoxCount * 1.0f : 1.0f);
 					clipRange.w = theGrid.cellHeight * ((theGrid.arrangement == UIGrid.Arrangement.Vertical && listBoxCount != 0) ? listBoxCount * 1.0f : 1.0f);
 
-					foreach(BattleMercenaryList e in battleMercenaryList)
+					foreach(BattleMercenaryList e in battleMercenaryList ?? new BattleMercenaryList[0])
 					{
 						if (e.backgroundType == UISprite.Type.Sliced)
 						{
