@@ -489,7 +489,7 @@ public class MercenaryBattleObject : MonoBehaviour
                 DownLoadManage.LoadUnit(theSprite, true, DownLoadManage.ResourceType.Atlas, COMMONFLOADERNAME, SHADOWATLASNAME, theLoadReceive);
             }
             //恢复的时候不继续尝试
-            else if (m_ShadowType == ShadowType.None && m_ShadowObject != null)
+            else if (value == ShadowType.None && m_ShadowObject != null)
             {
                 var theSprite = m_ShadowObject.GetComponent<UISprite>();
                 if (theSprite == null)
