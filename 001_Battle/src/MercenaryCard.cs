@@ -199,8 +199,9 @@ public class MercenaryCard : MonoBehaviour
 		// New marker shows only in the summon scene, for units created at or after the last roster
 		// open, compared in ticks.
 		m_New.SetGameObjectActive(m_CurrentMercUnit.createTime.Ticks >= MainMercenary.LastOpenTime && GLoader.g_CurrentSceneLevel == LevelFlows.MainMercenary);
-		// A card without a task hides the tag and never re-shows it here.
+		// A card without a task hides the tag; a card with one shows it.
 		if(m_CurrentActivityPackage != null) {
+			m_Activity.SetGameObjectActive(true);
 			m_Activity.spriteName = getActivitySpriteName();
 			m_Activity.MakePixelPerfect();
 		}
