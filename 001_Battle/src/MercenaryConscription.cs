@@ -31,7 +31,7 @@ public class MercenaryConscription : MonoBehaviour
     /// </summary>
     private bool m_bNeedLateUpdate = false;
     /// <summary>
-    /// Once set from a finished activity package, Update stops refreshing the timer for good.
+    /// Once set from a finished activity package, Update stops refreshing the timer until the next rebuild.
     /// </summary>
     private bool m_bFinish = false;
     /// <summary>
@@ -98,6 +98,7 @@ public class MercenaryConscription : MonoBehaviour
             ActivityStatusLabels.text = string.Empty;
             ActivityDescriptionLabels.text = string.Empty;
             AcitvityEventListener.onClick = null;
+            m_OperateActivityPackage = null;
         }
         else
         {
@@ -107,6 +108,7 @@ public class MercenaryConscription : MonoBehaviour
             if (m_OperateActivityPackage != activityPackage || m_bNeedLateUpdate)
             {
                 m_OperateActivityPackage = activityPackage;
+                m_bFinish = false;
                 string atlasName = string.Empty;
 
                 // Headcount checks apply only with no activity, or during ADDITIONSAID or STYDING.
