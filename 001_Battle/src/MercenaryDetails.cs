@@ -473,9 +473,9 @@ public class MercenaryDetails : MonoBehaviour
 
         // 修正位移.
         m_DisplayTransformFix.localPosition = m_DisplayTransform.localPosition;
-        // The enlarged offset adds fAllBodyPicPADY to x and fAllBodyPicPADX to y. The reset path
+        // The enlarged offset adds fAllBodyPicPADX to x and fAllBodyPicPADY to y. The reset path
         // adds the Origin offsets to x and y in their named order.
-        Vector3 transformPosition = m_recordMercenaryData.bAllBodyPic ? m_DisplayTransform.transform.localPosition + new Vector3(m_recordMercenaryData.fAllBodyPicPADY, m_recordMercenaryData.fAllBodyPicPADX, 0) : m_DisplayTransform.localPosition;
+        Vector3 transformPosition = m_recordMercenaryData.bAllBodyPic ? m_DisplayTransform.transform.localPosition + new Vector3(m_recordMercenaryData.fAllBodyPicPADX, m_recordMercenaryData.fAllBodyPicPADY, 0) : m_DisplayTransform.localPosition;
         m_DisplayTransformFix.localPosition = transformPosition;
         m_DisplayTransformFix.localScale = m_DisplayTransform.localScale;
         m_DisplayTransformFix.localRotation = m_DisplayTransform.localRotation;
