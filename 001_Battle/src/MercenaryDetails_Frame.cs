@@ -146,13 +146,14 @@ public class MercenaryDetails_Frame : MonoBehaviour
 
         m_MercenaryDetails = null;
         m_bLoading = true;
+        MAINTYPE loadingType = m_CurrentSelect;
         DownLoadManage.LoadUI(this, GLoader.TargetLayer.E_START_DOWNLOAD, "MercenaryPrefab", string.Format("MercenaryDetails_{0}", System.Convert.ToString(m_CurrentSelect)),
             delegate(GameObject received)
             {
                 m_MercenaryDetails = received;
                 m_MercenaryDetails.transform.localPosition = new Vector3(0, 0, -20);
 
-                switch (m_CurrentSelect)
+                switch (loadingType)
                 {
                     case MAINTYPE.Activits:
                         MercenaryDetails_Activits sc1 = m_MercenaryDetails.GetComponent<MercenaryDetails_Activits>();
