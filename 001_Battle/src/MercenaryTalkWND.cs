@@ -66,6 +66,7 @@ public class MercenaryTalkWND : MonoBehaviour
 
 	// -- Counter --
 	private int index = 0;
+	private bool m_MercAtlasLoading = false;
 	public MercenaryDetails_Quest mercDetails_Quest = null;
 	string m_LieutenantName = string.Empty;
 #endregion
@@ -125,6 +126,9 @@ public class MercenaryTalkWND : MonoBehaviour
 	/// </summary>
 	public void UpdateTalk()
 	{
+		if ( m_MercAtlasLoading )
+			return;
+
 		if ( index == MercenaryTalkList.Count -1 )
 		{
 			Unity3DTools.SetGameObjectActive(m_Skip, false);
@@ -166,8 +170,10 @@ public class MercenaryTalkWND : MonoBehaviour
 				OnMercAtlasLoadFinish( data.Atlas );
 			}else
 			{
+				m_MercAtlasLoading = true;
 				DownLoadManage.LoadUnit( MercenaryBack, DownLoadManage.ResourceType.Atlas, "Mercenaries", mercData.MercenariesImageFloader, "image", ( GameObject x ) =>
 				{
+					m_MercAtlasLoading = false;
 					OnMercAtlasLoadFinish( x.GetComponent<UIAtlas>() );
 				} );
 				
@@ -239,6 +245,9 @@ public class MercenaryTalkWND : MonoBehaviour
 
     void UpdateQuestDialogData()
     {
+        if ( m_MercAtlasLoading )
+            return;
+
         if ( index == m_QuestDialogList.Count - 1 )
         {
             Unity3DTools.SetGameObjectActive( m_Skip, false );
@@ -257,8 +266,10 @@ public class MercenaryTalkWND : MonoBehaviour
         
         if (!string.IsNullOrEmpty(TargetQuestDialog.pTalkerPic))
         {
+            m_MercAtlasLoading = true;
             DownLoadManage.LoadUnit( MercenaryBack, DownLoadManage.ResourceType.Atlas, typeof( FrameCreateUser.CreateUser ).Name, string.Format("Lieutenant_{0}", TargetQuestDialog.pTalkerPic.ToString()), "select", ( GameObject receivedActive ) =>
             {
+                m_MercAtlasLoading = false;
                 UIAtlas theAtlas = receivedActive.GetComponent<UIAtlas>();
                 MercenaryBack.atlas = theAtlas;
                 MercenaryBack.spriteName = "0";
