@@ -432,6 +432,7 @@ public class Message : MonoBehaviour {
 			DownLoadManage.LoadUI(caller, loadTarget, typeof(Message).Name, System.Enum.GetName(typeof(WindowsType), instatnceMessageType), delegate(GameObject received) {
 				// g_CurrentExist is assigned before the check, so after a failed load it can be
 				// null or point at an object that is being destroyed.
+				Unity3DTools.DestroyGameObject(g_CurrentExist);
 				g_CurrentExist = received.GetComponent<Message>();
 				// The load finishes later; if the caller was destroyed meanwhile, or the loaded
 				// object has no Message component, the object is thrown away and nothing is wired.
