@@ -58,10 +58,14 @@ public class PostObjectBtn : MonoBehaviour
 	public UIDraggablePanel recordUIDraggablePanel
 	{
 		get { return m_RecordUIDraggablePanelContents == null ? null : m_RecordUIDraggablePanelContents.draggablePanel; }
-		// The drag-contents component is added on the first assignment only, so later assignments
-		// reuse it and a copied row carries the same panel.
+		// The drag-contents component is reused if the object already has one and added otherwise,
+		// so later assignments reuse it and a copied row carries the same panel.
 		set
 		{
+			if(m_RecordUIDraggablePanelContents == null)
+			{
+				m_RecordUIDraggablePanelContents = gameObject.GetComponent<UIDragPanelContents>();
+			}
 			if(m_RecordUIDraggablePanelContents == null)
 			{
 				m_RecordUIDraggablePanelContents = gameObject.AddComponent<UIDragPanelContents>();
