@@ -171,7 +171,7 @@ public class QuestContentWND : MonoBehaviour {
         }
 
         
-        // Game records are replaced here and in the last branch but not in the auto-event branch.
+        // Game records are replaced in every branch.
         if (questData.bLieutenanTalk) {
             DownLoadManage.LoadUI(this, GLoader.TargetLayer.WNDLayer,
                                     "TalkPrefab",
@@ -187,6 +187,8 @@ public class QuestContentWND : MonoBehaviour {
                                       "TalkPrefab",
                                       typeof(MercenaryTalkWND).Name,
                                       x => { loadMercenaryAtlas(x, MercenaryTalkWND.MERCTALKTYPE.Quest); });
+            GameRecordsParams gameRecordsParams = GData.Instance.GetParam<GameRecordsParams>();
+            gameRecordsParams.replace(completeQuestParams.effectGameRecords);
         }
         else {
             // The processing message is closed by hand here; the dialogue branches close it in
