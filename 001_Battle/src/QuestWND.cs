@@ -290,13 +290,13 @@ public partial class QuestWND : MonoBehaviour {
             var _TownList        = GData.Instance.GetParam<TownParams>();
             var _BuildingsList   = GData.Instance.GetParam<BuildParams>();
             var _BuildParams     = _BuildingsList.GetAll();
-            var _lSimplifyMember = _Questes.getAllQuestWithType(m_MainType);
+            var _lSimplifyMember = _Questes != null ? _Questes.getAllQuestWithType(m_MainType) : null;
 
             var _Index = 0;
             foreach (var _QuestBtn in _CanFilterQuestes)
             {
                 var _Simplify = _QuestBtn; 
-                var _SimplifyUnit = _lSimplifyMember.Find((QuestUnit findTarget) =>
+                var _SimplifyUnit = _lSimplifyMember == null ? null : _lSimplifyMember.Find((QuestUnit findTarget) =>
                 { return findTarget.uQuestNumber == _Simplify.uId; });
                 if (_SimplifyUnit != null) { _lSimplifyMember.Remove(_SimplifyUnit); continue; }
 
