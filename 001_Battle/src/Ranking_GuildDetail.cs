@@ -118,9 +118,9 @@ public class Ranking_GuildDetail : MonoBehaviour
         Dictionary<string, string> send_data = new Dictionary<string, string>();
 
         send_data.Add("processstates", bProcessStates.ToString());
-        // Uses the name from the detail reply, so this needs getRankingGuildDatasAndSetup to have
-        // finished.
-        send_data.Add("guildname", m_ReceivedGuildUnit.pName);
+        // Uses the name from the detail reply, or the name that was searched when the reply had no
+        // guild.
+        send_data.Add("guildname", m_ReceivedGuildUnit != null ? m_ReceivedGuildUnit.pName : m_OpeartorGuildUnit.pName);
 
 
 
@@ -150,7 +150,7 @@ public class Ranking_GuildDetail : MonoBehaviour
     }
 
     /// <summary>
-    /// No failure callback is passed here, so on error the buttons stay without handlers.
+    /// On failure SetListener restores the handlers and closes the wait message.
     /// </summary>
     void getRankingGuildDatasAndSetup()
     {
@@ -163,7 +163,8 @@ public class Ranking_GuildDetail : MonoBehaviour
 
         RequestFlowManager.postRequest("guildsearchdetailwithname_.php", 
                                        ClientParams.pushSID(send_data),
-                                       onConnectSuccessFullyGetGuildRankingDatasAndSetup);
+                                       onConnectSuccessFullyGetGuildRankingDatasAndSetup,
+                                       SetListener);
     }
 
     void onConnectSuccessFullyGetGuildRankingDatasAndSetup(BaseParams receivedParams)
