@@ -769,6 +769,12 @@ public class RecruitBuyButton : MonoBehaviour
 
             productName = selfSelectItemList[0].ItemData.pName;
         }
+        else
+        {
+            m_OneRecruitFreeItemCount = 0;
+            m_TenRecruitFreeItemCount = 0;
+            m_TenAddRecruitFreeItemCount = 0;
+        }
 
         // Cleared before the count checks, so a zero count leaves no voucher message and the paid
         // price applies.
