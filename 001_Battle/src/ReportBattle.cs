@@ -169,10 +169,11 @@ public class ReportBattle : UIBase<ReportBattle>
         tText = _STRINGDATA_.GetData(15027);
         mercenaryLevelLabel.text = tText == null ? string.Empty : tText.pString;
 
-        // A hidden slot is never reactivated here, so stepping to a report with more merc lines
-        // leaves slots hidden until the window is rebuilt.
+        // A slot is shown when its line is complete and hidden otherwise, so stepping between
+        // reports updates which slots are visible.
         if (m_BattleReportUnit.userMercInfo1.Count == 8)
         {
+            NGUITools.SetActive(userMercInfo[0].gameObject, true);
             userMercInfo[0].mercInfoList = m_BattleReportUnit.userMercInfo1;
         }
         else
@@ -180,6 +181,7 @@ public class ReportBattle : UIBase<ReportBattle>
 
         if (m_BattleReportUnit.userMercInfo2.Count == 8)
         {
+            NGUITools.SetActive(userMercInfo[1].gameObject, true);
             userMercInfo[1].mercInfoList = m_BattleReportUnit.userMercInfo2;
         }
         else
@@ -187,6 +189,7 @@ public class ReportBattle : UIBase<ReportBattle>
 
         if (m_BattleReportUnit.userMercInfo3.Count == 8)
         {
+            NGUITools.SetActive(userMercInfo[2].gameObject, true);
             userMercInfo[2].mercInfoList = m_BattleReportUnit.userMercInfo3;
         }
         else
@@ -194,6 +197,7 @@ public class ReportBattle : UIBase<ReportBattle>
 
         if (m_BattleReportUnit.userMercInfo4.Count == 8)
         {
+            NGUITools.SetActive(userMercInfo[3].gameObject, true);
             userMercInfo[3].mercInfoList = m_BattleReportUnit.userMercInfo4;
         }
         else
@@ -201,6 +205,7 @@ public class ReportBattle : UIBase<ReportBattle>
 
         if (m_BattleReportUnit.userMercInfo5.Count == 8)
         {
+            NGUITools.SetActive(userMercInfo[4].gameObject, true);
             userMercInfo[4].mercInfoList = m_BattleReportUnit.userMercInfo5;
         }
         else
@@ -222,6 +227,7 @@ public class ReportBattle : UIBase<ReportBattle>
         // Same hiding rule as the mercenary slots, but with 3 entries per enemy line.
         if (m_BattleReportUnit.enemyMercInfo1.Count == 3)
         {
+            NGUITools.SetActive(enemyMercInfo[0].gameObject, true);
             enemyMercInfo[0].mercInfoList = m_BattleReportUnit.enemyMercInfo1;
         }
         else
@@ -229,6 +235,7 @@ public class ReportBattle : UIBase<ReportBattle>
 
         if (m_BattleReportUnit.enemyMercInfo2.Count == 3)
         {
+            NGUITools.SetActive(enemyMercInfo[1].gameObject, true);
             enemyMercInfo[1].mercInfoList = m_BattleReportUnit.enemyMercInfo2;
         }
         else
@@ -236,6 +243,7 @@ public class ReportBattle : UIBase<ReportBattle>
 
         if (m_BattleReportUnit.enemyMercInfo3.Count == 3)
         {
+            NGUITools.SetActive(enemyMercInfo[2].gameObject, true);
             enemyMercInfo[2].mercInfoList = m_BattleReportUnit.enemyMercInfo3;
         }
         else
@@ -243,6 +251,7 @@ public class ReportBattle : UIBase<ReportBattle>
 
         if (m_BattleReportUnit.enemyMercInfo4.Count == 3)
         {
+            NGUITools.SetActive(enemyMercInfo[3].gameObject, true);
             enemyMercInfo[3].mercInfoList = m_BattleReportUnit.enemyMercInfo4;
         }
         else
@@ -250,6 +259,7 @@ public class ReportBattle : UIBase<ReportBattle>
 
         if (m_BattleReportUnit.enemyMercInfo5.Count == 3)
         {
+            NGUITools.SetActive(enemyMercInfo[4].gameObject, true);
             enemyMercInfo[4].mercInfoList = m_BattleReportUnit.enemyMercInfo5;
         }
         else
