@@ -57,7 +57,7 @@ public class StigmataListUnit : MonoBehaviour
 
     void RefreshInformation()
     {
-        // m_Title is null-checked here but used without a check further down.
+        // m_Title is null-checked here and again where its colour is set further down.
         if (m_Title != null)
             m_Title.text = string.Format(SQLString._STRINGDATA_.GetString((uint)TEXTLIST.StigmataNameWithIDAndColor), (m_StigmataUnit.uID).ToString());
         if (m_Pos != null)
@@ -91,7 +91,8 @@ public class StigmataListUnit : MonoBehaviour
                     }
                 }
                 // The title takes the same country colour as the position text.
-                m_Title.color = m_Pos.color;
+                if (m_Title != null)
+                    m_Title.color = m_Pos.color;
                 // Map types not listed leave the information label unchanged.
                 switch (m_WorldUnit.worldUnit.Type)
                 {
