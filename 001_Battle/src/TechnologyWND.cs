@@ -130,8 +130,9 @@ public class TechnologyWND : MonoBehaviour
     /// </summary>
     public void lvUp(int technologyType, int type, int unitType)
     {  //lv up 鎖住
-        // Clearing the handler blocks a second level-up request; it is not restored here, and the
-        // dialog is destroyed on success.
+        // Clearing the handler blocks a second level-up request; it is restored when the request
+        // fails, and the dialog is destroyed on success.
+        var prevLvUpClick = LvUpBtn.onClick;
         LvUpBtn.onClick = null;
         TechnologyForBuildParams getTechnoData = GData.Instance.GetParam<TechnologyForBuildParams>();
         Dictionary<string, string> sendParams = new Dictionary<string, string>();
@@ -194,7 +195,7 @@ public class TechnologyWND : MonoBehaviour
                 }
                 // The dialog removes itself only after every update has been applied.
                 Unity3DTools.DestroyGameObject(this.gameObject);
-            }
-            );
+            },
+            delegate { LvUpBtn.onClick = prevLvUpClick; });
     }
 }
