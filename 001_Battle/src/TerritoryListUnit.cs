@@ -56,6 +56,8 @@ public class TerritoryListUnit : MonoBehaviour
             m_Title.text = string.Format("{0}{1}", _STRINGDATA_.GetString(5223), m_CurrentWorldMapUnit.worldUnit.ID.ToString("D3")); ;
 
             m_CurrentActivityPackage = ActivitiesManager.getActivityPackageWithTargetIDAndState(m_CurrentWorldMapUnit.worldUnit.ID.ToString(), MercenariesActivities.MERCENARYSTATE.OCCUPYTING);
+
+            Unity3DTools.SetGameObjectActive(m_BtnBack, true);
         }
 
         // This must come after the package lookup above, since the icons depend on it.
