@@ -138,9 +138,9 @@ public class WorldMapUnit : MonoBehaviour {
 			// The walk animation starts only when the package newly turns into a move state.
 			// m_SelfPacakgetMercenaryState holds the state from the previous check, so a march
 			// that is still going does not reload the atlas every frame.
-			if(CheckMove (tempPackage.type) && !CheckMove(m_SelfPacakgetMercenaryState))
+			if(CheckMove (tempPackage.type))
 			{
-			SetWalkAnim();
+			if(!CheckMove(m_SelfPacakgetMercenaryState)){ SetWalkAnim(); }
 			m_bNeedLateUpdate = true;
 			}else if(m_WorldUnit.uCountry > 0){
 				SetOccupyAnim();
