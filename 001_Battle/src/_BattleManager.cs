@@ -1955,8 +1955,14 @@ public class BattleManager : MonoBehaviour
 						} );
 					} , endCall );
 				}
-				// endCall is reached through the load chain, so the branch returns here to avoid
-				// calling it twice.
+				// When a load has started, endCall is reached through the load chain, so the branch
+				// returns here to avoid calling it twice.
+				if ( ! bRecursionException && ! string.IsNullOrEmpty( theProcessPackage.LoadGameObjectName ) )
+				{
+					return;
+				}
+				// Otherwise the remaining groups are processed, and endCall runs once none remain.
+				recursionCalculate( controllUI , processTarget , fixedPosition , endCall );
 				return;
 			}
 		}
