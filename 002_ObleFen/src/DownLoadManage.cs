@@ -93,12 +93,15 @@ public partial class DownLoadManage : MonoBehaviour
 				{
 					Directory.CreateDirectory(SQLiteActives.READURLBASE);
 				}
-				// The old file is removed and then replaced with the whole downloaded byte array.
-				if(File.Exists(SQLiteActives.ReadLocation))
+				// On success, the old file is removed and then replaced with the whole downloaded byte array.
+				if(string.IsNullOrEmpty(m_downLoadTarget.error))
 				{
-					File.Delete(SQLiteActives.ReadLocation);
+					if(File.Exists(SQLiteActives.ReadLocation))
+					{
+						File.Delete(SQLiteActives.ReadLocation);
+					}
+					File.WriteAllBytes(SQLiteActives.ReadLocation, m_downLoadTarget.bytes);
 				}
-				File.WriteAllBytes(SQLiteActives.ReadLocation, m_downLoadTarget.bytes);
 				m_downLoadTarget.Dispose();
 			}
 		}
