@@ -330,7 +330,7 @@ namespace ObleFen.GameData.SQLBase
                     }
                     else
                     {
-                        pStringBuilder.Append(", " + pTargetString);
+                        pStringBuilder.Append(", " + pTargetString + " ");
                     }
 
                     isFirst = false;
