@@ -64,7 +64,7 @@ namespace ObleFen.GameData.SQLLieutenantTalk
 										return Resault.Check_Success;
 								}
 						}
-						return Resault.Check_Success;
+						return theData.bPartCondition ? Resault.Check_Failure : Resault.Check_Success;
 				}
 				#endregion
 				#region private method
@@ -167,10 +167,10 @@ namespace ObleFen.GameData.SQLLieutenantTalk
 														&& Convert.ToInt32 (parseBegin [1]) <= Convert.ToInt32 (parseNow [1]) //check month
 														&& Convert.ToInt32 (parseEnd [1]) >= Convert.ToInt32 (parseNow [1]); //check month
 										} else {
-												tempBool = Convert.ToInt32 (parseBegin [0]) <= Convert.ToInt32 (parseNow [0]) //check year
-														&& Convert.ToInt32 (parseEnd [0]) >= Convert.ToInt32 (parseNow [0]) //check year
-														&& Convert.ToInt32 (parseBegin [1]) <= Convert.ToInt32 (parseNow [1]) //check month
-														&& Convert.ToInt32 (parseEnd [1]) >= Convert.ToInt32 (parseNow [1]); //check month
+												tempBool = (Convert.ToInt32 (parseBegin [0]) < Convert.ToInt32 (parseNow [0]) //check year
+														|| (Convert.ToInt32 (parseBegin [0]) == Convert.ToInt32 (parseNow [0]) && Convert.ToInt32 (parseBegin [1]) <= Convert.ToInt32 (parseNow [1]))) //check month
+														&& (Convert.ToInt32 (parseEnd [0]) > Convert.ToInt32 (parseNow [0]) //check year
+														|| (Convert.ToInt32 (parseEnd [0]) == Convert.ToInt32 (parseNow [0]) && Convert.ToInt32 (parseEnd [1]) >= Convert.ToInt32 (parseNow [1]))); //check month
 										}
 								} else {
 										tempBool = false;
