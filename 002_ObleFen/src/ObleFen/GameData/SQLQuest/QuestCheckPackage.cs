@@ -283,26 +283,25 @@ namespace ObleFen.GameData.SQLQuest
                         }
                         if ((RecruitType)targetPackage.m_nAccomplishTarget == RecruitType.GoldEx)
                         {
-                            // Every recruit type except Normal uses a strict greater-than against
-                            // the lifetime total. A count of 5 needs 6 recruits, while Normal is
-                            // satisfied at 5.
-                            bRet = gameRecord.recruitGoldExTotalCount > targetPackage.m_nAccomplishCount;
+                            // Every recruit type compares the lifetime total with greater-or-equal,
+                            // so a count of 5 is satisfied at 5 recruits, as with Normal.
+                            bRet = gameRecord.recruitGoldExTotalCount >= targetPackage.m_nAccomplishCount;
                         }
                         if ((RecruitType)targetPackage.m_nAccomplishTarget == RecruitType.Gold)
                         {
-                            bRet = gameRecord.recruitGoldTotalCount > targetPackage.m_nAccomplishCount;
+                            bRet = gameRecord.recruitGoldTotalCount >= targetPackage.m_nAccomplishCount;
                         }
                         if ((RecruitType)targetPackage.m_nAccomplishTarget == RecruitType.Crystal)
                         {
-                            bRet = gameRecord.recruitCrystalTotalCount > targetPackage.m_nAccomplishCount;
+                            bRet = gameRecord.recruitCrystalTotalCount >= targetPackage.m_nAccomplishCount;
                         }
                         if ((RecruitType)targetPackage.m_nAccomplishTarget == RecruitType.Reward)
                         {
-                            bRet = gameRecord.recruitRewardTotalCount > targetPackage.m_nAccomplishCount;
+                            bRet = gameRecord.recruitRewardTotalCount >= targetPackage.m_nAccomplishCount;
                         }
                         if ((RecruitType)targetPackage.m_nAccomplishTarget == RecruitType.VIP)
                         {
-                            bRet = gameRecord.recruitVIPTotalCount > targetPackage.m_nAccomplishCount;
+                            bRet = gameRecord.recruitVIPTotalCount >= targetPackage.m_nAccomplishCount;
                         }
                     }
                     break;
