@@ -76,7 +76,7 @@ namespace ObleFen.GameData.SQLTechnology_Unit
         }
 
         /// <summary>
-        /// Same type, one level lower, with no unit filter. At level 0 the unsigned subtraction
+        /// Same type and unit, one level lower. At level 0 the unsigned subtraction
         /// wraps and nothing matches.
         /// </summary>
         public static _TECHNOLOGYUNITDATA_ GetLastData(_TECHNOLOGYUNITDATA_ data)
@@ -84,6 +84,7 @@ namespace ObleFen.GameData.SQLTechnology_Unit
             var _cSQLiteCommand = new SQLSELECTCommand();
             _cSQLiteCommand.pushConditionAND(SQLITETYPE, ((int)data.technologyType).ToString(), SQLSELECTCommand.EQUALTYPE.EQUAL);
             _cSQLiteCommand.pushConditionAND(SQLITELV, (data.uLevel - 1).ToString(), SQLSELECTCommand.EQUALTYPE.EQUAL);
+            _cSQLiteCommand.pushConditionAND(SQLITEUNIT, data.unitType.ToString(), SQLSELECTCommand.EQUALTYPE.EQUAL);
 
             return popOutData(_cSQLiteCommand.getSQLiteCommand(SQLITE));
         }
