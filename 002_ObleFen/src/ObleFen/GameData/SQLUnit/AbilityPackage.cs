@@ -285,7 +285,7 @@ namespace ObleFen.GameData.SQLUnit
         }
 
         /// <summary>
-        /// When bMoveDistanceArea is set, both the minimum and maximum range are pushed out by the
+        /// When bMoveDistanceArea is set, the maximum range is pushed out by the
         /// move distance, asking whether the target can be hit after moving.
         /// </summary>
         private bool attackAreaCalculate(_MAPBATTLEDATA_ targetBattleUnit, _MAPBATTLEDATA_ selfBattleUnit,
@@ -308,9 +308,9 @@ namespace ObleFen.GameData.SQLUnit
                         var differenceX = Math.Abs(targetBattleUnit.tileX - selfBattleUnit.tileX);
                         var differenceY = Math.Abs(targetBattleUnit.tileY - selfBattleUnit.tileY);
                         int differenceMaxDistance = (nMaxAttackDistance + nMoveDistanceRate);
-                        int differenceMinDistance = (nMinAttackDistance + nMoveDistanceRate);
+                        int differenceMinDistance = nMinAttackDistance;
                         // Uses the Manhattan distance as a band. With range 1 to 3 and move 2,
-                        // sums of 3 to 5 qualify.
+                        // sums of 1 to 5 qualify.
                         bInArea = ((differenceMaxDistance >= (differenceX + differenceY))
                             && (differenceMinDistance <= (differenceX + differenceY)));
                     }
@@ -327,7 +327,7 @@ namespace ObleFen.GameData.SQLUnit
                             var differenceY = Math.Abs(targetBattleUnit.tileY - selfBattleUnit.tileY);
 
                             int differenceMaxDistance = (nMaxAttackDistance + nMoveDistanceRate);
-                            int differenceMinDistance = (nMinAttackDistance + nMoveDistanceRate);
+                            int differenceMinDistance = nMinAttackDistance;
                             bInArea = ((differenceMaxDistance >= (differenceX + differenceY))
                                 && (differenceMinDistance <= (differenceX + differenceY)));
                         }
@@ -344,7 +344,7 @@ namespace ObleFen.GameData.SQLUnit
                         var radiusTemp = Math.Sqrt(differenceToRadius * 2.0);
                         var needDistanceReal = Convert.ToDouble(differenceX + differenceY);
                         var needDistanceDouble = radiusTemp + Convert.ToDouble(nMoveDistanceRate);
-                        var minAttackDistanceDouble = Convert.ToDouble(nMinAttackDistance + nMoveDistanceRate);
+                        var minAttackDistanceDouble = Convert.ToDouble(nMinAttackDistance);
 
                         bInArea = ((needDistanceDouble >= needDistanceReal) && (minAttackDistanceDouble <= needDistanceReal));
                         // On a shared row or column, a target exactly move plus max plus min away
