@@ -73,12 +73,11 @@ namespace ObleFen.GameData.SQLVIP
         }
 
         /// <summary>
-        /// Returns empty until ItemXmlData has been read at least once, because the cached item is
-        /// checked directly here.
+        /// Returns empty when the row has no item data.
         /// </summary>
         public string SellMessage(int nPrice)
         {
-            if (this.m_ItemXmlData == null)
+            if (this.ItemXmlData == null)
             {
                 return string.Empty;
             }
