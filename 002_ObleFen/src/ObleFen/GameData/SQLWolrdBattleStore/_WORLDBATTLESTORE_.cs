@@ -27,10 +27,11 @@ namespace ObleFen.GameData.SQLWolrdBattleStore
         public readonly string pProductTag = GetString(SQLITEPPRODUCTTAG);
 
         /// <summary>
-        /// This is true only when the limit column is empty, so uBuyLimitCount reads the column
-        /// only when it is empty and returns 0 otherwise.
+        /// This is true only when the limit column holds a value, so uBuyLimitCount gives the column
+        /// only when it is set and 0 otherwise.
         /// </summary>
-        public readonly bool bLimitBuy = string.IsNullOrEmpty(GetString(SQLITEBUYLIMITCOUNT));
+        public readonly bool bLimitBuy = !string.IsNullOrEmpty(GetString(SQLITEBUYLIMITCOUNT));
+        private readonly uint m_uBuyLimitCount = GetUInt32(SQLITEBUYLIMITCOUNT);
 
         public _WORLDBATTLESTORE_() { }
 
@@ -57,7 +58,7 @@ namespace ObleFen.GameData.SQLWolrdBattleStore
                 {
                     return 0;
                 }
-                return GetUInt32(SQLITEBUYLIMITCOUNT);
+                return m_uBuyLimitCount;
             }
         }
 
