@@ -169,8 +169,8 @@ namespace ObleFen.GameManager.GameRecord
         }
 
         /// <summary>
-        /// Unlike the attack buff, a missing record reports not finished here; callers checking
-        /// both buffs will get different answers when neither record exists.
+        /// Like the attack buff, a missing record reports finished here; callers checking
+        /// both buffs will get the same answer when neither record exists.
         /// </summary>
         public bool territoryBattleDefUpBuffFinished
         { 
@@ -179,7 +179,7 @@ namespace ObleFen.GameManager.GameRecord
                 GameRecordUnit TerritoryDefUpBuff = Find( searchTarget => { return searchTarget.type == GAMERECORDTYPEPARAMS.worldmapterritorybattledefup; });
 
                 if( TerritoryDefUpBuff == null)
-                    return false;
+                    return true;
 
                 if( TerritoryDefUpBuff.uParam1 <= 0)
                     return true;
@@ -842,7 +842,7 @@ namespace ObleFen.GameManager.GameRecord
                 System.DateTime nowTime = ClientParams.NOWSERVERUTCTIME;
                 var findTarget = FindAll( searchTarget => { 
                                     System.DateTime searchTime = searchTarget.time;
-                                    return (searchTarget.type == GAMERECORDTYPEPARAMS.mercenaryskillgoldaddtotalcount || searchTarget.type == GAMERECORDTYPEPARAMS.mercenaryskillcrystaladdtotalcount) 
+                                    return (searchTarget.type == GAMERECORDTYPEPARAMS.mercenaryskillgoldaddcount || searchTarget.type == GAMERECORDTYPEPARAMS.mercenaryskillcrystaladdcount) 
                                     && (nowTime.Year == searchTime.Year && nowTime.Month == searchTime.Month && nowTime.Day == searchTime.Day);
                                     });
                 
