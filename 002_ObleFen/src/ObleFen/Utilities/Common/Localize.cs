@@ -23,7 +23,7 @@ namespace ObleFen.Utilities.Common
 		/// <summary>
 		/// NGUI-style colour markup that shows the text in red.
 		/// </summary>
-		public const string RedStringFormat = "[FF0000][0][-]";
+		public const string RedStringFormat = "[FF0000]{0}[-]";
 
 		static SQLString._STRINGDATA_ m_WillOpen = null;
 		public static string willOpen
