@@ -243,13 +243,13 @@ public class RequestFlowManager : MonoBehaviour
 
         currentRequest = currentRequestFlow.currentRequest( InternetManager.currentPatchManage.serverConnect );
 
-        yield return currentRequest;
+        yield return null;
 
         float passingTime = 0f;
         while (!currentRequest.isDone && passingTime < fPassingTime)
         {
-            passingTime += 1;
-            yield return new WaitForSeconds(1);
+            passingTime += Time.deltaTime;
+            yield return null;
         };
 
 
