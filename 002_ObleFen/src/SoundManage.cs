@@ -173,10 +173,11 @@ public class SoundManage : MonoBehaviour
     {
         if (soundType == SoundType.SE)
         {
-            SoundManage theOldSE = seTargetObject.GetComponent<SoundManage>();
-
-            if (null != theOldSE)
-                Unity3DTools.DestroyMonoBehaviour(theOldSE);
+            foreach (SoundManage theOldSE in seTargetObject.GetComponents<SoundManage>())
+            {
+                if (theOldSE != g_BGMSoundManage && theOldSE != g_VOICESoundManage)
+                    Unity3DTools.DestroyMonoBehaviour(theOldSE);
+            }
         }
       
 
