@@ -8,7 +8,7 @@ namespace Game.Tests
 {
     /// <summary>
     /// The account's jobs outside the town's windows: the transfer to another device from the title
-    /// screen (J2), the web top-up pages of the sub menu (J40), the push registration at login (J42).
+    /// screen, the web top-up pages of the sub menu, the push registration at login.
     /// The game server runs in-process.
     /// </summary>
     public class AccountTests : IDisposable
@@ -32,7 +32,7 @@ namespace Game.Tests
             Device.Click(MessageOk);
         }
 
-        /// <summary>J2: device A, back on the title screen, issues a transfer code with a password (an
+        /// <summary>Device A, back on the title screen, issues a transfer code with a password (an
         /// empty one refused) and is shown it; device B enters it (an empty field and a wrong code
         /// refused; the case typed does not matter), starts, and is in A's town; A starts anew.</summary>
         [Fact]
@@ -92,7 +92,7 @@ namespace Game.Tests
             Device.Until(() => Shown(Panel + "m_ValidCutoverLabel") == _STRINGDATA_.GetString(313), "the offer to enter a code");
         }
 
-        /// <summary>J40: the sub menu's top-up and monthly payment buttons open the web view on strings
+        /// <summary>The sub menu's top-up and monthly payment buttons open the web view on strings
         /// 339 and 340 with the device's sign-in id and token; closing it brings the menu back.</summary>
         [Fact]
         public void TheTopUpButtonsOpenTheWebPagesOfTheSignedInAccount()
@@ -111,7 +111,7 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>J42: once logged in (a new account, before its character), the server holds the
+        /// <summary>Once logged in (a new account, before its character), the server holds the
         /// device's push registration id for it.</summary>
         [Fact]
         public void TheLoginRegistersTheDeviceForPushNotifications()

@@ -10,8 +10,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Army campaigns to the end: a stage attacked with a picked mercenary (J33), the army's arrival,
-    /// the battle and its report (J35), listed under the reports at the next start (J30), the marching army in the activity queue (J36).
+    /// Army campaigns to the end: a stage attacked with a picked mercenary, the army's arrival,
+    /// the battle and its report, listed under the reports at the next start, the marching army in the activity queue.
     /// </summary>
     public class BattleTests : IDisposable
     {
@@ -137,7 +137,7 @@ namespace Game.Tests
                 Device.Until(() => Town.InTown("Bruno"), "the town");
             }
 
-            // The next start: the report is listed under the reports (J30) and opens (a row is named after its time).
+            // The next start: the report is listed under the reports and opens (a row is named after its time).
             Town.Again(device, "Bruno");
             Device.Click(Town.SubMenuButton);
             Device.Click(Town.SubMenu + "Repost");

@@ -122,7 +122,7 @@ namespace Game.Tests
             Assert.Equal("off", GameObject.Find(SystemWnd + "btnState_LIEUTENANT").GetComponent<UISprite>().spriteName);
         }
 
-        /// <summary>J37: the system window names itself and each of its switches.</summary>
+        /// <summary>The system window names itself and each of its switches.</summary>
         [Fact]
         public void TheSystemWindowNamesItsSwitches()
         {
@@ -157,7 +157,7 @@ namespace Game.Tests
             OpenInvite("1/5");
         }
 
-        /// <summary>J39: a code no player has is refused with the client's message for a code not valid.</summary>
+        /// <summary>A code no player has is refused with the client's message for a code not valid.</summary>
         [Fact]
         public void AnUnknownInviteCodeIsRefusedWithItsMessage()
         {
@@ -180,7 +180,7 @@ namespace Game.Tests
             Assert.Null(GameObject.Find("GUI/Camera/Panel/VirtualTreasureWnd"));
         }
 
-        /// <summary>J38: quest 53 turned in opens the treasure window (on its menu); the codes the news tells give their gifts: the
+        /// <summary>Quest 53 turned in opens the treasure window (on its menu); the codes the news tells give their gifts: the
         /// treasure code its item once (used again, refused with its message), an unknown serial refused, the serial
         /// its gift into the post box; the event's gift once.</summary>
         [Fact]

@@ -220,7 +220,7 @@ namespace Game.Tests
             Assert.Null(EngineLoop.lastException);
         }
 
-        /// <summary>J14: the farm taken five times on the world map (a level 1 territory: 20 experience a win) brings
+        /// <summary>The farm taken five times on the world map (a level 1 territory: 20 experience a win) brings
         /// the first mercenary, behind two recruits who do the fighting, to level 2 (100 in expData), as the fifth
         /// report shows; her three points go to attack and defence in PointWND and show after a new start.</summary>
         [Fact]

@@ -13,9 +13,9 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The shop jobs as a player reaches them from the town's command menu: bag (J22), store (J20),
-    /// real-money store (J21: nothing goes through, billing answers unpaid), tavern (J19), post box
-    /// (J23); the game and patch server in-process.
+    /// The shop jobs as a player reaches them from the town's command menu: bag, store,
+    /// real-money store (nothing goes through, billing answers unpaid), tavern, post box;
+    /// the game and patch server in-process.
     /// </summary>
     public class ShopTests : IDisposable
     {
@@ -36,7 +36,7 @@ namespace Game.Tests
 
         static bool Shows(string text) { return Town.Shows(text); }
 
-        /// <summary>J22: the bag from the town's menu; the login gift (a food crate) used adds its food to the town.</summary>
+        /// <summary>The bag from the town's menu; the login gift (a food crate) used adds its food to the town.</summary>
         [Fact]
         public void TheBagUsesAFoodCrate()
         {
@@ -53,7 +53,7 @@ namespace Game.Tests
             Assert.InRange(GData.Instance.GetParam<TownParams>().GetDefaultTown().nFood - food, 200, 210);
         }
 
-        /// <summary>J22: an item thrown away is gone from the bag, also at the next start (the server dropped it).</summary>
+        /// <summary>An item thrown away is gone from the bag, also at the next start (the server dropped it).</summary>
         [Fact]
         public void AnItemThrownAwayStaysGone()
         {
@@ -69,7 +69,7 @@ namespace Game.Tests
             Assert.Equal(0, GData.Instance.GetParam<AllItemsParams>().Count);
         }
 
-        /// <summary>J22: a sword bought in the store is equipped from the bag (the mercenary picker, yes) and worn;
+        /// <summary>A sword bought in the store is equipped from the bag (the mercenary picker, yes) and worn;
         /// the bag left for the town by the menu leaves no error behind.</summary>
         [Fact]
         public void ASwordEquippedFromTheBagIsWornAndTheBagIsLeftCleanly()
@@ -93,7 +93,7 @@ namespace Game.Tests
             Assert.Null(EngineLoop.lastException);
         }
 
-        /// <summary>J23: the post box from the town's menu holds the welcome gift; claim all empties it into the bag.</summary>
+        /// <summary>The post box from the town's menu holds the welcome gift; claim all empties it into the bag.</summary>
         [Fact]
         public void ThePostBoxClaimsTheWelcomeGift()
         {
@@ -109,7 +109,7 @@ namespace Game.Tests
             Assert.Equal(3, GData.Instance.GetParam<AllItemsParams>().Find(x => x.ItemData.pName == "Water barrel").nFragment);
         }
 
-        /// <summary>J22: two name cards bought in the equipment tab: the town's card refuses the name of another
+        /// <summary>Two name cards bought in the equipment tab: the town's card refuses the name of another
         /// player's town, with its message, and keeps; with a free name it renames the town, the player's card the
         /// player, as the next start shows.</summary>
         [Fact]
@@ -152,7 +152,7 @@ namespace Game.Tests
             Device.Until(() => Town.InTown("Cara", "Carafort"), "the town of Cara, Carafort");
         }
 
-        /// <summary>J20: the store from the town's menu opens on its goods; a food cart bought for gold
+        /// <summary>The store from the town's menu opens on its goods; a food cart bought for gold
         /// brings its food to the town, and the gold paid stays paid at the next start.</summary>
         [Fact]
         public void TheStoreSellsAFoodCartForGold()
@@ -171,7 +171,7 @@ namespace Game.Tests
             Device.Until(() => Town.InTown("Shop1") && Shows("900"), "the town with 900 gold");
         }
 
-        /// <summary>J20: an adventure pass bought for gold gives one more adventure today.</summary>
+        /// <summary>An adventure pass bought for gold gives one more adventure today.</summary>
         [Fact]
         public void AnAdventurePassAddsAnAdventureToday()
         {
@@ -185,7 +185,7 @@ namespace Game.Tests
             Assert.Equal(adventures + 1, GData.Instance.GetParam<GameRecordsParams>().maxAdventureCount);
         }
 
-        /// <summary>J20 rule: the server sells only for gold the player has: with 1000 gold ten food carts
+        /// <summary>The server sells only for gold the player has: with 1000 gold ten food carts
         /// are bought, the eleventh is refused with "Not enough gold.".</summary>
         [Fact]
         public void TheStoreRefusesAPurchaseWithoutTheGold()
@@ -207,7 +207,7 @@ namespace Game.Tests
             Device.Until(() => Shows("Not enough gold."), "the refusal");
         }
 
-        /// <summary>J20: every tab of the store lists the rows of its own table and posts its purchase: a mercenary
+        /// <summary>Every tab of the store lists the rows of its own table and posts its purchase: a mercenary
         /// rented for gold joins as a rented one, a sword bought for crystals goes into the bag; the VIP and war-point tabs refuse
         /// a player without those points, each with its message.</summary>
         [Fact]
@@ -257,7 +257,7 @@ namespace Game.Tests
             Device.Until(() => Shows("100 crystals") && GameObject.Find(Crystals)?.GetComponent<UIEventListener>()?.enabled == true, "the crystal pack");
         }
 
-        /// <summary>J21: the real-money store lists its product, but unpaid (billing's default) the purchase does
+        /// <summary>The real-money store lists its product, but unpaid (billing's default) the purchase does
         /// not go through: no crystals, an empty paid-purchase log; the terms of sale show.</summary>
         [Fact]
         public void UnpaidTheRealMoneyStoreSellsNothingAndShowsItsLogAndTerms()
@@ -277,7 +277,7 @@ namespace Game.Tests
             Assert.Equal("", IabHelper.getNextProcessPurchase());
         }
 
-        /// <summary>J21: with billing let through by the test, the crystal pack bought is settled by the server:
+        /// <summary>With billing let through by the test, the crystal pack bought is settled by the server:
         /// the crystals arrive, the purchase is consumed and shows in the paid-purchase log; its VIP points buy
         /// in the store's VIP tab.</summary>
         [Fact]
@@ -306,7 +306,7 @@ namespace Game.Tests
             Assert.Equal(3, GData.Instance.GetParam<AllItemsParams>().Find(x => x.ItemData.pName == "Ore sack").nFragment);
         }
 
-        /// <summary>J21: a paid purchase the game did not settle before it was closed is settled at the next login,
+        /// <summary>A paid purchase the game did not settle before it was closed is settled at the next login,
         /// once: the crystals arrive and nothing waits in billing.</summary>
         [Fact]
         public void APurchaseLeftUnsettledIsSettledAtTheNextLogin()
@@ -322,7 +322,7 @@ namespace Game.Tests
             Assert.Equal("", IabHelper.getNextProcessPurchase());
         }
 
-        /// <summary>J21 rule: a player under 20 is asked for a parent's consent; without it the real-money store does not open.</summary>
+        /// <summary>A player under 20 is asked for a parent's consent; without it the real-money store does not open.</summary>
         [Fact]
         public void UnderTwentyWithoutConsentTheRealMoneyStoreStaysShut()
         {
@@ -338,7 +338,7 @@ namespace Game.Tests
             Assert.Null(GameObject.Find("SUBGUI/Camera/Panel/IABStore"));
         }
 
-        /// <summary>J19: the tavern from the town's menu, its gold tab, one recruit for 100 gold: the
+        /// <summary>The tavern from the town's menu, its gold tab, one recruit for 100 gold: the
         /// recruited mercenary shows, and at the next start the gold is paid and the mercenary stays.</summary>
         [Fact]
         public void TheTavernRecruitsAMercenaryForGold()
@@ -360,7 +360,7 @@ namespace Game.Tests
             Assert.Contains(GData.Instance.GetParam<MercenariesParams>().GetAll(), m => m.mercenaryData.pName == name);
         }
 
-        /// <summary>J19: a recruit let go from the recruited box leaves it, and is gone at the next start.</summary>
+        /// <summary>A recruit let go from the recruited box leaves it, and is gone at the next start.</summary>
         [Fact]
         public void ARecruitLetGoIsGone()
         {
@@ -383,7 +383,7 @@ namespace Game.Tests
             Assert.Equal(1, GData.Instance.GetParam<MercenariesParams>().Count);
         }
 
-        /// <summary>J19: with the list full (the first mercenary and nine recruits), a tenth recruit goes to the post
+        /// <summary>With the list full (the first mercenary and nine recruits), a tenth recruit goes to the post
         /// box; the tavern's exit still leads out, and the post box lists the recruit, which joins the list once a
         /// mercenary is dismissed.</summary>
         [Fact]
@@ -406,7 +406,7 @@ namespace Game.Tests
             Device.Until(() => Shows("Posts 1/100") && GData.Instance.GetParam<MercenariesParams>().Count == 10, "the recruit claimed into the list");
         }
 
-        /// <summary>J19 rule: a rented mercenary takes no slot: with nine own mercenaries and a rented one the list shows
+        /// <summary>A rented mercenary takes no slot: with nine own mercenaries and a rented one the list shows
         /// 9/10, a recruit still joins it (10/10), and only the next goes to the post box.</summary>
         [Fact]
         public void ARentedMercenaryLeavesItsSlotToARecruit()
@@ -449,7 +449,7 @@ namespace Game.Tests
             Device.Click("GUI/Camera/Panel/RecruitBar/m_ExitButton");
         }
 
-        /// <summary>J19: "view all" of the gold tab lists every mercenary a gold recruit may bring.</summary>
+        /// <summary>"View all" of the gold tab lists every mercenary a gold recruit may bring.</summary>
         [Fact]
         public void TheTavernListsWhomAGoldRecruitMayBring()
         {

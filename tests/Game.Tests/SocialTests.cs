@@ -6,8 +6,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The social jobs as a player reaches them from the town's command menu: the profile (J31), the
-    /// guild (J26), the rankings (J28); two players on two devices where a job needs them, the game
+    /// The social jobs as a player reaches them from the town's command menu: the profile, the
+    /// guild, the rankings; two players on two devices where a job needs them, the game
     /// server in-process keeping both.
     /// </summary>
     public class SocialTests : IDisposable
@@ -17,7 +17,7 @@ namespace Game.Tests
 
         const string Profile = "GUI/Camera/Panel/ProfileWND/";
 
-        /// <summary>J31: the profile, from the command menu, shows the user and its town, saves a new
+        /// <summary>The profile, from the command menu, shows the user and its town, saves a new
         /// introduction, and its town row leads back to the town.</summary>
         [Fact]
         public void TheProfileShowsTheUserAndSavesTheIntroduction()
@@ -51,7 +51,7 @@ namespace Game.Tests
         const string Guild = "GUI/Camera/Panel/";
         const string NameDialog = "SUBGUI/Camera/Panel/MessageCreat/";
 
-        /// <summary>J26: a player founds a guild from the command menu; another, refused no name and a taken
+        /// <summary>A player founds a guild from the command menu; another, refused no name and a taken
         /// name for a guild of their own, asks to join it by name; the president takes them in from the requests
         /// tab, the members tab lists both, the member's profile takes a higher rank, a donation counts for the
         /// member and the guild, the board lists each message once; the president disbands it.</summary>
@@ -129,7 +129,7 @@ namespace Game.Tests
             Device.Until(() => GameObject.Find(Guild + "GuildCreate") != null, "the guild's founding");
         }
 
-        /// <summary>J26: a request to join a guild name nobody founded is refused with its message.</summary>
+        /// <summary>A request to join a guild name nobody founded is refused with its message.</summary>
         [Fact]
         public void AJoinByAnUnknownGuildNameIsRefused()
         {
@@ -143,7 +143,7 @@ namespace Game.Tests
 
         const string Editor = Guild + "GuildInfo_Input/";
 
-        /// <summary>J26: the founder's edit button on the guild's page opens the announcement editor; its mask closes
+        /// <summary>The founder's edit button on the guild's page opens the announcement editor; its mask closes
         /// it unsent, its send button sends the typed announcement and closes it; the page shows the new announcement,
         /// and so does a member's.</summary>
         [Fact]
@@ -208,7 +208,7 @@ namespace Game.Tests
 
         static string Shown(string path) { return Player.Game.Labels().Find(p => p.Key == path).Value; }
 
-        /// <summary>J28: a guild row of the rankings opens the guild's detail, from which a player asks to join it.</summary>
+        /// <summary>A guild row of the rankings opens the guild's detail, from which a player asks to join it.</summary>
         [Fact]
         public void AGuildOfTheRankingsTakesARequestFromItsDetail()
         {
@@ -230,7 +230,7 @@ namespace Game.Tests
 
         const string Mail = "GUI/Camera/Panel/Mail_GetMail/dragPanel/Grid/", Write = "SUBGUI/Camera/Panel/SendMailWND/", Read = "SUBGUI/Camera/Panel/GetMailWND/";
 
-        /// <summary>J24: mail, from the command menu: an empty mail is refused with its message; a mail to
+        /// <summary>Mail, from the command menu: an empty mail is refused with its message; a mail to
         /// another player is in their mail at their next start, read there (marked read) and deleted.</summary>
         [Fact]
         public void APlayerMailsAnotherWhoReadsAndDeletesIt()
@@ -264,7 +264,7 @@ namespace Game.Tests
         const string Friends = "GUI/Camera/Panel/FriendWND/m_DragPanel/", Search = "GUI/Camera/Panel/Friend_searchForNew/", NameInput = "GUI/Camera/Panel/MessageInviteCode/";
         const string Asking = "GUI/Camera/Panel/Friend_askForConfirm/m_DragPanel/Grid/FriendUnitButton(Clone)/", Choose = "SUBGUI/Camera/Panel/ChooseMessage/EnterBtn";
 
-        /// <summary>J27: friends, from the command menu: a player asks two others by name (an unknown name is
+        /// <summary>Friends, from the command menu: a player asks two others by name (an unknown name is
         /// refused with its message); one accepts and sends a gift (once a day), the other turns the request
         /// down; the first breaks off the friendship.</summary>
         [Fact]
@@ -323,8 +323,8 @@ namespace Game.Tests
             Device.Until(() => !Town.Shows("Fox"), "no friend left");
         }
 
-        /// <summary>J27: "accept all" takes every asking player as a friend, within the friend list's limit (the
-        /// login's record of it); the mail's friend picker (J24) lists the friend and picking him fills the recipient.</summary>
+        /// <summary>"Accept all" takes every asking player as a friend, within the friend list's limit (the
+        /// login's record of it); the mail's friend picker lists the friend and picking him fills the recipient.</summary>
         [Fact]
         public void AcceptAllTakesTheAskingPlayersAsFriends()
         {
@@ -364,7 +364,7 @@ namespace Game.Tests
 
         const string Chat = "GUI/Camera/Panel/ChatWND/", Talk = Chat + "m_ChatTlakWnd/";
 
-        /// <summary>J25: the town's chat: a line too long is refused with its message; a line on the world channel
+        /// <summary>The town's chat: a line too long is refused with its message; a line on the world channel
         /// is there for another player at their next start, who opens the chat, taps the speaker's line, asks them
         /// to be friends and writes them a mail.</summary>
         [Fact]
@@ -397,7 +397,7 @@ namespace Game.Tests
             Device.Until(() => Shown(Write + "ReceiverInput") == "Cid", "a mail to Cid");
         }
 
-        /// <summary>J25: every line read, the next start's chat button shows no new-line mark.</summary>
+        /// <summary>Every line read, the next start's chat button shows no new-line mark.</summary>
         [Fact]
         public void TheChatMarksNoLineReadBeforeTheStart()
         {
@@ -413,7 +413,7 @@ namespace Game.Tests
 
         const string Rank = "GUI/Camera/Panel/Ranking_Force/m_Darg/Grid/UserRankBtn(Clone)/";
 
-        /// <summary>J28: the rankings, from the command menu, open on the players' ranking, every
+        /// <summary>The rankings, from the command menu, open on the players' ranking, every
         /// player by prestige, then level, then name.</summary>
         [Fact]
         public void TheRankingsListEveryPlayer()
@@ -427,7 +427,7 @@ namespace Game.Tests
             Assert.Equal(new[] { "1 Ada", "2 Rob" }, rows);
         }
 
-        /// <summary>J28: the rankings' mercenary tab, under its column titles, lists every player's mercenaries with their owners.</summary>
+        /// <summary>The rankings' mercenary tab, under its column titles, lists every player's mercenaries with their owners.</summary>
         [Fact]
         public void TheMercenaryRankingListsThePlayersMercenaries()
         {

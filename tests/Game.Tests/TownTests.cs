@@ -8,8 +8,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The town's jobs: a new building on an empty plot, or its build window cancelled (J5), a building's info panel: upgrade, demolish,
-    /// speed-up, cancel (J6), the build queue and the crystals it costs (J7), the market's trade (J8), the research of the forge, the military and the tent (J9),
+    /// The town's jobs: a new building on an empty plot, or its build window cancelled, a building's info panel: upgrade, demolish,
+    /// speed-up, cancel, the build queue and the crystals it costs, the market's trade, the research of the forge, the military and the tent,
     /// and the rules they rest on. The game server runs in-process.
     /// </summary>
     public class TownTests : IDisposable

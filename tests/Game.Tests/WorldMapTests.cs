@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The world map (J34): territories and towns, a territory's info, occupation, garrison, broadcasts.</summary>
+    /// <summary>The world map: territories and towns, a territory's info, occupation, garrison, broadcasts.</summary>
     public class WorldMapTests : IDisposable
     {
         const string MapButton = "MainWorldBattle";
