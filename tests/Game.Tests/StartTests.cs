@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The start (issue 11): loading screen, login, create user for a new account (empty and taken
+    /// The start: loading screen, login, create user for a new account (empty and taken
     /// names refused with their messages), the town; a second start on that device goes from login
     /// straight to the town. The game and patch server runs in-process on the game's default address.
     /// </summary>
