@@ -162,15 +162,15 @@ namespace ObleFen.GameData.SQLLieutenantTalk
 										// "12,31" and now "12,25" pass, because 12 equals 12 and
 										// 20 ≤ 25 ≤ 31.
 										if (Convert.ToInt32 (parseBegin [0]) == Convert.ToInt32 (parseEnd [0])) {
-												tempBool = Convert.ToInt32 (parseBegin [0]) == Convert.ToInt32 (parseNow [0]) //check year
-														&& Convert.ToInt32 (parseEnd [0]) == Convert.ToInt32 (parseNow [0]) //check year
-														&& Convert.ToInt32 (parseBegin [1]) <= Convert.ToInt32 (parseNow [1]) //check month
-														&& Convert.ToInt32 (parseEnd [1]) >= Convert.ToInt32 (parseNow [1]); //check month
+												tempBool = Convert.ToInt32 (parseBegin [0]) == Convert.ToInt32 (parseNow [0]) //check month
+														&& Convert.ToInt32 (parseEnd [0]) == Convert.ToInt32 (parseNow [0]) //check month
+														&& Convert.ToInt32 (parseBegin [1]) <= Convert.ToInt32 (parseNow [1]) //check day
+														&& Convert.ToInt32 (parseEnd [1]) >= Convert.ToInt32 (parseNow [1]); //check day
 										} else {
-												tempBool = (Convert.ToInt32 (parseBegin [0]) < Convert.ToInt32 (parseNow [0]) //check year
-														|| (Convert.ToInt32 (parseBegin [0]) == Convert.ToInt32 (parseNow [0]) && Convert.ToInt32 (parseBegin [1]) <= Convert.ToInt32 (parseNow [1]))) //check month
-														&& (Convert.ToInt32 (parseEnd [0]) > Convert.ToInt32 (parseNow [0]) //check year
-														|| (Convert.ToInt32 (parseEnd [0]) == Convert.ToInt32 (parseNow [0]) && Convert.ToInt32 (parseEnd [1]) >= Convert.ToInt32 (parseNow [1]))); //check month
+												tempBool = (Convert.ToInt32 (parseBegin [0]) < Convert.ToInt32 (parseNow [0]) //check month
+														|| (Convert.ToInt32 (parseBegin [0]) == Convert.ToInt32 (parseNow [0]) && Convert.ToInt32 (parseBegin [1]) <= Convert.ToInt32 (parseNow [1]))) //check day
+														&& (Convert.ToInt32 (parseEnd [0]) > Convert.ToInt32 (parseNow [0]) //check month
+														|| (Convert.ToInt32 (parseEnd [0]) == Convert.ToInt32 (parseNow [0]) && Convert.ToInt32 (parseEnd [1]) >= Convert.ToInt32 (parseNow [1]))); //check day
 										}
 								} else {
 										tempBool = false;
