@@ -396,7 +396,7 @@ public class ConscriptionDetail : MonoBehaviour
                 uint newValue = (nowValue >= maxCount) ? maxCount : nowValue;
                 // The slider is moved to match the typed count while its handler is detached; with
                 // maxCount 0 the slider is set to 0.
-                float newScale = (maxCount == 0) ? 0 : ((float)newValue * 1) / ((float)maxCount * 1);
+                float newScale = (maxCount == 0) ? 0 : (float)newValue / maxCount;
                 Slider.sliderValue = (newScale >= 1) ? 1 : newScale;
 
                 ResoucePackage resource = data.resource;
@@ -427,7 +427,7 @@ public class ConscriptionDetail : MonoBehaviour
                                                             m_OperateMercenary.uMaxMilitaryCount - m_OperateMercenary.uMilitaryCount);
 
                 uint newValue = (nowValue >= maxCount) ? maxCount : nowValue;
-                float newScale = (maxCount == 0) ? 0 : ((float)newValue * 1) / ((float)maxCount * 1);
+                float newScale = (maxCount == 0) ? 0 : (float)newValue / maxCount;
                 Slider.sliderValue = (newScale >= 1) ? 1 : newScale;
 
                 RewardPackage resource = data.reward;
