@@ -145,15 +145,10 @@ public class MainControll_ForceUnit : MonoBehaviour
         {
             return m_MercenaryForce;
         }
-        // A second assignment before the pending redraw runs is dropped, so the first unit
-        // assigned in a frame wins.
+        // A second assignment before the pending redraw runs replaces the first, so the last unit
+        // assigned in a frame is drawn.
         set
         {
-            if (m_bSetNeedUpdate)
-            {
-                return;
-            }
-
             m_MercenaryForce = value;
             m_bSetNeedUpdate = true;
         }

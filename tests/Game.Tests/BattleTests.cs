@@ -32,9 +32,12 @@ namespace Game.Tests
         static string Text(string path) { return GameObject.Find(path)?.GetComponent<UILabel>()?.text; }
 
         /// <summary>A new player's army scene, the first campaign's map, its first stage, Attack: the picker.</summary>
-        static string ToFirstStage(string name)
+        static string ToFirstStage(string name, bool recruit = false)
         {
-            string device = Town.ToScene(name, "MainArmy");
+            string device = Town.ToMenu(name);
+            if (recruit) MercenaryTests.Recruit(device, name);
+            Device.Click(Town.Menu + "MainArmy");
+            Device.Until(() => Application.loadedLevelName == "MainArmy", "MainArmy");
             Device.Click(Panel + "ArmyWND/m_OrdinaryDrag/Grid/00001_00001");
             Device.Click(Map + "mapObject/Woodcutters' Camp");
             Device.Click(Panel + "MainControll_ArmyInfo/AttackButton");
@@ -67,6 +70,20 @@ namespace Game.Tests
             // One attempt is taken: the attempts are all back ten minutes from now.
             var recover = GData.Instance.GetParam<ObleFen.GameManager.GameRecord.GameRecordsParams>().crusadeRecoverUnit;
             Assert.InRange((recover.time - march.startTime).TotalSeconds, 599, 601);
+        }
+
+        [Fact]
+        public void AMercenaryTakenOutOfTheAssaultForceLeavesItsPlaceToTheNext()
+        {
+            ToFirstStage("Tove", true);
+            Device.Click(FirstCard);
+            Device.Click(Panel + "MercenaryCardDrag_Mercenary/Grid/MercenaryCard_00001");
+            Device.Until(() => !string.IsNullOrEmpty(Text(Force + "m_CurrentGrid/ForceUnit_01/m_ForceCount")), "two in the assault force");
+            string second = Text(Force + "m_CurrentGrid/ForceUnit_01/m_ForceCount");
+            Device.Click(Force + "m_CurrentGrid/ForceUnit_00");
+            Device.Until(() => string.IsNullOrEmpty(Text(Force + "m_CurrentGrid/ForceUnit_01/m_ForceCount")), "the second slot emptied");
+            Player.Game.Run(0.5f);
+            Assert.Equal(second, Text(Force + "m_CurrentGrid/ForceUnit_00/m_ForceCount"));
         }
 
         [Fact]
