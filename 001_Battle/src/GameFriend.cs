@@ -35,13 +35,10 @@ public class GameFriend : BaseFlow
 		});
 	}
 
-	/// <summary>
-	/// This step never destroys the interlude, so it stays in BaseFlow.interLudeObject for whatever
-	/// runs next.
-	/// </summary>
 	public override void finishVirtualFunction(){
 		//self GUI
 		DownLoadManage.LoadUI(this, GLoader.TargetLayer.OtherWNDLayer, TARGETPATH, typeof(FriendWND).Name, delegate(GameObject received){
+			Unity3DTools.DestroyGameObject(BaseFlow.interLudeObject);
 			FinishBaseFlows(BASEFLOWSTATUS.FINISH);
 		});
 	}

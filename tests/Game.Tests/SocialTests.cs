@@ -323,7 +323,8 @@ namespace Game.Tests
             Device.Until(() => !Town.Shows("Fox"), "no friend left");
         }
 
-        /// <summary>"Accept all" takes every asking player as a friend, within the friend list's limit (the
+        /// <summary>The friends' window opens clear of the loading screen; "refuse all" asks whether to turn every request
+        /// down. "Accept all" takes every asking player as a friend, within the friend list's limit (the
         /// login's record of it); the mail's friend picker lists the friend and picking him fills the recipient.</summary>
         [Fact]
         public void AcceptAllTakesTheAskingPlayersAsFriends()
@@ -340,6 +341,12 @@ namespace Game.Tests
             Town.Again(hal, "Hal");
             Device.Click(Town.Menu + "MainFriend");
             Device.Until(() => Town.Shows("Gil") && Listens("GUI/Camera/Panel/Friend_askForConfirm/m_AcceptAllButton"), "Gil's request");
+            Assert.Null(GameObject.Find("MASK/Camera/Panel/Loading"));
+            // "Refuse all" asks its own question; cancelled, the request stays.
+            Device.Click("GUI/Camera/Panel/Friend_askForConfirm/m_RefusalAllButton");
+            Device.Until(() => Town.Shows(_STRINGDATA_.GetString(11519)), "the refuse-all question");
+            Device.Click("SUBGUI/Camera/Panel/ChooseMessage/CancelBtn");
+            Device.Until(() => Listens("GUI/Camera/Panel/Friend_askForConfirm/m_AcceptAllButton"), "the request still there");
             Device.Click("GUI/Camera/Panel/Friend_askForConfirm/m_AcceptAllButton");
             Device.Click(Choose);
             Device.Until(() => !Town.Shows("Gil"), "the request accepted");
