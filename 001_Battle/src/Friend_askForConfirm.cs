@@ -259,7 +259,7 @@ public class Friend_askForConfirm : MonoBehaviour{
 		}
 		else{
 			
-			_STRINGDATA_ hBindFriendTips = _STRINGDATA_.GetData(11518u);
+			_STRINGDATA_ hBindFriendTips = _STRINGDATA_.GetData(11519u);
 			
 			Message.ChooseMessage(m_AcceptAllButton,
 			                      hBindFriendTips == null ? string.Empty : hBindFriendTips.pString,
