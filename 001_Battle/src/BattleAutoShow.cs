@@ -641,8 +641,8 @@ public class BattleAutoShow : MonoBehaviour
 
             StartBattleAutoShowFlows();
 
-            // Loading is set only if there are units to show. The box prefab is then loaded once
-            // and cloned per unit.
+            // With units to show, the box prefab is loaded once and cloned per unit; an empty list
+            // finishes the step at once.
             if (0 < m_AssaultMercUnitList.Count)
             {
                 string targetName = typeof(MercenaryUnitBox).Name;
@@ -710,6 +710,10 @@ public class BattleAutoShow : MonoBehaviour
                        },
                        null
                        );
+            }
+            else
+            {
+                FinishBattleAutoShowFlows(BattleAutoShowFlows.AssaultManagerUI);
             }
         }
         else if (BattleAutoShowFlowsContain(BattleAutoShowFlows.EnemyManagerUI))
@@ -785,6 +789,10 @@ public class BattleAutoShow : MonoBehaviour
                        },
                        null
                        );
+            }
+            else
+            {
+                FinishBattleAutoShowFlows(BattleAutoShowFlows.EnemyManagerUI);
             }
         }
         else if (BattleAutoShowFlowsContain(BattleAutoShowFlows.AssaultStatusUI))
