@@ -393,12 +393,11 @@ public class MainControll_Frame : MonoBehaviour
         finishCallBack = null;
         Debug.Log("TYPE "+m_CurrentSelect.ToString());
         // The event hook is attached at most once per event. Later cases replace SelfOnFinish
-        // outright, so they attach it again after their own handler; the flag check keeps it from
-        // being added twice.
+        // outright, so they attach it again after their own handler and clear the flag; after the
+        // switch the flag is cleared for the other cases.
         if(Event_SetControllActive.EventFinish)
         {
             m_MainControll.SelfOnFinish += onFinish;
-            Event_SetControllActive.EventFinish = false;
         }
 
         switch (m_CurrentSelect)
@@ -526,6 +525,7 @@ public class MainControll_Frame : MonoBehaviour
                 ObleFen.Utilities.Common.Unity3DTools.DestroyGameObject(m_MainControll);
                 break;
         }
+        Event_SetControllActive.EventFinish = false;
 
         m_bLoading = false;
 
