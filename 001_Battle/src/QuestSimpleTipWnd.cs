@@ -69,8 +69,8 @@ public class QuestSimpleTipWnd : UIBase<QuestSimpleTipWnd>
         m_AllQuestData = GData.Instance.GetParam<QuestsParams>();
         if (m_AllQuestData != null) {
             m_AllQuestData.questesTimeReset(ClientParams.NOWSERVERUTCTIME);
+            m_QuestList = m_AllQuestData.GetAll();
         }
-        m_QuestList = m_AllQuestData.GetAll();
 
         m_CurrentUserData = GData.Instance.GetParam<UserParams>();
 
