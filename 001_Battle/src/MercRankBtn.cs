@@ -102,7 +102,7 @@ public class MercRankBtn : MonoBehaviour {
         else{
 		
             labelPlain.text   = m_MercUnit.uRankID.ToString();
-            labelMercName.text    = m_MercUnit.mercData.pName;
+            labelMercName.text    = m_MercUnit.mercData == null ? string.Empty : m_MercUnit.mercData.pName;
             if (labelMercName.isHideLast)
             {
                 var labelBoxSize = CommonTooltip.GetLabelTipBoxSize(labelMercName);
@@ -124,7 +124,7 @@ public class MercRankBtn : MonoBehaviour {
             Unity3DTools.SetGameObjectActive(m_Unit.gameObject, true);
             m_Unit.spriteName = m_MercUnit.unitData.UnitType.ToString();
             m_Unit.MakePixelPerfect();
-            var _Country = ObleFen.GameManager.Mercenary.MercenaryUnit.GetIconCountry((byte)m_MercUnit.mercData.race);
+            var _Country = m_MercUnit.mercData == null ? string.Empty : ObleFen.GameManager.Mercenary.MercenaryUnit.GetIconCountry((byte)m_MercUnit.mercData.race);
             if(!string.IsNullOrEmpty(_Country))
             {
                 Unity3DTools.SetGameObjectActive(m_Country.gameObject , true);
