@@ -34,14 +34,14 @@ public class OblefenSDKTools
     public static void GarnorexLogin(GameObject receivedActive, Action<GarnorexSDK.AUTH_RESULT> authFinishFunc, Action loginFinishFun)
     {
         Debug.Log("GarnorexSDK: Login");
-        // If both callbacks are null no login starts; loginFinishFun is never passed on to the
-        // SDK.
+        // If both callbacks are null no login starts.
         if (null == authFinishFunc && null == loginFinishFun)
         {
             return;
         }
         GarnorexSDK.Init(receivedActive, default(GarnorexSDK.IOS_INIT_CASE));
         GarnorexSDK.SetAuthFinishFunction(authFinishFunc);
+        GarnorexSDK.SetLoginFinishFunction(loginFinishFun);
         GarnorexSDK.Login(receivedActive);
     }
 
