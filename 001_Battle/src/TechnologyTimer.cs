@@ -62,9 +62,9 @@ public class TechnologyTimer : MonoBehaviour {
 				}
 				
 				TechnologyAllUITools.UpdateAllCheck();
-				bCHk = true;
 			}
-		});
+			bCHk = true;
+		}, delegate() { bCHk = true; });
 	}
 	
 	void Start () {
