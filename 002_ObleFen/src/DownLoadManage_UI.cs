@@ -269,9 +269,9 @@ public partial class DownLoadManage : MonoBehaviour
 			{
 				currentInternetManager.requestForDownload(theLoadTarget);
 
-				// This polls once per frame and continues only after the download sets
-				// selfAssetBundle.
-				while(null == theLoadTarget.selfAssetBundle)
+				// This polls once per frame and continues once the download sets selfAssetBundle,
+				// or once every download has ended without it, which reports the error below.
+				while(null == theLoadTarget.selfAssetBundle && 0 < currentInternetManager.processCount)
 				{
 					yield return null; // 等待遊戲下載結束，再開始進行後續動作
 				}
@@ -280,7 +280,7 @@ public partial class DownLoadManage : MonoBehaviour
 				// Inside the pack, the asset is always looked up by the UI name, even when a
 				// folder was given.
 				yield return theRequest = theLoadTarget.getAsync(AssetBundleInfo.AsyncTo.UNITYOBJECT, pUIName);
-				yield return theRequest.isDone;
+				yield return (null != theRequest) && theRequest.isDone;
 				LoadUIGameObject = ((null != theRequest) ? theRequest.asset : null) as GameObject;
 			}
 			else
@@ -364,14 +364,14 @@ public partial class DownLoadManage : MonoBehaviour
 			{
 				currentInternetManager.requestForDownload(theLoadTarget);
 
-				while(null == theLoadTarget.selfAssetBundle)
+				while(null == theLoadTarget.selfAssetBundle && 0 < currentInternetManager.processCount)
 				{
 					yield return null; // 等待遊戲下載結束，再開始進行後續動作
 				}
 
 				AssetBundleRequest theRequest = null;
 				yield return theRequest = theLoadTarget.getAsync(AssetBundleInfo.AsyncTo.UNITYOBJECT, pUIName);
-				yield return theRequest.isDone;
+				yield return (null != theRequest) && theRequest.isDone;
 				LoadUIGameObject = ((null != theRequest) ? theRequest.asset : null) as GameObject;
 			}
 			else

@@ -246,14 +246,14 @@ public partial class DownLoadManage : MonoBehaviour
 			{
 				currentInternetManager.requestForDownload(theLoadTarget);
 				
-				while(null == theLoadTarget.selfAssetBundle)
+				while(null == theLoadTarget.selfAssetBundle && 0 < currentInternetManager.processCount)
 				{
 					yield return 0; // 等待遊戲下載結束，再開始進行後續動作
 				}
 				
 				AssetBundleRequest theRequest = null;
 				yield return theRequest = theLoadTarget.getAsync(AssetBundleInfo.AsyncTo.UNITYOBJECT, pName);
-				yield return theRequest.isDone;
+				yield return (null != theRequest) && theRequest.isDone;
 				LoadGameObject = (null != theRequest) ? (theRequest.asset as GameObject) : null;
 			}
 			else
@@ -332,14 +332,14 @@ public partial class DownLoadManage : MonoBehaviour
 			{
 				currentInternetManager.requestForDownload(theLoadTarget);
 				
-				while(null == theLoadTarget.selfAssetBundle)
+				while(null == theLoadTarget.selfAssetBundle && 0 < currentInternetManager.processCount)
 				{
 					yield return 0; // 等待遊戲下載結束，再開始進行後續動作
 				}
 				
 				AssetBundleRequest theRequest = null;
 				yield return theRequest = theLoadTarget.getAsync(AssetBundleInfo.AsyncTo.UNITYOBJECT, pName);
-				yield return theRequest.isDone;
+				yield return (null != theRequest) && theRequest.isDone;
 				LoadGameObject = (null != theRequest) ? (theRequest.asset as GameObject) : null;
 			}
 			else

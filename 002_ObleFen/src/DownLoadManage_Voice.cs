@@ -240,7 +240,7 @@ public partial class DownLoadManage : MonoBehaviour
 			if(null == theLoadTarget.selfAssetBundle)
 			{
 				currentInternetManager.requestForDownload(theLoadTarget);
-				while(null == theLoadTarget.selfAssetBundle)
+				while(null == theLoadTarget.selfAssetBundle && 0 < currentInternetManager.processCount)
 				{
 					yield return 0; // 等待遊戲下載結束，再開始進行後續動作
 				}
@@ -248,7 +248,7 @@ public partial class DownLoadManage : MonoBehaviour
 				AssetBundleRequest theRequest = null;
 				// Inside the pack, the clip is looked up by its name even when a folder was given.
 				yield return theRequest = theLoadTarget.getAsync(AssetBundleInfo.AsyncTo.UNITYSOUND, pName);
-				yield return theRequest.isDone;
+				yield return (null != theRequest) && theRequest.isDone;
 				LoadAudioClip = (null != theRequest) ? theRequest.asset as AudioClip : null;
 			}
 			else

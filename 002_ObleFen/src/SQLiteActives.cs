@@ -193,9 +193,18 @@ public class SQLiteActives : IDisposable
                 currentInternetManager.requestForDownload(theLoadTarget, AssetBundleInfo.DOWNLOADTYPE.SqliteNeed);
             }
 
-            // Waits frame by frame with no timeout until both the bundle and the file are present.
+            // Waits frame by frame until both the bundle and the file are present; when every
+            // download has ended without them, only the failure listener is called.
             while (theLoadTarget.selfAssetBundle == null || !File.Exists(ReadLocation))
             {
+                if (currentInternetManager.processCount <= 0)
+                {
+                    if (failedListener != null)
+                    {
+                        failedListener();
+                    }
+                    yield break;
+                }
                 yield return null;
             }
         }
